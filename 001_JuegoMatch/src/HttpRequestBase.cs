@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty base type for request classes.
+/// </summary>
+public class HttpRequestBase {
+}

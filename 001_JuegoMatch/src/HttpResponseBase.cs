@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty base type for response classes.
+/// </summary>
+public class HttpResponseBase {
+}

@@ -1,0 +1,80 @@
+public class NimbleBridge_TrackingConstants
+{
+
+    /// <summary>
+    /// Every event, parameter and attribute name below is this prefix plus a suffix, e.g.
+    /// EVENT_LEVEL_UP is "NIMBLESTANDARD::LEVEL_UP". Because these are const, the joined strings
+    /// are inlined into callers at compile time, so any assembly that uses them must be rebuilt
+    /// after a change.
+    /// </summary>
+    public const string STANDARD_EVENT_PREFIX = "NIMBLESTANDARD::";
+
+    public const string EVENT_APPSTART_NORMAL = STANDARD_EVENT_PREFIX + "APPSTART_NORMAL";
+    public const string EVENT_APPSTART_AFTERINSTALL = STANDARD_EVENT_PREFIX + "APPSTART_AFTERINSTALL";
+    public const string EVENT_APPSTART_AFTERUPGRADE = STANDARD_EVENT_PREFIX + "APPSTART_AFTERUPGRADE";
+    public const string EVENT_APPSTART_FROMPUSH = STANDARD_EVENT_PREFIX + "APPSTART_FROMPUSH";
+    public const string EVENT_APPSTART_FROMURL = STANDARD_EVENT_PREFIX + "APPSTART_FROMURL";
+    public const string EVENT_SESSION_START = STANDARD_EVENT_PREFIX + "SESSION_START";
+    public const string EVENT_APPRESUME_FROMURL = STANDARD_EVENT_PREFIX + "APPRESUME_FROMURL";
+    public const string EVENT_APPRESUME_NORMAL = STANDARD_EVENT_PREFIX + "APPRESUME_NORMAL";
+    public const string EVENT_APPRESUME_FROMPUSH = STANDARD_EVENT_PREFIX + "APPRESUME_FROMPUSH";
+    public const string EVENT_APPRESUME_FROMEBISU = STANDARD_EVENT_PREFIX + "APPRESUME_FROMEBISU";
+    public const string EVENT_SESSION_TIME = STANDARD_EVENT_PREFIX + "SESSION_TIME";
+    public const string EVENT_SESSION_END = STANDARD_EVENT_PREFIX + "SESSION_END";
+    public const string EVENT_USER_REGISTERED = STANDARD_EVENT_PREFIX + "USER_REGISTERED";
+    public const string EVENT_MTX_ITEM_BEGIN_PURCHASE = STANDARD_EVENT_PREFIX + "MTX_ITEM_BEGIN_PURCHASE";
+    public const string EVENT_MTX_ITEM_PURCHASED = STANDARD_EVENT_PREFIX + "MTX_ITEM_PURCHASED";
+    public const string EVENT_MTX_FREEITEM_DOWNLOADED = STANDARD_EVENT_PREFIX + "MTX_FREEITEM_DOWNLOADED";
+    public const string EVENT_MTX_PURCHASE_DEFERRED = STANDARD_EVENT_PREFIX + "MTX_PURCHASE_DEFERRED";	// Ask to Buy
+    public const string EVENT_MTX_DEF_PURCHASE_APPROVED = STANDARD_EVENT_PREFIX + "MTX_DEF_PURCHASE_APPROVED";
+    public const string EVENT_MTX_DEF_PURCHASE_EXPIRED = STANDARD_EVENT_PREFIX + "MTX_DEF_PURCHASE_EXPIRED";
+    public const string EVENT_MTX_DEF_PURCHASE_DECLINED = STANDARD_EVENT_PREFIX + "MTX_DEF_PURCHASE_DECLINED";
+    public const string EVENT_MTX_RECEIPT_VALIDATION = STANDARD_EVENT_PREFIX + "MTX_RECEIPT_VALIDATION";
+    public const string EVENT_USER_TRACKING_OPTOUT = STANDARD_EVENT_PREFIX + "USER_TRACKING_OPTOUT";
+    public const string EVENT_TUTORIAL_COMPLETE = STANDARD_EVENT_PREFIX + "TUTORIAL_COMPLETE";
+    public const string EVENT_LEVEL_UP = STANDARD_EVENT_PREFIX + "LEVEL_UP";
+
+    public const string EVENT_PN_DISPLAY_OPT_IN = STANDARD_EVENT_PREFIX + "PN_DISPLAY_OPT_IN";
+    public const string EVENT_PN_USER_OPT_IN = STANDARD_EVENT_PREFIX + "PN_USER_OPT_IN";
+    public const string EVENT_PN_SHOWN_TO_USER = STANDARD_EVENT_PREFIX + "PN_SHOWN_TO_USER";
+    public const string EVENT_PN_USER_CLICKED_OK = STANDARD_EVENT_PREFIX + "PN_USER_CLICKED_OK";
+
+    public const string EVENT_IDENTITY_MIGRATION = STANDARD_EVENT_PREFIX + "IDENTITY_MIGRATION";
+    public const string EVENT_IDENTITY_LOGIN = STANDARD_EVENT_PREFIX + "IDENTITY_LOGIN";
+    public const string EVENT_IDENTITY_LOGOUT = STANDARD_EVENT_PREFIX + "IDENTITY_LOGOUT";
+    public const string EVENT_IDENTITY_MIGRATION_STARTED = STANDARD_EVENT_PREFIX + "IDENTITY_MIGRATION_STARTED";
+
+    // Custom Standard Event Parameter Names
+    public const string KEY_USERNAME = STANDARD_EVENT_PREFIX + "KEY_USERNAME";
+    /// <summary>
+    /// Parameter names carry "KEY_" after the prefix, e.g. "NIMBLESTANDARD::KEY_USER_LEVEL", so
+    /// none of them equals an event name in this class.
+    /// </summary>
+    public const string KEY_USER_LEVEL = STANDARD_EVENT_PREFIX + "KEY_USER_LEVEL";
+    public const string KEY_DURATION = STANDARD_EVENT_PREFIX + "KEY_DURATION";
+    public const string KEY_GAMEPLAY_DURATION = STANDARD_EVENT_PREFIX + "KEY_GAMEPLAY_DURATION";
+    public const string KEY_MTX_PRICE = STANDARD_EVENT_PREFIX + "KEY_MTX_PRICE";
+    public const string KEY_MTX_CURRENCY = STANDARD_EVENT_PREFIX + "KEY_MTX_CURRENCY";
+    public const string KEY_MTX_SELLID = STANDARD_EVENT_PREFIX + "KEY_MTX_SELLID";
+    public const string KEY_MTX_APPLE_TRANSACTION_ID = STANDARD_EVENT_PREFIX + "KEY_MTX_APPLE_TRANSACTION_ID";
+    public const string KEY_MTX_EA_TRANSACTION_ID = STANDARD_EVENT_PREFIX + "KEY_MTX_EA_TRANSACTION_ID";
+
+    /// <summary>
+    /// The value reads "KEY_PN_MESSAGE_ID", with an underscore the constant name lacks. Receivers
+    /// match on the string, not the name.
+    /// </summary>
+    public const string KEY_PN_MESSAGEID = STANDARD_EVENT_PREFIX + "KEY_PN_MESSAGE_ID";
+
+    public const string KEY_MIGRATION_GAME_TRIGGERED = STANDARD_EVENT_PREFIX + "KEY_MIGRATION_GAME_TRIGGERED";
+    public const string KEY_IDENTITY_PIDMAP_LOGIN = STANDARD_EVENT_PREFIX + "KEY_IDENTITY_PIDMAP_LOGIN";
+    public const string KEY_IDENTITY_PIDMAP_LOGOUT = STANDARD_EVENT_PREFIX + "KEY_IDENTITY_PIDMAP_LOGOUT";
+    /// <summary>
+    /// These two values drop "MAP": this one is "NIMBLESTANDARD::KEY_IDENTITY_SOURCE" and the next
+    /// is "NIMBLESTANDARD::KEY_IDENTITY_TARGET".
+    /// </summary>
+    public const string KEY_IDENTITY_MAP_SOURCE = STANDARD_EVENT_PREFIX + "KEY_IDENTITY_SOURCE";
+    public const string KEY_IDENTITY_MAP_TARGET = STANDARD_EVENT_PREFIX + "KEY_IDENTITY_TARGET";
+
+    // Progression
+    public const string NIMBLE_TRACKING_ATTRIBUTE_PROGRESSION_LEVEL = STANDARD_EVENT_PREFIX + "ATTRIBUTE_PROGRESSION_LEVEL";
+}

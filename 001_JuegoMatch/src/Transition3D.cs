@@ -1,0 +1,82 @@
+using UnityEngine;
+using Torravan;
+
+public class Transition3D : TransitionBase {
+
+	private MSizeTransitionManager m_Transition = null;
+
+	//----------------------------------------------------
+	// Create
+	//----------------------------------------------------
+	public static Transition3D Create(GameObject go){
+
+		Transition3D transtion = go.AddComponent<Transition3D>();
+		transtion.Init();
+		return transtion;
+	}
+
+	private void Init(){
+	  // m_Transition stays null until the async load finishes; StartTransition called before then
+	  // dereferences null.
+	  MSizeTransitionManager.CreateAsync(transform, null, (MSizeTransitionManager transition) => {
+			m_Transition = transition;
+		});
+	}
+
+	//----------------------------------------------------
+	// TransitionBase
+	//----------------------------------------------------
+	public override void Finish(){		
+		DebugUtils.Log (DebugUtils.GetMethod(), DebugUtils.Hockey.SEND_NEVER);
+	}
+
+	public override void Update(){
+		base.Update();
+		
+		switch(status){
+		case Status.TransitionIn: {
+		} break;
+		case Status.TransitionLoop:{
+		} break;
+		case Status.TransitionOut:{
+		} break;
+		case Status.TransitionFinish: {
+		} break;
+		}
+	}
+	
+	//------------------------------------------------------
+	// Transition.
+	//------------------------------------------------------
+	public override void StartTransition(bool isBackToPrevScene){
+		// The loop state is set in the callback, which Update calls when the In animations end;
+		// the line below sets TransitionIn right away.
+		m_Transition.Play (delegate() {
+			status = Status.TransitionLoop;
+		});
+		
+		status = Status.TransitionIn;
+	}
+	
+	public override void FinishInitScene(){
+
+		// Stop is requested only after the In phase has finished; any other state returns without
+		// changing anything.
+		if(status != Status.TransitionLoop){
+			return;
+		}
+
+		status = Status.TransitionOut;
+		m_Transition.Stop (delegate() {
+			status = Status.TransitionFinish;
+
+			GameObject ui = SingletonMono<SceneManager>.instance.GetNowSceneUI();
+			if(ui!=null){
+				// DontRequireReceiver lets scenes without an OnTransitionOutFinish handler ignore
+				// the message.
+				ui.BroadcastMessage("OnTransitionOutFinish", this, SendMessageOptions.DontRequireReceiver);
+			}		
+		});
+		
+	}
+}

@@ -1,0 +1,81 @@
+using UnityEngine;
+using Torravan;
+
+/// <summary>
+/// Scene transition that skips the first scene's transition.
+/// </summary>
+public class TransitionSsize : TransitionBase
+{
+	private SSizeTransitionManager m_Transition;
+    
+    private bool isFirst = true;
+
+    //--------------------------------------------------------------------
+    // Staticメソッド. 
+    //--------------------------------------------------------------------
+    public static TransitionSsize Create(GameObject go) {
+        TransitionSsize trans = go.AddComponent<TransitionSsize>();
+        trans.Init();
+        return trans;
+	}
+
+	private void Init() {
+	}
+
+    //--------------------------------------------------------------------
+    public override void Update()
+    {
+        base.Update();
+
+        switch (status)
+        {
+            case Status.TransitionIn:
+                // Play is called on every frame while the status is TransitionIn, until its
+                // callback moves the status to TransitionLoop.
+                m_Transition.Play(() =>
+                {
+                    status = Status.TransitionLoop;
+                });
+                break;
+
+            case Status.TransitionLoop:
+                break;
+
+            case Status.TransitionOut:
+                // The status is set to finished right away, so Stop runs only once; its callback
+                // sets the same value again.
+                status = Status.TransitionFinish;
+                m_Transition.Stop(() =>
+                {
+                    status = Status.TransitionFinish;
+                });
+
+                break;
+
+            case Status.TransitionFinish:
+                break;
+        }
+    }
+
+    //--------------------------------------------------------------------
+    public override void StartTransition() {
+		// The first StartTransition is ignored; FinishInitScene clears isFirst.
+		if (isFirst) {
+			return;
+		}
+		status = Status.TransitionIn;
+    }
+
+    //--------------------------------------------------------------------
+    public override void FinishInitScene() {
+		if (isFirst) {
+			isFirst = false;
+			return;
+		}
+		// Fades out only once the transition is looping.
+		if (status != Status.TransitionLoop) {
+			return;
+		}
+		status = Status.TransitionOut;
+    }
+}

@@ -1,0 +1,52 @@
+using ProtoBuf;
+
+namespace FOX3api {
+	
+	// コンフィグ: ボーナスの条件タイプ
+	[ProtoContract]
+	public enum ConfigBonusConditionType {
+		/// <summary>
+		/// Protobuf encodes these by number; keep existing positions fixed.
+		/// </summary>
+		TEAM,
+		RARITY,
+		STAMINA_RATIO,
+		REBIRTH_LV,
+		OVR_THRESHOLD,
+		SCORE_CONSOLATION,
+		/// <summary>
+		/// LENGTH is 6, counting TEAM through SCORE_CONSOLATION; reserved values follow from 7.
+		/// </summary>
+		LENGTH,
+		RESERVED_0,
+		RESERVED_1,
+		RESERVED_2,
+		RESERVED_3,
+		RESERVED_4,
+		RESERVED_5,
+		RESERVED_6,
+		RESERVED_7,
+		RESERVED_8,
+		RESERVED_9,
+		RESERVED_10,
+		RESERVED_11,
+		RESERVED_12,
+		RESERVED_13,
+		RESERVED_14,
+		RESERVED_15,
+		RESERVED_16,
+		RESERVED_17,
+		RESERVED_18,
+		RESERVED_19,
+		RESERVED_20,
+		RESERVED_21,
+		RESERVED_22,
+		RESERVED_23,
+		RESERVED_24,
+		RESERVED_25,
+		RESERVED_26,
+		RESERVED_27,
+		RESERVED_28,
+		RESERVED_29
+	}
+}

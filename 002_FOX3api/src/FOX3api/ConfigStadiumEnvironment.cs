@@ -1,0 +1,14 @@
+using ProtoBuf;
+
+namespace FOX3api
+{
+	/// <summary>
+	/// This is the stadium setup kind.
+	/// </summary>
+	[ProtoContract()]
+	public enum ConfigStadiumEnvironment
+	{
+		MATCH = 0,
+		PRACTICE = 1
+	}
+}

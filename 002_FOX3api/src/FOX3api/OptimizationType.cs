@@ -1,0 +1,10 @@
+namespace FOX3api
+{
+	/// <summary>
+	/// This is the optimization target, and it currently has only one value.
+	/// </summary>
+	public enum OptimizationType
+	{
+		ALL_PARAMS
+	}
+}

@@ -1,0 +1,10 @@
+namespace FOX3api
+{
+	/// <summary>
+	/// Base input for requests that target one PvP league.
+	/// </summary>
+	public class PvpLeagueInDto : BaseInputDto
+	{
+		public int leagueId { get; set; }
+	}
+}

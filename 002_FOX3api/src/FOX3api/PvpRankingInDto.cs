@@ -1,0 +1,10 @@
+namespace FOX3api
+{
+	/// <summary>
+	/// Ranking request for one season within a league.
+	/// </summary>
+	public class PvpRankingInDto : PvpLeagueInDto
+	{
+		public int seasonId { get; set; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace FOX3api
+{
+	/// <summary>
+	/// Claims a serial code within an event.
+	/// </summary>
+	public class SerialCodeClaimInDto : BaseEventInDto
+	{
+		public string code { get; set; }
+	}
+}

@@ -1,0 +1,4 @@
+public interface ISpawnable
+{
+	void Despawn();
+}

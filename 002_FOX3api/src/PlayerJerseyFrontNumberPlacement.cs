@@ -1,0 +1,7 @@
+using FOX3api;
+using UnityEngine;
+
+public enum PlayerJerseyFrontNumberPlacement {
+	OFF,
+	ON
+}

@@ -1,0 +1,8 @@
+using FOX3api;
+using UnityEngine;
+
+public enum PlayerShortsNumberPlacement {
+	NONE,
+	LEFT,
+	RIGHT
+}

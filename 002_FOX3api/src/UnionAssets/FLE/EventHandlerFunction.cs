@@ -1,0 +1,7 @@
+namespace UnionAssets.FLE
+{
+    /// <summary>
+    /// This is a callback with no arguments.
+    /// </summary>
+    public delegate void EventHandlerFunction();
+}
