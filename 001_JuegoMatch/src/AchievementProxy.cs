@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Torravan;
-using Torravan.EventSystem;
 using FOX3api;
 
 public class AchievementProxy : BaseProxy<AchievementProxy> {

@@ -1,5 +1,4 @@
 using System;
-using FoxLocalization;
 using UnityEngine;
 using Torravan;
 

@@ -2,10 +2,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using Torravan;
-using Torravan.Data;
 using FOX3api;
-using GameDataEditor;
-using SpawnPoolData;
 using JuegoMatch.MatchSummary;
 
 public abstract class BasePlayerItem : WidgetItem, ISpawnable

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;  // using
 using FOX3api;
-using PLC.Protobuf;
 using Torravan;
 
 /// <summary>

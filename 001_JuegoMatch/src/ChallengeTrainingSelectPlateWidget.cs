@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using FOX3api;
-using PLC.Protobuf;
-using BI9Project;
 using Torravan;
 
 /// <summary>

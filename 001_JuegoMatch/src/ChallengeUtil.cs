@@ -3,7 +3,6 @@ using Torravan;
 using GameHome;
 using UnityEngine;
 using System.Collections.Generic;
-using Torravan.SceneManager;
 using System;
 
 /// <summary>

@@ -1,9 +1,5 @@
 using UnityEngine;
 using Torravan;
-using StageData;
-using TaskClientData;
-using MissionData;
-using MTX;
 
 //カットシーンにエディタ機能付けて再生を楽にするクラス
 ///<summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Torravan;
 using FOX3api;
-using FormatPlayerCard;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using Torravan;
 using FOX3api;
-using NimbleBridge;
 
 public class FriendProxy : BaseProxy < FriendProxy > 
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using FOX3api;
 using Torravan;
-using HttpCommand = FOX3api.HttpCommand;
 using System.IO;
 using UnityEngine;
 

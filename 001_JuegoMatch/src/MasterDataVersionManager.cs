@@ -1,10 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Constant;
 using Torravan;
-using Torravan.OTA;
-using Pathfinding.Util;
 
 public class MasterDataVersionManager : VersionManager
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using FOX3api;
 using Torravan;
-using Torravan.SceneManager;
 
 public class MenuUtil {
 	// static public methods

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Torravan;
-using MTX;
 
 public class PageShop : MonoBehaviour
 {

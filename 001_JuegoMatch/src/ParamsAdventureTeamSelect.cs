@@ -1,6 +1,5 @@
 using UnityEngine;
 using Torravan;
-using ParameterTables.Communication.Api;
 
 /// <summary>
 /// 冒険チーム選択画面のパラメータ

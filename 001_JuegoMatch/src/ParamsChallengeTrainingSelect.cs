@@ -1,8 +1,5 @@
 using UnityEngine;
 using FOX3api;
-using PLC.Protobuf;
-using BI9Project;
-using Fairlady;
 using Torravan;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Torravan;
-using FoxPresentation;
 
 /// <summary>
 /// Dialog whose scroll bar and drag handling are shown only when the content is larger than the

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Pattern;
 
 public class PlayerIconExtensionAnimation : MonoBehaviour
 {

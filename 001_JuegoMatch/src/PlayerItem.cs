@@ -1,10 +1,6 @@
 using FOX3api;
 using UnityEngine;
 using Torravan;
-using Shared.Interfaces;
-using Shared.CommonTypes;
-using Shared.ProtoTypes;
-using Hector.UI;
 
 [RequireComponent(typeof(PlayerItemDragDrop), typeof(PlayerItemLongTap))]
 public class PlayerItem : BasePlayerItem

@@ -5,7 +5,6 @@ using UnityEngine;
 using FOX3api;
 
 using Torravan;
-using Hector.UI;
 
 public class PlayerItemBG : MonoBehaviour, ISpawnable
 {

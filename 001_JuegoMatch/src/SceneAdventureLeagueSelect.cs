@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Torravan;
 using Menu;
-using ParameterTables.Communication.Api;
 
 /// <summary>
 /// SceneAdventureLeagueSelectの管理クラス

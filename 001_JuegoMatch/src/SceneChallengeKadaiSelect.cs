@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Torravan;
-using FOX3proto;
 using FOX3api;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Torravan;
-using FOX3proto;
 using FOX3api;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FOX3proto;
 using Torravan;
 
 public class SceneChallengeStart : SceneTop<SceneChallengeStart>

@@ -1,7 +1,5 @@
 using JuegoMatch;
-using JuegoMatch.ChallengeEffect;
 using FOX3api;
-using MiniJSON;
 using Torravan;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using Torravan;
 using Menu;
 using FOX3api;
-using FOX3mst;
 
 /// <summary>
 /// Results screen flow: the training task's mastery gauge plays first, then the ball and ticket

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Torravan;
 using Menu;
 using UnityEngine;
-using LocalizationProxy = MasterDatabaseSerializer.LocalizationProxy;
-using FOX3api = FOX3api.GeneratedSource;
 
 /// <summary>
 /// Event menu scene: builds headings and banners, downloads banner images, then shows the list.

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Torravan;
 using Menu;
 using UnityEngine;
-using LocalizationProxy = MasterDatabaseSerializer.LocalizationProxy;
-using FOX3api = FOX3api.GeneratedSource;
 /// <summary>
 /// Stage list for the chosen special match; a stage tap goes to match settings, back returns to the
 /// event list.

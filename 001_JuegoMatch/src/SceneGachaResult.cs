@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Menu;
-using UI.Gacha;
 using Torravan;
 
 /// <summary>

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Torravan;
 
-using FOX3network;
-using FOX3data;
 using FOX3api;
 
 /// <summary>

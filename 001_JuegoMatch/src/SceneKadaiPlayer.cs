@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Torravan;
 
-using FOX3network;
 using FOX3api;
-using FOX3data;
 
 using Menu;
 

@@ -2,9 +2,7 @@ using System;
 using UnityEngine;
 using Torravan;
 
-using FOX3network;
 using FOX3api;
-using FOX3data;
 
 using Menu;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using FOX3api;
 using Menu;
-using MenuMessage;
 using UnityEngine;
 using Torravan;
 

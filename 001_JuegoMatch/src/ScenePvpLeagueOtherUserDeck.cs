@@ -1,7 +1,5 @@
 using UnityEngine;
-using DG.Tweening;
 using FOX3api;
-using BanditsLibrary;
 using Torravan;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using Torravan;
 using System.Collections.Generic;
 using FOX3api;
-using FOX3common;
 
 public class ScenePvpLeagueTop : SceneTop<ScenePvpLeagueTop>
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using FOX3api;
 using UnityEngine;
 using Torravan;
-using NGUI_Util;
 
 /// <summary>
 /// PvP大会トーナメント画面

@@ -1,10 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MTX;
 using Torravan;
 using FOX3api;
-using PacketData;
-using UserData;
 
 public class SceneShopCoin : SceneTop<SceneShopCoin>
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Menu;
 using Torravan;
-using FOX.ModalDialog;
 using FOX3api;
 
 

@@ -1,5 +1,4 @@
 using FOX3api;
-using MasterDatabaseSerializer;
 using UnityEngine;
 using Torravan;
 

@@ -3,11 +3,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Torravan;
-using Torravan.Log;
 using System.IO;
 using Menu;
-using SBCommon;
-using DG.Tweening;
 
 
 //=============================================================

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using HttpCommand = FOX3api.HttpCommand;
 using Player = FOX3api.Player;
 
 public class TrainingProxy : BaseProxy<TrainingProxy>

@@ -1,8 +1,5 @@
 using UnityEngine;
 using Torravan;
-using FoxBase;
-using FoxPresentation;
-using FoxBase.Networking;
 using UnityEngine.SceneManagement;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Torravan;
-using Torravan.EventSystem;
 
 // Use delegation to listen to animation events
 public class UIAnimationTrigger : MonoBehaviour

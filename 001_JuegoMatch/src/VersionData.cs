@@ -1,5 +1,4 @@
 using Torravan;
-using MasterDatabaseSerializer;
 
 public class VersionData : RuntimeDatabase
 {

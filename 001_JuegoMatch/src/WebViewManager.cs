@@ -1,6 +1,5 @@
 using UnityEngine;
 using Torravan;
-using FoxLocalization;
 
 public class WebViewManager : SingletonMono<WebViewManager> {
 	public UniWebView webView;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Torravan;
-using ParameterTables.Communication.Api;
 
 /// <summary>
 /// Adventure league select plateのウィジェット

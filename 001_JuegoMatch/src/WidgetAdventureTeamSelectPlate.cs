@@ -1,5 +1,4 @@
 using UnityEngine;
-using FoxLocalization;
 
 public class WidgetAdventureTeamSelectPlate : MonoBehaviour
 {

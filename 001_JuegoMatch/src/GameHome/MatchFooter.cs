@@ -1,5 +1,4 @@
 using UnityEngine;
-using LoginBlocks;
 
 namespace GameHome {
 	public class MatchFooter : MonoBehaviour

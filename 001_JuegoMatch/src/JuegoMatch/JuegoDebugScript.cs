@@ -1,13 +1,8 @@
 using System;
 using System.Collections.Generic;
-using MasterDataTable;
 using UnityEngine;
 using Torravan;
-using Torravan.Yggdrasil;
-using AssetBundles;
-using Request;
 using Pathfinding.Serialization.JsonFx;
-using Param;
 
 namespace JuegoMatch
 {

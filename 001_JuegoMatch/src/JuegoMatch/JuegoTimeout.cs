@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Torravan;
 using FOX3api;
-using FOX3;
 
 namespace JuegoMatch
 {

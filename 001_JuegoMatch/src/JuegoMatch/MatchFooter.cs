@@ -1,4 +1,3 @@
-using FOX.Extention;
 using FOX3api;
 using System.Collections.Generic;
 using UnityEngine;

@@ -3,9 +3,6 @@ using FOX3api;
 using Torravan;
 using System;
 using System.Collections.Generic;
-using JuegoMatch.Common;
-using MatchDef;
-using FOX.Sound;
 
 namespace JuegoMatch
 {

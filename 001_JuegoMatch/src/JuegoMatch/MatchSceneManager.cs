@@ -1,5 +1,4 @@
 using UnityEngine;
-using MatchDef;
 using FOX3api;
 
 /// <summary>

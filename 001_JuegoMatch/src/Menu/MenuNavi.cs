@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Torravan;
-using WebAPI.Response;
-using TeamDeckUtility;
 using FOX3api;
 
 namespace Menu

@@ -1,5 +1,4 @@
 using System;
-using component;
 using UnityEngine;
 using Torravan;
 

@@ -1,5 +1,4 @@
 using FOX3api;
-using PlayerItemEnums;
 using System;
 using UnityEngine;
 using Torravan;

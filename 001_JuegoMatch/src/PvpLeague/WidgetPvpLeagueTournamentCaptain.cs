@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using FOX3api;
 using UnityEngine;
-using NGUI_Util;
 using Torravan;
 
 namespace PvpLeague

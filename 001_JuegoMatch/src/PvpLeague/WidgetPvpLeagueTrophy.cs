@@ -1,5 +1,4 @@
 using FOX3api;
-using NGUI_Util;
 using UnityEngine;
 using Torravan;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Pathfinding.Ionic.Zlib;
-using Pathfinding.Ionic.Zip;
 
 namespace Torravan
 {

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using Torravan;
-using Torravan.ServerTime;
 
 namespace Torravan
 {

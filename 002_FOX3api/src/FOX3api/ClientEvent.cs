@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Torravan.Protocols;
-using Torravan.Protocols.APIv2;
 
 namespace FOX3api
 {

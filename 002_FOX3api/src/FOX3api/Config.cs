@@ -1,4 +1,3 @@
-using Torravan.Protocols;
 
 namespace FOX3api
 {

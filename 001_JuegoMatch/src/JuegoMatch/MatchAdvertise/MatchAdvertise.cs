@@ -1,7 +1,3 @@
-using JuegoMatch.Api;
-using JuegoMatch.Download;
-using JuegoMatch.InitialSetup;
-using JuegoMatch.Tutorial;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using JuegoMatch.Api;
-using JuegoMatch.InitialSetup;
 using System.Collections.Generic;
 using UnityEngine;
 using Torravan;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using JuegoMatch;
-using FOX3api.controller;
 using FOX3api;
-using FOX3data;
 using Torravan;
 
 namespace JuegoMatch.MatchSummary

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using FOX3api;
 using Torravan;
-using Torravan.Scene;
 
 namespace JuegoMatch.MatchSummary {
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MatchDef;
 namespace JuegoMatch.MatchSummary
 {
     /// <summary>
