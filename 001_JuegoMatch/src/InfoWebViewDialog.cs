@@ -184,7 +184,7 @@ public class InfoWebViewDialog : DialogBase
 	{
 		var bNormalClose = (bool)param;
 
-		UniWebView wv = WebViewWindow.instance;
+		WebViewWindow wv = WebViewWindow.instance;
 		if (bNormalClose && wv != null)
 		{
 			wv.Close();
@@ -231,7 +231,7 @@ public class InfoWebViewDialog : DialogBase
 		base.Update();
 
 		            // Webページ読み込み中はくるくるさせる
-		UniWebView web = WebViewWindow.instance;
+		WebViewWindow web = WebViewWindow.instance;
 		if (web != null)
 		{
 			if (web.IsLoading())
