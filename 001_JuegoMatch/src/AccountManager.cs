@@ -175,7 +175,7 @@ public class AccountManager : MonoBehaviour
 						switchServer(dialogIdPassword.GetIDPrefix());
                 }
                 FOX3api.RegisterNewDeviceInDto inDto = new FOX3api.RegisterNewDeviceInDto();
-                inDto.deviceType = FOX3api.DeviceType.iOS;
+                inDto.deviceType = FOX3api.DeviceType.IOS;
                 inDto.eaDeviceId = NimbleInformationProxy.eaDeviceId;
                 inDto.hardwareId = NimbleInformationProxy.hardwareId;
                 // Server prefix is stripped; the server sees the bare uid.

@@ -22,7 +22,7 @@ public class AchievementProxy : BaseProxy<AchievementProxy> {
   //---------------------------------------------------------------------------
   void Start() {
     // Responses to every request sent through httpSendRequest go to OnHttpSuccessClearCallback.
-    HttpSendRequest.Options options = new HttpSendRequest.Options(HttpSendRequest.CheckOption.NONE);
+    HttpSendRequest.Options options = new HttpSendRequest.Options(0);
     httpSendRequest = HttpSendRequest.Create(
         getHttpGameObject(),
         OnHttpSuccessClearCallback,

@@ -105,22 +105,22 @@ public class AdventureCleardAnimationManager : MonoBehaviour
                     case FOX3api.AdventureDifficulty.NORMAL:
                         switch (division)
                         {
-                            case FOX3api.RewardsGroup.DIV_1:
+                            case FOX3api.RewardsGroup.DIVISION1:
                                 return "LeagueMatch.DivisionClearReward.Normal.Division1";
-                            case FOX3api.RewardsGroup.DIV_2:
+                            case FOX3api.RewardsGroup.DIVISION2:
                                 return "LeagueMatch.DivisionClearReward.Normal.Division2";
-                            case FOX3api.RewardsGroup.DIV_3:
+                            case FOX3api.RewardsGroup.DIVISION3:
                                 return "LeagueMatch.DivisionClearReward.Normal.Division3";
                         }
                         break;
                     case FOX3api.AdventureDifficulty.HARD:
                         switch (division)
                         {
-                            case FOX3api.RewardsGroup.DIV_1:
+                            case FOX3api.RewardsGroup.DIVISION1:
                                 return "LeagueMatch.DivisionClearReward.Hard.Division1";
-                            case FOX3api.RewardsGroup.DIV_2:
+                            case FOX3api.RewardsGroup.DIVISION2:
                                 return "LeagueMatch.DivisionClearReward.Hard.Division2";
-                            case FOX3api.RewardsGroup.DIV_3:
+                            case FOX3api.RewardsGroup.DIVISION3:
                                 return "LeagueMatch.DivisionClearReward.Hard.Division3";
                         }
                         break;

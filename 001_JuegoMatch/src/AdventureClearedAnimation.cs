@@ -143,11 +143,11 @@ public class AdventureClearedAnimation : MonoBehaviour
             case AdventureClearedAnimationTypes.Division:
                 switch (division)
                 {
-                    case FOX3api.RewardsGroup.DIV_1:
+                    case FOX3api.RewardsGroup.DIVISION1:
                         return localize.GetKey("Adventure.ClearedAnimation.Division1.Title");
-                    case FOX3api.RewardsGroup.DIV_2:
+                    case FOX3api.RewardsGroup.DIVISION2:
                         return localize.GetKey("Adventure.ClearedAnimation.Division2.Title");
-                    case FOX3api.RewardsGroup.DIV_3:
+                    case FOX3api.RewardsGroup.DIVISION3:
                         return localize.GetKey("Adventure.ClearedAnimation.Division3.Title");
                 }
                 break;

@@ -66,7 +66,7 @@ public class AdventureProxy : BaseProxy<AdventureProxy>
     /// <summary>開始処理.</summary>
     private void Start()
     {
-        var options = new HttpSendRequest.Options(HttpSendRequest.Options.Parameter.HAS_LAST_COMMAND);
+        var options = new HttpSendRequest.Options(0);
         this.httpSendRequest = HttpSendRequest.Create(this.getHttpGameObject(), OnHttpSuccess, OnHttpFailed, options);
     }
 
@@ -110,9 +110,9 @@ public class AdventureProxy : BaseProxy<AdventureProxy>
 
 		// The complete callback runs after the fields are updated, so handlers can read the new
 		// status through the properties.
-		if (this.completeCallback != null)
+		if (this.ky != null)
 		{
-			this.completeCallback(httpSendRequest.lastCommand, param);
+			this.ky(httpSendRequest.lastCommand, param);
 		}
 	}
 
@@ -688,7 +688,7 @@ public class AdventureProxy : BaseProxy<AdventureProxy>
         this.newKadaiGotoChallengeCallback = gotoChallengeCallback;
 
         // During the match league tutorial, the NORMAL_YES_NO style is used instead of YES_NO.
-        DialogBase.ButtonType buttonType = TutorialProxy.instance.IsInMatchLeagueTutorial ? DialogBase.ButtonType.NORMAL_YES_NO : DialogBase.ButtonType.YES_NO;
+        DialogBase.ButtonType buttonType = TutorialProxy.instance.IsInMatchLeagueTutorial ? DialogBase.ButtonType.Tutorial : DialogBase.ButtonType.Two;
         var initParam = ChallengeKadaiAcquisitionDialog.InitParam.Create(
             buttonType,
             new Vector2(720.0f, ListDialog.InitParam.defaultSize.y),
@@ -785,7 +785,7 @@ public class AdventureProxy : BaseProxy<AdventureProxy>
         this.unlockHeadCoachOkCallback = okCallback;
         this.unlockHeadCoachGotoChangeHeadCoachCallback = gotoChangeHeadCoachCallback;
 
-        DialogBase.ButtonType buttonType = TutorialProxy.instance.IsMatchLeagueTutorialFinished ? DialogBase.ButtonType.YES_NO : DialogBase.ButtonType.OK;
+        DialogBase.ButtonType buttonType = TutorialProxy.instance.IsMatchLeagueTutorialFinished ? DialogBase.ButtonType.Two : DialogBase.ButtonType.One;
         var initParam = ListDialog.InitParam.Create(
                 buttonType,
                 new Vector2(720.0f, ListDialog.InitParam.defaultSize.y),

@@ -213,7 +213,7 @@ public class AssetBundleSequence : SequenceBase
 				req.clientVersion = "1.7.1";
 				req.eaDeviceId = NimbleInformationProxy.eaDeviceId;
 
-				req.deviceType = DeviceType.android;
+				req.deviceType = FOX3api.DeviceType.ANDROID;
 				req.isFirstTimeDownload = (UserData.instance.clientId == null);
 
 				DebugUtils.Log("GetManifestRequest");

@@ -120,7 +120,7 @@ public class AutoDeckDialog : ListDialog
 
         //表示するボタン順
         OptimizationType[] autoTypes = new OptimizationType[]{
-            OptimizationType.Elements,
+            OptimizationType.Element,
             OptimizationType.Tribe,
             OptimizationType.Kind,
             OptimizationType.Element,
@@ -128,8 +128,8 @@ public class AutoDeckDialog : ListDialog
 
         //2つ目のメッセージはサーバで
         ConfigKadaiManager kadaiManager =
-            SingletonMonoBehaviour<KadaiProxy>.instance.GetConfigKadaiManagerById(
-                SingletonMonoBehaviour<KadaiProxy>.instance.currentKadaiManagerId
+            SingletonMono<KadaiProxy>.instance.GetConfigKadaiManagerById(
+                SingletonMono<KadaiProxy>.instance.currentKadaiManagerId
                 );
         // Throws if the current manager id has no config. The same second-line text is written
         // into every button's Double label, even where that label is hidden.
@@ -146,7 +146,7 @@ public class AutoDeckDialog : ListDialog
 
             OptimizationType type = autoTypes[i];
             //二段表示のボタン以外はシングル
-            AutoButtonType typeIndex = (type == OptimizationType.Elements) ? AutoButtonType.Double : AutoButtonType.Single;
+            AutoButtonType typeIndex = (type == OptimizationType.Element) ? AutoButtonType.Double : AutoButtonType.Single;
             bool visibleSingle = typeIndex == AutoButtonType.Single;
 
             //ボタン表示切り替え

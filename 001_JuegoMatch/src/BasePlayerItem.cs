@@ -484,7 +484,7 @@ public abstract class BasePlayerItem : WidgetItem, ISpawnable
 		SetBackgroundType(iconSetup.backgroundType);
 		SetStamina(iconSetup.isVisibleStamina, iconSetup.staminaPercentage);
 		
-        bool flag = iconSetup.boostStatus != PlayerItemEnums.BoostingStatus.BoostNotEnabled && PlayerExtensions.IsBoosted(player);
+        bool flag = iconSetup.boostStatus != PlayerItemEnums.BoostStatus.DISABLED && PlayerExtensions.IsBoosted(player);
         SetBoostEffect(flag);
 
 
@@ -955,6 +955,14 @@ public abstract class BasePlayerItem : WidgetItem, ISpawnable
 		rebirthCount.gameObject.SetActive(false);
 
 		SetSpecialIcon(PlayerItemEnums.SpecialIconImages.LevelMax, false);
+	}
+
+	/// <summary>
+	/// Shows the given rating in place of the player's own (as before an ability raised it).
+	/// </summary>
+	public void SetPotentialRate(int rate)
+	{
+		m_potentialRate.text = rate.ToString();
 	}
 
 	protected void UpdatePotentialRate()

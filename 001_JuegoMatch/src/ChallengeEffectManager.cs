@@ -114,7 +114,7 @@ public class ChallengeEffectManager : SingletonMono<ChallengeEffectManager>
                 string defName = string.Empty;
                 // Every phase other than the first half uses the reversed team sides and the Away
                 // display.
-                if (JuegoSceneManager.instance.currentScenePhase == MatchDef.MatchPhase.MatchFirstHalf)
+                if (JuegoSceneManager.instance.currentScenePhase == MatchDef.MatchPhase.Offense)
                 {
                     // 前半は自分のチームから見る
                     offName = GetPlayerName(MatchDef.TeamSide.Player, offKey);
@@ -195,7 +195,7 @@ public class ChallengeEffectManager : SingletonMono<ChallengeEffectManager>
             for (int i = 0; i < lskl.Count; i++)
             {
                 var ske = lskl[i];
-                if (ske.side == FOX3api.GoalSide.HOME)
+                if (ske.side == FOX3api.GoalSide.USER)
                 {
                     // 自分側
                     var teamSide = MatchDef.TeamSide.Player;
@@ -210,7 +210,7 @@ public class ChallengeEffectManager : SingletonMono<ChallengeEffectManager>
             for (int i = 0; i < lskl.Count; i++)
             {
                 var ske = lskl[i];
-                if (ske.side == FOX3api.GoalSide.AWAY &&
+                if (ske.side == FOX3api.GoalSide.OPPONENT &&
                     ske.kadaiEffect == FOX3api.KadaiEffect.SUPPORTED)
                 {
                     // 相手側

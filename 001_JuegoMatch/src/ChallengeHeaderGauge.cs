@@ -1,4 +1,5 @@
 using UnityEngine;
+using Torravan;
 
 /// <summary>
 /// Header gauge for power, experience, accident rate, ball and ticket counts, the player icon and

@@ -358,7 +358,7 @@ public class ChallengeSpecialButton : MonoBehaviour
 			break;
 			
 		// 発動中
-		case BoostActiveType.Activated:
+		case BoostActiveType.ACTIVATED:
 			this.lockObj.SetActive(false);
 			this.badgeAnim.enabled = false;
 			this.countObj.SetActive(false);
@@ -487,7 +487,7 @@ public class ChallengeSpecialButton : MonoBehaviour
 			// エフェクトを再表示する
 			this.effectObj.SetActive(true);
 			this.effectAnim.Play("ButtanEffect_Tap");
-			SetBoostActive(BoostActiveType.Activated, true);
+			SetBoostActive(BoostActiveType.ACTIVATED, true);
 		}
 	}
 	

@@ -125,7 +125,7 @@ public class ChallengeSpecialDialog : DialogBase
 		{
 			string expirationString = null;
 			// Match contracts show matches left; other contracts show time left until the expiry.
-			if (KadaiProxy.instance.GetCurrentKadaiManagerContractType() == KadaiManagerContractType.Match)
+			if (KadaiProxy.instance.GetCurrentKadaiManagerContractType() == KadaiManagerContractType.MATCH)
 			{
 				expirationString = LocalizationProxy.instance.GetKey("HeadCoach.ExpirationRemainMatches", KadaiProxy.instance.GetCurrentKadaiManagerRemainingMatches().ToString());
 			}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Torravan;
 
 public class ChallengeStoryReward : MonoBehaviour {
 	private enum Mode
@@ -89,7 +90,7 @@ public class ChallengeStoryReward : MonoBehaviour {
 			if(rewardType == RewardType.None)
 			{
 				if(status.rewardCondition.conditionCount >= 1
-				   && status.rewardCondition.conditionType == FOX3api.ChallengeEndRewardConditionType.WON_MATCH_COUNT) {
+				   && status.rewardCondition.conditionType == FOX3api.ChallengeEndRewardConditionType.WON_MATCHES) {
 					uiLabelTitle.text = SingletonMono<LocalizationProxy>.instance.GetKey("Match.Challenge.StoryReward.WonMatchOne");
  				}
 			}
@@ -98,7 +99,7 @@ public class ChallengeStoryReward : MonoBehaviour {
 			if(rewardType == RewardType.None)
 			{
 				if(status.rewardCondition.conditionCount >= 1 && 
-				   status.rewardCondition.conditionType == FOX3api.ChallengeEndRewardConditionType.CLEAR_STORY_COUNT)
+				   status.rewardCondition.conditionType == FOX3api.ChallengeEndRewardConditionType.CLEARED)
 				{
 					uiLabelTitle.text = SingletonMono<LocalizationProxy>.instance.GetKey("Match.Challenge.StoryReward.StoryClear");
 					rewardType = RewardType.StoryClear;

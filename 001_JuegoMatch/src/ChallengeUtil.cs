@@ -4,6 +4,7 @@ using GameHome;
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using SceneName = Torravan.SceneManager.SceneName;
 
 /// <summary>
 /// チャレンジで使用するステータスのユーティリティ
@@ -19,15 +20,15 @@ public class ChallengeUtil
     {
         switch (parameter)
         {
-            case ConfigPlayerPrimaryParameter.passingAbility:
+            case ConfigPlayerPrimaryParameter.PASS:
                 return "PAS";
-            case ConfigPlayerPrimaryParameter.driblingAbility:
+            case ConfigPlayerPrimaryParameter.DRIBBLE:
                 return "DRI";
-            case ConfigPlayerPrimaryParameter.shootingAbility:
+            case ConfigPlayerPrimaryParameter.SHOOT:
                 return "SHO";
-            case ConfigPlayerPrimaryParameter.defensiveAbility:
+            case ConfigPlayerPrimaryParameter.DEFENSE:
                 return "DEF";
-            case ConfigPlayerPrimaryParameter.physicalStrength:
+            case ConfigPlayerPrimaryParameter.PHYSICAL:
                 return "PHY";
         }
         return string.Empty;
@@ -41,15 +42,15 @@ public class ChallengeUtil
     {
         switch (parameter)
         {
-            case ConfigPlayerPrimaryParameter.passingAbility:
+            case ConfigPlayerPrimaryParameter.PASS:
                 return "Common_PentagonPAS";
-            case ConfigPlayerPrimaryParameter.driblingAbility:
+            case ConfigPlayerPrimaryParameter.DRIBBLE:
                 return "Common_PentagonDRI";
-            case ConfigPlayerPrimaryParameter.shootingAbility:
+            case ConfigPlayerPrimaryParameter.SHOOT:
                 return "Common_PentagonSHO";
-            case ConfigPlayerPrimaryParameter.defensiveAbility:
+            case ConfigPlayerPrimaryParameter.DEFENSE:
                 return "Common_PentagonDEF";
-            case ConfigPlayerPrimaryParameter.physicalStrength:
+            case ConfigPlayerPrimaryParameter.PHYSICAL:
                 return "Common_PentagonPHY";
         }
         return string.Empty;
@@ -119,7 +120,7 @@ public class ChallengeUtil
         {
             // The story's kadaiRarity acts as the exact rarity to match, and a story of unique
             // ability type counts only skill goals.
-            if (ChallengeUtil.CheckDefaultFiltering(list[i], 0, story.kadaiRarity, story.abilityType == ConfigAbilityType.unique) == true)
+            if (ChallengeUtil.CheckDefaultFiltering(list[i], 0, story.kadaiRarity, story.abilityType == ConfigAbilityType.UNIQUE) == true)
             {
                 num++;
             }
@@ -210,7 +211,7 @@ public class ChallengeUtil
     /// <returns></returns>
     public static bool IsTrainingTypeRest(FOX3api.TrainingType trainingType)
     {
-        if (trainingType == TrainingType.rest)
+        if (trainingType == TrainingType.REST)
         {
             return true;
         }

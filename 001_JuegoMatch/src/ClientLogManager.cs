@@ -96,7 +96,7 @@ public class ClientLogManager : Torravan.SingletonMono<ClientLogManager>
 	void Init()
 	{
 		// Logs go through a Warning-type request, kept apart from regular game requests.
-		var options = new HttpSendRequest.Options(HttpSendRequest.Options.CommType.Warning);
+		var options = new HttpSendRequest.Options(HttpSendRequest.Options.HIDE_SPINNER | HttpSendRequest.Options.IGNORE_ERROR);
 		httpSendRequest = HttpSendRequest.Create(gameObject, null, null, options);
 	}
 

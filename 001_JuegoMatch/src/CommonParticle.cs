@@ -42,7 +42,7 @@ public class CommonParticle : MonoBehaviour
                 return "Init/CommonEffect/Particles/Prefabs/Particle_Snow.prefab";
             case FOX3api.ConfigScreenEffectType.SAKURA:
                 return "Init/CommonEffect/Particles/Prefabs/Particle_Sakura.prefab";
-            case FOX3api.ConfigScreenEffectType.MOMIJI:
+            case FOX3api.ConfigScreenEffectType.MOMIZI:
                 return "Init/CommonEffect/Particles/Prefabs/Particle_Momizi.prefab";
             case FOX3api.ConfigScreenEffectType.RAIN:
                 return "Init/CommonEffect/Particles/Prefabs/Particle_Rain.prefab";

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Torravan;
+using FOX3api;
 
 public class CommonUtils
 {
@@ -35,7 +36,7 @@ public class CommonUtils
             switch (quality)
             {
                 // 2D scenes run at 60 fps only on Super quality. All other quality levels get 30.
-                case ConfigGraphicsQuality.Super: framerate = 60; break;
+                case ConfigGraphicsQuality.HIGH: framerate = 60; break;
 
                 default: framerate = 30; break;
             }
@@ -45,7 +46,7 @@ public class CommonUtils
             switch (quality)
             {
                 // A value of -1 removes the fixed cap, and the platform default rate is used.
-                case ConfigGraphicsQuality.Super: framerate = -1; break;
+                case ConfigGraphicsQuality.HIGH: framerate = -1; break;
 
                 default: framerate = 30; break;
             }
@@ -61,7 +62,7 @@ public class CommonUtils
         {
             // The camera is looked up once and cached. A missing "Camera" child throws here rather
             // than returning null.
-            mainCameraObject = SingletonMonoBehaviour<UIManager>.instance.uiRoot.gameObject.transform.FindChild("Camera").gameObject.GetComponent<Camera>();
+            mainCameraObject = SingletonMono<UIManager>.instance.uiRoot.gameObject.transform.FindChild("Camera").gameObject.GetComponent<Camera>();
         }
 
         if (mainCameraObject != null)
@@ -96,7 +97,7 @@ public class CommonUtils
     {
         if (IsPressedNothingExists())
         {
-            SingletonMonoBehaviour<SoundProxy>.instance.PlaySoundEffect(SoundLabel.SEEvent.Tap);
+            SingletonMono<SoundProxy>.instance.PlaySoundEffect(SoundLabel.SEEvent.Tap);
         }
     }
 

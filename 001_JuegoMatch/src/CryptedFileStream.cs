@@ -40,6 +40,13 @@ public class CryptedFileStream : Stream
         }
     }
 
+    /// <summary>
+    /// key is the app bundle id, which the cipher takes from the application environment anyway.
+    /// </summary>
+    public CryptedFileStream(string path, FileMode mode, byte[] key, FileAccess access, FileShare share) : this(path, mode, access, share)
+    {
+    }
+
     public CryptedFileStream(string path, FileMode mode, FileAccess access, FileShare share)
     {
         fs = new FileStream(path, mode, access, share);

@@ -34,15 +34,15 @@ public class DetectBackKey
             NormalDialog.InitParam param = NormalDialog.InitParam.Create(
                 DialogBase.ButtonType.Two,
                 DialogBase.InitParam.defaultSize,
-                SingletonMonoBehaviour<LocalizationProxy>.instance.GetKey("Common.QuitTitle"),
-                SingletonMonoBehaviour<LocalizationProxy>.instance.GetKey("Common.QuitMessage"),
-                SingletonMonoBehaviour<LocalizationProxy>.instance.GetKey("Common.No"),
-                SingletonMonoBehaviour<LocalizationProxy>.instance.GetKey("Common.Ok"),
-                SingletonMonoBehaviour<LocalizationProxy>.instance.GetKey("Common.Yes"),
+                SingletonMono<LocalizationProxy>.instance.GetKey("Common.QuitTitle"),
+                SingletonMono<LocalizationProxy>.instance.GetKey("Common.QuitMessage"),
+                SingletonMono<LocalizationProxy>.instance.GetKey("Common.No"),
+                SingletonMono<LocalizationProxy>.instance.GetKey("Common.Ok"),
+                SingletonMono<LocalizationProxy>.instance.GetKey("Common.Yes"),
                 OnDialogButtonPressed
             );
 
-            GameObject ui = SingletonMonoBehaviour<SceneManager>.instance.GetNowSceneUI();
+            GameObject ui = SingletonMono<SceneManager>.instance.GetNowSceneUI();
             quitDialog = NormalDialog.Create(ui, param, false);
 
 
@@ -83,13 +83,13 @@ public class DetectBackKey
     public static bool CheckEnable()
     {
         // ダイアログ表示時は不可
-        if (SingletonMonoBehaviour<NGUIDialogManager>.instance != null
-            && SingletonMonoBehaviour<NGUIDialogManager>.instance.IsVisible())
+        if (SingletonMono<NGUIDialogManager>.instance != null
+            && SingletonMono<NGUIDialogManager>.instance.IsVisible())
         {
             return false;
         }
-        if (SingletonMonoBehaviour<GlobalMenuDialog>.instance != null
-            && SingletonMonoBehaviour<GlobalMenuDialog>.instance.IsVisible())
+        if (SingletonMono<GlobalMenuDialog>.instance != null
+            && SingletonMono<GlobalMenuDialog>.instance.IsVisible())
         {
             return false;
         }
@@ -105,22 +105,22 @@ public class DetectBackKey
             return false;
         }
 
-        if (SingletonMonoBehaviour<CommMarkPanel>.instance != null
-            && SingletonMonoBehaviour<CommMarkPanel>.instance.IsDisp())
+        if (SingletonMono<CommMarkPanel>.instance != null
+            && SingletonMono<CommMarkPanel>.instance.IsDisp())
         {
             return false;
         }
 
-        if (SingletonMonoBehaviour<Menu.MenuCollisionMask>.instance != null 
-            && SingletonMonoBehaviour<Menu.MenuCollisionMask>.instance.IsOn())
+        if (SingletonMono<Menu.MenuCollisionMask>.instance != null 
+            && SingletonMono<Menu.MenuCollisionMask>.instance.IsOn())
         {
             return false;
         }
 
         // 遷移中は不能
-        if (SingletonMonoBehaviour<TransitionManager>.instance != null)
+        if (SingletonMono<TransitionManager>.instance != null)
         {
-            TransitionBase.Status sts = SingletonMonoBehaviour<TransitionManager>.instance.GetTransitionStatus();
+            TransitionBase.Status sts = SingletonMono<TransitionManager>.instance.GetTransitionStatus();
             // The back key is allowed only once a transition has fully finished. Any other status
             // blocks it.
             if (TransitionBase.Status.TransitionFinish != sts)
@@ -137,10 +137,10 @@ public class DetectBackKey
     {
         // The back key is ignored during the tutorial, except on the title screens. The
         // SceneManager instance is assumed to exist whenever TutorialProxy exists.
-        if (SingletonMonoBehaviour<TutorialProxy>.instance != null
-            && SingletonMonoBehaviour<SceneManager>.instance.GetNowSceneName() != Torravan.SceneManager.SceneName.Title
-            && SingletonMonoBehaviour<SceneManager>.instance.GetNowSceneName() != Torravan.SceneManager.SceneName.TitleOption
-            && SingletonMonoBehaviour<TutorialProxy>.instance.IsInTutorial)
+        if (SingletonMono<TutorialProxy>.instance != null
+            && SingletonMono<SceneManager>.instance.GetNowSceneName() != Torravan.SceneManager.SceneName.Title
+            && SingletonMono<SceneManager>.instance.GetNowSceneName() != Torravan.SceneManager.SceneName.TitleOption
+            && SingletonMono<TutorialProxy>.instance.IsInTutorial)
         {
             return false;
         }

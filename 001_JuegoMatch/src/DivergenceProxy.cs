@@ -170,9 +170,9 @@ public class DivergenceProxy : BaseProxy<DivergenceProxy>
 
         // The completion callback fires for every successful command, after the status above has
         // been stored.
-        if ((OnRequestCompleted != null))
+        if ((ky != null))
         {
-            OnRequestCompleted(httpSendRequest.lastCommand, param);
+            ky(httpSendRequest.lastCommand, param);
         }
     }
 
@@ -784,8 +784,8 @@ public class DivergenceProxy : BaseProxy<DivergenceProxy>
             case ConfigDivergenceConditionType.RequiredUnit:
             case ConfigDivergenceConditionType.RequiredAbility:
             case ConfigDivergenceConditionType.MissionClear:
-            case ConfigDivergenceConditionType.OpenUtcTime:
-            case ConfigDivergenceConditionType.OpenUtcPeriod:
+            case ConfigDivergenceConditionType.OPEN_TIME:
+            case ConfigDivergenceConditionType.OPEN_PERIOD:
             case ConfigDivergenceConditionType.OpenUtcDayOfWeek:
                 return false;
         }
@@ -1082,7 +1082,7 @@ public class DivergenceProxy : BaseProxy<DivergenceProxy>
             case FOX3api.DivergenceCountType.COUNT:
                 return NowGetDivergenceMatchOutDto.count;
 
-            case FOX3api.DivergenceCountType.INFINITY:
+            case FOX3api.DivergenceCountType.ENDLESS:
                 return -2;
         }
     }
@@ -1267,7 +1267,7 @@ public class DivergenceProxy : BaseProxy<DivergenceProxy>
         // result; any later time conditions are ignored.
         for (int i = 0; i < conditions.Count; ++i)
         {
-            if (conditions[i].conditionType == ConfigDivergenceConditionType.OpenUtcTime)
+            if (conditions[i].conditionType == ConfigDivergenceConditionType.OPEN_TIME)
             {
                 if (utcTimeConditions != null && utcTimeConditions.ContainsKey(conditions[i].conditionType))
                 {
@@ -1275,7 +1275,7 @@ public class DivergenceProxy : BaseProxy<DivergenceProxy>
                     return MakeTimeDurationFromOpenTime(conditions[i], strOri);
                 }
             }
-            else if (conditions[i].conditionType == ConfigDivergenceConditionType.OpenUtcPeriod)
+            else if (conditions[i].conditionType == ConfigDivergenceConditionType.OPEN_PERIOD)
             {
                 if (utcTimeConditions != null && utcTimeConditions.ContainsKey(conditions[i].conditionType))
                 {

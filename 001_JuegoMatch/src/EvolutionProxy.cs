@@ -24,7 +24,7 @@ public class EvolutionProxy : BaseProxy<EvolutionProxy>
 	
 	private void Start ()
 	{
-		HttpSendRequest.Options httpPlayerOptions = new HttpSendRequest.Options(HttpSendRequest.Options.ShowProcessType.EVOLUTION);
+		HttpSendRequest.Options httpPlayerOptions = new HttpSendRequest.Options(0);
 		httpSendRequest = HttpSendRequest.Create(getHttpGameObject(),
 												 new HttpSendRequest.SuccessCallback (OnHttpSuccess),
 												 new HttpSendRequest.FailedCallback (DefaultOnHttpFailed),
@@ -63,11 +63,11 @@ public class EvolutionProxy : BaseProxy<EvolutionProxy>
 		}
 		
 		// Callbackの呼び出し
-		if(callbackSuccess != null)
+		if(ky != null)
 		{
 			// Callers receive null here for any command other than player_evolve, since the cast
 			// uses "as".
-			callbackSuccess(httpSendRequest.lastCommand, (param as PlayerEvolutionOutDto));
+			ky(httpSendRequest.lastCommand, (param as PlayerEvolutionOutDto));
 		}
 	}
 	

@@ -1,4 +1,5 @@
 using UnityEngine;
+using FOX3api;
 using Torravan;
 
 /// <summary>

@@ -46,7 +46,7 @@ public class FriendProxy : BaseProxy < FriendProxy >
 	//Start
 	private void Start()
 	{
-		HttpSendRequest.Options httpFriendOptions = new HttpSendRequest.Options(HttpSendRequest.Options.ShowProcessType.IS_NOT_SHOW);
+		HttpSendRequest.Options httpFriendOptions = new HttpSendRequest.Options(HttpSendRequest.Options.HIDE_SPINNER);
 		
 		httpSendRequest = HttpSendRequest.Create(getHttpGameObject(),
 												 new HttpSendRequest.SuccessCallback (OnHttpSuccess),
@@ -104,7 +104,7 @@ public class FriendProxy : BaseProxy < FriendProxy >
 		// Reject, approve, request and remove differ only in the operation code; all results land
 		// in friendOpOutDto.
 		FriendOperationInDto inData = new FriendOperationInDto();
-		inData.operation = FriendCurrentUserOperation.FRIEND_OPERATION_REJECT;
+		inData.operation = FriendCurrentUserOperation.REJECT_RECEIVED_REQUEST;
 		inData.otherUserId = otherUserId;
 		httpSendRequest.Send<FriendOpOutDto> (HttpCommand.friend_operation, inData);
 	}
@@ -115,7 +115,7 @@ public class FriendProxy : BaseProxy < FriendProxy >
 	public void SendApprove(string otherUserId)
 	{
 		FriendOperationInDto inData = new FriendOperationInDto();
-		inData.operation = FriendCurrentUserOperation.FRIEND_OPERATION_APPROVE;
+		inData.operation = FriendCurrentUserOperation.APPROVE_RECEIVED_REQUEST;
 		inData.otherUserId = otherUserId;
 		httpSendRequest.Send<FriendOpOutDto> (HttpCommand.friend_operation, inData);
 	}
@@ -126,7 +126,7 @@ public class FriendProxy : BaseProxy < FriendProxy >
 	public void SendRequest(string otherUserId)
 	{
 		FriendOperationInDto inData = new FriendOperationInDto();
-		inData.operation = FriendCurrentUserOperation.FRIEND_OPERATION_REQUEST;
+		inData.operation = FriendCurrentUserOperation.SEND_REQUEST;
 		inData.otherUserId = otherUserId;
 		httpSendRequest.Send<FriendOpOutDto> (HttpCommand.friend_operation, inData);
 	}
@@ -137,7 +137,7 @@ public class FriendProxy : BaseProxy < FriendProxy >
 	public void SendRemove(string otherUserId)
 	{
 		FriendOperationInDto inData = new FriendOperationInDto();
-		inData.operation = FriendCurrentUserOperation.FRIEND_OPERATION_REMOVE;
+		inData.operation = FriendCurrentUserOperation.REMOVE_FRIEND;
 		inData.otherUserId = otherUserId;
 		httpSendRequest.Send<FriendOpOutDto> (HttpCommand.friend_operation, inData);
 	}

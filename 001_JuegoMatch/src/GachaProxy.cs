@@ -96,9 +96,9 @@ public class GachaProxy : BaseProxy<GachaProxy>
     
 	private void InvokeRequestCallback(HttpCommand command, object dto)
     {
-        if (this.requestCompletedCallback != null)
+        if (this.ky != null)
         {
-            requestCompletedCallback(command, dto);
+            ky(command, dto);
         }
     }
     
@@ -158,7 +158,7 @@ public class GachaProxy : BaseProxy<GachaProxy>
 	{
 		var dto = new BaseInputDto();
 		dto.eventsMd5 = SingletonMono<EventProxy>.instance.GetMd5();
-		httpSendRequest.Send<GachaStatusOutDto>(FOX3api.HttpCommand.get_gacha_status, dto);
+		httpSendRequest.Send<GachaStatusOutDto>(HttpCommand.get_gacha_status, dto);
 	}
 
     public void SetLoadedGachaEvents(GetEventsOutDto dto)
@@ -279,13 +279,13 @@ public class GachaProxy : BaseProxy<GachaProxy>
         LastGachaCategory = category;
         LastGachaConfigMeta = configMeta;
         LastGachaGroupId = groupId;
-        httpSendRequest.Send<GachaDrawOutDto>(FOX3api.HttpCommand.gacha_draw, req);
+        httpSendRequest.Send<GachaDrawOutDto>(HttpCommand.gacha_draw, req);
     }
     
     public void GachaRetryAcceptCard()
     {
         var inputDto = new BaseInputDto();
-        httpSendRequest.Send<TokenOutputDto>(FOX3api.HttpCommand.gacha_retry_accept_card, inputDto);
+        httpSendRequest.Send<TokenOutputDto>(HttpCommand.gacha_retry_accept_card, inputDto);
     }
 
 	/// <summary>

@@ -17,6 +17,7 @@ public class HomeProxy : BaseProxy<HomeProxy>
 		LEAGUE_RANK_MATCH_CURRENT_REWARDS,	// @ S1.11 #1639
 		LEAGUE_RANK_MATCH_LAST_REWARDS,		// @ S1.11 #1639
 		LEAGUE_RANK_MATCH_RULES,			// @ S1.11 #1639
+		CANDY_REBIRTH,
 	}
 
 	// home_data.txt by FOX3api.LoginOutDto 
@@ -51,7 +52,8 @@ public class HomeProxy : BaseProxy<HomeProxy>
 		{ INFO_TYPE.ADVENTURE, "adventure" },					// @ S1.5
 		{ INFO_TYPE.LEAGUE_RANK_MATCH_CURRENT_REWARDS, "leagueRankMatchCurrentRewards" },	// @ S1.11 #1639
 		{ INFO_TYPE.LEAGUE_RANK_MATCH_LAST_REWARDS, "leagueRankMatchLastRewards" },			// @ S1.11 #1639		
-		{ INFO_TYPE.LEAGUE_RANK_MATCH_RULES, "leagueRankMatchRules" }						// @ S1.11 #1639		
+		{ INFO_TYPE.LEAGUE_RANK_MATCH_RULES, "leagueRankMatchRules" },						// @ S1.11 #1639		
+		{ INFO_TYPE.CANDY_REBIRTH, "candyRebirth" }
 	};
 
 	public FOX3api.LoginOutDto LoginOutDto
@@ -160,7 +162,7 @@ public class HomeProxy : BaseProxy<HomeProxy>
 		}
 
 		// デバッグ用 バトル後処理  
-		if (invokeNext != null)
+		if (ky != null)
 		{
 			DebugUtils.Log("HomeProxy:OnHttpSuccess", DebugUtils.Hockey.SEND_NEVER);
 			if (loginOutDto != null)
@@ -169,8 +171,8 @@ public class HomeProxy : BaseProxy<HomeProxy>
 			}
 			// invokeNext runs once and is then cleared, so a later home-data response does not
 			// fire the same continuation again.
-			invokeNext(httpSendRequest.lastCommand, param);
-			invokeNext = null;
+			ky(httpSendRequest.lastCommand, param);
+			ky = null;
 		}
 	}
 
@@ -183,7 +185,7 @@ public class HomeProxy : BaseProxy<HomeProxy>
 	/// Get Count and ResetTime of eventId
 	public CountAndResetTime GetGachaCountAndResetTime(int eventId)
 	{
-		return GetCountAndResetTime(ConfigEventType.gacha, eventId);
+		return GetCountAndResetTime(ConfigEventType.GACHA, eventId);
 	}
 	
 	public CountAndResetTime GetCountAndResetTime(ConfigEventType eventType, int eventId)
@@ -247,14 +249,14 @@ public class HomeProxy : BaseProxy<HomeProxy>
 		Dictionary<int, FOX3api.CountAndResetTime> srcDict = null;
 		Dictionary<int, FOX3api.CountAndResetTime> dstDict = null;
 
-		if (src.status.ContainsKey(ConfigEventType.gacha))
+		if (src.status.ContainsKey(ConfigEventType.GACHA))
 		{
-			srcDict = src.status[ConfigEventType.gacha];
+			srcDict = src.status[ConfigEventType.GACHA];
 		}
 
-		if (dst.status.ContainsKey(ConfigEventType.gacha))
+		if (dst.status.ContainsKey(ConfigEventType.GACHA))
 		{
-			dstDict = dst.status[ConfigEventType.gacha];
+			dstDict = dst.status[ConfigEventType.GACHA];
 		}
 
 		if (dstDict == null || srcDict == null)
@@ -1075,7 +1077,7 @@ public class HomeProxy : BaseProxy<HomeProxy>
 		DeviceInDto dto = new DeviceInDto();
 		dto.clientVersion = "1.7.1";	// @ S1.14 #562
 		dto.eaDeviceId = NimbleInformationProxy.eaDeviceId;
-		dto.deviceType = FOX3api.DeviceType.iOS;
+		dto.deviceType = FOX3api.DeviceType.IOS;
 		// A null clientId is taken to mean a first-time download.
 		dto.isFirstTimeDownload = Torravan.SingletonMono<UserData>.instance.clientId == null;
 		

@@ -134,4 +134,6 @@ public enum HttpCommand {
 	set_last_login_time,
 	validate_master_data,
 	metrics,
+	candy_rebirth,
+	candy_bonus_distribution,
 }

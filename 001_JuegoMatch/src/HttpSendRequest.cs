@@ -368,7 +368,7 @@ public class HttpSendRequest : MonoBehaviour
 	/// <summary>
 	/// Returns false without doing anything while a previous request is still running.
 	/// </summary>
-	public bool Send<T>( HttpCommand command, BaseInputDto request, T response = null ) where T : BaseDto, new()
+	public bool Send<T>( HttpCommand command, BaseInputDto request = null, T response = null ) where T : BaseDto, new()
 	{
 		if ( !isFinish ) return false;
 
@@ -855,7 +855,7 @@ public class HttpSendRequest : MonoBehaviour
 		if (gameOject != null)
 		{
 			SceneManager.SceneName originalName = SingletonMono<SceneManager>.instance.GetNowSceneName ();
-			if (originalName != SceneManager.SceneName.null_dymmy) {
+			if (originalName != SceneManager.SceneName.Invalid) {
 				string typeName = "Scene" + originalName.ToString();
 
 				Type type = Type.GetType (typeName);

@@ -21,7 +21,15 @@ public class ItemProxy : BaseProxy<ItemProxy>
 		Recovery,
 		Player,
 		Point,
-		Manager
+		Manager,
+		Candy
+	}
+	// Candy class title ids (ConfigCandyRebirthCondition.classTitleId) 1 to 3.
+	public enum CandyItemTitleId
+	{
+		Normal = 1,
+		Hard,
+		VeryHard
 	}
 	public class ItemInformation
 	{
@@ -80,6 +88,7 @@ public class ItemProxy : BaseProxy<ItemProxy>
 		AddItemInformationFromListTo<ConfigRecoveryItem>			(sdb.ConfigItems.configRecoveryItem,			ItemProxy.Category.Recovery,			this.itemsById);
 		AddItemInformationFromListTo<ConfigPlayerItem>				(sdb.ConfigItems.configPlayerItem,				ItemProxy.Category.Player,				this.itemsById);
 		AddItemInformationFromListTo<ConfigPointItem>				(sdb.ConfigItems.configPointItem,				ItemProxy.Category.Point,				this.itemsById);
+		AddItemInformationFromListTo<ConfigCandyItem>				(sdb.ConfigItems.configCandyItem,				ItemProxy.Category.Candy,				this.itemsById);
 	}
 	static void AddItemInformationFromListTo<T>(List<T> list, ItemProxy.Category cat, Dictionary<int, ItemProxy.ItemInformation> dic) where T : IConfigItem
 	{
@@ -261,7 +270,7 @@ public class ItemProxy : BaseProxy<ItemProxy>
 				// For these items the amount is the current limit itself, not a held count.
 				switch (config.type)
 				{
-					case ConfigIncreaseAttributeType.deck_max_size:
+					case ConfigIncreaseAttributeType.EXPAND_DECK:
 						return Torravan.SingletonMono<UserProxy>.instance.GetLocalMaxDeckSize();
 					case ConfigIncreaseAttributeType.going_home_max_size:
 						return Torravan.SingletonMono<UserProxy>.instance.GetLocalMaxInventorySize();
@@ -289,6 +298,18 @@ public class ItemProxy : BaseProxy<ItemProxy>
 		}
 		return 0;
 	}
+	// The candy item of this class (ConfigCandyItem.candyTitleId), 0 when the master has none.
+	public int GetItemIdByCandyItemTitleId(CandyItemTitleId titleId)
+	{
+		ConfigCandyItem item = ServerMasterData.GetDatabase().ConfigItems.configCandyItem.Find(x => x.candyTitleId == (int)titleId);
+		return item == null ? 0 : item.id;
+	}
+	public int GetCandyItemAmount(CandyItemTitleId titleId)
+	{
+		int amount;
+		GameWork.instance.FoxUser.items.candyItems.TryGetValue(GetItemIdByCandyItemTitleId(titleId), out amount);
+		return amount;
+	}
 	public long GetCurrentCost(ConfigShopCostType costType)
 	{
 		switch (costType)
@@ -315,7 +336,7 @@ public class ItemProxy : BaseProxy<ItemProxy>
 	public void RequestUseRecoveryTicketItem()
 	{
 		UseRecoveryItemInDto dto = new UseRecoveryItemInDto();
-		dto.type = ConfigRecoveryType.stamina;
+		dto.type = ConfigRecoveryType.STAMINA;
 		httpSendRequest.Send<SingleFoxUserOutDto> (HttpCommand.use_recovery_item, dto);
 	}
 	

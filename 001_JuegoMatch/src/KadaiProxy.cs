@@ -414,7 +414,7 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
         foreach (ConfigKadaiManager configKadaiManager in sortedManagerList)
         {
             // 1. 通常の監督、unlockWithDivision 条件ありで現在部門までを満たしていない(=さらに上の部門を必要としている)
-            if (configKadaiManager.classification == KadaiManagerClassification.Normal
+            if (configKadaiManager.classification == KadaiManagerClassification.NORMAL
                 && configKadaiManager.unlockWithDivision > currentDivionId
                 && IsKantokuUnlocked(configKadaiManager.id) == false)
             {
@@ -437,7 +437,7 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
             }
 
             // 4. イベント監督のうち、オープンしていない(できない)イベントの場合はスキップ
-            if (configKadaiManager.classification == KadaiManagerClassification.Event)
+            if (configKadaiManager.classification == KadaiManagerClassification.EVENT)
             {
                 if (SingletonMono<EventProxy>.instance.IsEventKantokuActive(configKadaiManager.id) == false)
                 {
@@ -447,8 +447,8 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
 
             // 5. classification により見るマスタを選択
             // 現在利用できるkadaiManager
-            if (configKadaiManager.classification == KadaiManagerClassification.Normal
-                || configKadaiManager.classification == KadaiManagerClassification.Event)
+            if (configKadaiManager.classification == KadaiManagerClassification.NORMAL
+                || configKadaiManager.classification == KadaiManagerClassification.EVENT)
             {
                 retList.Add(configKadaiManager);
             }
@@ -471,7 +471,7 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
     {
         // Returns the event end value as stored, in milliseconds. It returns 0 for non-event
         // coaches, for inactive events, or when there is no event record.
-        if (configKadaiManager.classification == KadaiManagerClassification.Event 
+        if (configKadaiManager.classification == KadaiManagerClassification.EVENT 
             && SingletonMono<EventProxy>.instance.IsEventKantokuActive(configKadaiManager.id))
         {
             ClientKadaiSystemEvent kadaiEvent = SingletonMono<EventProxy>.instance.GetClientKadaiSystemEvent(configKadaiManager.id);
@@ -1419,7 +1419,7 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
         // 試合が残っているかどうか
         ConfigKadaiManager config = GetConfigKadaiManagerById(currentManager.managerId);
         // 残りマッチ制の場合
-        if (config.contractType == KadaiManagerContractType.Match)
+        if (config.contractType == KadaiManagerContractType.MATCH)
         {
             if (currentManager.remainingMatches == 0)
             {
@@ -1929,7 +1929,7 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
             // Counts how many CSV thresholds the final rating meets. Example: conditionIds
             // "70,80,90", rating 85, bonusCoeff 1.5 gives matchCount 2, so the bonus is
             // Round2Int(3.0) = 3, added to reward.
-            if (rarityObj.conditionType == ConfigBonusConditionType.OVERALL)
+            if (rarityObj.conditionType == ConfigBonusConditionType.OVR_THRESHOLD)
             {
                 int rating = SingletonMono<PlayerProxy>.instance.GetPlayerFinalRating(player);
                 List<int> conditionOverall = ServerMasterData.CsvToInt(rarityObj.conditionIds);
@@ -1941,12 +1941,12 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
                         matchCount++;
                     }
                 }
-                reward += PlayerAPIUtility.Round2Int(matchCount * rarityObj.bonusCoeff);
+                reward += Torravan.NumberExtensions.Round2Int(matchCount * rarityObj.bonusCoeff);
             }
-            else if (rarityObj.conditionType == ConfigBonusConditionType.REBIRTH)
+            else if (rarityObj.conditionType == ConfigBonusConditionType.REBIRTH_LV)
             {
                 // Example: rebirths 2 with bonusCoeff 1.5 adds Round2Int(3.0) = 3.
-                reward += PlayerAPIUtility.Round2Int(player.rebirths * rarityObj.bonusCoeff);
+                reward += Torravan.NumberExtensions.Round2Int(player.rebirths * rarityObj.bonusCoeff);
             }
 
             return reward;
@@ -1963,6 +1963,21 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
     /// <summary>
     /// Throws when player.kadais is null.
     /// </summary>
+    /// <summary>
+    /// The ability has been acquired: one of the user's players holds it.
+    /// </summary>
+    public bool IsDroppedAbility(int abilityId)
+    {
+        foreach (Player player in SingletonMono<GameWork>.instance.FoxUser.players.playersByInventoryId.Values)
+        {
+            if ((player.kadais != null && player.kadais.ContainsKey(abilityId)) || (player.kadaiSkills != null && player.kadaiSkills.ContainsKey(abilityId)))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
     public bool IsFullKadais(Player player)
     {
         ConfigRarity configRarity = SingletonMono<PlayerProxy>.instance.GetConfigRarityForId(player.rarity);

@@ -137,13 +137,13 @@ public class LeagueRankDivisionChangeAnimation : MonoBehaviour {
 	{
 		switch (result)
 		{
-		case SeasonResult.Promotion:
+		case SeasonResult.PROMOTION:
 			return PromotionAnimation;
 
-		case SeasonResult.Stay:
+		case SeasonResult.STAY:
 			return StayAnimation;
 
-		case SeasonResult.Demotion:
+		case SeasonResult.DEMOTION:
 			return DemotionAnimation;
 		}
 		return null;
@@ -152,15 +152,15 @@ public class LeagueRankDivisionChangeAnimation : MonoBehaviour {
 	{
 		switch (result)
 		{
-		case SeasonResult.Promotion:
+		case SeasonResult.PROMOTION:
 			this.m_PromotionLeagueName.text = leagueName;
 			break;
 
-		case SeasonResult.Stay:
+		case SeasonResult.STAY:
 			this.m_StayLeagueName.text = leagueName;
 			break;
 
-		case SeasonResult.Demotion:
+		case SeasonResult.DEMOTION:
 			this.m_DemotionLeagueName.text = leagueName;
 			break;
 		}
@@ -170,15 +170,15 @@ public class LeagueRankDivisionChangeAnimation : MonoBehaviour {
 	{
 		switch(result)
 		{
-		case SeasonResult.Promotion:
+		case SeasonResult.PROMOTION:
 			this.m_PromotionSeasonName.text = seasonName;
 			break;
 
-		case SeasonResult.Stay:
+		case SeasonResult.STAY:
 			this.m_StaySeasonName.text = seasonName;
 			break;
 
-		case SeasonResult.Demotion:
+		case SeasonResult.DEMOTION:
 			this.m_DemotionSeasonName.text = seasonName;
 			break;
 		}
@@ -197,18 +197,18 @@ public class LeagueRankDivisionChangeAnimation : MonoBehaviour {
 		
 		switch(result)
 		{
-		case SeasonResult.Promotion:
+		case SeasonResult.PROMOTION:
 			this.m_PromotionDivisionName1.text = divisionName;
 			this.m_PromotionDivisionName2.text = divisionName;
 			this.m_PromotionDivisionName3.text = divisionName;
 			break;
 
-		case SeasonResult.Stay:
+		case SeasonResult.STAY:
 			this.m_StayDivisionName1.text = divisionName;
 			this.m_StayDivisionName2.text = divisionName;
 			break;
 
-		case SeasonResult.Demotion:
+		case SeasonResult.DEMOTION:
 			this.m_DemotionDivisionName1.text = divisionName;
 			this.m_DemotionDivisionName2.text = divisionName;
 			break;

@@ -172,13 +172,13 @@ public class LeagueRankMatchAutoDialog : DialogBase
 							}
 							break;
 						// 失敗またはキャンセル
-						case AutoMatchStatus.FAILURE :
+						case AutoMatchStatus.ERROR :
 							// トークンをクリア
 							SingletonMono<PvpLeagueProxy>.instance.AutoMatchToken = string.Empty;
 							procMode = ProcMode.Error;
 							break;
 						// 対戦相手発見
-						case AutoMatchStatus.DONE :
+						case AutoMatchStatus.COMPLETED :
 							DebugUtils.LogInfo("AutoMatchEnd:COMPLETED:timeOutCount=" + timeOutCount, DebugUtils.Hockey.SEND_NEVER);
 							// トークンをクリア
 							SingletonMono<PvpLeagueProxy>.instance.AutoMatchToken = string.Empty;

@@ -33,17 +33,17 @@ public class LeagueRankMatchRankingCacheManager
 		
 		switch (type)
 		{
-		case RankingType.TOP:
+		case RankingType.TOP_RANKING:
 			LeagueTopRanking = dto.leagueRanking;
 			DivisionTopRanking = dto.divisionRanking;
 			break;
 			
-		case RankingType.AROUND:
+		case RankingType.AROUND_RANKING:
 			LeagueAroundRanking = dto.leagueRanking;
 			DivisionAroundRanking = dto.divisionRanking;
 			break;
 			
-		case RankingType.FRIEND:
+		case RankingType.FRIEND_RANKING:
 			// The friend ranking comes from the dto's league ranking; the division ranking is not
 			// kept for FRIEND.
 			FriendRanking = dto.leagueRanking;
@@ -60,15 +60,15 @@ public class LeagueRankMatchRankingCacheManager
 	{
 		switch (type)
 		{
-		case RankingType.TOP:
+		case RankingType.TOP_RANKING:
 			// A type counts as cached if either the league or the division ranking is set, so a
 			// null in one half is never fetched again.
 			return LeagueTopRanking != null || DivisionTopRanking != null;
 			
-		case RankingType.AROUND:
+		case RankingType.AROUND_RANKING:
 			return LeagueAroundRanking != null || DivisionAroundRanking != null;
 			
-		case RankingType.FRIEND:
+		case RankingType.FRIEND_RANKING:
 			return FriendRanking != null;
 		}
 		
@@ -83,15 +83,15 @@ public class LeagueRankMatchRankingCacheManager
 	{
 		switch (SelectedRankingType)
 		{
-		case RankingType.TOP:
+		case RankingType.TOP_RANKING:
 			// The category index selects league or division within TOP and AROUND; FRIEND ignores
 			// it.
 			return IsSelectedLeagueRanking ? LeagueTopRanking : DivisionTopRanking;
 			
-		case RankingType.AROUND:
+		case RankingType.AROUND_RANKING:
 			return IsSelectedLeagueRanking ? LeagueAroundRanking : DivisionAroundRanking;
 			
-		case RankingType.FRIEND:
+		case RankingType.FRIEND_RANKING:
 			return FriendRanking;
 		}
 		

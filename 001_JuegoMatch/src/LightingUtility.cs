@@ -1,9 +1,65 @@
 using UnityEngine;
+using System;
 using System.Collections.Generic;
 using Torravan;
 
 public static class LightingUtility
 {
+    static Func<string, Texture2D> loadTexture;
+    static Func<string, Material> loadMaterial;
+
+    /// <summary>
+    /// Sets how lightmap textures and skybox materials are loaded by path.
+    /// </summary>
+    public static void Init(Func<string, Texture2D> textureLoader, Func<string, Material> materialLoader)
+    {
+        loadTexture = textureLoader;
+        loadMaterial = materialLoader;
+    }
+
+    /// <summary>
+    /// Copies the global RenderSettings into settings and returns it; SkyboxPath is left as it was.
+    /// </summary>
+    public static UnityRenderSettings GetCurrentRenderSettingsTo(UnityRenderSettings settings)
+    {
+        settings.AmbientEquatorColor = RenderSettings.ambientEquatorColor;
+        settings.AmbientGroundColor = RenderSettings.ambientGroundColor;
+        settings.AmbientIntensity = RenderSettings.ambientIntensity;
+        settings.AmbientLight = RenderSettings.ambientLight;
+        settings.AmbientMode = (int)RenderSettings.ambientMode;
+        settings.AmbientSkyColor = RenderSettings.ambientSkyColor;
+        settings.DefaultReflectionMode = (int)RenderSettings.defaultReflectionMode;
+        settings.DefaultReflectionResolution = RenderSettings.defaultReflectionResolution;
+        settings.FlareFadeSpeed = RenderSettings.flareFadeSpeed;
+        settings.FlareStrength = RenderSettings.flareStrength;
+        settings.Fog = RenderSettings.fog;
+        settings.FogColor = RenderSettings.fogColor;
+        settings.FogDensity = RenderSettings.fogDensity;
+        settings.FogEndDistance = RenderSettings.fogEndDistance;
+        settings.FogMode = (int)RenderSettings.fogMode;
+        settings.FogStartDistance = RenderSettings.fogStartDistance;
+        settings.HaloStrength = RenderSettings.haloStrength;
+        settings.ReflectionBounces = RenderSettings.reflectionBounces;
+        settings.ReflectionIntensity = RenderSettings.reflectionIntensity;
+        return settings;
+    }
+
+    /// <summary>
+    /// A light named in activeLights is switched on at that intensity; every other light is switched off.
+    /// </summary>
+    public static void ApplyRealtimeLightData(Dictionary<string, float> activeLights, Light[] lights)
+    {
+        foreach (Light light in lights)
+        {
+            float intensity;
+            light.enabled = activeLights.TryGetValue(light.name, out intensity);
+            if (light.enabled)
+            {
+                light.intensity = intensity;
+            }
+        }
+    }
+
     /// <summary>
     /// Copies every field onto the global RenderSettings, replacing the current scene's lighting.
     /// </summary>
@@ -13,9 +69,9 @@ public static class LightingUtility
         RenderSettings.ambientGroundColor = unityRenderSettings.AmbientGroundColor;
         RenderSettings.ambientIntensity = unityRenderSettings.AmbientIntensity;
         RenderSettings.ambientLight = unityRenderSettings.AmbientLight;
-        RenderSettings.ambientMode = unityRenderSettings.AmbientMode;
+        RenderSettings.ambientMode = (UnityEngine.Rendering.AmbientMode)unityRenderSettings.AmbientMode;
         RenderSettings.ambientSkyColor = unityRenderSettings.AmbientSkyColor;
-        RenderSettings.defaultReflectionMode = unityRenderSettings.DefaultReflectionMode;
+        RenderSettings.defaultReflectionMode = (UnityEngine.Rendering.DefaultReflectionMode)unityRenderSettings.DefaultReflectionMode;
         RenderSettings.defaultReflectionResolution = unityRenderSettings.DefaultReflectionResolution;
         RenderSettings.flareFadeSpeed = unityRenderSettings.FlareFadeSpeed;
         RenderSettings.flareStrength = unityRenderSettings.FlareStrength;
@@ -23,7 +79,7 @@ public static class LightingUtility
         RenderSettings.fogColor = unityRenderSettings.FogColor;
         RenderSettings.fogDensity = unityRenderSettings.FogDensity;
         RenderSettings.fogEndDistance = unityRenderSettings.FogEndDistance;
-        RenderSettings.fogMode = unityRenderSettings.FogMode;
+        RenderSettings.fogMode = (FogMode)unityRenderSettings.FogMode;
         RenderSettings.fogStartDistance = unityRenderSettings.FogStartDistance;
         RenderSettings.haloStrength = unityRenderSettings.HaloStrength;
         RenderSettings.reflectionBounces = unityRenderSettings.ReflectionBounces;
@@ -37,7 +93,7 @@ public static class LightingUtility
             // Paths are stored relative to the project and loaded relative to the bundle root. For
             // example "Assets/AssetBundles/Sky/a.mat" becomes "Sky/a.mat".
             string skyBoxPath = unityRenderSettings.SkyboxPath.Replace("Assets/AssetBundles/", string.Empty);
-            Material skyBoxMaterial = BundleResource.Load<Material>(skyBoxPath);
+            Material skyBoxMaterial = loadMaterial(skyBoxPath);
             RenderSettings.skybox = skyBoxMaterial;
         }
     }
@@ -48,7 +104,7 @@ public static class LightingUtility
         LightmapSettings.lightmaps = null;
 
         // 全体に対して設定する
-        LightmapSettings.lightmapsMode = unityLightmapSettings.LightmapsMode;
+        LightmapSettings.lightmapsMode = (LightmapsMode)unityLightmapSettings.LightmapsMode;
 
         List<LightmapPathData> lightmapPathList = unityLightmapSettings.LightmapPathList;
         if (lightmapPathList == null)
@@ -91,7 +147,7 @@ public static class LightingUtility
     private static Texture2D LoadLightmap(string lightmapPath)
     {
         string texturePath = lightmapPath.Replace("Assets/AssetBundles/", string.Empty);
-        Texture2D lightmap = BundleResource.Load<Texture2D>(texturePath);
+        Texture2D lightmap = loadTexture(texturePath);
 
         return lightmap;
     }

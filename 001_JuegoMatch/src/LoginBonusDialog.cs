@@ -108,7 +108,7 @@ public class LoginBonusDialog : MonoBehaviour
         // メニューの表示
         //--------------------------------------------------------------
         menuNavi = Menu.MenuNavi.Create(this.gameObject, new Menu.MenuNavi.Options(), Menu.MenuNavi.Mode.LoginBonus);
-        menuNavi.UpdateFromScreen(ConfigScreenType.loginBonus);
+        menuNavi.UpdateFromScreen(ConfigScreenType.LOGIN_BONUS);
         menuNavi.Open();
         
         message = campaignEvent.subText;

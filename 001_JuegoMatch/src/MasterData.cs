@@ -67,7 +67,7 @@ public class MasterData
     public bool Reload()
     {
         // Returns false, and leaves m_database null, when the resource cannot be loaded.
-        m_database = MasterDatabaseUtility.LoadDatabase(MASTER_DATABASE_FILE);
+        m_database = MasterDatabaseUtility.LoadDatabase<MasterDatabase>(MASTER_DATABASE_FILE);
 
         return (null != m_database);
     }

@@ -16,7 +16,7 @@ public static class MasterDatabaseUtility
     /// ResourceフォルダからDatabaseを生成します
     /// </summary>
     /// <param name="resPath">ResourceフォルダからのMasterDatabaseへの相対パス</param>
-    public static MasterDatabase LoadDatabase(string resPath)
+    public static T LoadDatabase<T>(string resPath) where T : class
     {
         // Resources.Load returns null when no asset exists at resPath or the asset is not a
         // TextAsset, and this method then returns null.
@@ -26,7 +26,7 @@ public static class MasterDatabaseUtility
             return null;
         }
         
-        MasterDatabase ret = Deserialize<MasterDatabase>(text.bytes);
+        T ret = Deserialize<T>(text.bytes);
         return ret;
     }
     

@@ -23,16 +23,16 @@ public class MatchKadaiSoundPlayer
 		SoundLabel.SELabel label = SoundLabel.SELabel.SE_NONE;
 		switch (kadaiItem.primaryStat1Type)
 		{
-		case ConfigPlayerPrimaryParameter.SHOOTING:
+		case ConfigPlayerPrimaryParameter.SHOOT:
 			label = SoundLabel.SELabel.SE_0130;
 			break;
-		case ConfigPlayerPrimaryParameter.PASSING:
+		case ConfigPlayerPrimaryParameter.PASS:
 			label = SoundLabel.SELabel.SE_0131;
 			break;
-		case ConfigPlayerPrimaryParameter.DRIBBLING:
+		case ConfigPlayerPrimaryParameter.DRIBBLE:
 			label = SoundLabel.SELabel.SE_0132;
 			break;
-		case ConfigPlayerPrimaryParameter.DEFENDING:
+		case ConfigPlayerPrimaryParameter.DEFENSE:
 			label = SoundLabel.SELabel.SE_0133;
 			break;
 		case ConfigPlayerPrimaryParameter.AERIAL:

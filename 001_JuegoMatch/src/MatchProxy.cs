@@ -759,11 +759,11 @@ public class MatchProxy : BaseProxy<MatchProxy>
         case MatchTypes.Exhibition:
             return MatchType.EXHIBITION_MATCH;
         case MatchTypes.QuestLeague:
-            return MatchType.QUEST_OFFICIAL_MATCH;
+            return MatchType.QUEST;
         case MatchTypes.Friendly:
-            return MatchType.FRIENDLY_MATCH;
+            return MatchType.FRIEND;
         case MatchTypes.Special:
-            return MatchType.SPECIAL;
+            return MatchType.SPECIAL_MATCH;
         case MatchTypes.Pvp:
             return MatchType.PVP;
         case MatchTypes.Divergence:
@@ -771,7 +771,7 @@ public class MatchProxy : BaseProxy<MatchProxy>
         case MatchTypes.Adventure:
             return MatchType.ADVENTURE_LEAGUE;
         }
-        return MatchType.UNKNOWN;
+        return MatchType.NONE;
     }
 
     private void ResetMatchScoredTime()
@@ -1392,8 +1392,8 @@ public class MatchProxy : BaseProxy<MatchProxy>
 
         // callback is not cleared after use here, so it stays set until the next
         // SetCompleteCallback.
-        if (callback != null) {
-            callback(httpSendRequest.lastCommand, param);
+        if (ky != null) {
+            ky(httpSendRequest.lastCommand, param);
         }
     }
 
@@ -1507,13 +1507,13 @@ public class MatchProxy : BaseProxy<MatchProxy>
 			switch( startMatchOutDto.stadium.stadiumLighting )
 			{
 			case FOX3api.ConfigStadiumLighting.SUNNY:
-				lightingType = JuegoMatch.StadiumLightingType.SUNNY_0;
+				lightingType = StadiumLightingType.SUNNY_0;
 				break;
 			case FOX3api.ConfigStadiumLighting.EVENING:
-				lightingType = JuegoMatch.StadiumLightingType.EVENING_0;
+				lightingType = StadiumLightingType.EVENING_0;
 				break;
 			case FOX3api.ConfigStadiumLighting.NIGHT:
-				lightingType = JuegoMatch.StadiumLightingType.NIGHT_0;
+				lightingType = StadiumLightingType.NIGHT_0;
 				break;
 			}
 			break;
@@ -1523,13 +1523,13 @@ public class MatchProxy : BaseProxy<MatchProxy>
 			switch( startMatchOutDto.stadium.stadiumLighting )
 			{
 			case FOX3api.ConfigStadiumLighting.SUNNY:
-				lightingType = JuegoMatch.StadiumLightingType.SUNNY_1;
+				lightingType = StadiumLightingType.SUNNY_1;
 				break;
 			case FOX3api.ConfigStadiumLighting.EVENING:
-				lightingType = JuegoMatch.StadiumLightingType.EVENING_1;
+				lightingType = StadiumLightingType.EVENING_1;
 				break;
 			case FOX3api.ConfigStadiumLighting.NIGHT:
-				lightingType = JuegoMatch.StadiumLightingType.NIGHT_1;
+				lightingType = StadiumLightingType.NIGHT_1;
 				break;
 			}
 			break;
@@ -1633,7 +1633,7 @@ public class MatchProxy : BaseProxy<MatchProxy>
         if (null != obj)
         {
             Torravan.SceneManager.SceneName nowSceneName = SingletonMono<Torravan.SceneManager>.instance.GetNowSceneName();
-            if (Torravan.SceneManager.SceneName.None != nowSceneName)
+            if (Torravan.SceneManager.SceneName.Invalid != nowSceneName)
             {
                 //文字列からシーン名のクラスを発見。
                 string typeName = "Scene" + nowSceneName.ToString();

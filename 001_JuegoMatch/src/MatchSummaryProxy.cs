@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using FOX3api;
 using JuegoMatch;
+using MatchSummary = JuegoMatch.MatchSummary;
 using JuegoMatch.MatchSummary;
 using Torravan;
 /// <summary>
@@ -275,9 +276,9 @@ public class MatchSummaryProxy : BaseProxy<MatchSummaryProxy>
 		this.deckPendingChanges = null;
 		// Only current is cleared. Submitted swaps keep counting towards the match limit.
 		this.currentPlayerChangeData = new MatchSummary.PlayerChangeData();
-		if (this.onSuccess != null)
+		if (this.ky != null)
 		{
-			this.onSuccess(this.httpSendRequest.lastCommand, param);
+			this.ky(this.httpSendRequest.lastCommand, param);
 		}
 	}
 

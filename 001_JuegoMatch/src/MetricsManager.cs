@@ -230,7 +230,7 @@ public class MetricsManager : SingletonMono<MetricsManager>
         }
         freezeTimeByScreenName = new Dictionary<SceneManager.SceneName, float>();
         
-        sendRequest.Send<MetricsInDto>(HttpCommand.metrics, metricsInDto);
+        sendRequest.Send<NullOutDto>(HttpCommand.metrics, metricsInDto);
         
         UnityEngine.Object.Destroy(go);
 

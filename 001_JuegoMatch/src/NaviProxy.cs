@@ -265,22 +265,22 @@ public class NaviProxy : BaseProxy<NaviProxy>
 					return GetCondition(detailId, confCondition.conditString) > confCondition.values[0];
 				}
 
-				case ConfigNaviOperatorType.LESS_THAN_OR_EQUAL_TO: // <=
+				case ConfigNaviOperatorType.LESS_EQUAL: // <=
 				{
 					return GetCondition(detailId, confCondition.conditString) <= confCondition.values[0];
 				}
 
-				case ConfigNaviOperatorType.GREATER_THAN_OR_EQUAL_TO: // >=
+				case ConfigNaviOperatorType.GREATER_EQUAL: // >=
 				{
 					return GetCondition(detailId, confCondition.conditString) >= confCondition.values[0];
 				}
 
-				case ConfigNaviOperatorType.NOT_EQUAL_TO: // <> !=
+				case ConfigNaviOperatorType.NOT_EQUAL: // <> !=
 				{
 					return GetCondition(detailId, confCondition.conditString) != confCondition.values[0];
 				}
 
-				case ConfigNaviOperatorType.EQUAL_TO: // =
+				case ConfigNaviOperatorType.EQUAL: // =
 				{
 					return GetCondition(detailId, confCondition.conditString) == confCondition.values[0];
 				}
@@ -304,12 +304,12 @@ public class NaviProxy : BaseProxy<NaviProxy>
 					return confCondition.values.IndexOf(condition) >= 0;
 				}
 
-				case ConfigNaviOperatorType.IS_EVEN: // 偶数
+				case ConfigNaviOperatorType.EVEN: // 偶数
 				{
 					return (GetCondition(detailId, confCondition.conditString) % 2) == 0;
 				}
 
-				case ConfigNaviOperatorType.IS_ODD: // 奇数
+				case ConfigNaviOperatorType.ODD: // 奇数
 				{
 					return (GetCondition(detailId, confCondition.conditString) % 2) != 0;
 				}
@@ -631,7 +631,7 @@ public class NaviProxy : BaseProxy<NaviProxy>
 				String conditionName = confCondition.name;
 
 				// 条件が「等しい」の場合
-				if (confCondition.condition == ConfigNaviConditionType.TUTORIAL_STEP && confCondition.operatorType == ConfigNaviOperatorType.EQUAL_TO && tutorialStepString.Contains(conditionName))
+				if (confCondition.condition == ConfigNaviConditionType.TUTORIAL_STEP && confCondition.operatorType == ConfigNaviOperatorType.EQUAL && tutorialStepString.Contains(conditionName))
 				{
 					return CreateInfoFromConfigNavigatorDetail(navigatorDetail);
 				}
@@ -696,7 +696,7 @@ public class NaviProxy : BaseProxy<NaviProxy>
 				String condName = confCondition.name;
 
 				// 条件が「等しい」の場合
-				if (confCondition.condition == ConfigNaviConditionType.TUTORIAL_STEP && confCondition.operatorType == ConfigNaviOperatorType.EQUAL_TO && conditionKey == condName)
+				if (confCondition.condition == ConfigNaviConditionType.TUTORIAL_STEP && confCondition.operatorType == ConfigNaviOperatorType.EQUAL && conditionKey == condName)
 				{
 					return CreateInfoFromConfigNavigatorDetail(navigatorDetail);
 				}
@@ -727,7 +727,7 @@ public class NaviProxy : BaseProxy<NaviProxy>
 				String condName = confCondition.name;
 				
 				// 条件が「等しい」の場合
-				if (confCondition.condition == ConfigNaviConditionType.TUTORIAL_STEP && confCondition.operatorType == ConfigNaviOperatorType.EQUAL_TO && conditionKey == condName)
+				if (confCondition.condition == ConfigNaviConditionType.TUTORIAL_STEP && confCondition.operatorType == ConfigNaviOperatorType.EQUAL && conditionKey == condName)
 				{
 					list.Add(CreateInfoFromConfigNavigatorDetail(navigatorDetail));
 				}

@@ -80,7 +80,7 @@ public class SceneDivergenceResult : SceneTop<SceneDivergenceResult> {
         // label and image are shown.
         EndDivergenceMatchOuput battleResult = SingletonMono<MatchProxy>.instance.EndMatchOutDto as EndDivergenceMatchOuput;
         if(battleResult != null) {   // 情報取得成功時
-            if(battleResult.clearedType == ClearedType.Win) {
+            if(battleResult.clearedType == ClearedType.WIN) {
                 // クリア
                 if(unlockList == null) {
                     clearType = ClearType.Clear;

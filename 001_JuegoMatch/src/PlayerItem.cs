@@ -99,7 +99,7 @@ public class PlayerItem : BasePlayerItem
         PlayerItemUtility.TryUnloadUITexture(texPlayer);
     }
 
-    public void Init(PlayerItem playerItem, FOX3api.Player player, OnLoadCompletedDelegate onLoadCompleted)
+    public void Init(PlayerItem playerItem, FOX3api.Player player, OnLoadCompletedDelegate onLoadCompleted = null)
     {
         var iconRoot = GetIconRoot();
         

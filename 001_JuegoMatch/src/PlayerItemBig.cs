@@ -180,7 +180,7 @@ public class PlayerItemBig : WidgetItem, ISpawnable
 	/// Same as Create but takes the instance from the "MainUIPool" pool; it must go back through
 	/// ISpawnable.Despawn so that its textures are released.
 	/// </summary>
-	public static PlayerItemBig Spawn(UnityEngine.GameObject parent, Player player, bool useEffect, UnityEngine.Vector2 scale = default(UnityEngine.Vector2), Action<PlayerItemBig> loadedCallback = null)
+	public static PlayerItemBig Spawn(UnityEngine.GameObject parent, Player player, bool useEffect = false, UnityEngine.Vector2 scale = default(UnityEngine.Vector2), Action<PlayerItemBig> loadedCallback = null)
 	{
 		#region validate parameters
 
@@ -205,6 +205,11 @@ public class PlayerItemBig : WidgetItem, ISpawnable
 	/// Returns the card to the pool and releases its textures. player is cleared last, so that
 	/// SetGlow ignores a load that completes after despawn.
 	/// </summary>
+	public void Despawn()
+	{
+		((ISpawnable)this).Despawn();
+	}
+
 	void ISpawnable.Despawn()
 	{
 		SpawnPoolUtility.DespawnUI("MainUIPool", transform);
@@ -261,7 +266,7 @@ public class PlayerItemBig : WidgetItem, ISpawnable
 	/// Config lookups must happen before UpdateVisuals and UpdatePlayerImages, because both read
 	/// m_configPlayer, m_configRarity and m_isCoach.
 	/// </summary>
-	public void SetPlayer(Player player, bool useEffect)
+	public void SetPlayer(Player player, bool useEffect = false)
 	{
 		this.player = player;
 
@@ -757,6 +762,23 @@ public class PlayerItemBig : WidgetItem, ISpawnable
 	{
 		potentialRate.gameObject.SetActive(false);
 		potentialRateAnimation.StartAnimation(callback, fromRate, toRate, potentialRate.color);
+	}
+
+	public void SetPotentialRate(int rate)
+	{
+		potentialRate.text = rate.ToString();
+	}
+
+	// Ends the count-up where it is and shows the static number again.
+	public void StopPotentialRateAnimation()
+	{
+		NumberChangingAnimation numberAnimation = potentialRateAnimation.GetComponentInChildren<NumberChangingAnimation>();
+		if (numberAnimation != null)
+		{
+			numberAnimation.SkipAnimation();
+		}
+		potentialRateAnimation.rateUpController.gameObject.SetActive(false);
+		potentialRate.gameObject.SetActive(true);
 	}
 
 	/// <summary>

@@ -57,7 +57,7 @@ public class PlayerItemManager : SingletonMono<PlayerItemManager>
 
             // convert to lower case because Android is case sensitive
             assetbundleName = assetbundleName.ToLower();
-            BundleResource.MountAssetBundle(assetbundleName, () =>
+            BundleResource.MountAssetBundleAsync(assetbundleName, () =>
             {
                 var item = new SingleTextureCache();
                 item.isDestroyBeforeMatch =isDestroyBeforeMatch;

@@ -43,7 +43,7 @@ public class PlayerItemRebirth : GameBehaviour, ISpawnable
         // Each numeral is hidden when its count is zero.
         if (rebirthCount > 0)
         {
-            Color color = PlayerAPIUtility.TryParseColor(cr.iconRebirthCountColor);//色を指定
+            Color color = PlayerProxy.TryParseColor(cr.iconRebirthCountColor);//色を指定
             var rebirthText = Torravan.NumberExtensions.ToRomanString(rebirthCount);
             m_rebirthCount.text = rebirthText;
             m_rebirthCount.color = color;

@@ -23,6 +23,8 @@ public struct PlayerItemSpecialIconSetup {
 	public bool        isSameName;
 	public bool        isSamePlayer;
 	public bool        isPlayerShadow;
+	public bool        isCandyRebirthInsufficientPoint;
+	public bool        isCandyRebirthDistributed;
 
 	public PlayerItemEnums.BackgroundTypes backgroundType;
 

@@ -83,7 +83,7 @@ public class PlayerItemTextureLoader : Torravan.SingletonMono<PlayerItemTextureL
 	/// </summary>
 	public int DownloadingSize { get; private set; }
 	
-	public void DownloadPlayerItemBigResources(Player player, System.Action<Player> downloadCallback)
+	public void DownloadPlayerItemBigResources(Player player, System.Action<Player> downloadCallback = null)
 	{
 		ConfigPlayer playerConfig = Torravan.SingletonMono<PlayerProxy>.instance.GetPlayerByConfigId(player.id);
 		bool isCoach = PlayerProxy.isPlayerCoach(playerConfig);

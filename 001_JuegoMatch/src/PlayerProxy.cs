@@ -177,7 +177,7 @@ public class PlayerProxy : BaseProxy<PlayerProxy>
 	
 	public void InitPlayersById()
 	{
-        Torravan.ProfilerUtility.BeginSample("InitPlayersById");
+        ProfilerUtility.BeginSample("InitPlayersById");
         PlayersById = new Dictionary<int, FOX3api.ConfigPlayer>();
 		coachIds = new List<int>();
 
@@ -267,7 +267,7 @@ public class PlayerProxy : BaseProxy<PlayerProxy>
 		WARNING_RARITY_LEVEL = database.ConfigGame.configClientParams.highRarityPlayer;
 		MAX_REBIRTH_LEVEL = database.ConfigTraining.configRebirthParameters.maxRebirth;
 		EvolutionProxy.WARNING_KADAI_RARITY_LEVEL = database.ConfigGame.configClientParams.highRarityKadai;
-        Torravan.ProfilerUtility.EndSample();
+        ProfilerUtility.EndSample();
 		isReady = true;
 	}
 
@@ -735,10 +735,10 @@ public class PlayerProxy : BaseProxy<PlayerProxy>
 		ClientTeamKit teamKit = ServerMasterData.GetDatabase().GetClientTeamKit(teamID);
 		
 		// The away side always gets the AWAY kit, even for goalies.
-		if(MatchDef.Side.Own == side)
+		if(MatchDef.Side.Home == side)
 		{
 		    if (isGoalie)
-		        return teamKit.ClientKits[ConfigKitType.HOME_GOALIE];
+		        return teamKit.ClientKits[ConfigKitType.GOALIE_HOME];
 		    else
 		        return teamKit.ClientKits[ConfigKitType.HOME];
 		}
@@ -824,7 +824,7 @@ public class PlayerProxy : BaseProxy<PlayerProxy>
 
 		if(false == isGoalie)
 		{
-			if(MatchDef.Side.Own == side)
+			if(MatchDef.Side.Home == side)
 			{
 				jerseyPath = configPlayerTeam.homeJerseyTexture;
 				shortsPath = configPlayerTeam.homeShortsTexture;
@@ -886,7 +886,7 @@ public class PlayerProxy : BaseProxy<PlayerProxy>
 	
 	public static Color TryParseColor(string strColor)
 	{
-        Torravan.ProfilerUtility.BeginSample("TryParseColor");
+        ProfilerUtility.BeginSample("TryParseColor");
         
 		// Format is "200,100,0" or "253,122,23,255" in emergency cases
         string[] items = strColor.Split(',');
@@ -895,7 +895,7 @@ public class PlayerProxy : BaseProxy<PlayerProxy>
 		int numComponents = items.Length;
 		if (numComponents != 3 && numComponents != 4)
 		{
-            Torravan.ProfilerUtility.EndSample();
+            ProfilerUtility.EndSample();
             return Color.white;
 		}
 
@@ -908,7 +908,7 @@ public class PlayerProxy : BaseProxy<PlayerProxy>
         if (numComponents == 4)
             int.TryParse(items[3], out aI);
 
-        Torravan.ProfilerUtility.EndSample();
+        ProfilerUtility.EndSample();
         return (Color)new Color32((byte)rI, (byte)gI, (byte)bI, (byte)aI);
 	}
 	
@@ -1626,5 +1626,120 @@ public class PlayerProxy : BaseProxy<PlayerProxy>
 		}
 		
 		return playerStats;
+	}
+
+	// Candy rebirth: the requirement row of level L has id L; upgradeConditionIdCsv lists the
+	// conditions (candy class and count) it costs, distributionBonus the points it gives.
+	public List<ConfigCandyRebirthRequirement> GetCandyRebirthRequirements(int levelFrom, int levelTo)
+	{
+		return ServerMasterData.GetDatabase().ConfigCandyRebirth.configCandyRebirthRequirement.FindAll(x => x.id > levelFrom && x.id <= levelTo);
+	}
+
+	public List<ConfigCandyRebirthCondition> GetCandyRebirthRequirementConditions(int levelFrom, int levelTo)
+	{
+		List<ConfigCandyRebirthCondition> conditions = ServerMasterData.GetDatabase().ConfigCandyRebirth.configCandyRebirthCondition;
+		var list = new List<ConfigCandyRebirthCondition>();
+		foreach (ConfigCandyRebirthRequirement requirement in GetCandyRebirthRequirements(levelFrom, levelTo))
+		{
+			list.AddRange(conditions.FindAll(x => SingletonMono<EventProxy>.instance.CheckCsvIntoId(requirement.upgradeConditionIdCsv, x.id)));
+		}
+		return list;
+	}
+
+	public int CandyRebirthOvrBonus(int level)
+	{
+		ConfigCandyRebirthOvrBonus bonus = ServerMasterData.GetDatabase().ConfigCandyRebirth.configCandyRebirthOvrBonus.Find(x => x.id == level);
+		return bonus == null ? 0 : bonus.ovrBonus;
+	}
+
+	// Without a target level, the next one.
+	public bool CanCandyRebirth(FOX3api.Player player, int targetLv = 0)
+	{
+		if (targetLv == 0)
+		{
+			targetLv = player.candyRebirths + 1;
+		}
+		// Every level up to the target needs its requirement row.
+		if (targetLv > CandyRebirthProxy.MAX_CANDY_REBIRTH_LEVEL || GetCandyRebirthRequirements(player.candyRebirths, targetLv).Count < targetLv - player.candyRebirths)
+		{
+			return false;
+		}
+		var needs = new Dictionary<int, int>();
+		foreach (ConfigCandyRebirthCondition condition in GetCandyRebirthRequirementConditions(player.candyRebirths, targetLv))
+		{
+			int count;
+			needs.TryGetValue(condition.classTitleId, out count);
+			needs[condition.classTitleId] = count + condition.candyCount;
+		}
+		foreach (var need in needs)
+		{
+			if (SingletonMono<ItemProxy>.instance.GetCandyItemAmount((ItemProxy.CandyItemTitleId)need.Key) < need.Value)
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	// Players with neither a rebirth they can pay for nor points left to distribute, by inventory id.
+	public Dictionary<int, FOX3api.Player> CandyRebirthPlayersToBeDisabled()
+	{
+		var players = new Dictionary<int, FOX3api.Player>();
+		foreach (FOX3api.Player player in GetLocalPlayers(false))
+		{
+			if (player.candyBonusPointLeft <= 0 && !CanCandyRebirth(player))
+			{
+				players[player.inventoryId] = player;
+			}
+		}
+		return players;
+	}
+
+	// The tactic of the player's highest primary stat (plus the distribution, if any) through
+	// ConfigPlayerTactic; when the highest stats lead to different tactics, the fallout tactic.
+	public static ConfigTactic GetPlayerTactic(FOX3api.Player player, Dictionary<ConfigPlayerPrimaryParameter, int> distribution)
+	{
+		ConfigCandyRebirth config = ServerMasterData.GetDatabase().ConfigCandyRebirth;
+		var tactics = new List<ConfigTactic>();
+		int max = int.MinValue;
+		foreach (var pair in player.parameters.parameters)
+		{
+			int added;
+			int value = pair.Value + (distribution != null && distribution.TryGetValue(pair.Key, out added) ? added : 0);
+			ConfigPlayerTactic playerTactic = config.configPlayerTactic.Find(x => x.primaryStat == pair.Key);
+			if (playerTactic == null || value < max)
+			{
+				continue;
+			}
+			if (value > max)
+			{
+				max = value;
+				tactics.Clear();
+			}
+			tactics.Add(playerTactic.teamTactic);
+		}
+		if (tactics.Count > 0 && tactics.TrueForAll(x => x == tactics[0]))
+		{
+			return tactics[0];
+		}
+		return config.configPlayerTacticFallout.Count > 0 ? config.configPlayerTacticFallout[0].playerTactic : ConfigTactic.NONE;
+	}
+
+	private static readonly Dictionary<ConfigTactic, Color> TYPE_COLORS = new Dictionary<ConfigTactic, Color>
+	{
+		{ ConfigTactic.DEFENSIVE, new Color(0.3f, 0.6f, 1f) },
+		{ ConfigTactic.BALANCE, new Color(0.4f, 0.9f, 0.3f) },
+		{ ConfigTactic.OFFENSIVE, new Color(1f, 0.35f, 0.3f) }
+	};
+
+	public static Color GetTypeColor(ConfigTactic tactic)
+	{
+		Color color;
+		return TYPE_COLORS.TryGetValue(tactic, out color) ? color : Color.white;
+	}
+
+	public Color GetTypeColor(FOX3api.Player player)
+	{
+		return GetTypeColor(GetPlayerTactic(player, null));
 	}
 }

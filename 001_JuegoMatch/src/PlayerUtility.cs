@@ -72,18 +72,18 @@ public static class PlayerUtility
 		Vector2 inputShortsRightLegStart  = new Vector2(0.5f, 0.25f);
 		Vector2 inputShortsRightLegEnd = new Vector2(0.5f, 0.0f);
 
-		if(PlayerJerseyFrontNumberPlacement.NONE != resData.JerseyNumberFrontPlacement)
+		if(PlayerJerseyFrontNumberPlacement.OFF != resData.JerseyNumberFrontPlacement)
 		{
-			TryDrawHotspotNow(clientKit, ConfigKitHotspotsType.CT_JERSEY, ConfigKitHotspotType.HST_FRONTNUMBER,resData.UniformNumber, resData.UniformJerseyNumberFrontFontColor, inputJerseyTopBackStart, inputJerseyTopBackEnd, resData.ColorRTSize, transparentSSMat,resData.JerseyNumberFrontFontTex);
+			TryDrawHotspotNow(clientKit, ConfigKitHotspotsType.JERSEY, ConfigKitHotspotType.NUMBER_FRONT,resData.UniformNumber, resData.UniformJerseyNumberFrontFontColor, inputJerseyTopBackStart, inputJerseyTopBackEnd, resData.ColorRTSize, transparentSSMat,resData.JerseyNumberFrontFontTex);
 		}
 		
-		TryDrawHotspotNow(clientKit, ConfigKitHotspotsType.CT_JERSEY, ConfigKitHotspotType.HST_BACKNUMBER, resData.UniformNumber, resData.UniformJerseyNumberBackFontColor, inputJerseyTopBackStart, inputJerseyTopBackEnd, resData.ColorRTSize, transparentSSMat, resData.JerseyNumberBackFontTex );
+		TryDrawHotspotNow(clientKit, ConfigKitHotspotsType.JERSEY, ConfigKitHotspotType.NUMBER_BACK, resData.UniformNumber, resData.UniformJerseyNumberBackFontColor, inputJerseyTopBackStart, inputJerseyTopBackEnd, resData.ColorRTSize, transparentSSMat, resData.JerseyNumberBackFontTex );
 		
-		TryDrawHotspotNow(clientKit, ConfigKitHotspotsType.CT_JERSEY, ConfigKitHotspotType.HST_BACKFRONTNAME, resData.PlayerName, resData.UniformJerseyNameFontColor, inputJerseyTopBackStart, inputJerseyTopBackEnd, resData.ColorRTSize, transparentSSMat, resData.JerseyNameFontTex );
+		TryDrawHotspotNow(clientKit, ConfigKitHotspotsType.JERSEY, ConfigKitHotspotType.HST_BACKFRONTNAME, resData.PlayerName, resData.UniformJerseyNameFontColor, inputJerseyTopBackStart, inputJerseyTopBackEnd, resData.ColorRTSize, transparentSSMat, resData.JerseyNameFontTex );
 
 		if(PlayerShortsNumberPlacement.NONE != resData.ShortsNumberPlacement)
 		{
-			TryDrawHotspotNow(clientKit, ConfigKitHotspotsType.CT_SHORTS, ConfigKitHotspotType.HST_RIGHTLEG, resData.UniformNumber, resData.UniformShortsNumberFontColor, inputShortsRightLegStart, inputShortsRightLegEnd, resData.ColorRTSize, transparentSSMat, resData.ShortsNumberFontTex );
+			TryDrawHotspotNow(clientKit, ConfigKitHotspotsType.SHORTS, ConfigKitHotspotType.HST_RIGHTLEG, resData.UniformNumber, resData.UniformShortsNumberFontColor, inputShortsRightLegStart, inputShortsRightLegEnd, resData.ColorRTSize, transparentSSMat, resData.ShortsNumberFontTex );
 		}
 		
 		ProfilerUtility.EndSample();

@@ -109,7 +109,7 @@ public class PvpLeagueProxy : BaseProxy<PvpLeagueProxy>
 	{
 		get;
 		set;
-	} = null;
+	}
 	
 	public bool IsFinishedRankingAnimation
 	{
@@ -201,7 +201,7 @@ public class PvpLeagueProxy : BaseProxy<PvpLeagueProxy>
 		// The request object must exist before any Get or Send method is called; those methods
 		// have no null check.
 		HttpSendRequest.Options options = new HttpSendRequest.Options( 
-												HttpSendRequest.Option.PlayerDataServer
+												0
 		);
 		m_HttpSendRequest = HttpSendRequest.Create( 
 						getHttpGameObject(),
@@ -423,6 +423,10 @@ public class PvpLeagueProxy : BaseProxy<PvpLeagueProxy>
 			}
 			break;
 
+		case HttpCommand.pvp_get_tournament:
+			TournamentDto = OnHttpSuccessCallbackHandler<PvpGetTournamentOutDto>( param, m_GetTournamentCallback );
+			break;
+
 		case HttpCommand.pvp_get_opponent:
 			m_GetOpponentResponseDto = OnHttpSuccessCallbackHandler<PvpOpponentOutputDto>
 					( param, m_GetOpponentCallback );
@@ -528,7 +532,7 @@ public class PvpLeagueProxy : BaseProxy<PvpLeagueProxy>
 	
 	public bool IsPvpEnabled()
 	{
-		bool disabled = SingletonMono<HomeProxy>.instance.GetDisabledFeatures(GameFeature.Pvp);
+		bool disabled = SingletonMono<HomeProxy>.instance.GetDisabledFeatures(GameFeature.PVP);
 		return !disabled;
 	}
 	
@@ -665,7 +669,7 @@ public class PvpLeagueProxy : BaseProxy<PvpLeagueProxy>
 	/// <summary>
 	/// Get the League of current season.
 	/// </summary>
-	public PvpLeague GetSeasonPvpLeague(int leagueId)
+	public FOX3api.PvpLeague GetSeasonPvpLeague(int leagueId)
 	{
 		var leagues = this.StatusDto.season.leagues;
 		if (! leagues.ContainsKey(leagueId))
@@ -795,8 +799,8 @@ public class PvpLeagueProxy : BaseProxy<PvpLeagueProxy>
 		
 		FriendStatus status = GetFriendStatus(friendStatus, clientId);
 			
-		return status == FriendStatus.FRIEND_EACH_OTHER
-				? LeagueRankUserTypes.FriendEachOther
+		return status == FriendStatus.FRIEND
+				? LeagueRankUserTypes.Friend
 				: LeagueRankUserTypes.Friend;
 
 	}
@@ -813,8 +817,8 @@ public class PvpLeagueProxy : BaseProxy<PvpLeagueProxy>
 			return LeagueRankUserTypes.User;
 		}
 
-		return status == FriendStatus.FRIEND_EACH_OTHER
-				? LeagueRankUserTypes.FriendEachOther
+		return status == FriendStatus.FRIEND
+				? LeagueRankUserTypes.Friend
 				: LeagueRankUserTypes.Friend;
 	}
 
@@ -832,7 +836,7 @@ public class PvpLeagueProxy : BaseProxy<PvpLeagueProxy>
 			|| ! friendStatus.ContainsKey(clientId)
 		)
 		{
-			return FriendStatus.NO_RELATION;
+			return FriendStatus.NONE;
 		}
 		return friendStatus[clientId];
 	}
@@ -1003,7 +1007,7 @@ public class PvpLeagueProxy : BaseProxy<PvpLeagueProxy>
 	/// </summary>
 	public string GetCurrentLeagueName()
 	{
-		PvpLeague curleagueInfo = GetSeasonPvpLeague(this.CurrentLeagueId);
+		FOX3api.PvpLeague curleagueInfo = GetSeasonPvpLeague(this.CurrentLeagueId);
 		if (curleagueInfo == null)
 		{
 			return string.Empty;
@@ -1043,7 +1047,7 @@ public class PvpLeagueProxy : BaseProxy<PvpLeagueProxy>
 	/// <returns>Whether current division is highest.</returns>
 	public bool IsCurrentDivisionTop()
 	{
-		PvpLeague leagueInfo = this.GetSeasonPvpLeague(this.CurrentLeagueId);
+		FOX3api.PvpLeague leagueInfo = this.GetSeasonPvpLeague(this.CurrentLeagueId);
 		PvpLeagueData lockedLeagueData = this.GetCurrentLeagueData();
 		int maxDivision = leagueInfo.maxDivision;
 		int division = this.GetCurrentDivisionId();
@@ -1067,7 +1071,7 @@ public class PvpLeagueProxy : BaseProxy<PvpLeagueProxy>
 	/// <returns>Whether current division is lowest.</returns>
 	public bool IsCurrentDivisionBottom()
 	{
-		PvpLeague leagueInfo = this.GetSeasonPvpLeague(this.CurrentLeagueId);
+		FOX3api.PvpLeague leagueInfo = this.GetSeasonPvpLeague(this.CurrentLeagueId);
 		int division = this.GetCurrentDivisionId();
 
 		if (leagueInfo.minDivision == division)
@@ -1491,19 +1495,19 @@ public class PvpLeagueProxy : BaseProxy<PvpLeagueProxy>
 	{
 		if (this.AutoMatchDto == null)
 		{
-			return FriendStatus.NO_RELATION;
+			return FriendStatus.NONE;
 		}
 
 		if (this.AutoMatchDto.opponentFriendStatus == null)
 		{
-			return FriendStatus.NO_RELATION;
+			return FriendStatus.NONE;
 		}
 
 		if (this.AutoMatchDto.opponentFriendStatus.ContainsKey(opponentId))
 		{
 			return this.AutoMatchDto.opponentFriendStatus[opponentId];
 		}
-		return FriendStatus.NO_RELATION;
+		return FriendStatus.NONE;
 	}
 
 	/// <summary>
@@ -1524,13 +1528,13 @@ public class PvpLeagueProxy : BaseProxy<PvpLeagueProxy>
 		switch (categoryIndex) {
 		case 0:		// リーグ
 		case 1:		// 全体
-			return isSelectedTop ? RankingType.TOP : RankingType.AROUND;
+			return isSelectedTop ? RankingType.TOP_RANKING : RankingType.AROUND_RANKING;
 		case 2:		// フレンド
-			return RankingType.FRIENDS;
+			return RankingType.FRIEND_RANKING;
 		}
 		DebugUtils.Assert( false, "Unknown index: category=" + categoryIndex
 				+ ", isSelectedTop=" + isSelectedTop, DebugUtils.Hockey.SEND_ALWAYS );
-		return RankingType.TOP;
+		return RankingType.TOP_RANKING;
 	}
 	
 	/// <summary>
@@ -2011,10 +2015,161 @@ public class PvpLeagueProxy : BaseProxy<PvpLeagueProxy>
 		// point 300, possession 100 and giant killing 40 give 440; at rate 1.2 that becomes 528.0,
 		// which rounds to 528.
 		float val = totalPoint * winningRate;
-		int expectedPoints = PlayerAPIUtility.Round2Int( val );
+		int expectedPoints = Torravan.NumberExtensions.Round2Int( val );
 
 		return expectedPoints;
 	}
+
+#region tournament
+	public class TournamentName
+	{
+		public string matchName;
+	}
+
+	private Action<PvpGetTournamentOutDto> m_GetTournamentCallback;
+
+	/// <summary>
+	/// The tournament of the last pvp_get_tournament.
+	/// </summary>
+	public PvpGetTournamentOutDto TournamentDto { get; private set; }
+
+	/// <summary>
+	/// Set after a tournament match, so the tournament screen animates its lines once.
+	/// </summary>
+	public bool IsAfterMatch { get; set; }
+
+	public TournamentPhase CurrentTournamentResult { get; set; }
+
+	public void GetTournament(int leagueId, Action<PvpGetTournamentOutDto> success, Action failure = null)
+	{
+		m_GetTournamentCallback = success;
+		m_OnHttpFailedCallback = failure;
+		m_HttpSendRequest.Send<PvpGetTournamentOutDto>(HttpCommand.pvp_get_tournament, new PvpLeagueInDto() { leagueId = leagueId });
+	}
+
+	public static bool IsFinishedTournament(TournamentPhase phase)
+	{
+		return phase == TournamentPhase.Completed_Tournament || phase == TournamentPhase.Tournament_LossLeage
+			|| phase == TournamentPhase.COMPLETED_WIN || phase == TournamentPhase.COMPLETED_LOST;
+	}
+
+	/// <summary>
+	/// Rounds needed to bring the users down to one winner: 8 users give 3.
+	/// </summary>
+	public static int CalcTournamentPhaseCount(int userCount)
+	{
+		return (int)Math.Ceiling(Math.Log(Math.Max(userCount, 1), 2));
+	}
+
+	public static bool HasPk(Score score)
+	{
+		return score.user1Pk > 0 || score.user2Pk > 0;
+	}
+
+	public static bool IsUser1Win(Score score)
+	{
+		return score.user1Goals != score.user2Goals ? score.user1Goals > score.user2Goals : score.user1Pk > score.user2Pk;
+	}
+
+	/// <summary>
+	/// The pairing goes to the user who won more of its matches.
+	/// </summary>
+	public static bool IsUser1Win(PvpTournamentMatchingData matching)
+	{
+		int wins = 0;
+		foreach (Score score in matching.scores ?? new List<Score>())
+		{
+			wins += IsUser1Win(score) ? 1 : -1;
+		}
+		return wins > 0;
+	}
+
+	public static string FindWinUserId(PvpTournamentMatchingData matching)
+	{
+		return IsUser1Win(matching) ? matching.clientId1 : matching.clientId2;
+	}
+
+	/// <summary>
+	/// Percentage of the tournament matches the user won.
+	/// </summary>
+	public int CalcTournamentWinPercent(Dictionary<TournamentPhase, List<PvpTournamentMatchingData>> tournament)
+	{
+		string clientId = SingletonMono<GameWork>.instance.FoxUser.clientId;
+		int played = 0, won = 0;
+		foreach (List<PvpTournamentMatchingData> matchings in tournament.Values)
+		{
+			foreach (PvpTournamentMatchingData matching in matchings)
+			{
+				bool isUser1 = matching.clientId1 == clientId;
+				if (!isUser1 && matching.clientId2 != clientId) continue;
+				foreach (Score score in matching.scores ?? new List<Score>())
+				{
+					played++;
+					if (IsUser1Win(score) == isUser1) won++;
+				}
+			}
+		}
+		return played == 0 ? 0 : won * 100 / played;
+	}
+
+	public LightUser GetTournamentUserDetail(string clientId)
+	{
+		foreach (SimpleUser user in TournamentDto.tournamentUserDetails.Values)
+		{
+			if (user.clientId == clientId)
+			{
+				var lightUser = new LightUser();
+				lightUser.clientId = user.clientId;
+				lightUser.name = user.name;
+				lightUser.level = user.level;
+				lightUser.divisionId = user.divisionId;
+				lightUser.leagueId = user.leagueId;
+				return lightUser;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// The ranking points the user's matches of the day earned.
+	/// </summary>
+	public int GetRankingPointsByDay(int day)
+	{
+		List<PvpMatchingData> matches;
+		Dictionary<int, List<PvpMatchingData>> perDay = GetCurrentLeagueData().matchingDataPerDay;
+		int points = 0;
+		if (perDay != null && perDay.TryGetValue(day, out matches))
+		{
+			matches.ForEach(m => points += m.earnedPoints);
+		}
+		return points;
+	}
+
+	public TournamentName FindTournamentName(int tournamentNameId)
+	{
+		return new TournamentName() { matchName = SingletonMono<LocalizationProxy>.instance.GetKey("PvpLeague.TournamentName." + tournamentNameId) };
+	}
+
+	public static string GetPhaseLocalization(TournamentPhase phase)
+	{
+		return SingletonMono<LocalizationProxy>.instance.GetKey("PvpLeague.TournamentPhase." + phase);
+	}
+
+	public static string GetTournamentResultLocalization(TournamentPhase result)
+	{
+		return SingletonMono<LocalizationProxy>.instance.GetKey("PvpLeague.TournamentResult." + result);
+	}
+
+	/// <summary>
+	/// The page of the type from the links master data, empty without one.
+	/// </summary>
+	public string GetWebViewUrl(PvpWebViewType type)
+	{
+		List<ConfigLink> links = ServerMasterData.GetDatabase().ConfigLinks.configLink;
+		ConfigLink link = links == null ? null : links.Find(l => l.id == type.ToString());
+		return link == null ? string.Empty : link.url;
+	}
+#endregion tournament
 
 #region Obligatory methods order to inherited BaseProxy
 	protected override void DestroyProxy(){}

@@ -76,7 +76,7 @@ public class RebirthProxy : BaseProxy<RebirthProxy>
 
         db.ConfigTraining.configRebirthCostRarityCoefficient.ForEach((obj) =>
         {
-            rarityCostToCoefficient[obj.rarity] = obj.coefficient;
+            rarityCostToCoefficient[obj.stars] = obj.coefficient;
         });
 
         db.ConfigTraining.configRebirthCostGradeCoefficient.ForEach((obj) =>
@@ -86,7 +86,7 @@ public class RebirthProxy : BaseProxy<RebirthProxy>
 
         db.ConfigTraining.configRebirthTargetRarityCoefficient.ForEach((obj) =>
         {
-            rarityTargetToCoefficient[obj.rarity] = obj.coefficient;
+            rarityTargetToCoefficient[obj.stars] = obj.coefficient;
         });
 
         db.ConfigTraining.configRebirthTargetGradeCoefficient.ForEach((obj) =>
@@ -96,7 +96,7 @@ public class RebirthProxy : BaseProxy<RebirthProxy>
 
         db.ConfigTraining.configRebirthMaterialRarityCoefficient.ForEach((obj) =>
         {
-            rarityMaterialToCoefficient[obj.rarity] = obj.coefficient;
+            rarityMaterialToCoefficient[obj.stars] = obj.coefficient;
         });
 
         db.ConfigTraining.configRebirthMaterialGradeCoefficient.ForEach((obj) =>
@@ -150,7 +150,7 @@ public class RebirthProxy : BaseProxy<RebirthProxy>
         afterMyDeckRating = DeckProxy.instance.GetDeckPotentialRating(deck);
         lastRebirthMyDeckPotentialRatingIncrese = afterMyDeckRating - beforeMyDeckRating;
 
-        apiCallback?.Invoke(httpSendRequest.lastCommand, outDto);
+        ky?.Invoke(httpSendRequest.lastCommand, outDto);
     }
 
     /// <summary>
@@ -236,7 +236,7 @@ public class RebirthProxy : BaseProxy<RebirthProxy>
 
     public void AddRebirthCallback(RequestCompleted callback)
     {
-        this.apiCallback = callback;
+        this.ky = callback;
     }
 
     public bool IsTPEnough()

@@ -7,7 +7,7 @@ public class ResumeProxy : BaseProxy<ResumeProxy>
 {
     void Start()
     {
-        HttpSendRequest.Options options = new HttpSendRequest.Options((int)(HttpSendRequest.Options.Flag.NONE));
+        HttpSendRequest.Options options = new HttpSendRequest.Options(0);
         httpSendRequest = HttpSendRequest.Create(getHttpGameObject(), OnHttpSuccess, OnHttpFailed, options);
         httpSendRequest.SetPeekFailedCallback(OnPeekHttpFailed);
     }

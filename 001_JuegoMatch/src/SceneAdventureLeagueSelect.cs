@@ -396,20 +396,20 @@ public class SceneAdventureLeagueSelect : SceneTop<SceneAdventureLeagueSelect>
         // is the max, so VeryHard is skipped until unlocked.
         switch (AdventureProxy.instance.NowDifficulty)
         {
-            case FOX3api.AdventureDifficulty.Normal:
-                AdventureProxy.instance.NowDifficulty = FOX3api.AdventureDifficulty.Hard;
+            case FOX3api.AdventureDifficulty.NORMAL:
+                AdventureProxy.instance.NowDifficulty = FOX3api.AdventureDifficulty.HARD;
                 break;
-            case FOX3api.AdventureDifficulty.Hard:
-                if(AdventureProxy.instance.NowGetAdventureStatus.maxDifficulty == FOX3api.AdventureDifficulty.Hard)
+            case FOX3api.AdventureDifficulty.HARD:
+                if(AdventureProxy.instance.NowGetAdventureStatus.maxDifficulty == FOX3api.AdventureDifficulty.HARD)
                 {
-                    AdventureProxy.instance.NowDifficulty = FOX3api.AdventureDifficulty.Normal;
+                    AdventureProxy.instance.NowDifficulty = FOX3api.AdventureDifficulty.NORMAL;
                 }else
                 {
-                    AdventureProxy.instance.NowDifficulty = FOX3api.AdventureDifficulty.VeryHard;
+                    AdventureProxy.instance.NowDifficulty = FOX3api.AdventureDifficulty.VERY_HARD;
                 }
                 break;
-            case FOX3api.AdventureDifficulty.VeryHard:
-                AdventureProxy.instance.NowDifficulty = FOX3api.AdventureDifficulty.Normal;
+            case FOX3api.AdventureDifficulty.VERY_HARD:
+                AdventureProxy.instance.NowDifficulty = FOX3api.AdventureDifficulty.NORMAL;
                 break;
         }
 
@@ -618,7 +618,7 @@ public class SceneAdventureLeagueSelect : SceneTop<SceneAdventureLeagueSelect>
         switch (effectType)
         {
             case AdventureProxy.EffectType.DivisionClear:
-                FOX3api.PlayersAndItemsReward division_clear_rewards = SingletonMono<AdventureProxy>.instance.GetClearRewards(FOX3api.Tier.Division);
+                FOX3api.PlayersAndItemsReward division_clear_rewards = SingletonMono<AdventureProxy>.instance.GetClearRewards(FOX3api.Tier.DIVISION);
                 AdventureCleardAnimationManager adventure_cleard_devision = AdventureCleardAnimationManager.Create(
                     SceneManager.instance.GetNowSceneUI(),
                     AdventureClearedAnimationTypes.Division,
@@ -636,7 +636,7 @@ public class SceneAdventureLeagueSelect : SceneTop<SceneAdventureLeagueSelect>
                 break;
 
             case AdventureProxy.EffectType.LeagueClear:
-                FOX3api.PlayersAndItemsReward league_clear_rewards = SingletonMono<AdventureProxy>.instance.GetClearRewards(FOX3api.Tier.League);
+                FOX3api.PlayersAndItemsReward league_clear_rewards = SingletonMono<AdventureProxy>.instance.GetClearRewards(FOX3api.Tier.LEAGUE);
                 AdventureCleardAnimationManager adventure_cleard_league = AdventureCleardAnimationManager.Create(
                     SceneManager.instance.GetNowSceneUI(),
                     AdventureClearedAnimationTypes.League,
@@ -654,7 +654,7 @@ public class SceneAdventureLeagueSelect : SceneTop<SceneAdventureLeagueSelect>
                 break;
 
             case AdventureProxy.EffectType.AllLeagueClear:
-                FOX3api.PlayersAndItemsReward difficulty_clear_rewards = SingletonMono<AdventureProxy>.instance.GetClearRewards(FOX3api.Tier.Difficulty);
+                FOX3api.PlayersAndItemsReward difficulty_clear_rewards = SingletonMono<AdventureProxy>.instance.GetClearRewards(FOX3api.Tier.DIFFICULTY);
                 AdventureCleardAnimationManager adventure_cleard_difficulty = AdventureCleardAnimationManager.Create(
                     SceneManager.instance.GetNowSceneUI(),
                     AdventureClearedAnimationTypes.Difficulty,

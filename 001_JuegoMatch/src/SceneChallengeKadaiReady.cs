@@ -318,7 +318,7 @@ public class SceneChallengeKadaiReady : SceneTop<SceneChallengeKadaiReady> {
 	}
 
 	private int GetRecoveryItem() {
-		return SingletonMono<UserProxy>.instance.GetRecoveryItemAmount(ConfigRecoveryType.Stamina);
+		return SingletonMono<UserProxy>.instance.GetRecoveryItemAmount(ConfigRecoveryType.STAMINA);
 	}
 
 	private int GetRequiredCost() {

@@ -263,8 +263,8 @@ public class SceneChallengeTraining : SceneTop<SceneChallengeTraining> {
 
 		//////////
 		// 演出パラメータ構築
-		var effectSetting = new EffectSetting() {
-			playerEffectType = (xpcalc.bNewAchieved ? PlayerEffectType.TrainingOpen : PlayerEffectType.TrainingClose),
+		var effectSetting = new ChallengeEffect.EffectSetting() {
+			playerEffectType = (xpcalc.bNewAchieved ? ChallengeEffect.PlayerEffectType.TrainingOpen : ChallengeEffect.PlayerEffectType.TrainingClose),
 			triggerAction = playerKadai.configKadaiItem.triggerAction,
 			category = playerKadai.configKadaiItem.category,
 			stopTime = xpcalc.bNewAchieved ? 1f : 0f,	// 練習の更新演出に沿わないので、待ち時間はopen/closeでの速さで調整。
@@ -614,7 +614,7 @@ public class SceneChallengeTraining : SceneTop<SceneChallengeTraining> {
 			return UIAnimChallengePlaySequence.PlayResult.Nice;
 		case SuccessType.GREAT:						// 上出来  UIAnimChallengePlaySequence.PlayResult.Great
 			return UIAnimChallengePlaySequence.PlayResult.Great;
-		case SuccessType.EXCELENT:					// 最高記録  UIAnimChallengePlaySequence.PlayResult.Excellent
+		case SuccessType.EXCELLENT:					// 最高記録  UIAnimChallengePlaySequence.PlayResult.Excellent
 			return UIAnimChallengePlaySequence.PlayResult.Excellent;
 		}
 		return UIAnimChallengePlaySequence.PlayResult.Nice;

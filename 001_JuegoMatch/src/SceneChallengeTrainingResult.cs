@@ -163,7 +163,7 @@ public class SceneChallengeTrainingResult : SceneTop<SceneChallengeTrainingResul
 		if(abilityIcon != null) {
 			UISprite iconSprite = abilityIcon.GetComponent<UISprite>();
 			if(iconSprite != null) {
-				E_ABILITY_CATEGORY category = playerKadai.configKadaiItem.category;
+				string category = playerKadai.configKadaiItem.category;
 				var spriteName = AbilityTypeSprite.ToSpriteName(category);
 				iconSprite.spriteName = spriteName;
 			}

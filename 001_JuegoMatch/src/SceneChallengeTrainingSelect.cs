@@ -405,8 +405,8 @@ public class SceneChallengeTrainingSelect : Torravan.SceneTop<SceneChallengeTrai
 	bool IsTutorial()
 	{
 		return (
-			(int)( TutorialProxy.TUTORIAL_STEP_MATCH_LEAGUE.CHALLENGE_CHALLENGE_TRAINING_OPEN ) <= (int)Torravan.SingletonMono<TutorialProxy>.instance.CurrentMatchLeagueStep &&
-			(int)( Torravan.SingletonMono<TutorialProxy>.instance.CurrentMatchLeagueStep ) <= (int)( TutorialProxy.TUTORIAL_STEP_MATCH_LEAGUE.CHALLENGE_CHALLENGE_TRAINING_OPEN_REQUESTED )
+			(int)( TutorialProxy.TUTORIAL_STEP_MATCH_LEAGUE.CHALLENGE_CHALLENGE_TRAINING_SELECT_START ) <= (int)Torravan.SingletonMono<TutorialProxy>.instance.CurrentMatchLeagueStep &&
+			(int)( Torravan.SingletonMono<TutorialProxy>.instance.CurrentMatchLeagueStep ) <= (int)( TutorialProxy.TUTORIAL_STEP_MATCH_LEAGUE.CHALLENGE_CHALLENGE_TRAINING_SELECT_5 )
 		);
 	}
 

@@ -3,6 +3,18 @@ using System.Collections.Generic;
 using Torravan;
 
 public class SceneDownload : SceneTop<SceneDownload> {
+	/// <summary>
+	/// The match scenes' bundles are mounted on demand, at once; asking mounts them.
+	/// </summary>
+	public static bool IsMountFinishedForJuegoScenes
+	{
+		get
+		{
+			JuegoAssetBundlePreloader.Preload();
+			return true;
+		}
+	}
+
 	private enum Step {
 		Init,
 		AssetBundlePrepare,

@@ -20,7 +20,7 @@ public class SceneEvolutionResult : SceneTop<SceneEvolutionResult>
 		options.nextButtonPressed = OkButtonPressed;
 		WidgetCommonFooter.Create(uiRoot, options);
 
-		PlayerItemBig playerItem = PlayerItemBig.Spawn(uiRoot, SingletonMono<EvolutionProxy>.instance.trainedPlayer, disableTouch: false, flipScale: Vector2.one);
+		PlayerItemBig playerItem = PlayerItemBig.Spawn(uiRoot, SingletonMono<EvolutionProxy>.instance.trainedPlayer, useEffect: false, scale: Vector2.one);
 		playerItem.AddTapCallback(PlayerBigCallback);
 	}
 

@@ -62,7 +62,7 @@ public class SceneFriend : SceneTop<SceneFriend>
 
 		WidgetCommonFooter.Options options = new WidgetCommonFooter.Options();
 		options.backButtonPressed = this.OnBackButtonPressed;
-		if (SingletonMono<FriendProxy>.instance.friendListMode == FriendProxy.FriendListMode.Normal) {
+		if (SingletonMono<FriendProxy>.instance.friendListMode == FriendProxy.FriendListMode.Menu) {
 			options.nextButtonPressed = this.OnNextButtonPressed;
 			options.nextButtonLabel = LocalizationProxy.instance.GetKey("FriendFooter.SearchID");
 		}
@@ -218,9 +218,9 @@ public class SceneFriend : SceneTop<SceneFriend>
 		int friendNum = SingletonMono<FriendProxy>.instance.getFriendsListOutDto.friends.Count;
 		// Pending requests appear only in Normal mode and are listed ahead of all confirmed
 		// friends.
-		if (SingletonMono<FriendProxy>.instance.friendListMode == FriendProxy.FriendListMode.Normal) {
+		if (SingletonMono<FriendProxy>.instance.friendListMode == FriendProxy.FriendListMode.Menu) {
 			for (int i=0; i<friendNum; i++) {				
-				if (SingletonMono<FriendProxy>.instance.getFriendsListOutDto.friends [i].status == FOX3api.FriendStatus.REQUESTED) {
+				if (SingletonMono<FriendProxy>.instance.getFriendsListOutDto.friends [i].status == FOX3api.FriendStatus.REQUEST_RECEIVED) {
 					FriendInfo info = new FriendInfo ();
 					info.lightFriend = SingletonMono<FriendProxy>.instance.getFriendsListOutDto.friends [i];
 					info.lastLoginMessage = GetLastLoginMessage (info.lightFriend.lastLogin);
@@ -232,7 +232,7 @@ public class SceneFriend : SceneTop<SceneFriend>
 			}
 		}
 		for (int i=0; i<friendNum; i++) {
-			if (SingletonMono<FriendProxy>.instance.getFriendsListOutDto.friends [i].status == FOX3api.FriendStatus.CONFIRMED) {
+			if (SingletonMono<FriendProxy>.instance.getFriendsListOutDto.friends [i].status == FOX3api.FriendStatus.FRIEND) {
 				FriendInfo info = new FriendInfo ();
 				info.lightFriend = SingletonMono<FriendProxy>.instance.getFriendsListOutDto.friends [i];
 				info.lastLoginMessage = GetLastLoginMessage (info.lightFriend.lastLogin);
@@ -361,7 +361,7 @@ public class SceneFriend : SceneTop<SceneFriend>
 		UISprite panel = ((Component) obj.transform.FindChild ("Panel")).GetComponent<UISprite>();
 
 		FOX3api.LightFriend info = this.friendInfoList [itemNumber].lightFriend;
-		bool isRequest = (info.status == FOX3api.FriendStatus.REQUESTED);
+		bool isRequest = (info.status == FOX3api.FriendStatus.REQUEST_RECEIVED);
 
 		var widget = obj.GetComponent<WidgetFriend>();
 		var options = new WidgetFriend.Options();
@@ -378,7 +378,7 @@ public class SceneFriend : SceneTop<SceneFriend>
 		// Keeps Setup from loading the icon straight away. DelayedIconLoad calls LoadIcon later.
 		options.isSkipLoadIcon = true;
 
-		if (SingletonMono<FriendProxy>.instance.friendListMode == FriendProxy.FriendListMode.Normal) {
+		if (SingletonMono<FriendProxy>.instance.friendListMode == FriendProxy.FriendListMode.Menu) {
 			options.enabled = true;
 		} else {
 			// A friend whose match is finished is dimmed and unclickable. The widget is given the
@@ -391,7 +391,7 @@ public class SceneFriend : SceneTop<SceneFriend>
 			}
 
 			if(info.friendlyMatchActivity != null 
-				&& info.friendlyMatchActivity.type == FOX3api.ActivityType.MATCH_FRIENDLY) {
+				&& info.friendlyMatchActivity.type == FOX3api.ActivityType.FRIENDLY_MATCH) {
 				options.matchHistory = info.friendlyMatchActivity.mes;
 			}
 		}
@@ -471,7 +471,7 @@ public class SceneFriend : SceneTop<SceneFriend>
 
 		// A pending request opens the deck screen in approve mode, and a confirmed friend opens it
 		// in remove mode.
-		bool isRequest = (this.friendInfoList[itemdata.index].lightFriend.status == FOX3api.FriendStatus.REQUESTED);
+		bool isRequest = (this.friendInfoList[itemdata.index].lightFriend.status == FOX3api.FriendStatus.REQUEST_RECEIVED);
 		if (isRequest) {
 			SingletonMono<FriendProxy>.instance.friendDeckMode = FriendProxy.FriendDeckMode.Approve;
 		}else{
@@ -498,7 +498,7 @@ public class SceneFriend : SceneTop<SceneFriend>
 	
 		CommMarkPanel.instance.SetDisp (false);
 
-		if (SingletonMono<FriendProxy>.instance.friendListMode == FriendProxy.FriendListMode.Normal) {
+		if (SingletonMono<FriendProxy>.instance.friendListMode == FriendProxy.FriendListMode.Menu) {
 			this.nextSceneName = SceneManager.SceneName.FriendDeck;
 		} else {
 			// Match mode goes to match setup as a friendly match. Normal mode goes to the friend's
@@ -543,7 +543,7 @@ public class SceneFriend : SceneTop<SceneFriend>
 		string inquiryUrl = baseUrl + query;
 		DebugUtils.LogInfo<string>("Access User Support site by ---> " + inquiryUrl, DebugUtils.Hockey.SEND_NEVER);
 
-		var param = InfoWebViewDialog.InitParam.Create(
+		var webViewParam = InfoWebViewDialog.InitParam.Create(
 			InfoWebViewDialog.InitParam.defaultSize
 			, SingletonMono<LocalizationProxy>.instance.GetKey("Home.OtherMenu.Contact")
 			, SingletonMono<LocalizationProxy>.instance.GetKey("Common.Close")
@@ -555,7 +555,7 @@ public class SceneFriend : SceneTop<SceneFriend>
 
 		infoWebViewDialog = InfoWebViewDialog.Create(
 			SceneManager.instance.GetNowSceneGameObject()
-			, param
+			, webViewParam
 		);
 	}
 

@@ -163,7 +163,7 @@ public class SceneFriendDeck : SceneTop<SceneFriendDeck>
                        // Approve always leaves this scene through CallbackApprove or the limit
                        // dialog, so the FRIEND status is written only when this handler runs after
                        // approving. Request and Sent both mark the user as REQUESTING.
-                       SingletonMono<PvpLeagueProxy>.instance.RankingCacheManager.UpdateFriendStatus(SingletonMono<FriendProxy>.instance.selectedId,FOX3api.FriendStatus.REQUESTING);
+                       SingletonMono<PvpLeagueProxy>.instance.RankingCacheManager.UpdateFriendStatus(SingletonMono<FriendProxy>.instance.selectedId,FOX3api.FriendStatus.REQUEST_SENT);
                     break;
                     
                 case FriendProxy.FriendDeckMode.Remove:
@@ -412,7 +412,7 @@ public class SceneFriendDeck : SceneTop<SceneFriendDeck>
 
         DialogBase.currentDialog.Close((_param) => {
             if(SingletonMono<SceneManager>.instance.GetPrevSceneName() == SceneManager.SceneName.LeagueRankMatchRanking) {
-                SingletonMono<PvpLeagueProxy>.instance.RankingCacheManager.UpdateFriendStatus(SingletonMono<FriendProxy>.instance.selectedId,FOX3api.FriendStatus.REQUESTING);
+                SingletonMono<PvpLeagueProxy>.instance.RankingCacheManager.UpdateFriendStatus(SingletonMono<FriendProxy>.instance.selectedId,FOX3api.FriendStatus.REQUEST_SENT);
                 nextSceneName = SceneManager.SceneName.LeagueRankMatchRanking;
             }
             else {

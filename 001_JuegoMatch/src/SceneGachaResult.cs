@@ -731,7 +731,7 @@ public class SceneGachaResult : Torravan.SceneTop<SceneGachaResult>
 		FOX3api.GachaDrawOutDto res = GachaProxy.instance.ResGachaDraw;
 		// A single draw always uses the first player and the first animation effect.
 		this.newPlayer = PlayerAPIUtility.ConvertPlayerRewardToPlayer(res.players[0].player);
-		PlayerItemBig pib = PlayerItemBig.Spawn(playerGo, this.newPlayer, inTeam:true, onFinished:LoadedPlayerItemBig);
+		PlayerItemBig pib = PlayerItemBig.Spawn(playerGo, this.newPlayer, useEffect: true, loadedCallback: LoadedPlayerItemBig);
 
 		DebugUtils.Assert( res.animationEffects.Count > 0 );
 		this.newPlayer.boost = res.animationEffects[0].statsBoost;

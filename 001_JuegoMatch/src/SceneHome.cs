@@ -291,7 +291,7 @@ public class SceneHome : SceneTop<SceneHome> {
              MenuNavi.instance.Destroy();
         } );
 
-        navi.UpdateFromScreen( ConfigScreenType.home );
+        navi.UpdateFromScreen( ConfigScreenType.HOME );
     }
 
     /// <summary>
@@ -464,7 +464,7 @@ public class SceneHome : SceneTop<SceneHome> {
         MatchProxy.instance.matchType = MatchProxy.MatchTypes.Special;
         int endTurn = 0;
         int endClipperPointStock = 0;
-        MatchProxy.instance.EndSpecialDivisionMatch( endTurn, endClipperPointStock, delegate( FOX3api.HttpCommand endCommand, System.Object endResult ) {
+        MatchProxy.instance.EndSpecialDivisionMatch( endTurn, endClipperPointStock, delegate( HttpCommand endCommand, System.Object endResult ) {
             HomeProxy.instance.ClearMatchTypeInProgress();
             nextSceneName = SceneManager.SceneName.MatchResult;
             isFinish = true;
@@ -477,7 +477,7 @@ public class SceneHome : SceneTop<SceneHome> {
         FriendProxy.instance.friendListMode = FriendProxy.FriendListMode.Match;
         int endTurn = 0;
         int endClipperPointStock = 0;
-        MatchProxy.instance.EndFriendlyDivisionMatch( endTurn, endClipperPointStock, delegate( FOX3api.HttpCommand endCommand, System.Object endResult ) {
+        MatchProxy.instance.EndFriendlyDivisionMatch( endTurn, endClipperPointStock, delegate( HttpCommand endCommand, System.Object endResult ) {
             HomeProxy.instance.ClearMatchTypeInProgress();
             nextSceneName = SceneManager.SceneName.MatchResult;
             isFinish = true;
@@ -490,7 +490,7 @@ public class SceneHome : SceneTop<SceneHome> {
     /// </summary>
     void ResumeQuestLeagueMatch() {
         MatchProxy.instance.SaveCurrentUserData();
-        MatchProxy.instance.ResumeOfficialDivisionMatch( delegate( FOX3api.HttpCommand command, System.Object result ) {
+        MatchProxy.instance.ResumeOfficialDivisionMatch( delegate( HttpCommand command, System.Object result ) {
             nextSceneName = SceneManager.SceneName.MatchResult;
             isFinish = true;
         });
@@ -524,7 +524,7 @@ public class SceneHome : SceneTop<SceneHome> {
 
                 int endTurn = 0;
                 int endClipperPointStock = 0;
-                MatchProxy.instance.EndExhibitionDivisionMatch( endTurn, endClipperPointStock, delegate( FOX3api.HttpCommand endCommand, System.Object endResult ) {
+                MatchProxy.instance.EndExhibitionDivisionMatch( endTurn, endClipperPointStock, delegate( HttpCommand endCommand, System.Object endResult ) {
                     CommMarkPanel.instance.SetDisp(false);
                     HomeProxy.instance.ClearMatchTypeInProgress();
 
@@ -553,7 +553,7 @@ public class SceneHome : SceneTop<SceneHome> {
         int leaguePvpGroupId = 0;
 
         MatchProxy.instance.EndPvpLeagueMatch( endTurn, endClipperPointStock, situation, leaguePvpGroupId,
-        delegate( FOX3api.HttpCommand endCommand, System.Object endResult ) {
+        delegate( HttpCommand endCommand, System.Object endResult ) {
             HomeProxy.instance.ClearMatchTypeInProgress();
             nextSceneName = SceneManager.SceneName.MatchResult;
             isFinish = true;
@@ -579,7 +579,7 @@ public class SceneHome : SceneTop<SceneHome> {
 
         MatchProxy.instance.divergenceEventId = eventId;
         MatchProxy.instance.EndDivergenceMatch ( endTurn, endClipperPointStock,
-            delegate( FOX3api.HttpCommand endCommand, System.Object endResult ) {
+            delegate( HttpCommand endCommand, System.Object endResult ) {
                 CommMarkPanel.instance.SetDisp(false);
                 HomeProxy.instance.ClearMatchTypeInProgress();
                 nextSceneName = SceneManager.SceneName.MatchResult;
@@ -597,7 +597,7 @@ public class SceneHome : SceneTop<SceneHome> {
         int endClipperPointStock = 0;
 
         MatchProxy.instance.EndAdventureMatch ( endTurn, endClipperPointStock,
-            delegate( FOX3api.HttpCommand endCommand, System.Object endResult ) {
+            delegate( HttpCommand endCommand, System.Object endResult ) {
                 CommMarkPanel.instance.SetDisp(false);
                 HomeProxy.instance.ClearMatchTypeInProgress();
                 nextSceneName = SceneManager.SceneName.MatchResult;
@@ -682,7 +682,7 @@ public class SceneHome : SceneTop<SceneHome> {
     /// </summary>
     bool CheckMatchResume( FOX3api.MatchType matchTypeInProgress ) {
         switch ( matchTypeInProgress ) {
-        case MatchType.questMatch: {
+        case MatchType.QUEST: {
             DialogOk.InitParam param = DialogOk.InitParam.Create(
                 DialogOk.InitParam.defaultSize,
                 LocalizationProxy.instance.GetKey( "ResumeMatch.Dialog.QuestTitle" ),
@@ -693,7 +693,7 @@ public class SceneHome : SceneTop<SceneHome> {
             DialogOk.Create( this.gameObject, param );
             return true;
         }
-        case MatchType.challengeMatch: {
+        case MatchType.CHALLENGE_MATCH: {
             DialogOk.InitParam param = DialogOk.InitParam.Create(
                 DialogOk.InitParam.defaultSize,
                 LocalizationProxy.instance.GetKey( "ResumeMatch.Dialog.ChallengeTitle" ),
@@ -717,7 +717,7 @@ public class SceneHome : SceneTop<SceneHome> {
             DialogOk.Create( this.gameObject, param );
             return true;
         }
-        case MatchType.specialMatch: {
+        case MatchType.SPECIAL_MATCH: {
             DialogOk.InitParam param = DialogOk.InitParam.Create(
                 DialogOk.InitParam.defaultSize,
                 LocalizationProxy.instance.GetKey( "ResumeMatch.Dialog.SpecialMatchTitle" ),
@@ -728,7 +728,7 @@ public class SceneHome : SceneTop<SceneHome> {
             DialogOk.Create( this.gameObject, param );
             return true;
         }
-        case MatchType.pvpLeagueMatch: {
+        case MatchType.PVP: {
             if ( !PvpLeagueProxy.instance.IsPvpEnabled() ) {
                 return false;
             }
@@ -743,7 +743,7 @@ public class SceneHome : SceneTop<SceneHome> {
             DialogOk.Create( this.gameObject, param );
             return true;
         }
-        case MatchType.divergenceMatch: {
+        case MatchType.DIVERGENCE_MATCH: {
             DialogOk.InitParam param = DialogOk.InitParam.Create(
                 DialogOk.InitParam.defaultSize,
                 LocalizationProxy.instance.GetKey( "ResumeMatch.Dialog.DivergenceMatchTitle" ),
@@ -795,7 +795,7 @@ public class SceneHome : SceneTop<SceneHome> {
             callback = delegate( object param ) {
 				// The close is registered as the request callback, so the dialog stays open until
 				// the accept request completes.
-				GachaProxy.instance.SetCompleteCallback( delegate( FOX3api.HttpCommand command, System.Object dto ) {
+				GachaProxy.instance.SetCompleteCallback( delegate( HttpCommand command, System.Object dto ) {
 					DialogBase.CurrentClose();
 				});
                 GachaProxy.instance.GachaRetryAcceptCard();
@@ -1146,7 +1146,7 @@ public class SceneHome : SceneTop<SceneHome> {
 
     public void GotoShopGachaScene() {
         // Before the tutorial is finished, the first-time gacha scene is used.
-        nextSceneName = (TutorialProxy.instance.IsTutorialFinished) ? SceneManager.SceneName.ShopGacha : SceneManager.SceneName.ShopGachaFirst;
+        nextSceneName = (TutorialProxy.instance.IsTutorialFinished) ? SceneManager.SceneName.ShopGacha : SceneManager.SceneName.ShopGachaFree;
         isFinish = true;
     }
 
@@ -1186,9 +1186,9 @@ public class SceneHome : SceneTop<SceneHome> {
     /// </summary>
     public void ExecFromBannerRedirectType( ConfigRedirectType redirectType, BannerProperty param ) {
         switch( redirectType ) {
-        case ConfigRedirectType.none:
+        case ConfigRedirectType.NONE:
             break;
-        case ConfigRedirectType.url:
+        case ConfigRedirectType.URL:
             {
                 string url = param.GetWebViewUrl();
 
@@ -1202,7 +1202,7 @@ public class SceneHome : SceneTop<SceneHome> {
                 InfoWebViewDialog.Create( SceneManager.instance.GetNowSceneGameObject(), paramInfo, 0f );
             }
             break;
-        case ConfigRedirectType.home:
+        case ConfigRedirectType.HOME:
             GetGameHomeTop().MoveToMenuPage( GameHome.Page.Home );
             break;
         case ConfigRedirectType.shop:
@@ -1244,13 +1244,13 @@ public class SceneHome : SceneTop<SceneHome> {
         case ConfigRedirectType.coin_purchase:
             InitShop( ShopProxy.Mode.Coin );
             break;
-        case ConfigRedirectType.team:
+        case ConfigRedirectType.TEAM:
             GetGameHomeTop().MoveToMenuPage( GameHome.Page.Team );
             break;
         case ConfigRedirectType.team_edit:
             ChangeScene( SceneManager.SceneName.TeamDeck );
             break;
-        case ConfigRedirectType.match:
+        case ConfigRedirectType.MATCH:
             GetGameHomeTop().MoveToMenuPage( GameHome.Page.Match );
 			break;
         case ConfigRedirectType.matchLeague:

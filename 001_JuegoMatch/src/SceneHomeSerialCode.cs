@@ -33,7 +33,7 @@ public class SceneHomeSerialCode : SceneTop<SceneHomeSerialCode>
     {
         var go = SceneManager.instance.GetNowSceneUI();
 
-        MenuBG.instance.ShowBackground(SceneHome.GetBgFilename(GameHome.Page.Home), true);
+        Menu.MenuBG.instance.ShowBackground(SceneHome.GetBgFilename(GameHome.Page.Home), true);
         Header.MenuHeader.ShowInGameObject(
                     SceneManager.instance.GetNowSceneUI(), false);
 

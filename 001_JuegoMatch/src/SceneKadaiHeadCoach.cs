@@ -286,7 +286,7 @@ public class SceneKadaiHeadCoach : Torravan.SceneTop<SceneKadaiHeadCoach> {
 		// The check is repeated when the button is pressed, because the balance may change while
 		// the dialog is open.
 		bool isEnough = currentcy >= manager.cost ? true : false;
-		bool isSoccerCoin = manager.costType == FOX3api.ConfigCostType.SoccerCoin ? true : false;
+		bool isSoccerCoin = manager.costType == FOX3api.ConfigCostType.COINS ? true : false;
 		
 		DialogBase.ButtonType buttonType = DialogBase.ButtonType.Two;
 		

@@ -171,14 +171,14 @@ public class SceneKadaiHeadCoachCompare : SceneTop<SceneKadaiHeadCoachCompare> {
 		long localCurrency = UserProxy.instance.GetLocalCurrency(newKadaiManager.costType);
 
 		bool isEnoughCurrency = localCurrency >= newKadaiManager.cost;
-		bool isSoccerCoin = newKadaiManager.costType == ConfigCostType.SOCCER_COIN;
-		DialogBase.ButtonType buttonType = isTutorial ? DialogBase.ButtonType.Two : DialogBase.ButtonType.Cancel;
+		bool isSoccerCoin = newKadaiManager.costType == ConfigCostType.COINS;
+		DialogBase.ButtonType buttonType = isTutorial ? DialogBase.ButtonType.Two : DialogBase.ButtonType.One;
 
 		string currencyString = ShopProxy.instance.GetCostTypeString(newKadaiManager.costType);
 		string confirmMessage = "Kadai.ConfirmCoachChange";
 		if ( !isEnoughCurrency ) {
 			confirmMessage = isSoccerCoin ? "Kadai.NotEnoughSoccerCoin" : "Kadai.NotEnoughCurrency";
-			buttonType = isSoccerCoin ? DialogBase.ButtonType.Cancel : DialogBase.ButtonType.Ok;
+			buttonType = isSoccerCoin ? DialogBase.ButtonType.One : DialogBase.ButtonType.One;
 		}
 
 		// The arguments are ordered to match the message placeholders: owned currency first, then

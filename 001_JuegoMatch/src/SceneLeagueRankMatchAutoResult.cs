@@ -126,7 +126,7 @@ public class SceneLeagueRankMatchAutoResult : SceneTop<SceneLeagueRankMatchAutoR
                 DialogBase.currentDialog.Close();
                 return;
             },
-            ordinaryButtonStyle: DialogBase.StyleButtonType.Normal);
+            bodyName: "Normal");
         DialogOk.Create(this.gameObject, dialogOkParam);
     }
 
@@ -298,7 +298,7 @@ public class SceneLeagueRankMatchAutoResult : SceneTop<SceneLeagueRankMatchAutoR
         }
         this.bButtonPressed = true;
 
-        if (userType == LeagueRankUserTypes.AutoResult)
+        if (userType == LeagueRankUserTypes.User)
         {
             // Auto-result entries have no profile to open, so the guard is released at once.
             this.bButtonPressed = false;
@@ -316,13 +316,13 @@ public class SceneLeagueRankMatchAutoResult : SceneTop<SceneLeagueRankMatchAutoR
             // Friend statuses not listed here leave friendDeckMode as it was before.
             switch (friendStatus)
             {
-                case FOX3api.FriendStatus.APPROVED:
+                case FOX3api.FriendStatus.REQUEST_RECEIVED:
                     FriendProxy.instance.friendDeckMode = FriendProxy.FriendDeckMode.Approve;
                     break;
-                case FOX3api.FriendStatus.EMPTY:
+                case FOX3api.FriendStatus.NONE:
                     FriendProxy.instance.friendDeckMode = FriendProxy.FriendDeckMode.Request;
                     break;
-                case FOX3api.FriendStatus.PENDING:
+                case FOX3api.FriendStatus.REQUEST_SENT:
                     FriendProxy.instance.friendDeckMode = FriendProxy.FriendDeckMode.Sent;
                     break;
             }

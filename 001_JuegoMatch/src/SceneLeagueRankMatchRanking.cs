@@ -51,7 +51,7 @@ public class SceneLeagueRankMatchRanking : Torravan.SceneTop<SceneLeagueRankMatc
 		if (paramsTop.infoButtonObj != null)
 		{
 			// The info page differs between the previous-season ranking and this week's ranking.
-			var infoType = IsPreviousRankingScene() ? HomeProxy.INFO_TYPE.PREVIOUS_RANKING : HomeProxy.INFO_TYPE.RANKING ;
+			var infoType = IsPreviousRankingScene() ? HomeProxy.INFO_TYPE.LEAGUE_RANK_MATCH_LAST_REWARDS : HomeProxy.INFO_TYPE.LEAGUE_RANK_MATCH_CURRENT_REWARDS ;
 			if (Torravan.SingletonMono<HomeProxy>.instance.InfoURLExists(infoType))
 			{
 				// バナー情報があれば表示
@@ -521,7 +521,7 @@ public class SceneLeagueRankMatchRanking : Torravan.SceneTop<SceneLeagueRankMatc
 		paramsTop.rankingPosition.text = PvpLeagueProxy.ToRankingPositionText(isPositionTop);
 		paramsTop.headLabel.text = PvpLeagueProxy.GetRankingHeaderText(rankingCategoryIndex, isPositionTop);
 		// The friend ranking has no position toggle.
-		rankingToggleButton.SetEnable(rankingType != FOX3api.RankingType.Friend); // フレンドの場合ボタンは押下できない
+		rankingToggleButton.SetEnable(rankingType != FOX3api.RankingType.FRIEND_RANKING); // フレンドの場合ボタンは押下できない
 
 		// A cached type is redrawn at once; otherwise the list is fetched, cached, and then drawn
 		// in the callback.
@@ -614,13 +614,13 @@ public class SceneLeagueRankMatchRanking : Torravan.SceneTop<SceneLeagueRankMatc
 					// before.
 					switch (friendStatus)
 					{
-						case FOX3api.FriendStatus.request:
+						case FOX3api.FriendStatus.REQUEST_RECEIVED:
 							Torravan.SingletonMono<FriendProxy>.instance.friendDeckMode = FriendProxy.FriendDeckMode.Approve;
 							break;
-						case FOX3api.FriendStatus.none:
+						case FOX3api.FriendStatus.NONE:
 							Torravan.SingletonMono<FriendProxy>.instance.friendDeckMode = FriendProxy.FriendDeckMode.Request;
 							break;
-						case FOX3api.FriendStatus.sent:
+						case FOX3api.FriendStatus.REQUEST_SENT:
 							Torravan.SingletonMono<FriendProxy>.instance.friendDeckMode = FriendProxy.FriendDeckMode.Sent;
 							break;
 					}
@@ -663,7 +663,7 @@ public class SceneLeagueRankMatchRanking : Torravan.SceneTop<SceneLeagueRankMatc
 	private void SetupMyRank(FOX3api.DetailedRankingData userRank)
 	{
 		var userType = LeagueRankUserTypes.User;
-		var friendStatus = FOX3api.FriendStatus.none;
+		var friendStatus = FOX3api.FriendStatus.NONE;
 		paramsTop.myRankingWidget.Setup(userType, userRank, () => {
 			OnClickItem(userType, userRank, friendStatus);
 		});

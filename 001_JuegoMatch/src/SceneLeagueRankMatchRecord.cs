@@ -36,7 +36,7 @@ public class SceneLeagueRankMatchRecord : SceneTop<SceneLeagueRankMatchRecord>
 		paramsTop = ui.GetComponent<ParamsLeagueRankMatchRecord>();
 		
 		// The shared header is hidden on this screen; only the footer's back button is offered.
-		Menu.Header.MenuHeader.ShowInGameObject(ui,false);
+		Header.MenuHeader.ShowInGameObject(ui,false);
 		Menu.MenuBG.instance.ShowBackground("Init/SingleFiles/BG/BG_Common03.png",true);
 
 		// Footer.

@@ -40,7 +40,7 @@ public class SceneLeagueRankMatchSelect : SceneTop<SceneLeagueRankMatchSelect>
 		
 		paramsTop = ui.GetComponent<ParamsLeagueRankMatchSelect>();
 		
-		Menu.Header.MenuHeader.ShowInGameObject(ui,false);
+		Header.MenuHeader.ShowInGameObject(ui,false);
 		Menu.MenuBG.instance.ShowBackground("Init/SingleFiles/BG/BG_PvpLeague.png", true);
 
 		// Footer.
@@ -304,15 +304,15 @@ public class SceneLeagueRankMatchSelect : SceneTop<SceneLeagueRankMatchSelect>
 					switch(options.opponentLevel.levelType) {
 						// Any unknown level type is shown with the Weak prefab.
 						default:
-						case FOX3api.ConfigPvpOpponentLevelType.Weak:
+						case FOX3api.ConfigPvpOpponentLevelType.EASY:
 							options.isGiantKilling = false;
 							enemyHolder = enemyWeakHolder;
 							break;
-						case FOX3api.ConfigPvpOpponentLevelType.Normal:
+						case FOX3api.ConfigPvpOpponentLevelType.NORMAL:
 							options.isGiantKilling = false;
 							enemyHolder = enemyNormalHolder;
 							break;
-						case FOX3api.ConfigPvpOpponentLevelType.Strong:
+						case FOX3api.ConfigPvpOpponentLevelType.HARD:
 							// ジャイアントキリングをしているかどうか
 							options.isGiantKilling = PvpLeagueProxy.instance.IsGiantKillingByClientId( enemyList[i].clientId );
 							enemyHolder = enemyStrongHolder;

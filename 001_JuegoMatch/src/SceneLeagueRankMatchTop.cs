@@ -192,7 +192,7 @@ public class SceneLeagueRankMatchTop : SceneTop<SceneLeagueRankMatchTop> {
 		Header.MenuHeader.ShowInGameObject(ui, false);
 
 		var menuBG = MenuBG.instance;
-		menuBG.ShowBackground("Init/SingleFiles/BG/BG_PvpLeague.png", toTop:true);
+		menuBG.ShowBackground("Init/SingleFiles/BG/BG_PvpLeague.png");
 
         // 基幹データ
         bStartTime = false;

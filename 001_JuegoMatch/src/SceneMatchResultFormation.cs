@@ -195,9 +195,9 @@ public class SceneMatchResultFormation : SceneTop<SceneMatchResultFormation> {
 						InfoWebViewDialog.InitParam webViewParam =
 							InfoWebViewDialog.InitParam.Create (
 								size: InfoWebViewDialog.InitParam.defaultSize,
-								titleLabel: SingletonMono<LocalizationProxy>.instance.GetKey ("Divergence.Webview.TitleOnFormation"), 
-								okButtonLabel: SingletonMono<LocalizationProxy>.instance.GetKey ("Common.Close"), 
-								okButtonCallback: delegate(object _webViewparam) {
+								title: SingletonMono<LocalizationProxy>.instance.GetKey ("Divergence.Webview.TitleOnFormation"), 
+								buttonCenter: SingletonMono<LocalizationProxy>.instance.GetKey ("Common.Close"), 
+								callback: delegate(object _webViewparam) {
 								// The scene change is set only once the dialog has finished
 								// closing, so the dialog is gone before the scene changes.
 								DialogBase.currentDialog.Close(delegate(object _webViewparam2) {
@@ -206,8 +206,7 @@ public class SceneMatchResultFormation : SceneTop<SceneMatchResultFormation> {
 									isFinish = true;
 								});
 							}, 
-							url: endDivergenceMatchOut.webview,
-							closeWithModalTouch: true);
+							_url: endDivergenceMatchOut.webview);
 
 						InfoWebViewDialog.Create(SingletonMono<SceneManager>.instance.GetNowSceneGameObject(), webViewParam);
 					}
@@ -392,7 +391,7 @@ public class SceneMatchResultFormation : SceneTop<SceneMatchResultFormation> {
 				{
 					// For a challenge, an achieved task shows as achieved-temporarily and any
 					// other upgrade shows as progress.
-					KadaiProgressType kadaiProgress = upgradedKadai.achieved ? KadaiProgressType.AchievedTemporarily : KadaiProgressType.Progress;
+					KadaiProgressType kadaiProgress = upgradedKadai.achieved ? KadaiProgressType.Master : KadaiProgressType.Learning;
 					int playerInvId = upgradedKadai.playerInvId;
 					if (result.ContainsKey(playerInvId) == false)
 					{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using FOX3api;
 using Menu;
 using UnityEngine;
 using Torravan;
@@ -92,7 +93,7 @@ public class SceneMatchResultReward : SceneTop<SceneMatchResultReward>
     /// </summary>
     /// <param name="command">コマンド</param>
     /// <param name="result">Http結果</param>
-    public void RequestCompletedForChallengeStatusByMatch(HttpCommand command, BaseDto result)
+    public void RequestCompletedForChallengeStatusByMatch(HttpCommand command, FOX3api.BaseDto result)
     {
         // Only the challenge_status response ends the scene. The next scene is chosen from its
         // report.

@@ -133,7 +133,7 @@ public class SceneMatchTop : Torravan.SceneTop<SceneMatchTop> {
 				{
 					switch (SingletonMono<TutorialProxy>.instance.CurrentStep)
 					{
-					case TutorialProxy.TUTORIAL_STEP.MATCH_TOP_1:
+					case TutorialProxy.TUTORIAL_STEP.V15_MATCH_TOP_1:
 						// matchLeague and myMenuHeader are dereferenced without a null check, so
 						// page 0 and the header must exist in tutorial steps that use them.
 						SingletonMono<TutorialHelper>.instance.ProgressTutorialIfTutorialMode(matchLeague.GetGoButtonIcon(), null, myMenuHeader.GetTicketArea());
@@ -240,7 +240,7 @@ public class SceneMatchTop : Torravan.SceneTop<SceneMatchTop> {
 		footerOptions.loop = true;
 
 		// 生成 
-		swipeFooter = SwipeFooter.Create(ui, footerOptions);
+		swipeFooter = SwipeFooter.Spawn(ui.transform, footerOptions);
 
 		switch(SingletonMono<MatchProxy>.instance.matchType)
 		{
@@ -563,7 +563,7 @@ public class SceneMatchTop : Torravan.SceneTop<SceneMatchTop> {
 	}
 
 	// チャレンジ中断のリストが返ってきた
-	public void RequestCompletedForChallengeDiscontinue(HttpCommand command, BaseDto result)
+	public void RequestCompletedForChallengeDiscontinue(HttpCommand command, object result)
 	{
 		if( command == HttpCommand.discontinue_challenge ) {
 			SingletonMono<CommMarkPanel>.instance.SetDisp( false );

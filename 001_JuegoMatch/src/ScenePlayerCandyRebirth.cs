@@ -471,7 +471,7 @@ public class ScenePlayerCandyRebirth : Torravan.SceneTop<ScenePlayerCandyRebirth
 		foreach(Player player in players) {
 			// 配分/転生が可能な選手を抽出する
 			if (player.candyBonusPointLeft > 0 ||
-			    player.candyRebirths < PlayerProxy.instance.CandyRebirthMaxLevel()) {
+			    player.candyRebirths < CandyRebirthProxy.MAX_CANDY_REBIRTH_LEVEL) {
 					list.Add(player);
 			}
 		}

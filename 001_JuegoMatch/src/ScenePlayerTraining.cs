@@ -312,7 +312,7 @@ public class ScenePlayerTraining : SceneTop<ScenePlayerTraining>
 
 	private void AddTapListenersInInterface()
 	{
-		AddTapListenerTo(trainingInterface.transform.Find("TrainingPlayer").gameObject, OnTrainingPlayerPressed);
+		AddTapListenerTo(trainingInterface.transform.Find("TrainingPlayer").gameObject, () => OnTrainingPlayerPressed());
 		for (int i = 0; i < trainingInterface.partnerPlayers.Count; i++)
 		{
 			var partner = trainingInterface.partnerPlayers[i];
@@ -551,7 +551,7 @@ public class ScenePlayerTraining : SceneTop<ScenePlayerTraining>
 		                                           new Vector2(0.7f, 0.7f), 
 		                                           OnPlayerLoadComplete);
 		currentTrainedPlayer.gameObject.AddComponent<UIEventTrigger>();
-		currentTrainedPlayer.AddTapCallback(OnTrainingPlayerPressed);
+		currentTrainedPlayer.AddTapCallback(() => OnTrainingPlayerPressed());
 		ShowDataPanel(true);
 		UpdateTrainingText(currentTrainedPlayer.player);
 		if (PlayerListWindow.lastTouchedItem.parameters != null && PlayerListWindow.lastTouchedItem.parameters.parameters != null)
@@ -639,7 +639,7 @@ public class ScenePlayerTraining : SceneTop<ScenePlayerTraining>
 			var playerItem = PlayerItem.Create(itemPosition.gameObject, partner, null);
 			playerItem.SetPlayer(partner);
 			playerItem.SetTapMode(PlayerListWindow.TapMode.SINGLE_TAP);
-			playerItem.SetSpecialIcon(PlayerItemEnums.SpecialIconImages.SameNamePlayer, IsSamePlayer(partner), null);
+			playerItem.SetSpecialIcon(PlayerItemEnums.SpecialIconImages.SameNamePlayer, IsSamePlayer(partner));
 			playerItem.SetTapCallback(TapCallbackItem);
 			playerItem.IconSetup = new PlayerItemSpecialIconSetup { boostStatus = PlayerItemEnums.BoostStatus.ENABLED };
 			trainingPartners.Add(playerItem);
@@ -782,7 +782,7 @@ public class ScenePlayerTraining : SceneTop<ScenePlayerTraining>
 			}
 			else {
 				// After a second training, back goes to TrainingTop instead of the previous scene.
-				nextSceneName = isSecondTraining() ? SceneManager.SceneName.TrainingTop : SceneManager.instance.PeekLastScene();
+				nextSceneName = isSecondTraining() ? SceneManager.SceneName.PlayerTraining : SceneManager.instance.PeekLastScene();
 				TrainingProxy.instance.CleanProxy();
 				isFinish = true;
 			}
@@ -945,7 +945,7 @@ public class ScenePlayerTraining : SceneTop<ScenePlayerTraining>
 
 	public static void ShowNotEnoughTPDialog(string costValue)
 	{
-		var tpString = ShopProxy.instance.GetCostTypeString(ConfigCostType.TRAINING_POINT);
+		var tpString = ShopProxy.instance.GetCostTypeString(ConfigCostType.TRAINING);
 		DialogOk.InitParam initParam = DialogOk.InitParam.Create(DialogBase.InitParam.defaultSize,
 			LocalizationProxy.instance.GetKey("Training.NotEnoughTrainingPoints"),
 			LocalizationProxy.instance.GetKey("Training.FailedNotEnoughTP", new string[] { tpString, costValue, tpString, UserProxy.instance.GetLocalTrainingPoints().ToString() }),

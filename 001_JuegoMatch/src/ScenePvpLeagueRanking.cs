@@ -141,7 +141,7 @@ public class ScenePvpLeagueRanking : SceneTop<ScenePvpLeagueRanking>
                     var seasonId = proxy.RankingSeasonId;
                     var leagueId = proxy.RankingLeagueId;
                     proxy.GetRanking(
-                        seasonId, FOX3api.RankingType.AROUND_ME, leagueId,
+                        seasonId, leagueId, FOX3api.RankingType.AROUND_RANKING,
                         delegate(FOX3api.PvpRankingOutDto dto)
                         {
                             SingletonMono<CommMarkPanel>.instance.SetDisp(false);

@@ -146,7 +146,7 @@ public class ScenePvpLeagueTop : SceneTop<ScenePvpLeagueTop>
 
 		// The scene changes only when the ranking response arrives, so the ranking scene opens
 		// with its data fetched.
-		proxy.GetRanking(proxy.RankingSeasonId, RankingType.global, proxy.RankingLeagueId,
+		proxy.GetRanking(proxy.RankingSeasonId, proxy.RankingLeagueId, RankingType.global,
 		(PvpRankingOutDto dto) => 
 		{
 			isFinish = true;

@@ -279,7 +279,7 @@ public class ScenePvpLeagueTournament : SceneTop<ScenePvpLeagueTournament>
         var leagueId = SingletonMono<PvpLeagueProxy>.instance.CurrentLeagueId;
         // Scene change waits for the opponent response; pressing again before it arrives can start
         // a second request.
-        SingletonMono<PvpLeagueProxy>.instance.GetOpponent(leagueId, (dto) =>
+        SingletonMono<PvpLeagueProxy>.instance.GetOpponent(leagueId, null, (dto) =>
         {
             // 試合種別の設定
             SingletonMono<MatchProxy>.instance.matchType = MatchProxy.MatchTypes.Pvp;

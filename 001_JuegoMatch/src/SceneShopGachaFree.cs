@@ -35,7 +35,7 @@ public class SceneShopGachaFree : SceneTop<SceneShopGachaFree>
 	/// Static, so the chosen category and event survive scene reloads and can be set by other
 	/// scenes before entering this one.
 	/// </summary>
-	public static FOX3api.ConfigGachaCategoryType selectPageCategory = FOX3api.ConfigGachaCategoryType.PointDraw;
+	public static FOX3api.ConfigGachaCategoryType selectPageCategory = FOX3api.ConfigGachaCategoryType.POINTS;
 	public static int selectGachaEventId = -1;
 	
 	#endregion
@@ -53,7 +53,7 @@ public class SceneShopGachaFree : SceneTop<SceneShopGachaFree>
 
 		// Until the tutorial ends, the ticket category is always selected, overriding any
 		// remembered choice.
-		selectPageCategory = TutorialProxy.instance.IsTutorialFinished ? selectPageCategory : FOX3api.ConfigGachaCategoryType.TicketDraw;
+		selectPageCategory = TutorialProxy.instance.IsTutorialFinished ? selectPageCategory : FOX3api.ConfigGachaCategoryType.TICKET;
 
 		PrepRequest();
 
@@ -498,10 +498,10 @@ public class SceneShopGachaFree : SceneTop<SceneShopGachaFree>
 	{
 		switch(categoryType)
 		{
-		case FOX3api.ConfigGachaCategoryType.CoinDraw: return "Icons_Scout";
-		case FOX3api.ConfigGachaCategoryType.PlayerDraw: return "Icons_Scout";
-		case FOX3api.ConfigGachaCategoryType.PointDraw: return "Icons_Scout";
-		case FOX3api.ConfigGachaCategoryType.TicketDraw: return "Icons_Scout";
+		case FOX3api.ConfigGachaCategoryType.COINS: return "Icons_Scout";
+		case FOX3api.ConfigGachaCategoryType.PLAYER: return "Icons_Scout";
+		case FOX3api.ConfigGachaCategoryType.POINTS: return "Icons_Scout";
+		case FOX3api.ConfigGachaCategoryType.TICKET: return "Icons_Scout";
 		}
 
 		return "Icons_Scout";
@@ -511,11 +511,11 @@ public class SceneShopGachaFree : SceneTop<SceneShopGachaFree>
 	{		
 		switch(categoryType)
 		{
-		case FOX3api.ConfigGachaCategoryType.CoinDraw: return LocalizationProxy.instance.GetKey("GachaTop.Header.Category.COINS");
+		case FOX3api.ConfigGachaCategoryType.COINS: return LocalizationProxy.instance.GetKey("GachaTop.Header.Category.COINS");
 		// プレイヤー生合成
-		case FOX3api.ConfigGachaCategoryType.PlayerDraw: return LocalizationProxy.instance.GetKey("GachaTop.Header.Category.PLAYER");
-		case FOX3api.ConfigGachaCategoryType.PointDraw: return LocalizationProxy.instance.GetKey("GachaTop.Header.Category.POINTS");
-		case FOX3api.ConfigGachaCategoryType.TicketDraw: return LocalizationProxy.instance.GetKey("GachaTop.Header.Category.TICKET");
+		case FOX3api.ConfigGachaCategoryType.PLAYER: return LocalizationProxy.instance.GetKey("GachaTop.Header.Category.PLAYER");
+		case FOX3api.ConfigGachaCategoryType.POINTS: return LocalizationProxy.instance.GetKey("GachaTop.Header.Category.POINTS");
+		case FOX3api.ConfigGachaCategoryType.TICKET: return LocalizationProxy.instance.GetKey("GachaTop.Header.Category.TICKET");
 		
 		}
 		
@@ -578,7 +578,7 @@ public class SceneShopGachaFree : SceneTop<SceneShopGachaFree>
 			LocalizationProxy.instance.GetKey("GachaTop.NoCostDialog.ForFreeMessage", info[0].gachaConfigMeta.noCostText),
 			currentPoint, point, OnClickNoCostFreeDialog);
 
-		var eButtonType = TutorialProxy.instance.IsTutorialFinished ? DialogBase.ButtonType.Double : DialogBase.ButtonType.Single;
+		var eButtonType = TutorialProxy.instance.IsTutorialFinished ? DialogBase.ButtonType.Two : DialogBase.ButtonType.One;
 
 
 		if (check == true)

@@ -306,7 +306,7 @@ public class SceneTeamDeck : SceneTop<SceneTeamDeck>
         PlayerListWindow.lastTouchedItem = player;
         TrainingProxy.instance.SetTrainingPlayerAndShowImmediately(player.inventoryId);
         isFinish = true;
-        nextSceneName = SceneName.PlayerTraining;
+        nextSceneName = SceneManager.SceneName.PlayerTraining;
     }
 
     private void OnBackButtonPressed(object param)

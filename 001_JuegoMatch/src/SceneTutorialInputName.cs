@@ -194,7 +194,7 @@ public class SceneTutorialInputName : SceneTop<SceneTutorialInputName>
     private void ShowMessageDialog(string message, bool isError)
     {
         string title = isError ? LocalizationProxy.instance.GetKey("Common.ErrorTitle") : LocalizationProxy.instance.GetKey("Tutorial.InputName.ConfirmTitle");
-        DialogBase.ButtonType buttonType = isError ? DialogBase.ButtonType.Right : DialogBase.ButtonType.Both;
+        DialogBase.ButtonType buttonType = isError ? DialogBase.ButtonType.One : DialogBase.ButtonType.Two;
 
         NormalDialog.InitParam info = NormalDialog.InitParam.Create(
             buttonType, DialogBase.InitParam.bigSize, title, message

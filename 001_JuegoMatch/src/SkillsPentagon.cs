@@ -118,31 +118,31 @@ public class SkillsPentagon : MonoBehaviour
 		passValueNormalPosition = initPassValuePosition + new Vector3(0, -15, 0);
 		passValue.transform.localPosition = passValueNormalPosition;
 
-		paramTriangle[ConfigPlayerPrimaryParameter.Shoot]   = transform.FindChild("Labels/shootValueDiff/triangle").gameObject;
-		paramTriangle[ConfigPlayerPrimaryParameter.Pass]    = transform.FindChild("Labels/passValueDiff/triangle").gameObject;
-		paramTriangle[ConfigPlayerPrimaryParameter.Defense] = transform.FindChild("Labels/defenseValueDiff/triangle").gameObject;
-		paramTriangle[ConfigPlayerPrimaryParameter.Physical]= transform.FindChild("Labels/physicalValueDiff/triangle").gameObject;
-		paramTriangle[ConfigPlayerPrimaryParameter.Dribble] = transform.FindChild("Labels/dribbleValueDiff/triangle").gameObject;
+		paramTriangle[ConfigPlayerPrimaryParameter.SHOOT]   = transform.FindChild("Labels/shootValueDiff/triangle").gameObject;
+		paramTriangle[ConfigPlayerPrimaryParameter.PASS]    = transform.FindChild("Labels/passValueDiff/triangle").gameObject;
+		paramTriangle[ConfigPlayerPrimaryParameter.DEFENSE] = transform.FindChild("Labels/defenseValueDiff/triangle").gameObject;
+		paramTriangle[ConfigPlayerPrimaryParameter.PHYSICAL]= transform.FindChild("Labels/physicalValueDiff/triangle").gameObject;
+		paramTriangle[ConfigPlayerPrimaryParameter.DRIBBLE] = transform.FindChild("Labels/dribbleValueDiff/triangle").gameObject;
 
-		paramDiffLabel[ConfigPlayerPrimaryParameter.Shoot]   = transform.FindChild("Labels/shootValueDiff").gameObject.GetComponent<UILabel>();
-		paramDiffLabel[ConfigPlayerPrimaryParameter.Pass]    = transform.FindChild("Labels/passValueDiff").gameObject.GetComponent<UILabel>();
-		paramDiffLabel[ConfigPlayerPrimaryParameter.Defense] = transform.FindChild("Labels/defenseValueDiff").gameObject.GetComponent<UILabel>();
-		paramDiffLabel[ConfigPlayerPrimaryParameter.Physical]= transform.FindChild("Labels/physicalValueDiff").gameObject.GetComponent<UILabel>();
-		paramDiffLabel[ConfigPlayerPrimaryParameter.Dribble] = transform.FindChild("Labels/dribbleValueDiff").gameObject.GetComponent<UILabel>();
+		paramDiffLabel[ConfigPlayerPrimaryParameter.SHOOT]   = transform.FindChild("Labels/shootValueDiff").gameObject.GetComponent<UILabel>();
+		paramDiffLabel[ConfigPlayerPrimaryParameter.PASS]    = transform.FindChild("Labels/passValueDiff").gameObject.GetComponent<UILabel>();
+		paramDiffLabel[ConfigPlayerPrimaryParameter.DEFENSE] = transform.FindChild("Labels/defenseValueDiff").gameObject.GetComponent<UILabel>();
+		paramDiffLabel[ConfigPlayerPrimaryParameter.PHYSICAL]= transform.FindChild("Labels/physicalValueDiff").gameObject.GetComponent<UILabel>();
+		paramDiffLabel[ConfigPlayerPrimaryParameter.DRIBBLE] = transform.FindChild("Labels/dribbleValueDiff").gameObject.GetComponent<UILabel>();
 
 		// Writing "0" places the triangles from a known text width before any real values arrive.
-		SetParamTrianglePosition(ConfigPlayerPrimaryParameter.Pass, 0);
-		SetParamTrianglePosition(ConfigPlayerPrimaryParameter.Defense, 0);
-		SetParamTrianglePosition(ConfigPlayerPrimaryParameter.Dribble, 0);
+		SetParamTrianglePosition(ConfigPlayerPrimaryParameter.PASS, 0);
+		SetParamTrianglePosition(ConfigPlayerPrimaryParameter.DEFENSE, 0);
+		SetParamTrianglePosition(ConfigPlayerPrimaryParameter.DRIBBLE, 0);
 
 		// Maps each skill to the child object holding its name sprite, line, base colour and
 		// effect.
 		Dictionary<ConfigPlayerPrimaryParameter, string> paramIndex  = new Dictionary<ConfigPlayerPrimaryParameter, string>(){
-			{ConfigPlayerPrimaryParameter.Pass, "Pas"},
-			{ConfigPlayerPrimaryParameter.Defense, "Def"},
-			{ConfigPlayerPrimaryParameter.Dribble, "Dri"},
-			{ConfigPlayerPrimaryParameter.Physical, "Phy"},
-			{ConfigPlayerPrimaryParameter.Shoot, "Sho"},
+			{ConfigPlayerPrimaryParameter.PASS, "Pas"},
+			{ConfigPlayerPrimaryParameter.DEFENSE, "Def"},
+			{ConfigPlayerPrimaryParameter.DRIBBLE, "Dri"},
+			{ConfigPlayerPrimaryParameter.PHYSICAL, "Phy"},
+			{ConfigPlayerPrimaryParameter.SHOOT, "Sho"},
 		};
 
 		foreach (var kvp in paramIndex)
@@ -211,13 +211,13 @@ public class SkillsPentagon : MonoBehaviour
 		float x = 0.0f;
 		switch (param)
 		{
-		case ConfigPlayerPrimaryParameter.Pass:
+		case ConfigPlayerPrimaryParameter.PASS:
 			x = -label.printedSize.x * 0.5f;
 			paramTriangle[param].transform.localPosition = new Vector3(x - FIXED_VALUE, 0, 0);
 			break;
 
-		case ConfigPlayerPrimaryParameter.Defense:
-		case ConfigPlayerPrimaryParameter.Physical:
+		case ConfigPlayerPrimaryParameter.DEFENSE:
+		case ConfigPlayerPrimaryParameter.PHYSICAL:
 			x = paramDiffLabel[param].localSize.x * 0.5f - label.printedSize.x;
 			paramTriangle[param].transform.localPosition = new Vector3(x - FIXED_VALUE, 0, 0);
 			break;

@@ -155,7 +155,7 @@ public class SoundProxy : BaseProxy<SoundProxy>
 			
 			// Screens whose name does not resolve are skipped; a screen listed twice makes Add
 			// throw.
-			if(sceneName == SceneName.None)
+			if(sceneName == SceneName.Invalid)
 			{
 				continue;
 			}

@@ -1464,7 +1464,7 @@ public class SwipeFooter : MonoBehaviour, ISpawnable
 	}
 
 	// 指定したページ番号にプレートを移動し、そのまま移動し続ける
-	public void RegistForceSwipe(int distNo, CallbackForcePlate callback, object param)
+	public void RegistForceSwipe(int distNo, CallbackForcePlate callback = null, object param = null)
 	{
 		if (distNo < 0)
 		{

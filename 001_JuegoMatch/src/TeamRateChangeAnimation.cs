@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Torravan;
 
 /// <summary>
 /// <para>アニメーションを更新する際に、NumberChangingAnimationクラスと組み合わせて使用して下さい。</para>

@@ -150,9 +150,9 @@ public class TrainingProxy : BaseProxy<TrainingProxy>
 				proxyResponseData.trainedPlayer = proxyResponseData.trainedPlayer == null ? this.trainingPlayer : proxyResponseData.trainedPlayer;
 			break;
 		}
-		if(this.successCallback != null)
+		if(this.ky != null)
 		{
-			this.successCallback(this.httpSendRequest.lastCommand, proxyResponseData);
+			this.ky(this.httpSendRequest.lastCommand, proxyResponseData);
 		}
 	}
 	

@@ -26,8 +26,8 @@ public class TransferProxy : BaseProxy<TransferProxy> {
 	private void OnHttpSuccess(object param) {
 		this.bonusItems = ((PlayerTransferOutDto)param).bonusItems;
 		
-		if (this.successCallback != null) {
-			this.successCallback(this.httpSendRequest.lastCommand, param as FOX3api.PlayerTransferOutDto);
+		if (this.ky != null) {
+			this.ky(this.httpSendRequest.lastCommand, param as FOX3api.PlayerTransferOutDto);
 		}
 		
 		// Reset runs after the callback so the callback can still read the selection; bonusItems
@@ -142,7 +142,7 @@ public class TransferProxy : BaseProxy<TransferProxy> {
 		FOX3api.PlayerTransferInDto param = new FOX3api.PlayerTransferInDto();
 		param.transferedPlayersInventoryId = this.playersToTransferIds;
 		
-		this.httpSendRequest.Send<FOX3api.PlayerTransferOutDto>(FOX3api.HttpCommand.player_transfer, param);
+		this.httpSendRequest.Send<FOX3api.PlayerTransferOutDto>(HttpCommand.player_transfer, param);
 	}
 	
 	public void SetPlayersToTransfer(FOX3api.Player[] players) {

@@ -58,7 +58,7 @@ public class TransitionSsize : TransitionBase
     }
 
     //--------------------------------------------------------------------
-    public override void StartTransition() {
+    public override void StartTransition(bool isBackToPrevScene) {
 		// The first StartTransition is ignored; FinishInitScene clears isFirst.
 		if (isFirst) {
 			return;

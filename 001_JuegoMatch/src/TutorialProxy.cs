@@ -87,6 +87,10 @@ public class TutorialProxy : BaseProxy<TutorialProxy>
 		TUTORIAL_FINISH_GLOBAL_MENU_4,
 		TUTORIAL_FINISH_GLOBAL_MENU_5,
 		FINISH,
+		// Steps of the old match top screen (SceneMatchTop), after FINISH so the numbering stays.
+		MATCH_RESULT_MATCH_TOP_1,
+		CHALLENGE_1,
+		GRADE_UP_1,
 	}
 
 	public enum TUTORIAL_STEP_MATCH_SUB
@@ -516,7 +520,7 @@ public class TutorialProxy : BaseProxy<TutorialProxy>
 	{
 		// A player who finished the main tutorial resumes in the league tutorial; otherwise in the
 		// match summary tutorial.
-		return IsTutorialFinished ? SceneManager.SceneName.TutorialMatchLeague : SceneManager.SceneName.MatchSummaryTutorial ;
+		return IsTutorialFinished ? SceneManager.SceneName.MatchLeagueTop : SceneManager.SceneName.JuegoMatch ;
 	}
 
 	private void InitLinksById()
@@ -602,7 +606,7 @@ public class TutorialProxy : BaseProxy<TutorialProxy>
 		// The server receives league steps offset past the main tutorial's range so both sequences
 		// share one counter: with FINISH = 63, league step GRADE_UP_1 (1) is sent as 64.
 		tutorialInDto.reachedTutorialStep = (int)TUTORIAL_STEP.FINISH + step;
-		httpSendRequestSteps.Send<TutorialInDto>(HttpCommand.tutorial, tutorialInDto, null);
+		httpSendRequestSteps.Send<TutorialOutputDto>(HttpCommand.tutorial, tutorialInDto, null);
 		
 		if( CurrentMatchLeagueStep == TUTORIAL_STEP_MATCH_LEAGUE.FINISH )
 		{
@@ -966,12 +970,12 @@ public class TutorialProxy : BaseProxy<TutorialProxy>
 
 	private void OnHttpSuccess(object param)
 	{	
-		if(OnSuccess != null)
+		if(ky != null)
 		{
 			DebugUtils.Log("TutorialProxy:OnHttpSuccess", DebugUtils.Hockey.SEND_NEVER);
 			// Passes the last command of httpSendRequest even when the success came from
 			// httpSendRequestSteps.
-			OnSuccess (httpSendRequest.lastCommand, param);
+			ky (httpSendRequest.lastCommand, param);
 		}
 	}
 	

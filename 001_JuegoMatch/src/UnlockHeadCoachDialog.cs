@@ -72,7 +72,7 @@ public class UnlockHeadCoachDialog : MonoBehaviour
 		var	isSetTechPoint = options.configKadaiManager.costType == ConfigCostType.TECH_POINT;										// GMより設定されたコスト種別
 		// Only one of the two icons is shown. A cost type that is neither TP nor coin leaves both
 		// hidden.
-		var	isSetCoin	   = options.configKadaiManager.costType == ConfigCostType.COIN;										// GMより設定されたコスト種別
+		var	isSetCoin	   = options.configKadaiManager.costType == ConfigCostType.COINS;										// GMより設定されたコスト種別
 		m_CostTpIcon.gameObject.SetActive( isSetTechPoint );
 		m_CostCoinIcon.gameObject.SetActive( isSetCoin );
 		

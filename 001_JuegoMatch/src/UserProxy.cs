@@ -302,7 +302,7 @@ public class UserProxy : BaseProxy<UserProxy> {
 	/// <returns><c>true</c> if the inventory is full.</returns>
 	public bool IsInventoryFull()
 	{
-		PlayerInformation[] playerInformations = PlayerProxy.instance.GetLocalPlayers(true);
+		FOX3api.Player[] playerInformations = PlayerProxy.instance.GetLocalPlayers(true);
 		// Full counts as reaching the cap, so equal to the max already blocks adding more.
 		return playerInformations.Length >= GetLocalMaxInventorySize();
 	}
@@ -315,13 +315,13 @@ public class UserProxy : BaseProxy<UserProxy> {
 	public long GetLocalCurrency(ConfigCostType configCostType, string ticketType = null)
 	{
 		switch (configCostType) {
-			case ConfigCostType.SOCCERCOIN:
+			case ConfigCostType.COINS:
 				return GetLocalSoccerCoin();
-			case ConfigCostType.SCOUTPOINT:
+			case ConfigCostType.SCOUT:
 				return GetLocalScoutPoints();
-			case ConfigCostType.FIFAPOINT:
+			case ConfigCostType.FIFA:
 				return GetLocalFifaPoints();
-			case ConfigCostType.TRAININGPOINT:
+			case ConfigCostType.TRAINING:
 				return GetLocalTrainingPoints();
 			// For tickets the amount of one named ticket type is returned, not the total of all
 			// tickets.
@@ -512,10 +512,10 @@ public class UserProxy : BaseProxy<UserProxy> {
 	{
 		DebugUtils.Log("UserProxy:OnHttpSuccess");
 
-		if (this.callback != null) 
+		if (this.ky != null) 
 		{
 			// The general callback runs for every command before the per-command reset callbacks.
-			this.callback (this.httpSendRequest.lastCommand, result);
+			this.ky (this.httpSendRequest.lastCommand, result);
 		}
 
 		HttpCommand httpCommand = this.httpSendRequest.lastCommand;

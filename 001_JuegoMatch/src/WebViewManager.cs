@@ -36,7 +36,7 @@ public class WebViewManager : SingletonMono<WebViewManager> {
 		string basePath = string.Empty;
 		basePath = "file:///android_asset";
 		string fileDir = basePath + "/ErrorPage";
-		if (LocalizationProxy.instance.CurrentLanguage == Language.jpn)
+		if (LocalizationProxy.instance.CurrentLanguage == FoxLocalization.Language.jpn)
 		{
 			fileDir += "/404jp.html";
 		}

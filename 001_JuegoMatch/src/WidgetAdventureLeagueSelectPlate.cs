@@ -82,13 +82,13 @@ public class WidgetAdventureLeagueSelectPlate : MonoBehaviour
         // animator state as it was.
         switch(difficulty)
         {
-            case FOX3api.AdventureDifficulty.Normal:
+            case FOX3api.AdventureDifficulty.NORMAL:
                 buttonEffectAnimator.Play("Normal");
                 break;
-            case FOX3api.AdventureDifficulty.Hard:
+            case FOX3api.AdventureDifficulty.HARD:
                 buttonEffectAnimator.Play("Hard");
                 break;
-            case FOX3api.AdventureDifficulty.VeryHard:
+            case FOX3api.AdventureDifficulty.VERY_HARD:
                 buttonEffectAnimator.Play("VeryHard");
                 break;
         }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Language = FoxLocalization.Language;
 
 public class WidgetAdventureTeamSelectPlate : MonoBehaviour
 {

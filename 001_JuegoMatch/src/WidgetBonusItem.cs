@@ -61,7 +61,7 @@ public class WidgetBonusItem : MonoBehaviour
 
             // Each stat is scaled by the overall percent and rounded, e.g. value 10 at 50% gives
             // 5.
-            int bonus = PlayerAPIUtility.Round2Int(value * totalBonusPercent / 100f);
+            int bonus = Torravan.NumberExtensions.Round2Int(value * totalBonusPercent / 100f);
             string val = SingletonMono<LocalizationProxy>.instance.GetKey("Deck.Dialog.BonusEffect.Value", bonus.ToString());
 
             string currentResultStr = statStr + " " + val + "%";
@@ -141,7 +141,7 @@ public class WidgetBonusItem : MonoBehaviour
             playerItem = PlayerItem.Create(playerItemGO, options.player, null);
             playerItem.IconSetup = new PlayerItemSpecialIconSetup()
             {
-                boostStatus = PlayerAPIUtility.IsBoostPlayer(options.player) ? PlayerItemEnums.BoostStatus.BOOST : PlayerItemEnums.BoostStatus.NONE
+                boostStatus = PlayerExtensions.IsBoosted(options.player) ? PlayerItemEnums.BoostStatus.ENABLED : PlayerItemEnums.BoostStatus.DISABLED
             };
             playerItem.SetTapMode(PlayerListWindow.TapMode.NONE);
         }

@@ -249,7 +249,7 @@ public class WidgetCandyRebirthSetting : DialogBase
     {
         // Checked before the lower bound, so when the max level is one above the current level,
         // minus is enabled even though DecrementLevel will refuse.
-        if (levelTo == SingletonMono<PlayerProxy>.instance.CandyRebirthMaxLevel())
+        if (levelTo == CandyRebirthProxy.MAX_CANDY_REBIRTH_LEVEL)
         {
             incrementSimpleBtn.SetEnable(false, false);
             decrementSimpleBtn.SetEnable(true, false);
@@ -301,7 +301,7 @@ public class WidgetCandyRebirthSetting : DialogBase
     private void IncrementLevel()
     {
         // levelTo never passes the configured max level.
-        if (levelTo < SingletonMono<PlayerProxy>.instance.CandyRebirthMaxLevel())
+        if (levelTo < CandyRebirthProxy.MAX_CANDY_REBIRTH_LEVEL)
         {
             levelTo++;
             UpdateUIs();

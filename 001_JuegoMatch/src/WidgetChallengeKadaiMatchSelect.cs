@@ -73,7 +73,7 @@ public class WidgetChallengeKadaiMatchSelect : WidgetKadaiPlayerBase
         var captainPlayer = player.players.playersByInventoryId[deck.captainInvId];
         var playerItem1 = PlayerItem.Create(EnemyCaptainIconTransform.gameObject, captainPlayer);
         playerItem1.transform.localPosition = new Vector3(0, 0, 0);
-        playerItem1.SetTapMode(ScenePlayerList.TapMode.NONE);
+        playerItem1.SetTapMode(PlayerListWindow.TapMode.NONE);
         playerItem1.Position = (int)PlayerUtil.DisplayPosition.CAPTAIN;
         playerItem1.InventoryId = deck.captainInvId;
         // The colliders are disabled together with TapMode NONE so that tapping the opponent

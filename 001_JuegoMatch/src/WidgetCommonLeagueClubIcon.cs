@@ -1,4 +1,5 @@
 using UnityEngine;
+using Torravan;
 
 /// <summary>
 /// League or club emblem; the league id is used when both ids are set.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Torravan;
 
 /// <summary>
 /// Lays widgets out as 2x2 pages side by side and pages through them by swipe, one page per move.

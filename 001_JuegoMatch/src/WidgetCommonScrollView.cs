@@ -15,6 +15,14 @@ public class WidgetCommonScrollView : MonoBehaviour {
         /// Passed straight to InfiniteScrollView as its buffer size.
         /// </summary>
         public float viewArea;		//バッファサイズ指定（デフォルト値2000）
+        /// <summary>
+        /// The item prefab; when set, its widget gives the item size instead of the helper.
+        /// </summary>
+        public string WidgetPrefabPath;
+        /// <summary>
+        /// The item the view starts scrolled to.
+        /// </summary>
+        public int inStartIndex;
     }
 
     public enum Direction{
@@ -46,7 +54,13 @@ public class WidgetCommonScrollView : MonoBehaviour {
         GameObject go2 = NGUITools.AddChild (go, goPrefab2);
         go2.name = "InfiniteScrollView";
 
-        widget.Init ( options, parent.widgetWidth,parent.widgetHeight , parent.scrollViewHeight,parent.xOffset);
+        GameObject itemPrefab = string.IsNullOrEmpty(options.WidgetPrefabPath) ? null : BundleResource.Load<GameObject>(options.WidgetPrefabPath);
+        UIWidget itemWidget = itemPrefab != null ? itemPrefab.GetComponent<UIWidget>() : null;
+        widget.Init ( options, itemWidget != null ? itemWidget.width : parent.widgetWidth, itemWidget != null ? itemWidget.height : parent.widgetHeight, parent.scrollViewHeight,parent.xOffset);
+        if (options.inStartIndex > 0)
+        {
+            widget.infiniteScrollView.SetCurrentScrollPosition(options.inStartIndex, 0);
+        }
 
         return widget;
     }

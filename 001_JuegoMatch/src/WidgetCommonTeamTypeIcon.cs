@@ -14,7 +14,7 @@ public class WidgetCommonTeamTypeIcon : MonoBehaviour
     private Dictionary<ConfigTactic, string> nameList = new Dictionary<ConfigTactic, string> ()
     {
         {ConfigTactic.DEFENSIVE,"Type01"},
-        {ConfigTactic.BALANCED,"Type02"},
+        {ConfigTactic.BALANCE,"Type02"},
         {ConfigTactic.OFFENSIVE,"Type03"},
         {ConfigTactic.NONE,"Type04"}
     };

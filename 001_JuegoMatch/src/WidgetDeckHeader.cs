@@ -11,6 +11,8 @@ public class WidgetDeckHeader : MonoBehaviour {
 		public PlayerItemEnums.BackgroundTypes backgroundType;
 		public string clubName;
 		public bool isEditable; //オーダー変更可能かどうか
+		public FOX3api.ConfigKadaiManager configKadaiManager;
+		public int divisionId;
 	}
 
 	[SerializeField] Vector2 kantokuScale;

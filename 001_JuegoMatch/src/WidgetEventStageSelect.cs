@@ -42,7 +42,7 @@ public class WidgetEventStageSelect : MonoBehaviour
         // The configured limit is shown until the home proxy reports a live count for this event;
         // that count then wins.
         int remain = options.configEvent.limit;
-        var result = SingletonMono<HomeProxy>.instance.GetCountAndResetTime(FOX3api.ConfigEventType.SpecialMatch, options.configEvent.eventMeta.eventId);
+        var result = SingletonMono<HomeProxy>.instance.GetCountAndResetTime(FOX3api.ConfigEventType.SPECIAL_MATCH, options.configEvent.eventMeta.eventId);
         if (result != null)
         {
             remain = result.remainingCount;

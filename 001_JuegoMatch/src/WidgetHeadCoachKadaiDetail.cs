@@ -95,11 +95,11 @@ public class WidgetHeadCoachKadaiDetail : DialogBase
 		// Only the five primary stats map to a sprite suffix. Any other value leaves hexChar
 		// empty, and the icon is then hidden.
 		switch (playerKadai.configKadaiItem.primaryStat1Type) {
-			case FOX3api.ConfigPlayerPrimaryParameter.pass:	hexChar = "Pas";	break;
-			case FOX3api.ConfigPlayerPrimaryParameter.dribble:	hexChar = "Dri";	break;
-			case FOX3api.ConfigPlayerPrimaryParameter.shoot:	hexChar = "Sho";	break;
-			case FOX3api.ConfigPlayerPrimaryParameter.defence:	hexChar = "Def";	break;
-			case FOX3api.ConfigPlayerPrimaryParameter.physical:	hexChar = "Phy";	break;
+			case FOX3api.ConfigPlayerPrimaryParameter.PASS:	hexChar = "Pas";	break;
+			case FOX3api.ConfigPlayerPrimaryParameter.DRIBBLE:	hexChar = "Dri";	break;
+			case FOX3api.ConfigPlayerPrimaryParameter.SHOOT:	hexChar = "Sho";	break;
+			case FOX3api.ConfigPlayerPrimaryParameter.DEFENSE:	hexChar = "Def";	break;
+			case FOX3api.ConfigPlayerPrimaryParameter.PHYSICAL:	hexChar = "Phy";	break;
 		}
 		// 形から得られない場合
 		if (string.IsNullOrEmpty (hexChar)) {

@@ -153,11 +153,11 @@ public class WidgetKadaiHeadCoachStatus : MonoBehaviour {
 
 			switch(options.configKadaiManager.costType)
 			{
-				case ConfigCostType.COIN:
+				case ConfigCostType.COINS:
 					objTp.gameObject.SetActive(false);
 					objCoin.gameObject.SetActive(true);
 					break;
-				case ConfigCostType.TP:
+				case ConfigCostType.TRAINING:
 					objTp.gameObject.SetActive(true);
 					objCoin.gameObject.SetActive(false);
 					break;
@@ -175,11 +175,11 @@ public class WidgetKadaiHeadCoachStatus : MonoBehaviour {
 		// Contract types not listed here leave the label text as it was in the prefab.
 		switch(options.configKadaiManager.contractType)
 		{
-		case KadaiManagerContractType.None:
+		case KadaiManagerContractType.NONE:
 			contractLength.text = LocalizationProxy.instance.GetKey("HeadCoach.ExpirationRemainNone");
 			break;
 			
-		case KadaiManagerContractType.FixedPeriod:
+		case KadaiManagerContractType.FIXED_PERIOD:
 			// For a fixed period, duration is read as an absolute time and formatted with a
 			// localized date pattern. The other branches treat duration as a remaining time or a
 			// match count.
@@ -192,7 +192,7 @@ public class WidgetKadaiHeadCoachStatus : MonoBehaviour {
 			contractLength.text = SingletonMono<KadaiProxy>.instance.CalcExpirationRemainString(options.configKadaiManager.duration);
 			break;
 			
-		case KadaiManagerContractType.Matches:
+		case KadaiManagerContractType.MATCH:
 			contractLength.text = LocalizationProxy.instance.GetKey("HeadCoach.ExpirationRemainMatches", options.configKadaiManager.duration.ToString());
 			break;
 		}
@@ -219,7 +219,7 @@ public class WidgetKadaiHeadCoachStatus : MonoBehaviour {
 			
 			// A fixed-period event coach hides the contract row, since the event expiry already
 			// shows the end. Nothing here turns it back on.
-			if(options.configKadaiManager.contractType == KadaiManagerContractType.FixedPeriod)
+			if(options.configKadaiManager.contractType == KadaiManagerContractType.FIXED_PERIOD)
 			{
 				button.FindChild("Contract").gameObject.SetActive(false);
 			}

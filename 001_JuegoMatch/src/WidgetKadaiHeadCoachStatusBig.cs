@@ -104,7 +104,7 @@ public class WidgetKadaiHeadCoachStatusBig : MonoBehaviour {
 		UILabel contractLength = tf.FindChild("Contract/ContractLength").gameObject.GetComponent<UILabel>();
 		// Match contracts show the caller's remainingMatches. Every other contract type is shown
 		// as remaining time from options.expiration, including None and FixedPeriod.
-		if(options.configKadaiManager.contractType == KadaiManagerContractType.Matches)
+		if(options.configKadaiManager.contractType == KadaiManagerContractType.MATCH)
 		{
 			contractLength.text = LocalizationProxy.instance.GetKey("HeadCoach.ExpirationRemainMatches", options.remainingMatches.ToString());
 		}

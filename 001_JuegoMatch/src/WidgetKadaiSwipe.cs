@@ -183,6 +183,6 @@ public class WidgetKadaiSwipe : MonoBehaviour
 
     void OnDestroy()
     {
-        this.swipe.SafeDespawn();
+        SpawnPoolUtility.SafeDespawn(this.swipe);
     }
 }

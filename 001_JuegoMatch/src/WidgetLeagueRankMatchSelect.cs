@@ -90,11 +90,11 @@ public class WidgetLeagueRankMatchSelect : MonoBehaviour
 		// Weak maps to 2, Normal to 1, Strong to 0; unknown types are treated as Weak.
 		switch( options.opponentLevel.levelType ) {
 			default:
-			case FOX3api.ConfigPvpOpponentLevelType.Weak:
+			case FOX3api.ConfigPvpOpponentLevelType.EASY:
 				return 2;
-			case FOX3api.ConfigPvpOpponentLevelType.Normal:
+			case FOX3api.ConfigPvpOpponentLevelType.NORMAL:
 				return 1;
-			case FOX3api.ConfigPvpOpponentLevelType.Strong:
+			case FOX3api.ConfigPvpOpponentLevelType.HARD:
 				return 0;
 		}
 	}

@@ -97,9 +97,9 @@ public class WidgetOption : MonoBehaviour
 		Torravan.SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(btnPassword, OnClickPassword, null);
 		Torravan.SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(btnClearCache, OnClickClearCache, null);
 		Torravan.SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(btnChangeName, OnClickChangeName, null);
-		uibtnGraphicsHigh = Torravan.SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(btnGraphicsHigh, OnClickGraphics, FOX3api.ConfigGraphicsQuality.QUALITY_HIGH);
-		uibtnGraphicsMid = Torravan.SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(btnGraphicsMid, OnClickGraphics, FOX3api.ConfigGraphicsQuality.QUALITY_MID);
-		uibtnGraphicsLow = Torravan.SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(btnGraphicsLow, OnClickGraphics, FOX3api.ConfigGraphicsQuality.QUALITY_LOW);
+		uibtnGraphicsHigh = Torravan.SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(btnGraphicsHigh, OnClickGraphics, FOX3api.ConfigGraphicsQuality.HIGH);
+		uibtnGraphicsMid = Torravan.SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(btnGraphicsMid, OnClickGraphics, FOX3api.ConfigGraphicsQuality.MID);
+		uibtnGraphicsLow = Torravan.SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(btnGraphicsLow, OnClickGraphics, FOX3api.ConfigGraphicsQuality.LOW);
 		// Disabling the selected quality button must not grey it out, so the disabled tint is
 		// turned off for all three.
 		uibtnGraphicsHigh.useDisableColor = uibtnGraphicsMid.useDisableColor = uibtnGraphicsLow.useDisableColor = false;
@@ -169,9 +169,9 @@ public class WidgetOption : MonoBehaviour
 	private void RefreshAllGraphicsQualityButtons()
 	{
 		var selected = GameOptions.GraphicsQuality;
-		RefreshGraphicsQualityButton(uibtnGraphicsHigh, FOX3api.ConfigGraphicsQuality.QUALITY_HIGH == selected);
-		RefreshGraphicsQualityButton(uibtnGraphicsMid, FOX3api.ConfigGraphicsQuality.QUALITY_MID == selected);
-		RefreshGraphicsQualityButton(uibtnGraphicsLow, FOX3api.ConfigGraphicsQuality.QUALITY_LOW == selected);
+		RefreshGraphicsQualityButton(uibtnGraphicsHigh, FOX3api.ConfigGraphicsQuality.HIGH == selected);
+		RefreshGraphicsQualityButton(uibtnGraphicsMid, FOX3api.ConfigGraphicsQuality.MID == selected);
+		RefreshGraphicsQualityButton(uibtnGraphicsLow, FOX3api.ConfigGraphicsQuality.LOW == selected);
 	}
 
 	/// <summary>

@@ -30,7 +30,7 @@ public class WidgetPlayerCandyRebirthEdit : MonoBehaviour
 	/// </summary>
 	private static readonly ConfigPlayerPrimaryParameter[] PRIMARY_PARAMETERS = { ConfigPlayerPrimaryParameter.HP, 
                                                                           ConfigPlayerPrimaryParameter.ATK, 
-                                                                          ConfigPlayerPrimaryParameter.DEF, 
+                                                                          ConfigPlayerPrimaryParameter.DEFENSE, 
                                                                           ConfigPlayerPrimaryParameter.SPEED, 
                                                                           ConfigPlayerPrimaryParameter.SP };
 	/// <summary>

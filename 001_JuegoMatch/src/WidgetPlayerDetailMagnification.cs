@@ -1,6 +1,7 @@
 using UnityEngine;
 using FOX3api;
 using System;
+using Torravan;
 
 public class WidgetPlayerDetailMagnification : MonoBehaviour
 {
@@ -50,7 +51,7 @@ public class WidgetPlayerDetailMagnification : MonoBehaviour
 			case ConfigPerformanceFoot.RIGHT:
 				foot = SingletonMono<LocalizationProxy>.instance.GetKey("PlayerFoot.Right");
 				break;
-			case ConfigPerformanceFoot.BOTH:
+			case ConfigPerformanceFoot.AMBIDEXTROUS:
 				foot = SingletonMono<LocalizationProxy>.instance.GetKey("PlayerFoot.Both");
 				break;
 		}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using FOX3api;
+using Torravan;
 
 public class WidgetPlayerEvolution : MonoBehaviour
 {

@@ -1,4 +1,5 @@
 using JuegoMatch;
+using MatchSummary = JuegoMatch.MatchSummary;
 using UnityEngine;
 using System;
 using Menu;
@@ -1810,7 +1811,7 @@ public class WidgetTeamDeck : MonoBehaviour, ISpawnable
         iconSetup = draftIconSetup;
         if(!options.isHideBonusEffects)
         {
-            iconSetup.boostStatus = PlayerAPIUtility.IsBoostPlayer(player) ? PlayerItemEnums.BoostStatus.ENABLED
+            iconSetup.boostStatus = PlayerExtensions.IsBoosted(player) ? PlayerItemEnums.BoostStatus.ENABLED
                     : PlayerItemEnums.BoostStatus.DISABLED;
 
             iconSetup.bonusClubStatus = SingletonMono<DeckProxy>.instance.GetClubBonusEventTypeForPlayerInDeck(currentDeck, player);

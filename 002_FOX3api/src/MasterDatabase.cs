@@ -22,6 +22,9 @@ public class MasterDatabase
 	[ProtoMember(90, IsRequired=false)]
 	public Dictionary<string, BitmapFontData> BitmapFontDataSet;
 
+	[ProtoMember(100, IsRequired=false)]
+	public UnityRenderSettings[] SceneRenderSettings;
+
 	public MasterDatabase()
 	{
 	}

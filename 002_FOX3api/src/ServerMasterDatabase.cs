@@ -190,6 +190,97 @@ public class ServerMasterDatabase
 		set;
 	}
 
+	[ProtoMember(26)]
+	public ConfigChemistry ConfigChemistry
+	{
+		get;
+		set;
+	}
+
+	[ProtoMember(27)]
+	public ConfigPlayerBonusEffects ConfigPlayerBonusEffects
+	{
+		get;
+		set;
+	}
+
+	[ProtoMember(28)]
+	public ConfigCandyRebirth ConfigCandyRebirth
+	{
+		get;
+		set;
+	}
+
+	[ProtoMember(29)]
+	public ClientSound ClientSound
+	{
+		get;
+		set;
+	}
+
+	public void SetClientLocalizedStrings(ConfigLocalizedStrings config)
+	{
+		ClientLocalizedStrings = new ClientLocalizedStrings { lang = config.lang, localized = config.localized != null ? config.localized.e : null };
+	}
+
+	public void SetClientSound(ConfigSound config)
+	{
+		ConfigSound = config;
+		ClientSound = new ClientSound
+		{
+			configBGM = ToDictionary(config.configBGM, x => x.id),
+			configSE = ToDictionary(config.configSE, x => x.id),
+			configScreenToBGM = config.configScreenToBGM,
+			configEventToSE = config.configEventToSE,
+			configChant = config.configChant
+		};
+	}
+
+	public void SetClientTeamKits(ConfigTeamKits config)
+	{
+		var teamKits = new Dictionary<int, ClientTeamKit>();
+		foreach (var teamKit in config.configTeamKit ?? new List<ConfigTeamKit>())
+		{
+			var kits = new Dictionary<ConfigKitType, ClientKit>();
+			foreach (var kit in teamKit.configKit ?? new List<ConfigKit>())
+			{
+				var pieces = new Dictionary<ConfigKitHotspotsType, ClientKitPiece>();
+				foreach (var piece in kit.configKitPiece ?? new List<ConfigKitPiece>())
+				{
+					pieces[piece.type] = new ClientKitPiece { ClientKitHotspots = ToDictionary(piece.configKitHotspot, x => x.name, x => new ClientKitHotspot { bottom = x.bottom, left = x.left, right = x.right, top = x.top }) };
+				}
+				kits[kit.type] = new ClientKit { ClientKitPieces = pieces };
+			}
+			teamKits[teamKit.teamId] = new ClientTeamKit { ClientKits = kits };
+		}
+		ClientTeamKits = teamKits;
+	}
+
+	public ClientTeamKit GetClientTeamKit(int teamID)
+	{
+		if (ClientTeamKits == null || !ClientTeamKits.ContainsKey(teamID)) return null;
+		return ClientTeamKits[teamID];
+	}
+
+	static Dictionary<K, T> ToDictionary<K, T>(List<T> list, System.Func<T, K> key)
+	{
+		return ToDictionary(list, key, x => x);
+	}
+
+	static Dictionary<K, V> ToDictionary<K, T, V>(List<T> list, System.Func<T, K> key, System.Func<T, V> value)
+	{
+		if (list == null)
+		{
+			return null;
+		}
+		var dictionary = new Dictionary<K, V>();
+		foreach (var item in list)
+		{
+			dictionary[key(item)] = value(item);
+		}
+		return dictionary;
+	}
+
 	/// <summary>
 	/// A repeated key makes Add throw here, which leaves the whole type unusable. Each key must
 	/// spell its property name exactly (e.g. "ClientTeamKits", not its type).
@@ -221,6 +312,8 @@ public class ServerMasterDatabase
 		strs.Add("ConfigShops", "ingameshops");
 		strs.Add("ConfigScenarioFlow", "scenarioFlow");
 		strs.Add("ConfigPlayers", "players");
+		strs.Add("ConfigChemistry", "chemistry");
+		strs.Add("ConfigPlayerBonusEffects", "playerBonusEffects");
 		ServerMasterDatabase.classToCommand = strs;
 	}
 }

@@ -24,6 +24,9 @@ public class StadiumLightingData
 	[ProtoMember(520, IsRequired=false)]
 	public Dictionary<string, float> ActiveRealtimeLights;
 
+	[ProtoMember(530, IsRequired=false)]
+	public string CrowdLightmapDataTexPath;
+
 	public StadiumLightingData()
 	{
 	}

@@ -11,13 +11,16 @@ namespace UnityEngine
     public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, Android = 11, LinuxPlayer = 13 }
     public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23, Portuguese = 28, Spanish = 34 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum LogType { Error }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
     public enum ThreadPriority { Low = 0, Normal = 2 }
     public enum KeyCode { Escape = 27 }
     public enum TouchPhase { Ended = 3 }
 
     public static class Application
     {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+        internal static void Raise(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
         static string Dir(string sub) { string d = Path.Combine(StandIn.DataRoot, sub); Directory.CreateDirectory(d); return d; }
         public static string dataPath => Dir("");
         public static string persistentDataPath => Dir("persistent");
@@ -42,10 +45,10 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
+        internal static float unscaledTime;
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static int frameCount { get; private set; }
+        internal static int frameCount;
         public static float timeScale { get; set; } = 1f;
         internal static void Advance(float seconds)
         {
@@ -86,7 +89,6 @@ namespace UnityEngine
         }
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
         public static void DeleteKey(string key) => Prefs.Remove(key);
-        public static void DeleteAll() => Prefs.Clear();
         public static void SetInt(string key, int value) => Prefs[key] = value;
         public static void SetFloat(string key, float value) => Prefs[key] = value;
         public static void SetString(string key, string value) => Prefs[key] = value;
@@ -110,8 +112,7 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceModel => Environment.MachineName;
-        public static string operatingSystem => RuntimeInformationText();
-        static string RuntimeInformationText() => System.Runtime.InteropServices.RuntimeInformation.OSDescription;
+        public static string operatingSystem => System.Runtime.InteropServices.RuntimeInformation.OSDescription;
         public static int graphicsShaderLevel => 30;
         public static bool SupportsRenderTextureFormat(RenderTextureFormat format) => true;
     }
@@ -152,12 +153,15 @@ namespace UnityEngine
     public static class Debug
     {
         public static bool isDebugBuild => true;
-        public static void Log(object message) => Console.Out.WriteLine(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + message);
-        public static void LogError(object message) => Console.Out.WriteLine("Error: " + message);
-        public static void LogException(Exception exception) => Console.Out.WriteLine("Exception: " + exception);
-        public static void Assert(bool condition, object message = null) { if (!condition) Console.Out.WriteLine("Assertion failed" + (message == null ? "" : ": " + message)); }
+        public static void Log(object message) => Write(LogType.Log, "", message?.ToString() ?? "Null", "");
+        public static void LogWarning(object message) => Write(LogType.Warning, "Warning: ", message?.ToString() ?? "Null", "");
+        public static void LogError(object message) => Write(LogType.Error, "Error: ", message?.ToString() ?? "Null", "");
+        public static void LogException(Exception exception) => Write(LogType.Exception, "Exception: ", exception.GetType().FullName + ": " + exception.Message, exception.StackTrace ?? "");
+        static void Write(LogType type, string prefix, string text, string stackTrace)
+        {
+            Console.Out.WriteLine(prefix + text + (stackTrace.Length > 0 ? "\n" + stackTrace : ""));
+            Application.Raise(text, stackTrace, type);
+        }
         public static void Break() => Log("Debug.Break");
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
     }

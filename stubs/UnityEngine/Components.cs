@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: audio, physics, animation and particle components. They hold their state;
 // nothing is played or simulated, except that an Animator state's normalized time runs with the clock (1 s per state, as a state without motion).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -77,6 +76,8 @@ namespace UnityEngine
     {
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
+        public bool isKinematic { get; set; }
+        public bool useGravity { get; set; } = true;
     }
     public static class Physics
     {
@@ -86,9 +87,7 @@ namespace UnityEngine
     }
     public struct ClothSphereColliderPair
     {
-        public SphereCollider first { get; set; }
-        public SphereCollider second { get; set; }
-        public ClothSphereColliderPair(SphereCollider a, SphereCollider b) { first = a; second = b; }
+        public ClothSphereColliderPair(SphereCollider a, SphereCollider b) { }
     }
     public class Cloth : Component
     {
@@ -155,9 +154,8 @@ namespace UnityEngine
         bool emitting = true;
         public float duration { get; set; } = 5f;
         public float playbackSpeed { get; set; } = 1f;
-        public bool isPlaying { get; private set; }
         public EmissionModule emission => new EmissionModule(this);
-        public void Play(bool withChildren = true) => isPlaying = true;
-        public void Stop(bool withChildren = true) => isPlaying = false;
+        public void Play(bool withChildren = true) { }
+        public void Stop(bool withChildren = true) { }
     }
 }

@@ -65,12 +65,9 @@ namespace UnityEngine
     }
     public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
     }
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
@@ -120,7 +117,7 @@ namespace UnityEngine
                 if (i.at > Time.time || !invokes.Contains(i)) continue;
                 if (i.rate > 0f) i.at += i.rate; else invokes.Remove(i);
                 if (i.owner.destroyed) { invokes.Remove(i); continue; }
-                Message(i.owner, i.method);
+                if (!Message(i.owner, i.method)) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
             }
             Resume(false);
             foreach (MonoBehaviour b in behaviours.ToArray())
@@ -136,17 +133,21 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToArray())
             {
                 if (c.done || c.owner.destroyed) continue;
-                bool ready = c.wait switch
+                bool ready;
+                try
                 {
-                    WaitForEndOfFrame _ => endOfFrame,
-                    _ when endOfFrame => false,
-                    null => c.frame < Time.frameCount,
-                    WaitForSeconds _ => c.frame < Time.frameCount && Time.time >= c.until,
-                    Coroutine other => other.done,
-                    CustomYieldInstruction y => !y.keepWaiting,
-                    AsyncOperation op => op.isDone,
-                    _ => c.frame < Time.frameCount
-                };
+                    ready = c.wait switch
+                    {
+                        WaitForEndOfFrame _ => endOfFrame,
+                        _ when endOfFrame => false,
+                        WaitForSeconds _ => c.frame < Time.frameCount && Time.time >= c.until,
+                        Coroutine other => other.done,
+                        CustomYieldInstruction y => !y.keepWaiting,
+                        AsyncOperation op => op.isDone,
+                        _ => c.frame < Time.frameCount
+                    };
+                }
+                catch (Exception ex) { Debug.LogException(ex); c.Stop(); continue; }
                 if (ready) Run(c);
             }
         }
@@ -172,7 +173,7 @@ namespace UnityEngine
                     continue;
                 }
                 object y = e.Current;
-                if (y is IEnumerator inner && !(y is CustomYieldInstruction)) { c.stack.Push(inner); continue; }
+                if (y is IEnumerator inner) { c.stack.Push(inner); continue; }
                 c.wait = y;
                 c.frame = Time.frameCount;
                 if (y is WaitForSeconds w) c.until = Time.time + w.seconds;

@@ -7,13 +7,13 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0 }
+    public enum HideFlags { }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Object
     {
         static int s_nextId;
-        readonly int id = ++s_nextId;
+        int id = ++s_nextId;
         string _name = "";
         internal bool destroyed, keepOnLoad;
 
@@ -74,13 +74,12 @@ namespace UnityEngine
         }
 
         public static Object Instantiate(Object original) => Instantiate(original, null, false);
-        public static Object Instantiate(Object original, Transform parent) => Instantiate(original, parent, false);
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
         {
             if (Dead(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             if (!(original is GameObject) && !(original is Component))
             {
-                Object copy = (Object)original.MemberwiseClone();
+                Object copy = original is Material m ? new Material(m) : original.Copy();
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
@@ -89,7 +88,7 @@ namespace UnityEngine
             GameObject clone = CloneTree(src, map);
             clone.name = src.name + "(Clone)";
             if (parent != null) clone.transform.SetParent(parent, instantiateInWorldSpace);
-            foreach (var pair in map) if (!(pair.Value is Transform)) Remap(pair.Value, map);
+            foreach (var pair in map) if (pair.Value is Component && !(pair.Value is Transform)) Remap(pair.Value, map);
             foreach (var pair in map) if (pair.Value is MonoBehaviour b) StandIn.behaviours.Add(b);
             StandIn.Refresh(clone);
             return map[original];
@@ -106,6 +105,14 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
 
+        Object Copy()
+        {
+            var copy = (Object)MemberwiseClone();
+            copy.id = ++s_nextId;
+            copy.keepOnLoad = false;
+            return copy;
+        }
+
         static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
         {
             var go = new GameObject(src.name, false) { layer = src.layer, tag = src.tag, isStatic = src.isStatic };
@@ -113,7 +120,7 @@ namespace UnityEngine
             map[src] = go;
             foreach (Component c in src.comps)
             {
-                var copy = (Component)c.MemberwiseClone();
+                var copy = (Component)c.Copy();
                 copy.go = go;
                 if (copy is Transform t) { t.children = new List<Transform>(); t.parentT = null; go.transform = t; }
                 if (copy is MonoBehaviour b) b.ResetState();
@@ -254,13 +261,6 @@ namespace UnityEngine
             list.AddRange(g.comps.OfType<T>());
             foreach (Transform child in g.transform.children.ToArray()) Collect(child.go, includeInactive, list);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = _transform; t != null; t = t.parentT)
-                if (t.go.activeInHierarchy) { T c = t.go.GetComponent<T>(); if (c != null) return c; }
-            return default(T);
-        }
-
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool found = false;
@@ -282,7 +282,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1;
+        internal readonly Type m_Type0, m_Type1;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
@@ -292,8 +292,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 }
 
 namespace AOT

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: cameras, renderers, materials, shaders, textures, meshes, lights and render settings.
 // They hold their state; nothing is drawn.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Rendering;
@@ -17,7 +16,7 @@ namespace UnityEngine
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
     public enum FilterMode { Bilinear = 1 }
     public enum TextureWrapMode { Clamp = 1 }
-    public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { ARGB32 = 5 }
     public enum RenderTextureFormat { ARGB32 = 0, RGB565 = 4, Default = 7, ARGBInt = 12, R8 = 16 }
     public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
     public enum LightmapsMode { NonDirectional = 0, CombinedDirectional = 1 }
@@ -32,7 +31,6 @@ namespace UnityEngine
         public float farClipPlane { get; set; } = 1000f;
         public float fieldOfView { get; set; } = 60f;
         public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public RenderTexture targetTexture { get; set; }
         public void Render() { }
@@ -41,7 +39,7 @@ namespace UnityEngine
         float PixelHeight => (targetTexture != null ? targetTexture.height : Screen.height) * rect.height;
         float Aspect => PixelHeight == 0f ? 1f : PixelWidth / PixelHeight;
         // Half the view's height at distance d.
-        float HalfHeight(float d) => orthographic ? orthographicSize : d * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+        float HalfHeight(float d) => d * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 
         public Vector3 WorldToViewportPoint(Vector3 p)
         {
@@ -142,7 +140,12 @@ namespace UnityEngine
     {
         internal static readonly List<string> names = new List<string>();
         internal Shader() { }
-        public static Shader Find(string name) => new Shader { name = name };
+        public static Shader Find(string name)
+        {
+            Object s = Resources.Missing(typeof(Shader), "shader " + name);
+            s.name = name;
+            return (Shader)s;
+        }
         public static int PropertyToID(string name)
         {
             int i = names.IndexOf(name);
@@ -166,10 +169,9 @@ namespace UnityEngine
     {
         Color32[] pixels;
         internal Texture2D() : this(2, 2) { }
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) { Resize(width, height); this.format = format; }
+        public Texture2D(int width, int height) { Resize(width, height); }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) { Resize(width, height); }
         void Resize(int w, int h) { width = w; height = h; pixels = new Color32[w * h]; }
-        public TextureFormat format { get; }
         public Color32[] GetPixels32() => (Color32[])pixels.Clone();
         public void SetPixels32(Color32[] colors) => pixels = (Color32[])colors.Clone();
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
@@ -211,30 +213,13 @@ namespace UnityEngine
     public class Mesh : Object
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
         public int[] triangles { get; set; } = new int[0];
         public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
         public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
-        public Bounds bounds { get; set; }
-        public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; boneWeights = new BoneWeight[0]; }
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0) { bounds = new Bounds(); return; }
-            var b = new Bounds(vertices[0], Vector3.zero);
-            foreach (Vector3 v in vertices) b.Encapsulate(v);
-            bounds = b;
-        }
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[vertices.Length];
-            for (int i = 0; i + 2 < triangles.Length; i += 3)
-            {
-                Vector3 f = Vector3.Cross(vertices[triangles[i + 1]] - vertices[triangles[i]], vertices[triangles[i + 2]] - vertices[triangles[i]]);
-                n[triangles[i]] += f; n[triangles[i + 1]] += f; n[triangles[i + 2]] += f;
-            }
-            normals = n.Select(v => v.normalized).ToArray();
-        }
+        public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; boneWeights = new BoneWeight[0]; }
+        public void RecalculateBounds() { }
+        public void RecalculateNormals() { }
         public void Optimize() { }
         public void UploadMeshData(bool markNoLongerReadable) { }
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true)
@@ -249,7 +234,6 @@ namespace UnityEngine
                 weights.AddRange(ci.mesh.boneWeights);
             }
             vertices = verts.ToArray(); uv = uvs.ToArray(); triangles = tris.ToArray(); boneWeights = weights.ToArray();
-            RecalculateBounds();
         }
     }
 

@@ -2,7 +2,6 @@
 // data files under <DataRoot>/Resources load as TextAssets, missing art comes back as a blank placeholder, any other missing asset as null.
 using System;
 using System.IO;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -19,7 +18,6 @@ namespace UnityEngine
                 return System.Text.Encoding.UTF8.GetString(data, skip, data.Length - skip);
             }
         }
-        public override string ToString() => text;
     }
 
     public static class Resources

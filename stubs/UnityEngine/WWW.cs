@@ -23,7 +23,6 @@ namespace UnityEngine
         public WWW(string url) : this(url, null, new Dictionary<string, string>()) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
             Task.Run(() => Load(url, postData, headers ?? new Dictionary<string, string>()));
         }
 
@@ -73,7 +72,6 @@ namespace UnityEngine
             finally { done = true; }
         }
 
-        public string url { get; }
         public bool isDone => done;
         public override bool keepWaiting => !done;
         public float progress => done ? 1f : loaded;
@@ -99,7 +97,6 @@ namespace UnityEngine
     public class WWWForm
     {
         readonly StringBuilder body = new StringBuilder();
-        public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
         public void AddField(string fieldName, string value)
         {
             if (body.Length > 0) body.Append('&');

@@ -218,7 +218,7 @@ namespace GameHome
 
 		private bool IsExistRarityFromStory( int rarity, bool unique )
 		{
-			FOX3api.ConfigAbilityType type = FOX3api.ConfigAbilityType.ORDINAL;
+			FOX3api.ConfigAbilityType type = FOX3api.ConfigAbilityType.ORDER;
 			if ( unique )
 				type = FOX3api.ConfigAbilityType.UNIQUE;
 			for ( int i = 0; i < storyList.Count; i++ )

@@ -1340,7 +1340,7 @@ public class MatchLeague : MonoBehaviour
 	private void MakeNewKadaiDialog()
 	{
 		// The tutorial uses a different button layout for this dialog.
-		DialogBase.ButtonType buttonType = (TutorialProxy.instance.IsInMatchLeagueTutorial) ? DialogBase.ButtonType.Four : DialogBase.ButtonType.Two;
+		DialogBase.ButtonType buttonType = (TutorialProxy.instance.IsInMatchLeagueTutorial) ? DialogBase.ButtonType.Tutorial : DialogBase.ButtonType.Two;
 		var initParam = ChallengeKadaiAcquisitionDialog.InitParam.Create(
 			buttonType,
 			new Vector2(720.0f, ListDialog.InitParam.defaultSize.y),

@@ -22,6 +22,8 @@ namespace JuegoMatch
 			Progression, // 進行中
 			Achievement, // クリア！
 			Firing, // 発火時の条件クリア
+			TrainingOpen,
+			TrainingClose,
 			Num,
 		}
 
@@ -183,7 +185,7 @@ namespace JuegoMatch
 		                              MatchDef.MatchPhase phase,
 		                              EventJson eventJson,
 		                              EffectSetting effectSetting,
-		                              FOX3api.FocusSceneKadai fsk)
+		                              FOX3api.FocusSceneKadai fsk = null)
 		{
 			ChallengeEffect ret = go.AddComponent<ChallengeEffect>();
 			ret.Init(teamSide, phase, eventJson, effectSetting, fsk);
@@ -230,9 +232,9 @@ namespace JuegoMatch
 				if(item.id == 0) continue;
 				switch (item.category)
 				{
-				case "3": if (gC.triggerAction == FOX3api.ConfigPlayerPrimaryParameter.SHOT) kadaiId = item.id; break;
+				case "3": if (gC.triggerAction == FOX3api.ConfigPlayerPrimaryParameter.SHOOT) kadaiId = item.id; break;
 				case "1": if (gC.triggerAction == FOX3api.ConfigPlayerPrimaryParameter.PASS) kadaiId = item.id; break;
-				case "2": if (gC.triggerAction == FOX3api.ConfigPlayerPrimaryParameter.DRIBLE) kadaiId = item.id; break;
+				case "2": if (gC.triggerAction == FOX3api.ConfigPlayerPrimaryParameter.DRIBBLE) kadaiId = item.id; break;
 				case "5": if (gC.triggerAction == FOX3api.ConfigPlayerPrimaryParameter.INTERCEPT) kadaiId = item.id; break;
 				case "4": if (gC.triggerAction == FOX3api.ConfigPlayerPrimaryParameter.MARK) kadaiId = item.id; break;
 				}
@@ -241,13 +243,13 @@ namespace JuegoMatch
 			
 			FOX3api.FocusSceneKadai fsk = new FOX3api.FocusSceneKadai();
 			fsk.kadaiId = kadaiId;
-			if(teamSide == MatchDef.TeamSide.Player) fsk.side = FOX3api.GoalSide.HOME;
-			else fsk.side = FOX3api.GoalSide.AWAY;
+			if(teamSide == MatchDef.TeamSide.Player) fsk.side = FOX3api.GoalSide.USER;
+			else fsk.side = FOX3api.GoalSide.OPPONENT;
 			switch(playerEffectType)
 			{
 			case PlayerEffectType.Helald: fsk.kadaiEffect = FOX3api.KadaiEffect.HERALD; break;
 			case PlayerEffectType.Occurrence: fsk.kadaiEffect = FOX3api.KadaiEffect.OCCURRENCE; break;
-			case PlayerEffectType.Progression: fsk.kadaiEffect = FOX3api.KadaiEffect.PROGRESSION; break;
+			case PlayerEffectType.Progression: fsk.kadaiEffect = FOX3api.KadaiEffect.PROGRESSING; break;
 			case PlayerEffectType.Achievement: fsk.kadaiEffect = FOX3api.KadaiEffect.ACHIEVEMENT; break;
 			case PlayerEffectType.Firing: fsk.kadaiEffect = FOX3api.KadaiEffect.FIRING; break;
 			}
@@ -303,7 +305,7 @@ namespace JuegoMatch
 			if(fsk == null || fsk.kadaiEffect == FOX3api.KadaiEffect.HERALD) return true; // 何もしない終了
 			
 			MatchDef.TeamSide ts = MatchDef.TeamSide.Player;
-			if(fsk.side == FOX3api.GoalSide.AWAY) ts = MatchDef.TeamSide.Opponent;
+			if(fsk.side == FOX3api.GoalSide.OPPONENT) ts = MatchDef.TeamSide.Opponent;
 			int invId = Torravan.SingletonMono<MatchWork>.instance.GetInventoryId(ts, fsk.kadaiPlayerPosId);
 			if(invId < 0) return true; // 何もしない終了
 			
@@ -335,7 +337,7 @@ namespace JuegoMatch
 			// Occurrence anyway.
 			case FOX3api.KadaiEffect.HERALD:		/// ヘラルド
 			case FOX3api.KadaiEffect.OCCURRENCE: playerEffectType = PlayerEffectType.Occurrence; break;	/// Occurrence
-			case FOX3api.KadaiEffect.PROGRESSION: playerEffectType = PlayerEffectType.Progression; break;	/// 進行中
+			case FOX3api.KadaiEffect.PROGRESSING: playerEffectType = PlayerEffectType.Progression; break;	/// 進行中
 			case FOX3api.KadaiEffect.ACHIEVEMENT: 	/// グリクリ
 				playerEffectType = PlayerEffectType.Achievement; break;
 			case FOX3api.KadaiEffect.FIRING: 	/// 発火
@@ -381,7 +383,7 @@ namespace JuegoMatch
 			juegoPlayerId = eventJson.juegoPlayerId;
 			this.effectSetting = effectSetting;
 
-			triggerAction = FOX3api.ConfigPlayerPrimaryParameter.SHOT;
+			triggerAction = FOX3api.ConfigPlayerPrimaryParameter.SHOOT;
 			
 			isIgnoreStop = false;
 
@@ -414,12 +416,12 @@ namespace JuegoMatch
 					else
 					{
 						// デフォルト
-						triggerAction = FOX3api.ConfigPlayerPrimaryParameter.SHOT;
+						triggerAction = FOX3api.ConfigPlayerPrimaryParameter.SHOOT;
 						switch(effectSetting.category)
 						{
 						case "1": triggerAction = FOX3api.ConfigPlayerPrimaryParameter.PASS; break;
-						case "2": triggerAction = FOX3api.ConfigPlayerPrimaryParameter.DRIBLE; break;
-						case "3": triggerAction = FOX3api.ConfigPlayerPrimaryParameter.SHOT; break;
+						case "2": triggerAction = FOX3api.ConfigPlayerPrimaryParameter.DRIBBLE; break;
+						case "3": triggerAction = FOX3api.ConfigPlayerPrimaryParameter.SHOOT; break;
 						case "4": triggerAction = FOX3api.ConfigPlayerPrimaryParameter.MARK; break;
 						case "5": triggerAction = FOX3api.ConfigPlayerPrimaryParameter.INTERCEPT; break;
 						}
@@ -600,10 +602,10 @@ namespace JuegoMatch
 								// FIRINGのみ.
 								if (focusSceneKadais[i].kadaiEffect != FOX3api.KadaiEffect.FIRING) continue;
 								if((teamSide == MatchDef.TeamSide.Player)
-								   && (focusSceneKadais[i].side != FOX3api.GoalSide.HOME))
+								   && (focusSceneKadais[i].side != FOX3api.GoalSide.USER))
 									continue;
 								if((teamSide == MatchDef.TeamSide.Opponent)
-								   && (focusSceneKadais[i].side != FOX3api.GoalSide.AWAY))
+								   && (focusSceneKadais[i].side != FOX3api.GoalSide.OPPONENT))
 									continue;
 								FOX3api.ConfigKadaiItem configKadaiItem = SingletonMono<KadaiProxy>.instance.GetConfigKadaiItemById(focusSceneKadais[i].kadaiId);
 								if(configKadaiItem != null)
@@ -835,9 +837,9 @@ namespace JuegoMatch
 		/// </summary>
 		private void StartBallEffect()
 		{
-			if((triggerAction == FOX3api.ConfigPlayerPrimaryParameter.SHOT)
+			if((triggerAction == FOX3api.ConfigPlayerPrimaryParameter.SHOOT)
 			   || (triggerAction == FOX3api.ConfigPlayerPrimaryParameter.PASS)
-			   || (triggerAction == FOX3api.ConfigPlayerPrimaryParameter.DRIBLE)
+			   || (triggerAction == FOX3api.ConfigPlayerPrimaryParameter.DRIBBLE)
 				)
 			{
 				string path = GetEffectPath(teamSide, PlayerEffectType.Achievement, triggerAction, rarity, true, false);
@@ -1289,7 +1291,7 @@ namespace JuegoMatch
 		{
 			int invId = Torravan.SingletonMono<JuegoSceneManager>.instance.GetInventoryIdFromJuegoPlayerId(teamSide, juegoPlayerId);
 			MatchPlayerData playerData = Torravan.SingletonMono<MatchWork>.instance.matchPlayerData[teamSide][invId];
-			return (Torravan.SingletonMono<KadaiProxy>.instance.IsUniqueAbility(playerData.player, kadaiId) ? KadaiItem.ShowType.UNIQUE_ABILITY_COMPLETE : KadaiItem.ShowType.COMPLETE);
+			return (Torravan.SingletonMono<KadaiProxy>.instance.IsUniqueAbility(playerData.player, kadaiId) ? KadaiItem.ShowType.UniqueAchieved : KadaiItem.ShowType.OrderAchieved);
 		}
 
 		/// <summary>
@@ -1403,7 +1405,7 @@ namespace JuegoMatch
 		{
 			public string category;		// itemIdにあって、ボーナスデータでは存在しない
 			public PlayerEffectType playerEffectType = PlayerEffectType.Progression;
-			public FOX3api.ConfigPlayerPrimaryParameter triggerAction = FOX3api.ConfigPlayerPrimaryParameter.SHOT;
+			public FOX3api.ConfigPlayerPrimaryParameter triggerAction = FOX3api.ConfigPlayerPrimaryParameter.SHOOT;
 			public int rarity = MIN_RARITY;
 			/// <summary>
 			/// Negative means the pause has no end: the stop timer is created but disabled.

@@ -306,9 +306,9 @@ namespace JuegoMatch
 
         private void PlaySound(SoundEvent soundEvent)
         {
-            if (soundEvent.type == SoundEvent.Type.Se)
+            if (soundEvent.type == SoundEvent.Type.SE)
             {
-                if (soundEvent.dimension == SoundEvent.Dimension.TwoD)
+                if (soundEvent.dimension == SoundEvent.Dimension.Dimension2D)
                 {
                     if (soundEvent.seEvent != SoundLabel.SEEvent.None)
                     {

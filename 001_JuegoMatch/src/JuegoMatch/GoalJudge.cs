@@ -39,7 +39,7 @@ namespace JuegoMatch
 
 			if (Torravan.SingletonMono<JuegoSceneManager>.instance.IsExistBall())
 			{
-				if (Torravan.SingletonMono<MatchWork>.instance.playeMode == MatchWork.PlayMode.Match
+				if (Torravan.SingletonMono<MatchWork>.instance.playeMode == MatchWork.PlayMode.Normal
 				|| (Torravan.SingletonMono<MatchWork>.instance.playeMode == MatchWork.PlayMode.Edit && Torravan.SingletonMono<JuegoSceneManager>.instance.playMode == JuegoSceneManager.PlayMode.ContinuousPlay))
 				{
 					Torravan.SingletonMono<JuegoSceneManager>.instance.ChangePhysicalBall();

@@ -52,7 +52,7 @@ namespace JuegoMatch
 
         public void ShowPlayerName(MatchDef.Side side, string playerName)
         {
-            if (side == MatchDef.Side.HOME)
+            if (side == MatchDef.Side.Home)
             {
                 m_HomePlate.gameObject.SetActive(true);
                 m_AwayPlate.gameObject.SetActive(false);

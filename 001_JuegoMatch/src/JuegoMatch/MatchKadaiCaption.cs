@@ -111,7 +111,7 @@ namespace JuegoMatch
             UIBasicSprite.Flip flip = isPositive ? UIBasicSprite.Flip.Nothing : UIBasicSprite.Flip.Vertically;
             m_Arrow.flip = flip;
             m_ArrowOutline.flip = flip;
-            var valueUnit = (parameter.rewardType == ConfigPlayerParameterValueType.VALUETYPE_PERCENT) ? "%" : string.Empty;
+            var valueUnit = (parameter.rewardType == ConfigPlayerParameterValueType.PERCENT) ? "%" : string.Empty;
             m_Points.text = Mathf.Abs(points) + valueUnit;
             m_Points.color = color;
 

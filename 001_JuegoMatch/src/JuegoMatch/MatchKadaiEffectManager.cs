@@ -251,7 +251,7 @@ namespace JuegoMatch
         public void ShowEffect(ChallengeEffect.PlayerEffectType type, Transform parent, ConfigKadaiItem kadai)
         {
             // Always uses the player-side, non-result, home variant of the effect.
-            string path = ChallengeEffect.GetEffectPath(MatchDef.TeamSide.Player, type, kadai.primaryStat1Type, kadai.rarity, isResult: false, isHome: true);
+            string path = ChallengeEffect.GetEffectPath(MatchDef.TeamSide.Player, type, kadai.primaryStat1Type, kadai.rarity, isBall: false);
             GameObject go = Torravan.BundleResource.Load<GameObject>(path);
             GameObject effectGO = MonoBehaviour.Instantiate(go) as GameObject;
             var effectTransform = effectGO.transform;

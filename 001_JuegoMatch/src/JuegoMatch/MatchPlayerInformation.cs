@@ -3,6 +3,7 @@ using FOX3api;
 using Torravan;
 using System;
 using System.Collections.Generic;
+using Side = JuegoMatch.MatchDef.Side;
 
 namespace JuegoMatch
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using FOX3api;
+using static JuegoMatch.MatchDef;
 
 /// <summary>
 /// 試合シーン全体の管理
@@ -172,7 +173,7 @@ namespace JuegoMatch
                 showInitilalCharacter = false
             };
             Menu.MenuNavi.Create(naviPieceFromUI, opt, Menu.MenuNavi.Mode.Common);
-            Menu.MenuNavi.instance.CreateNaviList(ConfigScreenType.Match);
+            Menu.MenuNavi.instance.CreateNaviList(ConfigScreenType.MATCH);
             Menu.MenuNavi.instance.SetOnClickCommentCallback(OnClickComment);
             // A higher depth draws the navi over the match UI.
             Menu.MenuNavi.instance.depth = 70;//手前に持ってくる
@@ -555,7 +556,7 @@ namespace JuegoMatch
                 MatchDef.MatchPhase phase = JuegoSceneManager.instance.currentScenePhase;
                 MatchTime matchTime = MatchUIManager.instance.GetTime();
                 // Any period other than First is stored as Second.
-                Period period = (matchTime.MatchPeriod == MatchDef.MatchPeriod.First) ? Period.First : Period.Second;
+                Period period = (matchTime.MatchPeriod == MatchDef.MatchPeriod.FirstHalf) ? Period.FIRST_HALF : Period.SECOND_HALF;
                 MatchProxy.instance.AddScoredTime(period, matchTime.TotalSeconds);
                 if (phase == MatchDef.MatchPhase.Offense)
                 {
@@ -688,9 +689,9 @@ namespace JuegoMatch
             bool fogEnable = false;
             MatchTime matchTime = TurnSummary.instance.currentScenarioTime;
             // Fog is on only when defending in the first half or attacking in the second half.
-            if (matchTime.MatchPeriod == MatchPeriod.First)
+            if (matchTime.MatchPeriod == MatchPeriod.FirstHalf)
             {
-                if (scenarioFocusSequence.side == GoalSide.Opponent)
+                if (scenarioFocusSequence.side == GoalSide.OPPONENT)
                 {
                     phase = MatchPhase.Offense;
                 }
@@ -702,7 +703,7 @@ namespace JuegoMatch
             }
             else
             {
-                if (scenarioFocusSequence.side == GoalSide.Opponent)
+                if (scenarioFocusSequence.side == GoalSide.OPPONENT)
                 {
                     phase = MatchPhase.Offense;
                     fogEnable = true;

@@ -239,7 +239,7 @@ namespace JuegoMatch
                 // Only values[0] is compared, so a condition is expected to carry at least one
                 // value.
                 if (condition.condition != ConfigNaviConditionType.ConfigNaviConditionTypeMatchTutorial
-                    || condition.operatorType != ConfigNaviOperatorType.ConfigNaviOperatorTypeEqual
+                    || condition.operatorType != ConfigNaviOperatorType.EQUAL
                     || condition.values[0] != value)
                 {
                     return false;
@@ -349,7 +349,7 @@ namespace JuegoMatch
 
                 switch (target)
                 {
-                    case ConfigNaviEffectTarget.ConfigNaviEffectTargetJuegoChanceGauge:
+                    case ConfigNaviEffectTarget.GAUGE:
                         {
                             // The overlay is shared and created lazily; DestroyOverlay clears the
                             // reference so the next tutorial makes a new one.

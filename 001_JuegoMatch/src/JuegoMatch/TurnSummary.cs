@@ -47,11 +47,11 @@ namespace JuegoMatch
                     {
                         // For a shot the matchup target is on the other team, so the own-side id
                         // is used; for other actions the target is the user player.
-                        return (matchUp.action == PlayerActionType.SH) ? playerPositionId : matchUp.target;
+                        return (matchUp.action == PlayerActionType.SHOOT) ? playerPositionId : matchUp.target;
                     }
                     else
                     {
-                        return (matchUp.action == PlayerActionType.SH) ? matchUp.target : playerPositionId;
+                        return (matchUp.action == PlayerActionType.SHOOT) ? matchUp.target : playerPositionId;
                     }
                 }
             }
@@ -62,11 +62,11 @@ namespace JuegoMatch
                 {
                     if (turnData.teamSide == MatchDef.TeamSide.Opponent)
                     {
-                        return (matchUp.action == PlayerActionType.SH) ? opponentPositionId : matchUp.target;
+                        return (matchUp.action == PlayerActionType.SHOOT) ? opponentPositionId : matchUp.target;
                     }
                     else
                     {
-                        return (matchUp.action == PlayerActionType.SH) ? matchUp.target : opponentPositionId;
+                        return (matchUp.action == PlayerActionType.SHOOT) ? matchUp.target : opponentPositionId;
                     }
                 }
             }
@@ -638,7 +638,7 @@ namespace JuegoMatch
             TurnData td = new TurnData();
             turnData[scenarioNo][turnNo] = td;
 
-            if (simulationTurn.side == FOX3api.GoalSide.User)
+            if (simulationTurn.side == FOX3api.GoalSide.USER)
             {
                 td.teamSide = MatchDef.TeamSide.Player;
             }
@@ -870,7 +870,7 @@ namespace JuegoMatch
             FOX3api.SimulationTurn simulationTurn = ss.turns[turnNo];
             TurnData td = turnData[scenarioNo][turnNo];
 
-            if (simulationTurn.side == FOX3api.GoalSide.User)
+            if (simulationTurn.side == FOX3api.GoalSide.USER)
             {
                 td.teamSide = MatchDef.TeamSide.Player;
             }
@@ -913,7 +913,7 @@ namespace JuegoMatch
                     {
                         switch (status.active.action)
                         {
-                        case FOX3api.PlayerActionType.GK:
+                        case FOX3api.PlayerActionType.GOALKEEPING:
                             td.ballInfo.param = status.active.action;
                             td.ballInfo.pos = GetVector3(ballV2);
                             info.isBallHolder = true;
@@ -1039,7 +1039,7 @@ namespace JuegoMatch
         {
             MatchTime mt = new MatchTime();
             // 2700 seconds is 45 minutes, the boundary between the first and second half.
-            MatchDef.MatchPeriod matchPeriod = (second < 2700) ? MatchDef.MatchPeriod.First : MatchDef.MatchPeriod.Second;
+            MatchDef.MatchPeriod matchPeriod = (second < 2700) ? MatchDef.MatchPeriod.FirstHalf : MatchDef.MatchPeriod.SecondHalf;
             mt.SetTotalSecond(matchPeriod, second);
             return mt;
         }
@@ -1637,7 +1637,7 @@ namespace JuegoMatch
                 {
                     switch (info.status.active.action)
                     {
-                    case FOX3api.PlayerActionType.GK:
+                    case FOX3api.PlayerActionType.GOALKEEPING:
                     case FOX3api.PlayerActionType.PK:
                     case FOX3api.PlayerActionType.RP:
                     case FOX3api.PlayerActionType.CC:

@@ -1,6 +1,7 @@
 namespace MatchResult
 {
     using FOX3api;
+    using Torravan;
     using UnityEngine;
 
     /// <summary>

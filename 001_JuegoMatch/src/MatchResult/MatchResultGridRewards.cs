@@ -164,7 +164,7 @@ namespace MatchResult
             m_TrainingPoints = TrainingPoints.Create(go, trainingPoints);
         }
 
-        private void InitEventPoints(List<EventPoint> eventPoints)
+        private void InitEventPoints(List<FOX3api.EventPoint> eventPoints)
         {
             // No event point row during the tutorial; the two event dialogs below skip it too.
             if (SingletonMono<TutorialProxy>.instance.IsInTutorial)
@@ -177,7 +177,7 @@ namespace MatchResult
                 List<EventPoint.EventPointData> eventPointDatas = new List<EventPoint.EventPointData>();
                 for (int i = 0, iLen = eventPoints.Count; i < iLen; i++)
                 {
-                    EventPoint eventPoint = eventPoints[i];
+                    FOX3api.EventPoint eventPoint = eventPoints[i];
                     // Events with no client config are dropped, and if all are dropped no row is
                     // created.
                     ClientPointsEvent config = SingletonMono<EventProxy>.instance.GetPointsEvent(eventPoint.eventId);
@@ -240,7 +240,7 @@ namespace MatchResult
             }
         }
 
-        private void InitBonusPlayerDialog(List<EventPoint> eventPoints)
+        private void InitBonusPlayerDialog(List<FOX3api.EventPoint> eventPoints)
         {
             if (SingletonMono<TutorialProxy>.instance.IsInTutorial)
             {
@@ -252,7 +252,7 @@ namespace MatchResult
                 List<EventBonusPlayersDialog.PlayerBonus> bonusList = new List<EventBonusPlayersDialog.PlayerBonus>();
                 for (int i = 0, iLen = eventPoints.Count; i < iLen; i++)
                 {
-                    EventPoint eventPoint = eventPoints[i];
+                    FOX3api.EventPoint eventPoint = eventPoints[i];
                     if (null != eventPoint.specialPlayerCoeff)
                     {
                         foreach (KeyValuePair<int, int> bonus in eventPoint.specialPlayerCoeff)
@@ -275,7 +275,7 @@ namespace MatchResult
                 }
             }
         }
-        private void InitPointEventRewardsDialog(List<EventPoint> eventPoints)
+        private void InitPointEventRewardsDialog(List<FOX3api.EventPoint> eventPoints)
         {
             if (SingletonMono<TutorialProxy>.instance.IsInTutorial)
             {

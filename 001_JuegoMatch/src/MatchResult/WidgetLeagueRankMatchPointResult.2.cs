@@ -189,12 +189,12 @@ namespace MatchResult
 				// streak the argument is empty, so the localized string gets an empty placeholder.
 				string winStreakCountText =
 					(0 < m_PointDetails.winStreakCount) ?
-					"(" + PvpLeagueProxy.ToStreakOfWinCountBonusText(m_PointDetails.winStreakCount + 1) + ") x" + PvpLeagueProxy.ToStreakOfWinsRateText(m_PointDetails.winStreakCoeff) :
+					"(" + PvpLeagueProxy.ToStreakOfWinCountText(m_PointDetails.winStreakCount + 1) + ") x" + PvpLeagueProxy.ToStreakOfWinsRateText(m_PointDetails.winStreakCoeff) :
 					string.Empty;
 
 				m_WinningStreakBonusLabel.text = Torravan.SingletonMono<LocalizationProxy>.instance.GetKey("MatchResult.PvP.StreakBonus", winStreakCountText);
 				m_BonusPowered.text = "x" + PvpLeagueProxy.ToStreakOfWinsRateText(m_PointDetails.winStreakCoeff);
-				m_Consecutive.text = PvpLeagueProxy.ToStreakOfWinCountBonusText(m_PointDetails.winStreakCount + 1);
+				m_Consecutive.text = PvpLeagueProxy.ToStreakOfWinCountText(m_PointDetails.winStreakCount + 1);
 
 				// Throws KeyNotFoundException if CurrentLeagueId has no entry in leaguesData.
 				PvpLeagueData currentLeagueData = dto.userData.leaguesData[Torravan.SingletonMono<PvpLeagueProxy>.instance.CurrentLeagueId];

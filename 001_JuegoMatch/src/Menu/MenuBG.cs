@@ -203,7 +203,7 @@ namespace Menu
 			_bShow = true;
 		}
 		
-		public void Hide (bool colorFade)
+		public void Hide (bool colorFade = true)
 		{
 			ProfilerUtility.BeginSample ("MenuBG::Hide()");
 			if (colorFade) {

@@ -199,6 +199,18 @@ namespace Menu
 			return instance;
 		}
 
+		// The screen's navi talk: taps advance it, and it is destroyed at the end.
+		public static void CreateStandard(GameObject go, FOX3api.ConfigScreenType screen)
+		{
+			var options = new Options();
+			options.useCollisionMask = true;
+			options.useBG = true;
+			options.tapProgress = true;
+			MenuNavi navi = Create(go, options, Mode.Common);
+			navi.SetFinishCallback(() => navi.Destroy());
+			navi.UpdateFromScreen(screen);
+		}
+
 		public void Destroy()
 		{
 			Destroy(gameObject);
@@ -243,7 +255,7 @@ namespace Menu
             // The id is int.MaxValue so this ad-hoc info cannot clash with ids from master data.
             info.id = int.MaxValue; //仕様変更によりとりあえず最大値を渡しておく
             info.comment = text;
-            info.forwardTo = FOX3api.ConfigForwardToType.Non;
+            info.forwardTo = FOX3api.ConfigForwardToType.NONE;
 			SetInfo(info);
 		}
 
@@ -347,7 +359,7 @@ namespace Menu
 		/// <param name="tutorialStep"></param>
 		public void UpdateFromTutorial(TutorialProxy.TUTORIAL_STEP tutorialStep, int priority)
 		{
-			NaviProxy.Info info = Torravan.SingletonMono<Menu.NaviProxy>.instance.GetInfoFromTutorial(tutorialStep, priority);
+			NaviProxy.Info info = Torravan.SingletonMono<NaviProxy>.instance.GetInfoFromTutorial(tutorialStep, priority);
 			SetInfo(info);
 		}
 
@@ -357,7 +369,7 @@ namespace Menu
 		/// <param name="tutorialStep"></param>
 		public void UpdateFromMatchLeagueTutorial(TutorialProxy.TUTORIAL_STEP_MATCH_LEAGUE tutorialStep, int priority)
 		{
-			NaviProxy.Info info = Torravan.SingletonMono<Menu.NaviProxy>.instance.GetInfoFromMatchLeagueTutorial(tutorialStep, priority);
+			NaviProxy.Info info = Torravan.SingletonMono<NaviProxy>.instance.GetInfoFromMatchLeagueTutorial(tutorialStep, priority);
 			SetInfo(info);
 		}
 
@@ -366,7 +378,7 @@ namespace Menu
 		/// </summary>
 		public void UpdateFromMatchSubTutorial(TutorialProxy.TUTORIAL_STEP_MATCH_SUB tutorialStep, int priority)
 		{
-			NaviProxy.Info info = Torravan.SingletonMono<Menu.NaviProxy>.instance.GetInfoFromMatchSubTutorial(tutorialStep, priority);
+			NaviProxy.Info info = Torravan.SingletonMono<NaviProxy>.instance.GetInfoFromMatchSubTutorial(tutorialStep, priority);
 			SetInfo(info);
 		}
 
@@ -376,7 +388,7 @@ namespace Menu
 		/// <param name="tutorialStep"></param>
 		public void UpdateFromChemistryTutorial(TutorialProxy.TUTORIAL_STEP_CHEMISTRY tutorialStep, int priority)
 		{
-			NaviProxy.Info info = Torravan.SingletonMono<Menu.NaviProxy>.instance.GetInfoFromChemistryTutorial(tutorialStep, priority);
+			NaviProxy.Info info = Torravan.SingletonMono<NaviProxy>.instance.GetInfoFromChemistryTutorial(tutorialStep, priority);
 			SetInfo(info);
 		}
 
@@ -864,7 +876,7 @@ namespace Menu
 
             // A balloon with a destination navigates instead of advancing text; a plain one
             // behaves like a mask tap.
-            if (obj.info.forwardTo != FOX3api.ConfigForwardToType.Non)
+            if (obj.info.forwardTo != FOX3api.ConfigForwardToType.NONE)
             {
                 ForwardTo(obj.info.forwardTo);
             }
@@ -966,7 +978,7 @@ namespace Menu
 			// A linked hint uses the linked balloon only if that panel exists in the prefab;
 			// otherwise it falls back to the normal balloon while keeping forwardTo, so a tap
 			// still navigates.
-			if (info.forwardTo != FOX3api.ConfigForwardToType.Non &&
+			if (info.forwardTo != FOX3api.ConfigForwardToType.NONE &&
 			    obj.linked != null)
 			{
 				obj.current = obj.linked;

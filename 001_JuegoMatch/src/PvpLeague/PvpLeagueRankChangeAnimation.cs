@@ -167,9 +167,9 @@ namespace PvpLeague {
 
     private string ToStateName(FOX3api.SeasonResult result) {
       switch (result) {
-      case FOX3api.SeasonResult.SeasonResultTypePromotion:  return PromotionAnimation;
-      case FOX3api.SeasonResult.SeasonResultTypeStay:       return StayAnimation;
-      case FOX3api.SeasonResult.SeasonResultTypeDemotion:   return DemotionAnimation;
+      case FOX3api.SeasonResult.PROMOTION:  return PromotionAnimation;
+      case FOX3api.SeasonResult.STAY:       return StayAnimation;
+      case FOX3api.SeasonResult.DEMOTION:   return DemotionAnimation;
       }
       // For any other result the state name is null and every setter's switch skips its labels,
       // though the icons are still set.
@@ -178,15 +178,15 @@ namespace PvpLeague {
 
     private void SetLeagueName(FOX3api.SeasonResult result, string leagueName) {
       switch (result) {
-      case FOX3api.SeasonResult.SeasonResultTypePromotion: {
+      case FOX3api.SeasonResult.PROMOTION: {
         this.m_PromotionLeagueName.text = leagueName;
         break;
       }
-      case FOX3api.SeasonResult.SeasonResultTypeStay: {
+      case FOX3api.SeasonResult.STAY: {
         this.m_StayLeagueName.text = leagueName;
         break;
       }
-      case FOX3api.SeasonResult.SeasonResultTypeDemotion: {
+      case FOX3api.SeasonResult.DEMOTION: {
         this.m_DemotionLeagueName.text = leagueName;
         break;
       }
@@ -195,15 +195,15 @@ namespace PvpLeague {
 
     private void SetSeasonName(FOX3api.SeasonResult result, string seasonName) {
       switch (result) {
-      case FOX3api.SeasonResult.SeasonResultTypePromotion: {
+      case FOX3api.SeasonResult.PROMOTION: {
         this.m_PromotionSeasonName.text = seasonName;
         break;
       }
-      case FOX3api.SeasonResult.SeasonResultTypeStay: {
+      case FOX3api.SeasonResult.STAY: {
         this.m_StaySeasonName.text = seasonName;
         break;
       }
-      case FOX3api.SeasonResult.SeasonResultTypeDemotion: {
+      case FOX3api.SeasonResult.DEMOTION: {
         this.m_DemotionSeasonName.text = seasonName;
         break;
       }
@@ -219,20 +219,20 @@ namespace PvpLeague {
       this.m_AfterEffectDivisionIcon.mainTexture = divisionTexture;
 
       switch (result) {
-      case FOX3api.SeasonResult.SeasonResultTypePromotion: {
+      case FOX3api.SeasonResult.PROMOTION: {
         // 昇格
         this.m_PromotionDivisionName1.text = divisionName;
         this.m_PromotionDivisionName2.text = divisionName;
         this.m_PromotionDivisionName3.text = divisionName;
         break;
       }
-      case FOX3api.SeasonResult.SeasonResultTypeStay: {
+      case FOX3api.SeasonResult.STAY: {
         // 残留
         this.m_StayDivisionName1.text = divisionName;
         this.m_StayDivisionName2.text = divisionName;
         break;
       }
-      case FOX3api.SeasonResult.SeasonResultTypeDemotion: {
+      case FOX3api.SeasonResult.DEMOTION: {
         // 降格
         this.m_DemotionDivisionName1.text = divisionName;
         this.m_DemotionDivisionName2.text = divisionName;

@@ -63,7 +63,7 @@ namespace PvpLeague {
       SetDivisionIcon(divisionId);
 
       // キャプテン
-      Player player = SingletonMono<PlayerProxy>.instance.ConvertSimplePlayerToPlayer(captain);
+      Player player = PlayerAPIUtility.ConvertSimplePlayerToPlayer(captain);
       SetPlayerItem(player);
 
       // リーグ順位

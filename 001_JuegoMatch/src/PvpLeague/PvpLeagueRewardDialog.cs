@@ -33,10 +33,10 @@ namespace PvpLeague {
         ListDialog.InitParam.defaultSize,
         SingletonMono<LocalizationProxy>.instance.GetKey("PvP.Dialog.RewardTitle"),
         SingletonMono<LocalizationProxy>.instance.GetKey("PvP.Dialog.RewardMessage"),
-        titleLabelContent: null,
-        negativeLabelText: SingletonMono<LocalizationProxy>.instance.GetKey("Common.Ok"),
-        positiveLabelText: null,
-        negativeCallback: delegate (object closeParam) {
+        buttonLeft: null,
+        buttonCenter: SingletonMono<LocalizationProxy>.instance.GetKey("Common.Ok"),
+        buttonRight: null,
+        callback: delegate (object closeParam) {
           // Closing uses DialogBase.CurrentClose, which acts on the current dialog, not on a
           // stored reference.
           DialogBase.CurrentClose();
@@ -44,7 +44,7 @@ namespace PvpLeague {
             onCloseCallback();
           }
         },
-        initListCallback: (initParam) => { OnRewardDialogListInit((GameObject)initParam, reward); }
+        _callbackInit: (initParam) => { OnRewardDialogListInit((GameObject)initParam, reward); }
         );
 
       ListDialog listDialog = ListDialog.Create(this.gameObject, param);
@@ -105,7 +105,7 @@ namespace PvpLeague {
       Transform top = target.transform.FindChild("Top");
       Transform icon = top.FindChild("Icon");
       // PlayerReturntypeのアイテムは厳密には配布されているプレイヤーと異なるのでボタンが効かない
-      Player player = SingletonMono<PlayerProxy>.instance.ConvertPlayerRewardToPlayer(playerReturnType.player);
+      Player player = PlayerAPIUtility.ConvertPlayerRewardToPlayer(playerReturnType.player);
       PlayerItem playerItem = PlayerItem.Create(icon.gameObject, player);
       playerItem.SetTapMode(PlayerListWindow.TapMode.NONE);
 

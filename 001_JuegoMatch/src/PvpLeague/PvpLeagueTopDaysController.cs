@@ -137,7 +137,7 @@ namespace PvpLeague
             {
                 // Finals gets the first-place color and Preliminaries the second-place color, and
                 // any other phase gets the default color.
-                case TournamentPhase.Finals:
+                case TournamentPhase.FINAL:
                     return m_Rank1Color;
                 case TournamentPhase.Preliminaries:
                     return m_Rank2Color;

@@ -72,10 +72,10 @@ namespace PvpLeague
             // 결승 페이즈 & 챔피언 페이즈
             m_FinalPhase = WidgetPvpLeagueTournamentFinalPhase.Create(m_PhasesGrid.gameObject, m_FinalPhasePrefab);
 
-            if (tournaments.ContainsKey(TournamentPhase.Final))
+            if (tournaments.ContainsKey(TournamentPhase.FINAL))
             {
                 // The final shows only the first matching in its list.
-                m_FinalPhase.SetMatchPhase(tournaments[TournamentPhase.Final][0]);
+                m_FinalPhase.SetMatchPhase(tournaments[TournamentPhase.FINAL][0]);
             }
             else
             {
@@ -86,9 +86,9 @@ namespace PvpLeague
 
             // The champion is filled in only once final data exists and the tournament counts as
             // finished; otherwise it stays a placeholder.
-            if (tournaments.ContainsKey(TournamentPhase.Final) && PvpLeagueProxy.IsFinishedTournament(m_CurrentPhase))
+            if (tournaments.ContainsKey(TournamentPhase.FINAL) && PvpLeagueProxy.IsFinishedTournament(m_CurrentPhase))
             {
-                victoryPhase.SetMatchPhase(m_CurrentPhase, tournaments[TournamentPhase.Final][0]);
+                victoryPhase.SetMatchPhase(m_CurrentPhase, tournaments[TournamentPhase.FINAL][0]);
             }
             else
             {

@@ -69,7 +69,7 @@ namespace PvpLeague
 
             SetDivisionIcon(divisionId);
 
-            var player = SingletonMono<PlayerProxy>.instance.ConvertSimplePlayerToPlayer(captain);
+            var player = PlayerAPIUtility.ConvertSimplePlayerToPlayer(captain);
             SetPlayerItem(player);
 
             SetRanking(rank);

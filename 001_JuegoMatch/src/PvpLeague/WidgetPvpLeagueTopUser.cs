@@ -72,7 +72,7 @@ namespace PvpLeague
 			this.SetPoints(rankingData.points);
 			// The captain's simple data is converted to a full player so the shared player icon
 			// widget can draw it.
-			Player player = PlayerProxy.instance.ConvertSimplePlayerToPlayer(rankingData.captain);
+			Player player = PlayerAPIUtility.ConvertSimplePlayerToPlayer(rankingData.captain);
 			this.SetPlayerIcon(player);
 			this.SetUserName(rankingData.name);
 		}

@@ -132,7 +132,7 @@ namespace PvpLeague
         /// <param name="simplePlayer">PvP大会のシンプルプレイヤー</param>
         public void SetPlayer(SimplePlayer simplePlayer)
         {
-            var player = SingletonMono<PlayerProxy>.instance.ConvertSimplePlayerToPlayer(simplePlayer);
+            var player = PlayerAPIUtility.ConvertSimplePlayerToPlayer(simplePlayer);
             var playerItem = PlayerItemBig.Create(
                 m_PlayerItemParent.gameObject, player, false, Vector2.one, OnLoadPlayerCompleted);
             // Collision is turned off so the preview item does not react to taps.

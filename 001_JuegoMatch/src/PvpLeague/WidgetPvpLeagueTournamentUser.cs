@@ -124,7 +124,7 @@ namespace PvpLeague
 		/// <summary>
 		/// ユーザセット
 		/// </summary>
-		public void SetUser(FoxUser user, bool isFinalUser)
+		public void SetUser(FoxUser user, bool isFinalUser = false)
 		{
 			// 対戦班ハコ
 			var deckId = user.players.awayTeamDeckId;
@@ -141,11 +141,11 @@ namespace PvpLeague
 		/// <summary>
 		/// 対戦相手プレイヤーセット
 		/// </summary>
-		public void SetUser(PvpLeagueUserTypes userType, LightUser user, bool isFinalUser)
+		public void SetUser(PvpLeagueUserTypes userType, LightUser user, bool isFinalUser = false)
 		{
 			// Other clubs carry only a simple captain record, which is turned into a full Player
 			// for the card.
-			var player = SingletonMono<PlayerProxy>.instance.ConvertSimplePlayerToPlayer(user.captain);
+			var player = PlayerAPIUtility.ConvertSimplePlayerToPlayer(user.captain);
 
 			this.SetUser(userType, player, user.name, isFinalUser);
 		}
@@ -171,7 +171,7 @@ namespace PvpLeague
         /// <summary>
         /// 対象が存在しないときのセット
         /// </summary>
-        public void SetEmptyUser(bool isFinalUser)
+        public void SetEmptyUser(bool isFinalUser = false)
         {
 			this.SetPlayerItem(null);
 			this.SetUserName(null);

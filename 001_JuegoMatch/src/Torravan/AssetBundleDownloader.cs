@@ -243,7 +243,7 @@ namespace Torravan
 			RefreshDownloadSize();
 		}
 
-		public void Download(string assetBundleName, Action onDownload, bool backGroundItem)
+		public void Download(string assetBundleName, Action onDownload, bool backGroundItem = false)
 		{
             string assetBundlePath = "/" + assetBundleName;
 			string baseURL = m_getAssetBundleURLFunc(assetBundlePath);

@@ -387,7 +387,7 @@ namespace Torravan
                 {
                     ImportAllVersionsFromCache();
                 })
-                { Priority = ThreadPriority.Lowest }.Start();
+                { Priority = System.Threading.ThreadPriority.Lowest }.Start();
             }
 
             public void ImportAllVersionsFromCache()

@@ -258,6 +258,14 @@ public class DebugUtils
 		return (float)(laptime * 1000);
 	}
 
+    /// <summary>
+    /// The client version this build reports.
+    /// </summary>
+    public static string BuildVersionNumber()
+    {
+        return "1.7.1";
+    }
+
     public static string GetMethod()
     {
 		if(isDebugBuild == false)

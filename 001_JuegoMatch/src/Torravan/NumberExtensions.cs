@@ -20,6 +20,11 @@ namespace Torravan
             return string.Format(ThousandsSeparatorFormat, self);
         }
 
+        public static int Round2Int(this float self)
+        {
+            return UnityEngine.Mathf.RoundToInt(self);
+        }
+
         public static string ToThousandsString(this double self)
         {
             return string.Format(ThousandsSeparatorFormat, self);
@@ -42,7 +47,7 @@ namespace Torravan
             "Ⅹ",
         };
 
-        public static string ToRomanString(int number) 
+        public static string ToRomanString(this int number) 
         {
             // Out-of-range input is clamped, not rejected: negatives give "" and anything over 10
             // gives "Ⅹ".

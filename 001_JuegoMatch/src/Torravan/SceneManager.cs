@@ -523,7 +523,10 @@ namespace Torravan
             /// <summary>
             /// デバッグの選手リスト.
             /// </summary>
-            DebugPlayerlist
+            DebugPlayerlist,
+            DebugInoueTest, DebugAiba, DebugDavid, DebugOmar, DebugGoda, DebugRyo, DebugMitz,
+            MatchTop, PvpLeagueTop, PvpLeagueRanking, PvpLeagueSeasonHistory, PvpLeagueOtherUserDeck, PvpLeagueTournament,
+            ShopGachaFirst, TrainingTop, TutorialMatchLeague, MatchSummaryTutorial
         }
 
         private enum Step : int {

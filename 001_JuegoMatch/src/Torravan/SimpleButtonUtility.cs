@@ -12,7 +12,7 @@ namespace Torravan
 		/// Reuses an existing component of type T when there is one, and always calls Init again,
 		/// which rebinds the callbacks.
 		/// </summary>
-		public static T GetOrCreate<T>(GameObject go, SimpleButtonBase.buttonCallBack clickCallback, object param) where T : SimpleButtonBase
+		public static T GetOrCreate<T>(this GameObject go, SimpleButtonBase.buttonCallBack clickCallback, object param = null) where T : SimpleButtonBase
 		{
 			T button = go.GetComponent<T>();
 			if(button == null)
@@ -25,14 +25,14 @@ namespace Torravan
 			return button;
 		}
 
-		public static UIWidget GetButtonWidget(GameObject go)
+		public static UIWidget GetButtonWidget(this GameObject go)
 		{
 			GameObject btnSprObj = go.transform.FindChild("Button").gameObject;
 			UIWidget btnWidget = btnSprObj.GetComponent<UIWidget>();
 			return btnWidget;
 		}
 
-		public static void SetLabelText(GameObject go, string text)
+		public static void SetLabelText(this GameObject go, string text)
 		{
 			GameObject labelobj = go.transform.FindChild("Label").gameObject;
 			UILabel label = labelobj.GetComponent<UILabel>();

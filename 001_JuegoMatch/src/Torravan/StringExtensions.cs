@@ -14,6 +14,19 @@ public static class StringExtensions
 		if(text == null) return null;
 		return text.Replace(@"\n", "\n");
 	}
+
+	/// <summary>
+	/// StartsWith by ordinal comparison (no culture rules).
+	/// </summary>
+	public static bool FastStartsWith(this string text, string value)
+	{
+		return text.StartsWith(value, System.StringComparison.Ordinal);
+	}
+
+	public static T ToEnum<T>(this string text) where T : struct
+	{
+		return (T)System.Enum.Parse(typeof(T), text);
+	}
 }
 
 

@@ -59,7 +59,7 @@ namespace WebView
 
         public static GameObject Create(string url, CloseCallback _closeCallback, ReceivedMessageCallback _receivedMessageCallback,
                 Camera _calcCamera, GameObject _LeftTop, GameObject _RightBottom,
-									   DialogBase baseDialog , bool fullWidth = false, bool isShowSpinnerWhenLoading = true)
+									   DialogBase baseDialog = null, bool fullWidth = false, bool isShowSpinnerWhenLoading = true)
 		{
 			// A second Create while one window lives returns null and leaves the first untouched.
 			if (instance == null) {

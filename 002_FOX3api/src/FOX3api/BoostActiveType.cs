@@ -10,6 +10,17 @@ namespace FOX3api
 		UNLOCKED = 2,
 		ACTIVATABLE = 3,
 		ACTIVATED = 4,
-		EXPIRED = 5
+		EXPIRED = 5,
+		Finished,
+		Fire,
+		FireNext,
+		IconOff,
+		Locked_BadgeDone,
+		Locked_BadgeNone,
+		Locked_ToUnlock,
+		Lockout,
+		UnLocked_NoActive,
+		Unused,
+		Used
 	}
 }

@@ -14,6 +14,13 @@ namespace FOX3api
 		ACCIDENT_RATE_ZERO = 3,
 		GUARANTEED_EXCELLENT = 4,
 		FULL_STAMINA_RECOVERY = 5,
-		EXTEND_TURN = 6
+		EXTEND_TURN = 6,
+		DAY,
+		DEF,
+		HP,
+		PAS,
+		SHO,
+		SPD,
+		STM
 	}
 }

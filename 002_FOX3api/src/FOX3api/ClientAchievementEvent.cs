@@ -10,5 +10,7 @@ namespace FOX3api
 		public EventMeta eventMeta { get; set; }
 
 		public Dictionary<int, ClientAchievementStage> stages { get; set; }
+
+		public string naviMessage { get; set; }
 	}
 }

@@ -93,6 +93,8 @@ namespace FOX3api
         /// before use.
         /// </summary>
         public string titleFontSize { get; set; }
+
+        public int widgetType { get; set; }
     }
 
     public class ConfigDivisionOfficialMatch: ConfigBaseDivisionMatch
@@ -106,7 +108,7 @@ namespace FOX3api
     /// Shared base for every event config: texts plus one show flag and one redirect type for each
     /// place the event can appear.
     /// </summary>
-    public class ConfigEventMeta: ConfigBaseObject
+    public class ConfigEventMeta: ConfigBaseObject, IConfigEventMeta
     {
         public string detailsText { get; set; }
 
@@ -166,6 +168,8 @@ namespace FOX3api
         /// Colour is held as a string, so its format is left to the code that reads it.
         /// </summary>
         public string clientWidgetColor { get; set; }
+
+        public bool showIntroduction { get; set; }
     }
 
     public class ConfigExchange : ConfigBaseObject2

@@ -9,6 +9,7 @@ namespace FOX3api
     public enum ConfigAbilityType
     {
         ORDER = 0,
-        UNIQUE = 1
+        UNIQUE = 1,
+        kadai
     }
 }

@@ -24,6 +24,12 @@ namespace FOX3api
         [ProtoMember(5)]
         public List<ConfigCandyRebirthCondition> configCandyRebirthCondition { get; set; }
 
+        [ProtoMember(6)]
+        public List<ConfigPlayerTactic> configPlayerTactic { get; set; }
+
+        [ProtoMember(7)]
+        public List<ConfigPlayerTacticFallout> configPlayerTacticFallout { get; set; }
+
         /// <summary>
         /// Localized fields sit at tag 99, so new tables can take tags 6 to 98 without a clash.
         /// </summary>

@@ -13,6 +13,8 @@ namespace FOX3api
         FIFA = 2,
         TRAINING = 3,
         TICKET = 4,
-        PLAYER = 5
+        PLAYER = 5,
+        FREE,
+        TECH_POINT
     }
 }

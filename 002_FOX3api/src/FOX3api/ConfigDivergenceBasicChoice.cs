@@ -19,5 +19,7 @@ namespace FOX3api
         public string titleText { get; set; }
 
         public int widgetId { get; set; }
+
+        public int widgetType { get; set; }
     }
 }

@@ -30,6 +30,17 @@ namespace FOX3api
 		TEAM_OVERALL_POWER=21,
 		OPEN_TIME=22,
 		OPEN_PERIOD=23,
-		CLEAR_STAGE=24
+		CLEAR_STAGE=24,
+		FollowCorp,
+		FollowPlayer,
+		FollowRegion,
+		MinimumLevel,
+		MinimumRankPoint,
+		MinimumRarity,
+		MissionClear,
+		OpenUtcDayOfWeek,
+		RequiredAbility,
+		RequiredStory,
+		RequiredUnit
 	}
 }

@@ -10,6 +10,7 @@ namespace FOX3api
     {
         STANDARD = 0,
         DIALOG = 1,
-        OVERLAY = 2
+        OVERLAY = 2,
+        WINDOW_FRONT
     }
 }

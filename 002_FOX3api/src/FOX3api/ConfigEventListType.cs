@@ -8,6 +8,10 @@ namespace FOX3api
 		NONE=0,
 		PICKUP=1,
 		FEATURED=2,
-		STANDARD=3
+		STANDARD=3,
+		CAMPAIGN,
+		EVENT,
+		PERMANENT,
+		SPECIAL
 	}
 }

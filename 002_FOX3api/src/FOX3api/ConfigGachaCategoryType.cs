@@ -8,6 +8,10 @@ namespace FOX3api
 		PLAYER=0,
 		POINTS=1,
 		TICKET=2,
-		COINS=3
+		COINS=3,
+		LIMITED,
+		PREMIUM,
+		STANDARD,
+		TRADE
 	}
 }

@@ -45,6 +45,7 @@ namespace FOX3api {
 		RESERVED_26,
 		RESERVED_27,
 		RESERVED_28,
-		RESERVED_29
+		RESERVED_29,
+		DEFAULT
 	}
 }

@@ -9,6 +9,7 @@ namespace FOX3api
 	public enum ConfigIncreaseAttributeType
 	{
 		EXPAND_DECK = 0,
-		EXPAND_CARD_INVENTORY = 1
+		EXPAND_CARD_INVENTORY = 1,
+		going_home_max_size
 	}
 }

@@ -15,7 +15,7 @@ namespace FOX3api
     [ProtoBuf.ProtoIncludeAttribute(106, typeof(ConfigPlayerItem))]
     [ProtoBuf.ProtoIncludeAttribute(107, typeof(ConfigPointItem))]
     [ProtoBuf.ProtoIncludeAttribute(108, typeof(ConfigRecoveryItem))]
-    public class ConfigItem : FOX3api.ConfigBaseObject
+    public class ConfigItem : FOX3api.ConfigBaseObject, IConfigItem
     {
         /// <summary>
         /// TwosComplement writes a plain varint, so a negative amount costs ten bytes on the wire.

@@ -104,5 +104,11 @@ namespace FOX3api
             get { return this._configRecoveryItem; }
             set { this._configRecoveryItem = value; }
         }
+
+        [ProtoBuf.ProtoMemberAttribute(12, Name=@"configImmediateRecoveryItem", DataFormat=ProtoBuf.DataFormat.Default)]
+        public List<ConfigImmediateRecoveryItem> configImmediateRecoveryItem { get; set; }
+
+        [ProtoBuf.ProtoMemberAttribute(13, Name=@"configCandyItem", DataFormat=ProtoBuf.DataFormat.Default)]
+        public List<ConfigCandyItem> configCandyItem { get; set; }
     }
 }

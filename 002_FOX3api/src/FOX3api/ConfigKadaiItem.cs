@@ -305,5 +305,11 @@ namespace FOX3api
             get { return this._triggerAction; }
             set { this._triggerAction = value; }
         }
+
+        [ProtoBuf.ProtoMemberAttribute(38, Name=@"passiveKadai", DataFormat=ProtoBuf.DataFormat.Default)]
+        public bool passiveKadai { get; set; }
+
+        [ProtoBuf.ProtoMemberAttribute(39, Name=@"pos", DataFormat=ProtoBuf.DataFormat.TwosComplement)]
+        public ConfigKadaiPosition pos { get; set; }
     }
 }

@@ -197,5 +197,20 @@ namespace FOX3api
             get { return this._unlockWithDivision; }
             set { this._unlockWithDivision = value; }
         }
+
+        [ProtoBuf.ProtoMemberAttribute(24, Name=@"classification", DataFormat=ProtoBuf.DataFormat.TwosComplement)]
+        public KadaiManagerClassification classification { get; set; }
+
+        [ProtoBuf.ProtoMemberAttribute(25, Name=@"eventLocked", DataFormat=ProtoBuf.DataFormat.Default)]
+        public bool eventLocked { get; set; }
+
+        [ProtoBuf.ProtoMemberAttribute(26, Name=@"formationMessage", DataFormat=ProtoBuf.DataFormat.Default)]
+        public string formationMessage { get; set; }
+
+        [ProtoBuf.ProtoMemberAttribute(27, Name=@"imageId", DataFormat=ProtoBuf.DataFormat.Default)]
+        public string imageId { get; set; }
+
+        [ProtoBuf.ProtoMemberAttribute(28, Name=@"priority", DataFormat=ProtoBuf.DataFormat.Default)]
+        public int priority { get; set; }
     }
 }

@@ -9,6 +9,9 @@ namespace FOX3api
 		ONCE=1,
 		DAILY=2,
 		WEEKLY=3,
-		MONTHLY=4
+		MONTHLY=4,
+		LifeTime,
+		PERMANENT,
+		SHORT_TERM
 	}
 }

@@ -7,6 +7,9 @@ namespace FOX3api
     [ProtoContract]
     public class ConfigMaxUser : ConfigBaseObject
     {
+        [ProtoMember(4)]
+        public int warningAlertPresentBoxSize { get; set; }
+
         /// <summary>
         /// コンストラクタ
         /// </summary>

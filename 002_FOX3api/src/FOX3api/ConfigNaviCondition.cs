@@ -7,7 +7,9 @@ namespace FOX3api
     /// </summary>
     [ProtoContract]
     public class ConfigNaviCondition : ConfigBaseObject
-    {
+    {        [ProtoMember(6)]
+        public string conditString { get; set; }
+
         /// <summary>
         /// コンストラクタ
         /// </summary>

@@ -29,6 +29,8 @@ namespace FOX3api
 		IS_NEW_EVENT = 17,
 		DATE = 18,
 		MATCH_TRANSITION_SECTION = 19,
-		TURN_SECTION = 20
+		TURN_SECTION = 20,
+		ConfigNaviConditionTypeMatchTutorial,
+		TUTORIAL_STEP
 	}
 }

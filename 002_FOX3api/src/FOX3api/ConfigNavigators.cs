@@ -7,7 +7,9 @@ namespace FOX3api
     /// </summary>
     [ProtoContract]
     public class ConfigNavigators : ConfigBaseLocalization
-    {
+    {        [ProtoMember(3)]
+        public List<ConfigNaviPlayerBio> configNaviPlayerBio { get; set; }
+
         /// <summary>
         /// コンストラクタ
         /// </summary>

@@ -6,7 +6,14 @@ namespace FOX3api
     /// </summary>
     [ProtoContract]
     public class ConfigPlayer : ConfigBaseObject
-    {
+    {        [ProtoMember(79)]
+        public int selectionId { get; set; }
+
+        public string GetImageNameForPlayer()
+        {
+        	return id.ToString();
+        }
+
         /// <summary>
         /// コンストラクタ
         /// </summary>

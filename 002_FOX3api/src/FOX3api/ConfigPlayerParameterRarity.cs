@@ -6,7 +6,15 @@ namespace FOX3api
     /// </summary>
     [ProtoContract]
     public class ConfigPlayerParameterRarity : ConfigBaseObject
-    {
+    {        [ProtoMember(5)]
+        public float bonusCoeff { get; set; }
+
+        [ProtoMember(6)]
+        public string conditionIds { get; set; }
+
+        [ProtoMember(7)]
+        public ConfigBonusConditionType conditionType { get; set; }
+
         /// <summary>
         /// コンストラクタ
         /// </summary>

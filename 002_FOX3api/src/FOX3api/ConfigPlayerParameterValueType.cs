@@ -9,6 +9,8 @@ namespace FOX3api
 	public enum ConfigPlayerParameterValueType
 	{
 		FIXED = 0,
-		PERCENT = 1
+		PERCENT = 1,
+		ConfigPlayerParameterValueTypeCorrected,
+		NonPrimParams
 	}
 }

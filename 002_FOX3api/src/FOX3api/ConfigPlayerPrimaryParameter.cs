@@ -12,6 +12,18 @@ namespace FOX3api
 		DRIBBLE = 1,
 		SHOOT = 2,
 		DEFENSE = 3,
-		PHYSICAL = 4
+		PHYSICAL = 4,
+		AERIAL,
+		ATK,
+		ATTACK,
+		AVOID,
+		HIT,
+		HP,
+		INTERCEPT,
+		LEGGINS,
+		MARK,
+		SkillWithBallScore,
+		SP,
+		SPEED
 	}
 }

@@ -12,6 +12,7 @@ namespace FOX3api
 		MENTAL = 1,
 		SPEED = 2,
 		LEFT_FOOT = 3,
-		RIGHT_FOOT = 4
+		RIGHT_FOOT = 4,
+		CONCENTRATION
 	}
 }

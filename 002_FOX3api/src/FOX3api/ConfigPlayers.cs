@@ -7,7 +7,9 @@ namespace FOX3api
     /// </summary>
     [ProtoContract]
     public class ConfigPlayers : ConfigBaseLocalization
-    {
+    {        [ProtoMember(5)]
+        public List<ConfigSelectionInfo> configSelectionInfo { get; set; }
+
         /// <summary>
         /// コンストラクタ
         /// </summary>

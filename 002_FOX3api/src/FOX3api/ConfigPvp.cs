@@ -7,7 +7,12 @@ namespace FOX3api
     /// </summary>
     [ProtoContract]
     public class ConfigPvp : ConfigBaseMatch
-    {
+    {        [ProtoMember(7)]
+        public List<ConfigPvpOpponentLevel> configPvpOpponentLevel { get; set; }
+
+        [ProtoMember(8)]
+        public List<ConfigPvpWinStreakBonus> configPvpWinStreakBonus { get; set; }
+
         /// <summary>
         /// コンストラクタ
         /// </summary>

@@ -80,5 +80,11 @@ namespace FOX3api
 
 		[ProtoMember(22)]
 		public int winStreak6 { get; set; }
+
+		[ProtoMember(23)]
+		public int giantKillingCoeff { get; set; }
+
+		[ProtoMember(24)]
+		public int possessionCoeff { get; set; }
 	}
 }

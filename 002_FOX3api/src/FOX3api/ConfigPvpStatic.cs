@@ -18,5 +18,11 @@ namespace FOX3api
 
 		[ProtoMember(4)]
 		public int pvpSeasonLengthInDays { get; set; }
+
+		[ProtoMember(5)]
+		public int maxNumberOfMatchesPerDay { get; set; }
+
+		[ProtoMember(6)]
+		public int pvpDayLengthInMinutes { get; set; }
 	}
 }

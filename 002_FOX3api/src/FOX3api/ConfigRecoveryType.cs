@@ -9,6 +9,8 @@ namespace FOX3api
 	public enum ConfigRecoveryType
 	{
 		STAMINA = 0,
-		CHALLENGE_TICKETS = 1
+		CHALLENGE_TICKETS = 1,
+		GIRI_GIRI_RECOVERY,
+		special
 	}
 }

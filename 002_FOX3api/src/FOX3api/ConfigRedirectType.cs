@@ -17,6 +17,16 @@ namespace FOX3api
 		TEAM_FORMATION=9,
 		MATCH=10,
 		MATCH_PVP=11,
-		PLAYER=12
+		PLAYER=12,
+		coachSelection,
+		coin_purchase,
+		common,
+		eventList,
+		gacha,
+		item_purchase,
+		matchLeague,
+		point_exchange,
+		shop,
+		team_edit
 	}
 }

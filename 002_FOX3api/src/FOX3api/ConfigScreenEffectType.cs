@@ -13,6 +13,7 @@ namespace FOX3api
 		SAKURA = 2,
 		MOMIZI = 3,
 		RAIN = 4,
-		CONFETTI = 5
+		CONFETTI = 5,
+		BROWN_FIREWORDS
 	}
 }

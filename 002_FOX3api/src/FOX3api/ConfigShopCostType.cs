@@ -8,6 +8,7 @@ namespace FOX3api
 	[ProtoContract()]
 	public enum ConfigShopCostType
 	{
-		CURRENCY = 0
+		CURRENCY = 0,
+		star_dust
 	}
 }

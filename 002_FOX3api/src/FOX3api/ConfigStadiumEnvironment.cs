@@ -9,6 +9,8 @@ namespace FOX3api
 	public enum ConfigStadiumEnvironment
 	{
 		MATCH = 0,
-		PRACTICE = 1
+		PRACTICE = 1,
+		HOME,
+		SPORTS
 	}
 }

@@ -11,6 +11,9 @@ namespace FOX3api
 		POWER = 0,
 		TECHNIQUE = 1,
 		SPEED = 2,
-		BALANCE = 3
+		BALANCE = 3,
+		DEFENSIVE,
+		NONE,
+		OFFENSIVE
 	}
 }

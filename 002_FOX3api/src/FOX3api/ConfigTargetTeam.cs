@@ -9,6 +9,8 @@ namespace FOX3api
 	public enum ConfigTargetTeam
 	{
 		SELF = 0,
-		OPPONENT = 1
+		OPPONENT = 1,
+		FRIEND,
+		Sub
 	}
 }

@@ -12,5 +12,7 @@ namespace FOX3api {
         MAIN,
         KADAI,
         EVOLUTION,
+        MATCH_LEAGUE,
+        url
     }
 }

@@ -8,5 +8,7 @@ namespace FOX3api {
 		/// Held as a long, the same type used for the other times in these objects.
 		/// </summary>
 		public long resetTime { get; set; }
+
+		public int discountRemainingCount { get; set; }
 	}
 }

@@ -27,5 +27,14 @@ namespace FOX3api
 		public List<int> substitutesByInvId { get; set; }
 		public ConfigTactic tactic { get; set; }
 		public int teamRating { get; set; }
+		public string deckName { get; set; }
+		public OptimizationType optimizationType { get; set; }
+
+		public List<int> PlayerInventoryIdsInDeck()
+		{
+			var ids = new List<int>(playersInvIdToPositions.Keys);
+			ids.AddRange(substitutesByInvId);
+			return ids;
+		}
 	}
 }

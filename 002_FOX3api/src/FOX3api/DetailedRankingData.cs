@@ -11,5 +11,9 @@ namespace FOX3api {
 		public int captainRarity { get; set; }
 		public PlayerStats deckStats { get; set; }
 		public int leagueId { get; set; }
+		public SimplePlayer captain { get; set; }
+		public string clientId { get; set; }
+		public int points { get; set; }
+		public int pvpDivisionId { get; set; }
 	}
 }

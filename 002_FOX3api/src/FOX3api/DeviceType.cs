@@ -6,6 +6,7 @@ namespace FOX3api
 	public enum DeviceType
 	{
 		ANDROID=0,
-		IOS=1
+		IOS=1,
+		Unity
 	}
 }

@@ -13,5 +13,6 @@ namespace FOX3api
 		public TeamData<ConfigTeamItemMeta> team { get; set; }
 		public List<ConfigDivergenceCondition> unlockConditions { get; set; }
 		public string webview { get; set; }
+		public int number { get; set; }
 	}
 }

@@ -6,5 +6,6 @@ namespace FOX3api {
 		public int id { get; set; }
 		public string name { get; set; }
 		public int order { get; set; }
+		public int leagueDivisionid { get; set; }
 	}
 }

@@ -7,5 +7,6 @@ namespace FOX3api
 	{
 		public bool eventEnded { get; set; }
 		public string webview { get; set; }
+		public ClearedType clearedType { get; set; }
 	}
 }

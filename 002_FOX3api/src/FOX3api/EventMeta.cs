@@ -13,5 +13,6 @@ namespace FOX3api
 		public long gateOpen { get; set; }
 		public int priority { get; set; }
 		public long start { get; set; }
+		public string introduction { get; set; }
 	}
 }

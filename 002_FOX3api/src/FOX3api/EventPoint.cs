@@ -20,5 +20,6 @@ namespace FOX3api {
 		public int rank { get; set; }
 		public int rewardThresholdPoints { get; set; }
 		public int totalPoints { get; set; }
+		public Dictionary<int, int> specialPlayerCoeff { get; set; }
 	}
 }

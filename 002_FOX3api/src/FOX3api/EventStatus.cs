@@ -23,8 +23,9 @@ namespace FOX3api
 		/// <summary>
 		/// Event id, then shop item id, then a limit count.
 		/// </summary>
-		public Dictionary<int, Dictionary<int, int>> shopEventLimits { get; set; }
+		public Dictionary<int, Dictionary<int, JsonPair<long, int>>> shopEventLimits { get; set; }
 		public Dictionary<int, TotoEventStatus> totoEventStatus { get; set; }
 		public Dictionary<int, TournamentStatus> tournamentStatus { get; set; }
+		public Dictionary<int, DivergenceMatchStatus> divergenceMatchStatus { get; set; }
 	}
 }

@@ -14,7 +14,28 @@ namespace FOX3api {
 		NEW_SEASON_NO_REWARD,
 
 		/// <summary>シーズン継続中</summary>
-		SEASON_IN_PROGRESS
+		SEASON_IN_PROGRESS,
+		Breaking,
+		CLOSED,
+		completed,
+		CUP,
+		end,
+		FALL_PREVENTION,
+		FINISHED,
+		LEAGUE_FINISHED,
+		MaintBreaking,
+		NA,
+		NEW_PVP,
+		Opening,
+		PLAY_OFF,
+		preSeasonCompleted,
+		PROMOTING_TO_MASTER_LEAGUE,
+		PROMOTING_TO_ONE_LEAGUE_UPPER,
+		PROVISIONAL,
+		PVP_STATE_BEING_INSPECTED,
+		PVP_STATE_UNLOCKED,
+		PvpEntryStateNotEntry,
+		SEASON_FINISHED
 	}
 
 	/// <summary>ランキング取得タイプ</summary>
@@ -26,7 +47,8 @@ namespace FOX3api {
 		AROUND_RANKING,
 
 		/// <summary>フレンドのランキング</summary>
-		FRIEND_RANKING
+		FRIEND_RANKING,
+		global
 	}
 
 	/// <summary>リプレイ状態</summary>
@@ -75,7 +97,9 @@ namespace FOX3api {
 		NONE,
 		ROOT_DISTANCE,
 		STAGES_PLAYED,
-		ENDLESS
+		ENDLESS,
+		COUNT,
+		STAGE
 	}
 
 	/// <summary>ゲーム機能</summary>
@@ -93,7 +117,9 @@ namespace FOX3api {
 		/// </summary>
 		ITEM,
 		PLAYER,
-		COACH
+		COACH,
+		NOTICE_PRESENT,
+		PLAYER_PRESENT_BOX
 	}
 
 	/// <summary>
@@ -115,7 +141,10 @@ namespace FOX3api {
 		/// </summary>
 		DIVISION,
 		LEAGUE,
-		DIFFICULTY
+		DIFFICULTY,
+		Large,
+		Medium,
+		Small
 	}
 
 	public enum RewardsGroup {
@@ -128,6 +157,10 @@ namespace FOX3api {
 		DIVISION4,
 		DIVISION5,
 		LEAGUE,
-		DIFFICULTY
+		DIFFICULTY,
+		AllStar,
+		Coach,
+		Product,
+		Star
 	}
 }

@@ -11,7 +11,7 @@ namespace FOX3api
     /// collision or a renumbered tag makes existing data unreadable.
     /// </summary>
     [ProtoContract, ProtoInclude(100, typeof(ConfigInitialScene)), ProtoInclude(0x65, typeof(ConfigScene))]
-    public class ConfigBasicScene : ConfigBaseObject
+    public class ConfigBasicScene : ConfigBaseObject, IConfigBasicScene
     {
         /// <summary>
         /// protobuf-net builds instances through this parameterless constructor before it fills the
@@ -403,7 +403,45 @@ namespace FOX3api
 
     [ProtoContract]
     public class ConfigClientParams : ConfigBaseObject
-    {
+    {        [ProtoMember(12)]
+        public int daysAsNewbie { get; set; }
+
+        [ProtoMember(13)]
+        public ConfigGraphicsQuality defaultGraphicsQuality { get; set; }
+
+        [ProtoMember(14)]
+        public string disableBgDownload { get; set; }
+
+        [ProtoMember(15)]
+        public bool disableTransferPointEvent { get; set; }
+
+        [ProtoMember(16)]
+        public bool gachaTicketReminderRecurring { get; set; }
+
+        [ProtoMember(17)]
+        public string gachaTicketReminderTargetCSV { get; set; }
+
+        [ProtoMember(18)]
+        public string gachaTicketReminderTriggerCSV { get; set; }
+
+        [ProtoMember(19)]
+        public int imageCacheSize { get; set; }
+
+        [ProtoMember(20)]
+        public float maxDeckParameter { get; set; }
+
+        [ProtoMember(21)]
+        public float maxPlayerParameter { get; set; }
+
+        [ProtoMember(22)]
+        public int newTutorialGachaGroupId { get; set; }
+
+        [ProtoMember(23)]
+        public float parameterGraphCoefficient { get; set; }
+
+        [ProtoMember(24)]
+        public string rateMyAppTargetVersion { get; set; }
+
         public ConfigClientParams()
         {
         }
@@ -805,7 +843,9 @@ namespace FOX3api
     /// </summary>
     [ProtoContract]
     public class ConfigGame : ConfigBaseLocalization
-    {
+    {        [ProtoMember(9)]
+        public List<ConfigGraphicsQualitySetting> configGraphicsQualitySetting { get; set; }
+
         public ConfigGame()
         {
         }

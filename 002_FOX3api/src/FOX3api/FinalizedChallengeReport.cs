@@ -7,5 +7,6 @@ namespace FOX3api {
 	public class FinalizedChallengeReport : BasicChallengeUserReport {
 		public List<int> ballRewards { get; set; }
 		public List<PlayerReward> ticketRewards { get; set; }
+		public int potentialRating { get; set; }
 	}
 }

@@ -10,5 +10,6 @@ namespace FOX3api
 	{
 		public List<FocusScene> focusScenes { get; set; }
 		public GoalSide side { get; set; }
+		public int firstKadaiScene { get; set; }
 	}
 }

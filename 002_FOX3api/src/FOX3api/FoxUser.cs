@@ -26,5 +26,6 @@ namespace FOX3api
 		public Profile profile { get; set; }
 		public Quest quest { get; set; }
 		public Status status { get; set; }
+		public QuestHeader questHeader { get; set; }
 	}
 }

@@ -10,5 +10,6 @@ namespace FOX3api
 		public int matchedTeamId { get; set; }
 		public int playerId { get; set; }
 		public int shinyBallCount { get; set; }
+		public PlayerStats statsBoost { get; set; }
 	}
 }

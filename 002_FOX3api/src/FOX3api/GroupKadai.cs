@@ -9,5 +9,6 @@ namespace FOX3api {
 		public int ownerPosId { get; set; }
 		public List<int> playerPosIds { get; set; }
 		public GoalSide side { get; set; }
+		public PlayerStats effect { get; set; }
 	}
 }

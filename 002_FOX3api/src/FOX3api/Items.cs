@@ -15,5 +15,7 @@ namespace FOX3api
 		public Dictionary<string, int> gachaTicketItems { get; set; }
 		public Dictionary<string, Dictionary<int, int>> leagueEmblems { get; set; }
 		public Dictionary<ConfigRecoveryType, int> recoveryItems { get; set; }
+		// candy item id (ConfigCandyItem.id) -> count held
+		public Dictionary<int, int> candyItems { get; set; }
 	}
 }

@@ -12,5 +12,6 @@ namespace FOX3api
 		public long lastPermanentManagerId { get; set; }
 		public int managerId { get; set; }
 		public Dictionary<int, List<int>> playersInvIdImpactedByManagerToKadaiList { get; set; }
+		public int remainingMatches { get; set; }
 	}
 }

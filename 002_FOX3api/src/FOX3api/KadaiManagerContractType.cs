@@ -10,6 +10,14 @@ namespace FOX3api
 	{
 		PERMANENT = 0,
 		FIXED_PERIOD = 1,
-		DURATION = 2
+		DURATION = 2,
+		Expiration,
+		InfiniteLock,
+		MATCH,
+		NONE,
+		NUMBER_OF_MATCHES,
+		ROLLING_PERIOD,
+		TrialTimes,
+		VARIABLE_MATCHES
 	}
 }

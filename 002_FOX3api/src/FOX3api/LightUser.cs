@@ -70,7 +70,7 @@ namespace FOX3api
             get { return _teamRating; }
             set { _teamRating = value; }
         }
-        private ConfigTactic _teamTactic = null;
+        private ConfigTactic _teamTactic;
         public ConfigTactic teamTactic
         {
             get { return _teamTactic; }

@@ -50,5 +50,31 @@ namespace FOX3api
 		public List<CampaignItems> tomorrowCampaignItems { get; set; }
 
 		public KadaiTutorialStatus tutorialStatus { get; set; }
+
+		public List<GachaAnimationEffect> animationEffects { get; set; }
+
+		public GetQuestStatusOutDto currentQuestStatus { get; set; }
+
+		public List<GameFeature> disabledFeatures { get; set; }
+
+		public int eventIdInProgress { get; set; }
+
+		public bool eventMatchCancel { get; set; }
+
+		public Dictionary<string, string> infoUrls { get; set; }
+
+		public Dictionary<int, long> intervalExpireTimes { get; set; }
+
+		public List<LeagueDivision> leagueDivisions { get; set; }
+
+		public List<PointExchangeStatus> pointsExchangeStatus { get; set; }
+
+		public PvpHomeDetailDto pvpHomeDetailDto { get; set; }
+
+		public PvpEntryState pvpState { get; set; }
+
+		public RetryGacha retryGacha { get; set; }
+
+		public Dictionary<string, int> unlockInfo { get; set; }
 	}
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace FOX3api
 {
 	/// <summary>
@@ -38,6 +40,16 @@ namespace FOX3api
 		public int userDeckTotalPower { get; set; }
 
 		public int userPK { get; set; }
+
+		public JsonPair<int, int> ballPossessionTurns { get; set; }
+
+		public Dictionary<int, Dictionary<int, Count>> firedKadaisByPlayerInvId { get; set; }
+
+		public Dictionary<Period, Dictionary<int, JsonPair<GoalSide, int>>> goalStats { get; set; }
+
+		public Dictionary<int, int> newStageRecordByAchievementId { get; set; }
+
+		public Dictionary<int, LightPlayer> opponentScorers { get; set; }
 
 		public MatchReport()
 		{

@@ -14,5 +14,9 @@ namespace FOX3api
 		public string hardwareId { get; set; }
 
 		public string userName { get; set; }
+
+		public string newAccountToken { get; set; }
+
+		public string oldUserId { get; set; }
 	}
 }

@@ -8,6 +8,10 @@ namespace FOX3api
 		NEW = 0,
 		LVL_UP = 1,
 		EVOLVE = 2,
-		REBIRTH = 3
+		REBIRTH = 3,
+		ASSIST,
+		LIMIT_BREAK,
+		REIN,
+		TRAINING
 	}
 }

@@ -5,6 +5,12 @@ namespace FOX3api
 	/// </summary>
 	public enum OptimizationType
 	{
-		ALL_PARAMS
+		ALL_PARAMS,
+		BALANCED,
+		Element,
+		Kind,
+		Manual,
+		STANDARD,
+		Tribe
 	}
 }

@@ -6,6 +6,8 @@ namespace FOX3api
 	public enum Outcome
 	{
 		SUCCESS = 0,
-		STEAL = 1
+		STEAL = 1,
+		Lose,
+		Win
 	}
 }

@@ -48,6 +48,34 @@ namespace FOX3api
 
 		public int skillLevel { get; set; }
 
+		public int candyBonusPointLeft { get; set; }
+
+		public int candyRebirths { get; set; }
+
+		public PlayerStats subtotalParameters { get; set; }
+
+		public Player ClonePlayer()
+		{
+			return (Player)MemberwiseClone();
+		}
+
+		public PlayerStats GetNonBoostedParameters()
+		{
+			if (boost == null || boost.parameters == null)
+			{
+				return parameters;
+			}
+			var stats = new PlayerStats { parameters = new Dictionary<ConfigPlayerPrimaryParameter, int>(), subParams = parameters.subParams, subParamsSum = parameters.subParamsSum };
+			foreach (var pair in parameters.parameters)
+			{
+				int boosted;
+				boost.parameters.TryGetValue(pair.Key, out boosted);
+				stats.parameters[pair.Key] = pair.Value - boosted;
+				stats.paramsSum += pair.Value - boosted;
+			}
+			return stats;
+		}
+
 		public Player()
 		{
 		}

@@ -13,5 +13,13 @@ namespace FOX3api
 		PHYSICAL = 5,
 		GOALKEEPING = 6,
 		SUPPORT = 7,
+		CC,
+		MA,
+		Marking,
+		MD,
+		None,
+		PK,
+		PlayerMove,
+		RP
 	}
 }

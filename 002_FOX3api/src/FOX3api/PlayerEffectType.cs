@@ -9,6 +9,8 @@ namespace FOX3api
 		HERALD=1,
 		OCCURRENCE=2,
 		PROGRESS=3,
-		ACHIEVEMENT=4
+		ACHIEVEMENT=4,
+		TrainingClose,
+		TrainingOpen
 	}
 }

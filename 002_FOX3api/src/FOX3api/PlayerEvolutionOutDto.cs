@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace FOX3api
 {
 	/// <summary>
@@ -11,5 +13,7 @@ namespace FOX3api
 		public bool success { get; set; }
 
 		public Player trainedPlayer { get; set; }
+
+		public Dictionary<int, int> newStageRecordByAchievementId { get; set; }
 	}
 }

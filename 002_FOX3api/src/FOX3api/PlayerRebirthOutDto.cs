@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace FOX3api
 {
 	/// <summary>
@@ -8,5 +10,7 @@ namespace FOX3api
 		public int count { get; set; }
 
 		public Player targetPlayer { get; set; }
+
+		public Dictionary<int, int> newStageRecordByAchievementId { get; set; }
 	}
 }

@@ -10,5 +10,7 @@ namespace FOX3api
 		public int trainedPlayerInventoryId { get; set; }
 
 		public List<int> usedPlayersInventoryId { get; set; }
+
+		public bool isTutorial { get; set; }
 	}
 }

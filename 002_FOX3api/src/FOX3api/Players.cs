@@ -29,6 +29,10 @@ namespace FOX3api
 		/// </summary>
 		public Dictionary<int, Player> playersByInventoryId { get; set; }
 
+		public bool chemistryUnlocked { get; set; }
+
+		public List<int> unlockedManagersId { get; set; }
+
 		public Players()
 		{
 		}

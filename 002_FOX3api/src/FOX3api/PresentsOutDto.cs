@@ -9,5 +9,6 @@ namespace FOX3api
 	{
 		public List<Present> expiredPresents { get; set; }
 		public List<Present> presents { get; set; }
+		public Dictionary<PresentType, int> presentSize { get; set; }
 	}
 }

@@ -27,6 +27,12 @@ namespace FOX3api
 
 		public Players players { get; set; }
 
+		public int clubId { get; set; }
+
+		public int managerId { get; set; }
+
+		public int teamRating { get; set; }
+
 		public PublicUser()
 		{
 		}

@@ -12,5 +12,7 @@ namespace FOX3api
 		public Dictionary<int, SimpleUser> tournamentUserDetails { get; set; }
 
 		public PvpLeagueData userData { get; set; }
+
+		public int tournamentNameId { get; set; }
 	}
 }

@@ -42,6 +42,34 @@ namespace FOX3api
 
 		public int winsForMatch { get; set; }
 
+		public List<PvpAchievement> achievements { get; set; }
+
+		public int divisionRank { get; set; }
+
+		public int divisionRankSize { get; set; }
+
+		public List<string> giantOpponents { get; set; }
+
+		public int leagueRank { get; set; }
+
+		public int leagueRankSize { get; set; }
+
+		public Dictionary<int, List<PvpMatchingData>> matchingDataPerDay { get; set; }
+
+		public int maxOpenDivision { get; set; }
+
+		public Dictionary<string, int> opponentLevelMap { get; set; }
+
+		public List<LightUser> opponentSelectionList { get; set; }
+
+		public int previousDivisionRank { get; set; }
+
+		public int rankToDemote { get; set; }
+
+		public int rankToPromote { get; set; }
+
+		public int totalPlayedMatches { get; set; }
+
 		public PvpLeagueData()
 		{
 		}

@@ -6,5 +6,7 @@ namespace FOX3api
 	public class PvpLeagueInDto : BaseInputDto
 	{
 		public int leagueId { get; set; }
+
+		public string opponentId { get; set; }
 	}
 }

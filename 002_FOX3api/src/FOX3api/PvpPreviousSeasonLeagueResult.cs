@@ -11,6 +11,12 @@ namespace FOX3api
 
 		public PlayersAndItemsReward rewards { get; set; }
 
+		public int division { get; set; }
+
+		public PlayersAndItemsReward divisionRewards { get; set; }
+
+		public PlayersAndItemsReward leagueRewards { get; set; }
+
 		public PvpPreviousSeasonLeagueResult()
 		{
 		}

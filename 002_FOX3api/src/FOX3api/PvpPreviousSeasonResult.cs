@@ -11,6 +11,8 @@ namespace FOX3api
 
 		public Dictionary<int, PvpPreviousSeasonLeagueResult> resultPerLeague { get; set; }
 
+		public int seasonNumber { get; set; }
+
 		public PvpPreviousSeasonResult()
 		{
 		}

@@ -6,5 +6,7 @@ namespace FOX3api
 	public class PvpRankingInDto : PvpLeagueInDto
 	{
 		public int seasonId { get; set; }
+
+		public RankingType rankingType { get; set; }
 	}
 }

@@ -11,6 +11,18 @@ namespace FOX3api
 
 		public Dictionary<int, PvpLeagueData> leaguesData { get; set; }
 
+		public int seasonNumber { get; set; }
+
+		public int dayOfSeason { get; set; }
+
+		public int globalRankingPosition { get; set; }
+
+		public int globalRankingSize { get; set; }
+
+		public PvpEntryState pvpState { get; set; }
+
+		public int totalAllowedMatches { get; set; }
+
 		public PvpSeasonData()
 		{
 		}

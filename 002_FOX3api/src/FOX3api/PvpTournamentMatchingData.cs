@@ -13,6 +13,10 @@ namespace FOX3api
 
 		public int userId2 { get; set; }
 
+		public string clientId1 { get; set; }
+
+		public string clientId2 { get; set; }
+
 		public PvpTournamentMatchingData()
 		{
 		}

@@ -8,5 +8,10 @@ namespace FOX3api
 		LAST_PVP_RULE = 1,
 		PVP_REWARD = 2,
 		LAST_PVP_REWARD = 3,
+		Explain,
+		PVP_RANKING,
+		PVP_RANKING_PREVIOUS,
+		Reward,
+		tournament
 	}
 }

@@ -7,6 +7,9 @@ namespace FOX3api
 	{
 		PROMOTION=0,
 		DEMOTION=1,
-		STAY=2
+		STAY=2,
+		DREW,
+		LOSED,
+		WON
 	}
 }

@@ -8,6 +8,7 @@ namespace FOX3api
 		FULL = 0,
 		HALF = 1,
 		SCENE = 2,
-		NONE = 3
+		NONE = 3,
+		NORMAL
 	}
 }

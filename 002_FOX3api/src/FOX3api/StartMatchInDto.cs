@@ -6,5 +6,7 @@ namespace FOX3api
 	public class StartMatchInDto : BaseInputDto
 	{
 		public int deckId { get; set; }
+
+		public bool skipMatch { get; set; }
 	}
 }

@@ -8,6 +8,12 @@ namespace FOX3api
 	/// </summary>
 	public class Status : AbstractChangeableObject
 	{
+		public bool eventsLocked { get; set; }
+
+		public bool kantokuLocked { get; set; }
+
+		public bool pvpLocked { get; set; }
+
 		public Status()
 		{
 		}

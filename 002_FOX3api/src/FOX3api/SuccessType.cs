@@ -15,6 +15,8 @@ namespace FOX3api
 		WIN = 4,
 		WIN_BY_SHUTOUT = 5,
 		WIN_BY_3_GOAL_DIFF = 6,
-		WIN_BY_SHUTOUT_3_GOAL_DIFF = 7
+		WIN_BY_SHUTOUT_3_GOAL_DIFF = 7,
+		GOOD,
+		NONE
 	}
 }

@@ -8,5 +8,8 @@ namespace FOX3api
 		NONE = 0,
 		HALF_TIME = 1,
 		FULL_TIME = 2,
+		created,
+		Goal,
+		Motion
 	}
 }

@@ -9,6 +9,12 @@ namespace FOX3api
 		SEMI=1,
 		FINAL=2,
 		COMPLETED_LOST=3,
-		COMPLETED_WIN=4
+		COMPLETED_WIN=4,
+		Completed_Tournament,
+		Preliminaries,
+		Tournament_LossLeage,
+		Tournament_Of_16,
+		Tournament_Of_4,
+		Tournament_Of_8
 	}
 }

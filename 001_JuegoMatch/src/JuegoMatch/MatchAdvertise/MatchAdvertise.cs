@@ -284,7 +284,7 @@ namespace JuegoMatch.MatchAdvertise
             int increaseParamValue = bonus.BonusValue;
             // Percent bonuses become absolute points from the deck's base stat; flat bonuses are
             // used as they are.
-            int bonusParamValue = bonus.PlayerParameterValueType == FOX3api.ConfigPlayerParameterValueType.valuePercent
+            int bonusParamValue = bonus.PlayerParameterValueType == FOX3api.ConfigPlayerParameterValueType.PERCENT
                 ? SingletonMono<DeckProxy>.instance.StatBonusNumber(baseParamValue, increaseParamValue)
                 : increaseParamValue;
 
@@ -305,7 +305,7 @@ namespace JuegoMatch.MatchAdvertise
                 int baseParamValue = deck.deckStats.parameters[primaryParameter];
                 int increaseParamValue = bonus.BonusValue;
 
-                int bonusParamValue = bonus.PlayerParameterValueType == FOX3api.ConfigPlayerParameterValueType.valuePercent
+                int bonusParamValue = bonus.PlayerParameterValueType == FOX3api.ConfigPlayerParameterValueType.PERCENT
                     ? SingletonMono<DeckProxy>.instance.StatBonusNumber(baseParamValue, increaseParamValue)
                     : increaseParamValue;
 

@@ -127,7 +127,7 @@ namespace JuegoMatch.MatchAdvertise
             {
                 // Group tasks are tagged by goal side: own for the player, opponent for the other
                 // team.
-                var goalSide = side == MatchDef.TeamSide.Player ? FOX3api.GoalSide.own : FOX3api.GoalSide.opponent;
+                var goalSide = side == MatchDef.TeamSide.Player ? FOX3api.GoalSide.USER : FOX3api.GoalSide.OPPONENT;
                 for (int i = 0, count = groupKadais.Count; i < count; ++i)
                 {
                     var groupKadai = groupKadais[i];

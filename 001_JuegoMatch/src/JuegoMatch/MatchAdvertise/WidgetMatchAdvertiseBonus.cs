@@ -238,7 +238,7 @@ namespace JuegoMatch.MatchAdvertise
             // bonusValue.ToString() already carries a minus sign for negatives, so a negative
             // value would show two; e.g. -5 becomes "--5". 5 with a percent type becomes "+5%".
             string sign = 0 <= bonusValue ? "+" : "-";
-            string parcent = valueType == FOX3api.ConfigPlayerParameterValueType.valuePercent ? "%" : string.Empty;
+            string parcent = valueType == FOX3api.ConfigPlayerParameterValueType.PERCENT ? "%" : string.Empty;
             return sign + bonusValue.ToString() + parcent;
         }
 

@@ -24,9 +24,9 @@ namespace JuegoMatch.MatchSummary
 
         public void StartEffect(Transform ball, ConfigKadaiItem kadai)
         {
-            if (kadai.triggerAction == ConfigPlayerPrimaryParameter.Dribble ||
-                kadai.triggerAction == ConfigPlayerPrimaryParameter.Pass ||
-                kadai.triggerAction == ConfigPlayerPrimaryParameter.Shoot)
+            if (kadai.triggerAction == ConfigPlayerPrimaryParameter.DRIBBLE ||
+                kadai.triggerAction == ConfigPlayerPrimaryParameter.PASS ||
+                kadai.triggerAction == ConfigPlayerPrimaryParameter.SHOOT)
             {
                 // Ends any running effect first, so only one plays at a time.
                 HideEffect();

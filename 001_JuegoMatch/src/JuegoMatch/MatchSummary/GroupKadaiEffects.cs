@@ -32,7 +32,7 @@ public class GroupKadaiEffects : MonoBehaviour
 		List<GroupKadai> opponentKadais = new List<GroupKadai>();
 		for (int i = 0, max = kadais.Count; i < max; i++)
 		{
-			if (kadais[i].side == GoalSide.Home)
+			if (kadais[i].side == GoalSide.USER)
 			{
 				playerKadais.Add(kadais[i]);
 			}

@@ -250,7 +250,7 @@ namespace JuegoMatch.MatchSummary {
 			yield return new WaitForSeconds( duration );
 
 			MatchDef.TeamSide side = SingletonMono< TurnSummary >.instance.GetCurrentTurnSide(  );
-			MatchDef.MatchPhase phase = (side == MatchDef.TeamSide.Player) ? MatchDef.MatchPhase.UserPhase : MatchDef.MatchPhase.OpponentPhase;
+			MatchDef.MatchPhase phase = (side == MatchDef.TeamSide.Player) ? MatchDef.MatchPhase.Offense : MatchDef.MatchPhase.Defense;
 
 			Dictionary<int, int> userPlayers = SingletonMono<MatchSummaryProxy>.instance.LastSubstitutedPlayers;
 			List<OpponentSub> opponentPlayers = SingletonMono<TurnSummary>.instance.GetOpponentSubs();
@@ -459,8 +459,8 @@ namespace JuegoMatch.MatchSummary {
 			mPlayerManager.ShowKadaiCompletion( playerItem.InventoryId, kadai.kadaiId );
 
 			var type = SingletonMono<KadaiProxy>.instance.IsUniqueAbility( player, kadai.kadaiId )
-				? KadaiItem.ShowType.MODE_KADAI_GET_UNIQUE
-				: KadaiItem.ShowType.MODE_KADAI_GET_NORMAL;
+				? KadaiItem.ShowType.UniqueAchieved
+				: KadaiItem.ShowType.OrderAchieved;
 
 			SingletonMono<MatchUIManager>.instance.ShowSummaryKadaiComplete(
 				kadai.kadaiId, type, playerItem.KadaiInvokeIconsRoot, 0.0f, null,
@@ -824,7 +824,7 @@ namespace JuegoMatch.MatchSummary {
 							mUIManager.SetVisibleTimeoutButton( false );
 
 							var side = SingletonMono< TurnSummary >.instance.GetLastTurnSide(  );
-							MatchDef.MatchPhase phase = ( side == MatchDef.TeamSide.Player ) ? MatchDef.MatchPhase.UserPhase : MatchDef.MatchPhase.OpponentPhase;
+							MatchDef.MatchPhase phase = ( side == MatchDef.TeamSide.Player ) ? MatchDef.MatchPhase.Offense : MatchDef.MatchPhase.Defense;
 
 							mUIManager.ShowSceneChangeEndTelop(
 								phase,

@@ -139,7 +139,7 @@ namespace JuegoMatch.MatchSummary
             telop.Show(m_3DCamera, phase, from, ball, callback);
             // The half-end sound depends on the phase: FIRST_HALF plays the first-scene sound and
             // every other phase plays the second.
-            var se = phase == MatchDef.MatchPhase.FIRST_HALF ? SoundLabel.SEEvent.END_1ST_SCENE : SoundLabel.SEEvent.END_2ND_SCENE;
+            var se = phase == MatchDef.MatchPhase.Offense ? SoundLabel.SEEvent.SummaryFocusOF : SoundLabel.SEEvent.SummaryFocusDF;
             SoundProxy.instance.PlaySoundEffect(se);
         }
 

@@ -108,7 +108,7 @@ public class SceneBeginTelop : MonoBehaviour
 		// seconds gives 0.5.
 		var value = time.TotalSeconds / 2700f;
 
-		if (time.MatchPeriod == MatchDef.MatchPeriod.FIRST_HALF)
+		if (time.MatchPeriod == MatchDef.MatchPeriod.FirstHalf)
 		{
 			m_FirstHalfTimeSlider.value = value;
 			m_SecondHalfTimeSlider.value = 0;

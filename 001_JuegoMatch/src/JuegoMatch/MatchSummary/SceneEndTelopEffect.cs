@@ -15,7 +15,7 @@ public class SceneEndTelopEffect : MonoBehaviour
 	public static SceneEndTelopEffect Create(GameObject parent, MatchDef.MatchPhase phase)
 	{
 		// The First phase uses the blue effect; every other phase uses the red one.
-		var filename = (phase == MatchDef.MatchPhase.First) ?
+		var filename = (phase == MatchDef.MatchPhase.Offense) ?
 			"Init/Prefabs/SceneUI/SceneJuegoMatch/MatchSummary/SceneChange/Effect_Blue.prefab" :
 			"Init/Prefabs/SceneUI/SceneJuegoMatch/MatchSummary/SceneChange/Effect_Red.prefab";
 

@@ -60,21 +60,21 @@ namespace JuegoMatch.MatchSummary
             switch (action)
             {
                 case FOX3api.PlayerActionType.None:
-                case FOX3api.PlayerActionType.Shoot:
-                case FOX3api.PlayerActionType.GoalKeeping:
+                case FOX3api.PlayerActionType.SHOOT:
+                case FOX3api.PlayerActionType.GOALKEEPING:
                     // These actions draw no line, so the callback runs at once to keep the
                     // sequence moving.
                     callback();
                     break;
 
-                case FOX3api.PlayerActionType.Pass:
+                case FOX3api.PlayerActionType.PASS:
                     GameObject passLine = InstantiatePrefab(m_PassLinePrefab);
                     SummaryActionLinePass passComponent = SummaryActionLinePass.Create(passLine, side);
                     passComponent.SetDistance(from, to, callback);
                     m_Lines.Add(passComponent);
                     break;
 
-                case FOX3api.PlayerActionType.Dribble:
+                case FOX3api.PlayerActionType.DRIBBLE:
                     GameObject dribbleLine = InstantiatePrefab(m_DribbleLinePrefab);
                     SummaryActionLineDribble dribbleComponent = SummaryActionLineDribble.Create(dribbleLine, side);
                     dribbleComponent.SetDistance(from, to, callback);
@@ -82,7 +82,7 @@ namespace JuegoMatch.MatchSummary
                     break;
 
                 case FOX3api.PlayerActionType.Marking:
-                case FOX3api.PlayerActionType.DefenceAction:
+                case FOX3api.PlayerActionType.DEFENSE:
                     GameObject defenseLine = InstantiatePrefab(m_DefenseLinePrefab);
                     SummaryActionLineDefense defenseComponent = SummaryActionLineDefense.Create(defenseLine, side);
                     defenseComponent.SetDistance(from, to, callback);

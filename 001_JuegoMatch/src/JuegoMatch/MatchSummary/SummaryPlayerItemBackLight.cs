@@ -59,7 +59,7 @@ namespace JuegoMatch.MatchSummary
         {
             m_AppearancedCallback = appearancedCallback;
             // Only User gets the user animation; any other side gets the opponent one.
-            var ani = m_Side == MatchDef.TeamSide.User ? UserAnimation : OpponentAnimation;
+            var ani = m_Side == MatchDef.TeamSide.Player ? UserAnimation : OpponentAnimation;
             PlayAnimation(ani);
         }
 

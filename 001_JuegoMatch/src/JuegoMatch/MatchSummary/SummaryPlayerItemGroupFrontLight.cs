@@ -60,14 +60,14 @@ namespace JuegoMatch.MatchSummary
         public void PlayOpen()
         {
             m_WillClose = false;
-            var state = (m_Side == MatchDef.TeamSide.User ? UserOpenAnimation : OpponentOpenAnimation);
+            var state = (m_Side == MatchDef.TeamSide.Player ? UserOpenAnimation : OpponentOpenAnimation);
             PlayAnimation(state);
         }
 
         public void PlayClose()
         {
             m_WillClose = true;
-            var state = (m_Side == MatchDef.TeamSide.User ? UserCloseAnimation : OpponentCloseAnimation);
+            var state = (m_Side == MatchDef.TeamSide.Player ? UserCloseAnimation : OpponentCloseAnimation);
             PlayAnimation(state);
         }
 

@@ -30,7 +30,7 @@ namespace MatchResult.LeagueRankMatch
 		/// </summary>
 		public void SetRate( int count, float coeff )
 		{
-			var countStr = 0 < count ? "(" + PvpLeagueProxy.ToStreakOfWinCountBonusText( count ) + ")" : string.Empty;
+			var countStr = 0 < count ? "(" + PvpLeagueProxy.ToStreakOfWinCountText( count ) + ")" : string.Empty;
 			this.m_Category.text = SingletonMono<LocalizationProxy>.instance.GetKey( "MatchResult.PvP.StreakBonus", new string[] { countStr } );
 			this.m_Point.text = "x" + PvpLeagueProxy.ToStreakOfWinsRateText( coeff );
 		}

@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class AcceptUserInviteInDto : BaseInputDto
+	{
+		public string otherUserId { get; set; }
+	}
+}

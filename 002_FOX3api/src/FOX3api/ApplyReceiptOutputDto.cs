@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace FOX3api
+{
+	public class ApplyReceiptOutputDto : SingleFoxUserOutDto
+	{
+		public List<int> omakeItems { get; set; }
+	}
+}

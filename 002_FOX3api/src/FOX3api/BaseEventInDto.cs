@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class BaseEventInDto : BaseInputDto
+	{
+		public int eventId { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class BaseInputDto
+	{
+		public string eventsMd5 { get; set; }
+	}
+}

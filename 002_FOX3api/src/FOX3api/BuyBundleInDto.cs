@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class BuyBundleInDto : BaseInputDto
+	{
+		public int bundleId { get; set; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace FOX3api
+{
+	public class BuyBundleOutDto : SingleFoxUserOutDto
+	{
+	}
+}

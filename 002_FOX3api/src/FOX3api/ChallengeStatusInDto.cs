@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace FOX3api
+{
+	public class ChallengeStatusInDto : BaseInputDto
+	{
+		public List<int> activatedSpecials { get; set; }
+	}
+}

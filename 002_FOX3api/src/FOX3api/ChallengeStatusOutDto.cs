@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class ChallengeStatusOutDto : SingleFoxUserOutDto
+	{
+		public ChallengeStatusReport report { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class CheckMatchSkippableOutDto : AbstractOutputDto
+	{
+		public bool skippable { get; set; }
+	}
+}

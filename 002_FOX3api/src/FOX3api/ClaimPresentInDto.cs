@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class ClaimPresentInDto : BaseInputDto
+	{
+		public int presentId { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class CompleteTutorialOutputDto : SingleFoxUserOutDto
+	{
+		public PlayersAndItemsReward tutorialRewards { get; set; }
+	}
+}

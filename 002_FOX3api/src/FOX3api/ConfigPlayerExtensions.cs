@@ -1,0 +1,10 @@
+namespace FOX3api
+{
+	public static class ConfigPlayerExtensions
+	{
+		public static bool IsLimited(this ConfigPlayer configPlayer)
+		{
+			return configPlayer.limited;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using ProtoBuf;
+
+namespace FOX3api
+{
+	[ProtoContract]
+	public class ConfigTutorialTrainingSteps : ConfigBaseObject
+	{
+	}
+}

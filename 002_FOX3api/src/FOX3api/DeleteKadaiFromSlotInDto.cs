@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace FOX3api
+{
+	public class DeleteKadaiFromSlotInDto : BaseInputDto
+	{
+		public List<KadaiSlotData> data { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class EndDivergenceMatchInDto : InteractiveMatchInDto
+	{
+		public int eventId { get; set; }
+	}
+}

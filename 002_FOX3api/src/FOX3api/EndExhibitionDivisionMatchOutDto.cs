@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace FOX3api
+{
+	public class EndExhibitionDivisionMatchOutDto : EndComMatchOutDto
+	{
+		public List<UpgradedKadai> upgradedKadaiList { get; set; }
+	}
+}

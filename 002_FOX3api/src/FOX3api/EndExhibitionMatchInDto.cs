@@ -1,0 +1,9 @@
+namespace FOX3api
+{
+	public class EndExhibitionMatchInDto : InteractiveMatchInDto
+	{
+		public int matchId { get; set; }
+
+		public int storyId { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class EndQuestStageInDto : InteractiveMatchInDto
+	{
+		public int stageId { get; set; }
+	}
+}

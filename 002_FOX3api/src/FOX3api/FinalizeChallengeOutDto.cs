@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class FinalizeChallengeOutDto : SingleFoxUserOutDto
+	{
+		public FinalizedChallengeReport report { get; set; }
+	}
+}

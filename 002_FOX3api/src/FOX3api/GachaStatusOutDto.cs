@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace FOX3api
+{
+	public class GachaStatusOutDto : EventCountStatusOutDto
+	{
+		public Dictionary<int, Dictionary<int, int>> nextStep { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace FOX3api
+{
+	public class GetAdventureLeagueStatusInDto : BaseInputDto
+	{
+		public AdventureDifficulty difficulty { get; set; }
+
+		public int id { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class GetAdventureStatusInDto : BaseInputDto
+	{
+		public AdventureDifficulty difficulty { get; set; }
+	}
+}

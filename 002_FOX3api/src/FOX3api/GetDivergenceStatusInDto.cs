@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class GetDivergenceStatusInDto : BaseEventInDto
+	{
+		public int deckId { get; set; }
+	}
+}

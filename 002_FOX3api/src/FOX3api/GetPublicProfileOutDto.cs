@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class GetPublicProfileOutDto : PublicUserOutDto
+	{
+		public long lastLogin { get; set; }
+	}
+}

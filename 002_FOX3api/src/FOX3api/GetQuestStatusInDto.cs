@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class GetQuestStatusInDto : BaseInputDto
+	{
+		public int deckId { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class GetRandomFriendsInDto : BaseInputDto
+	{
+		public int pickupCount { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public interface IEventMetaHolder
+	{
+		EventMeta eventMeta { get; }
+	}
+}

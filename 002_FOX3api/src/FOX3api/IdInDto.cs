@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class IdInDto : BaseInputDto
+	{
+		public int id { get; set; }
+	}
+}

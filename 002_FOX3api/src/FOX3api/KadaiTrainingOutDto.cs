@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class KadaiTrainingOutDto : SingleFoxUserOutDto
+	{
+		public EndTrainingReport endTrainingReport { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace FOX3api
+{
+	public class LeagueEmblemsOutDto : SingleFoxUserOutDto
+	{
+		public List<PresentedItem> presents { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class PvpAutoMatchInDto : BaseInputDto
+	{
+		public string autoMatchToken { get; set; }
+	}
+}

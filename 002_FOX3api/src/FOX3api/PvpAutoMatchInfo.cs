@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class PvpAutoMatchInfo
+	{
+		public string hashTag { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class PvpPrepareAutoMatchOutDto : SingleFoxUserOutDto
+	{
+		public string autoMatchToken { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace FOX3api
+{
+	public class preResetAccountOutDto : AbstractOutputDto
+	{
+		public string newAccountToken { get; set; }
+	}
+}
