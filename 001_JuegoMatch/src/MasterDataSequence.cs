@@ -196,6 +196,9 @@ public class MasterDataSequence : SequenceBase
                 case "cardLevelXP":
                     db.ConfigCardTable = MasterDatabaseUtility.Deserialize<FOX3api.ConfigCardTable>(bytes);
                     break;
+                case "candyRebirth":
+                    db.ConfigCandyRebirth = MasterDatabaseUtility.Deserialize<FOX3api.ConfigCandyRebirth>(bytes);
+                    break;
                 case "chemistry":
                     db.ConfigChemistry = MasterDatabaseUtility.Deserialize<FOX3api.ConfigChemistry>(bytes);
                     break;

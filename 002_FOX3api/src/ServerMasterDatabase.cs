@@ -314,6 +314,7 @@ public class ServerMasterDatabase
 		strs.Add("ConfigPlayers", "players");
 		strs.Add("ConfigChemistry", "chemistry");
 		strs.Add("ConfigPlayerBonusEffects", "playerBonusEffects");
+		strs.Add("ConfigCandyRebirth", "candyRebirth");
 		ServerMasterDatabase.classToCommand = strs;
 	}
 }
