@@ -168,7 +168,7 @@ public class RebirthProxy : BaseProxy<RebirthProxy>
         float tpCoefficient = EventProxy.instance.GetEventsTpCoefficient(ConfigTrainingEventType.LIMIT_BREAK);
         // The table needs an entry for rebirths + 1, so a player already at the maximum level has
         // no key here.
-        float RebirthTpCost = Mathf.Ceil(rarityCostToCoefficient[rebirthPlayerRarityConfig.id] * gradeCostToCoefficient[rebirthPlayer.rebirths + 1] * tpCoefficient);
+        float RebirthTpCost = Mathf.Ceil(rarityCostToCoefficient[rebirthPlayerRarityConfig.stars] * gradeCostToCoefficient[rebirthPlayer.rebirths + 1] * tpCoefficient);
 
         return (int)RebirthTpCost;
     }
@@ -196,7 +196,7 @@ public class RebirthProxy : BaseProxy<RebirthProxy>
 
         float targetGrade = gradeTargetToCoefficient[rebirthPlayer.rebirths];
         float materialGrade = gradeMaterialToCoefficient[partnerPlayer.rebirths];
-        float percentage = Mathf.Min(rarityMaterialToCoefficient[materialPlayerRarityConfig.id] * materialGrade / (rarityTargetToCoefficient[rebirthPlayerRarityConfig.id] * targetGrade), 1);
+        float percentage = Mathf.Min(rarityMaterialToCoefficient[materialPlayerRarityConfig.stars] * materialGrade / (rarityTargetToCoefficient[rebirthPlayerRarityConfig.stars] * targetGrade), 1);
 
         percentage = (float)Math.Round(percentage, 3);
         return percentage;

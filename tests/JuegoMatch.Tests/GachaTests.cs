@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using FOX3api;
+using Xunit;
+
+// E1/E3: gacha draw, step-up meta and discount.
+public class GachaTests : GameTest
+{
+	readonly HomeProxy home;
+	readonly GachaProxy gacha;
+	readonly TutorialProxy tutorial;
+	readonly List<GachaConfigMeta> metas = new List<GachaConfigMeta>
+	{
+		new GachaConfigMeta { id = 11, costAmount = 300, discountValue = 0.15f },
+		new GachaConfigMeta { id = 12, costAmount = 1000 },
+		new GachaConfigMeta { id = 13, costAmount = 3000 },
+	};
+	readonly ClientGachaEvent ev;
+
+	public GachaTests()
+	{
+		Add<EventProxy>();
+		tutorial = Add<TutorialProxy>();
+		home = Add<HomeProxy>();
+		gacha = Add<GachaProxy>();
+		Db.ConfigGame = new ConfigGame { configClientParams = new ConfigClientParams { newTutorialGachaGroupId = 3 } };
+		ev = new ClientGachaEvent { id = 7, groupId = 3, isStep = true, metas = metas, eventMeta = new EventMeta { eventId = 70 } };
+	}
+
+	// get_home_data as Home loads it: next step of group 3 / sheet 7 and the discount count of meta 11.
+	void HomeData(int nextStep, int discountLeft, bool isStep = true)
+	{
+		ev.isStep = isStep;
+		var groups = new Dictionary<int, GachaEventGroupDetail>
+		{
+			{ 3, new GachaEventGroupDetail { id = 3, gachaMetaIds = new() { 7 } } },
+			{ 4, new GachaEventGroupDetail { id = 4, gachaMetaIds = new List<int>() } },
+		};
+		var login = new LoginOutDto
+		{
+			nextStep = new Dictionary<int, Dictionary<int, int>> { { 3, new Dictionary<int, int> { { 7, nextStep } } } },
+			eventsCountStatus = new CountStatus
+			{
+				status = new Dictionary<ConfigEventType, Dictionary<int, CountAndResetTime>>
+				{
+					{ ConfigEventType.GACHA, new Dictionary<int, CountAndResetTime> { { 11, new CountAndResetTime { discountRemainingCount = discountLeft } } } }
+				}
+			},
+			events = new GetEventsOutDto { events = new ClientEvents { gachaEvents = new() { ev }, gachaEventGroupDetails = groups } },
+		};
+		Http(home).SetDummyResponse(HttpCommand.get_home_data, login);
+		home.GetHomeData();
+		gacha.SetLoadedGachaEvents(home.LoginOutDto.events);
+	}
+
+	[Fact]
+	public void Draw_returns_players_and_takes_the_step_meta()
+	{
+		HomeData(1, 1);
+		HttpCommand cmd = 0;
+		object got = null;
+		gacha.SetCompleteCallback((c, r) => { cmd = c; got = r; });
+		Http(gacha).SetDummyResponse(HttpCommand.gacha_draw, "{\"players\":[{\"inventoryId\":5,\"playerTypeId\":101}]}");
+		gacha.WithdrawGacha(70, 7, ConfigGachaCategoryType.STANDARD, metas[0], 3, false);
+		Pump(() => got != null);
+		Assert.Equal(HttpCommand.gacha_draw, cmd);
+		Assert.Equal(101, Assert.IsType<GachaDrawOutDto>(got).players[0].playerTypeId);
+		Assert.True(gacha.IsSingleGacha());
+		Assert.Same(metas[1], gacha.LastGachaConfigMeta);
+		Assert.Equal(255, gacha.GetCost(metas[0]));
+		Assert.False(gacha.IsLastGachaFree());
+	}
+
+	// GetMetaIndexByStepGacha: the server's next step, capped at the last meta; 0 for no step or a
+	// non-step gacha.
+	[Theory]
+	[InlineData(true, -1, 0)]
+	[InlineData(true, 5, 2)]
+	[InlineData(false, 2, 0)]
+	public void Step_index_is_capped(bool isStep, int nextStep, int index)
+	{
+		HomeData(nextStep, 0, isStep);
+		Assert.Equal(index, gacha.GetMetaIndexByStepGacha(3, ev));
+	}
+
+	// GetCost: while discounts remain, cost - (int)(cost * discountValue), floored at 0; a null meta
+	// costs 10,000,000.
+	[Theory]
+	[InlineData(300, 0.15f, 0, 300, false)]
+	[InlineData(999, 0.1f, 1, 900, true)]
+	[InlineData(300, 1.5f, 1, 0, true)]
+	[InlineData(-1, 0f, 1, 10000000, false)]
+	public void Discount_rule(int cost, float discount, int left, int expected, bool discounted)
+	{
+		HomeData(0, left);
+		GachaConfigMeta meta = cost < 0 ? null : metas[0];
+		if (meta != null) { meta.costAmount = cost; meta.discountValue = discount; }
+		Assert.Equal(expected, gacha.GetCost(meta, out bool isDiscount));
+		Assert.Equal(discounted, isDiscount);
+	}
+
+	// GetDictOfEventGroupDetails: during the tutorial only the tutorial group is offered.
+	[Fact]
+	public void Tutorial_sees_only_its_group()
+	{
+		HomeData(0, 0);
+		tutorial.IsTutorialFinished = false;
+		Assert.Equal(new[] { 3 }, gacha.GetDictOfEventGroupDetails().Keys);
+		tutorial.IsTutorialFinished = true;
+		Assert.Equal(2, gacha.GetDictOfEventGroupDetails().Count);
+	}
+}

@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Threading;
+using FOX3api;
+using Torravan;
+using UnityEngine;
+using Xunit;
+
+// All tests share the engine's statics (frame loop, PlayerPrefs, singletons), so they run one at a time.
+[CollectionDefinition("engine", DisableParallelization = true)]
+public class EngineCollection : ICollectionFixture<EngineRoot> { }
+
+// The game caches its data paths once (FileUtils.CacheDir), so the run gets one temp data root,
+// whose folders Boot creates once (FileUtils.Init).
+public class EngineRoot : IDisposable
+{
+	public EngineRoot()
+	{
+		StandIn.DataRoot = Path.Combine(Path.GetTempPath(), "juego-tests-" + Guid.NewGuid().ToString("N"));
+		FileUtils.Init();
+	}
+
+	public void Dispose() => Directory.Delete(StandIn.DataRoot, true);
+}
+
+// A fresh "Boot" object per test holding what Boot and Resident give every proxy: Boot itself (disabled:
+// its start needs the UI prefabs; error reports look it up), GameWork (with UserData), ThreadManager
+// (JSON parsing), LocalizationProxy, NotificationsProxy and AnalyticsProxy.
+[Collection("engine")]
+public abstract class GameTest : IDisposable
+{
+	protected readonly GameObject root = new GameObject("Boot");
+	protected readonly FoxUser user = new FoxUser { status = new Status(), players = new Players() };
+
+	protected GameTest()
+	{
+		root.AddComponent<Boot>().enabled = false;
+		ServerMasterData.GetInstance().ClearAndSave();
+		GameWork.Create(root).foxUser = user;
+		ThreadManager.Create(root);
+		root.AddComponent<LocalizationProxy>();
+		root.AddComponent<NotificationsProxy>();
+		root.AddComponent<AnalyticsProxy>();
+	}
+
+	protected static ServerMasterDatabase Db => ServerMasterData.GetDatabase();
+
+	// Each proxy on its own object under the resident one, as in the Resident prefab; one frame runs
+	// its Start, which creates its HttpSendRequest child.
+	protected T Add<T>() where T : Component
+	{
+		var go = new GameObject(typeof(T).Name);
+		go.transform.parent = root.transform;
+		T c = go.AddComponent<T>();
+		StandIn.Step(0.02f);
+		return c;
+	}
+
+	protected static HttpSendRequest Http(Component proxy) => proxy.GetComponentInChildren<HttpSendRequest>();
+
+	// Steps frames (bounded) until done; the short sleep lets the JSON worker and the local server
+	// answer before many frames of game time pass (the client gives up after 60 s without progress).
+	protected static void Pump(Func<bool> done)
+	{
+		for (int i = 0; i < 3000 && !done(); i++)
+		{
+			StandIn.Step(0.05f);
+			Thread.Sleep(5);
+		}
+		Assert.True(done(), "the callback never fired");
+	}
+
+	public void Dispose() => UnityEngine.Object.DestroyImmediate(root);
+}

@@ -1,0 +1,48 @@
+using FOX3api;
+using JuegoMatch;
+using UnityEngine;
+using Xunit;
+
+// F0/N8: start a match, then the turn summary is built from the server's scenario.
+public class MatchTests : GameTest
+{
+	const string Scenario = "{\"scenarios\":[{\"id\":1,\"time\":600,\"turns\":["
+		+ "{\"side\":\"USER\",\"navigatorDetailIds\":\"3,4\",\"gauge\":{\"maxPoints\":10,\"userPoints\":3},"
+		+ "\"userPlayerStatuses\":{\"1\":{\"x\":2,\"y\":0,\"staminaPercentage\":90,\"active\":{\"action\":\"GOALKEEPING\"}}},"
+		+ "\"opponentPlayerStatuses\":{\"9\":{\"x\":2,\"y\":12,\"staminaPercentage\":80}}},"
+		+ "{\"side\":\"OPPONENT\",\"userPlayerStatuses\":{\"1\":{\"x\":2,\"y\":0}},\"opponentPlayerStatuses\":{\"9\":{\"x\":2,\"y\":11}}}]}]}";
+
+	[Fact]
+	public void Started_match_turns_come_from_the_scenario()
+	{
+		Fixtures.Own(user, Fixtures.Player(1, 101, 1, 1));
+		Add<DeckProxy>();
+		Add<MatchSummaryProxy>();
+		MatchProxy match = Add<MatchProxy>();
+		match.matchType = MatchProxy.MatchTypes.Exhibition;
+		object got = null;
+		match.SetCompleteCallback((c, r) => got = r);
+		Http(match).SetDummyResponse(HttpCommand.start_exhibition_match, Scenario);
+		match.StartMatch(false);
+		Pump(() => got != null);
+		Assert.Same(got, match.StartMatchOutDto);
+
+		root.AddComponent<Torravan.SceneManager>();
+		var go = new GameObject("TurnSummary");
+		go.transform.parent = root.transform;
+		TurnSummary ts = TurnSummary.Create(go, root);
+		TurnSummary.TurnData[] turns = ts.turnData[0];
+		Assert.Equal(2, turns.Length);
+		Assert.Equal(MatchDef.TeamSide.Player, turns[0].teamSide);
+		Assert.Equal(MatchDef.TeamSide.Opponent, turns[1].teamSide);
+		Assert.Equal(3, turns[0].chanceGauge.userPoints);
+		Assert.Equal(new[] { 3, 4 }, turns[0].navigatorDetailIds);
+		TurnSummary.PlayerInfo keeper = turns[0].playerInfo[MatchDef.TeamSide.Player][1];
+		Assert.True(keeper.isBallHolder);
+		Assert.Equal(PlayerActionType.GOALKEEPING, turns[0].ballInfo.param);
+		Assert.Equal(keeper.pos, turns[0].ballInfo.pos);
+		Assert.Equal(90, keeper.staminaPercentage);
+		Assert.True(keeper.pos.x < turns[0].playerInfo[MatchDef.TeamSide.Opponent][9].pos.x);
+		Assert.Equal(keeper.pos, ts.playerData[MatchDef.TeamSide.Player][1].playerTransform.localPosition);
+	}
+}

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using FOX3api;
+using Xunit;
+
+// F6: league status, then the points a win is expected to bring (CalcExpectedPoint):
+// (oppRate*matchWinPoint + 50*possessionCoeff + giant killing (rate diff*coeff, only if positive)) * streak rate,
+// the rate taken for one more win than the streak (capped at the table's max), or for 1 win after a won last match.
+public class PvpTests : GameTest
+{
+	[Theory]
+	[InlineData(0, true, true, 80, 528)]
+	[InlineData(0, true, false, 80, 440)]
+	[InlineData(0, true, true, 120, 440)]
+	[InlineData(5, false, true, 80, 576)]
+	[InlineData(0, false, true, 80, 480)]
+	public void Status_then_expected_points(int streak, bool lastWon, bool giant, int ownRate, int points)
+	{
+		Db.ConfigPvp = new ConfigPvp
+		{
+			configPvpLeagueDivision = new() { new ConfigPvpLeagueDivision { id = 2, matchWinPoint = 3, possessionCoeff = 2, giantKillingCoeff = 4 } },
+			configPvpWinStreakBonus = new List<ConfigPvpWinStreakBonus>
+			{
+				new ConfigPvpWinStreakBonus { leagueId = 1, division = 2, winStreaks = 1, winStreaksCoeff = 1.1f },
+				new ConfigPvpWinStreakBonus { leagueId = 1, division = 2, winStreaks = 2, winStreaksCoeff = 1.2f },
+			},
+		};
+		PvpLeagueProxy pvp = Add<PvpLeagueProxy>();
+		pvp.CurrentLeagueId = 1;
+		var league = new PvpLeagueData
+		{
+			division = 2, winningStreaks = streak,
+			matchingDataPerDay = new Dictionary<int, List<PvpMatchingData>> { { 1, new List<PvpMatchingData> { new PvpMatchingData { userScore = lastWon ? 2 : 0, opponentScore = 1 } } } },
+		};
+		PvpGetStatusOutDto status = null;
+		Http(pvp).SetDummyResponse(HttpCommand.pvp_get_status, new PvpGetStatusOutDto
+		{
+			automatchesLimit = 5,
+			userData = new PvpSeasonData { dayOfSeason = 3, leaguesData = new() { { 1, league } } },
+		});
+		pvp.GetStatus(s => status = s);
+		Assert.NotNull(status);
+		Assert.Equal(5, pvp.AutoMatchesLimit);
+		Assert.Equal(points, pvp.CalcExpectedPoint(100, ownRate, giant));
+	}
+
+	// Season arithmetic: days left counting today (clamped to 0); the season starts (season-1)*length days after the origin.
+	[Theory]
+	[InlineData(5, 10)]
+	[InlineData(0, 14)]
+	[InlineData(20, 0)]
+	public void Season_days(int day, int remain)
+	{
+		Db.ConfigPvp = new ConfigPvp { configPvpStatic = new ConfigPvpStatic { pvpSeasonLengthInDays = 14, pvpDayLengthInMinutes = 1440, pvpOriginDate = "2026-01-01 00:00:00" } };
+		PvpLeagueProxy pvp = Add<PvpLeagueProxy>();
+		Http(pvp).SetDummyResponse(HttpCommand.pvp_get_status, new PvpGetStatusOutDto { userData = new PvpSeasonData { seasonNumber = 3, dayOfSeason = day } });
+		pvp.GetStatus(s => { });
+		Assert.Equal(remain, pvp.GetRemainDay());
+		Assert.Equal(new System.DateTime(2026, 1, 29, 0, 0, 0, System.DateTimeKind.Local).ToUniversalTime(), pvp.GetSeasonStartDateUtc());
+	}
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+
+// A local HTTP server on 127.0.0.1 answering each request with answer(path and query); it logs the paths.
+public sealed class Server : IDisposable
+{
+	readonly HttpListener listener = new HttpListener();
+	public readonly List<string> log = new List<string>();
+	public readonly string url;
+
+	public Server(Func<string, (int code, byte[] body)> answer)
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+		probe.Stop();
+		listener.Prefixes.Add(url);
+		listener.Start();
+		Task.Run(() =>
+		{
+			while (listener.IsListening)
+			{
+				HttpListenerContext ctx;
+				try { ctx = listener.GetContext(); } catch { return; }
+				string path = ctx.Request.Url.PathAndQuery.TrimStart('/');
+				lock (log) log.Add(path);
+				var (code, body) = answer(path);
+				ctx.Response.StatusCode = code;
+				ctx.Response.OutputStream.Write(body, 0, body.Length);
+				ctx.Response.Close();
+			}
+		});
+	}
+
+	public static byte[] Text(string s) => Encoding.UTF8.GetBytes(s);
+
+	public void Dispose() => listener.Close();
+}

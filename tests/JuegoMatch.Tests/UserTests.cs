@@ -1,0 +1,121 @@
+using System.Collections.Generic;
+using System.Linq;
+using FOX3api;
+using UnityEngine;
+using Xunit;
+
+// Jobs that end in the user's saved state: present box (E8), deck edit (C1), stamina refill (E10).
+public class UserTests : GameTest
+{
+	HttpCommand cmd;
+	object got;
+
+	void Listen<T>(BaseProxy<T> proxy) where T : Component => proxy.SetCompleteCallback((c, r) => { cmd = c; got = r; });
+
+	[Fact]
+	public void Claim_present_updates_the_box()
+	{
+		user.status.presentCount = 3;
+		Db.ConfigUser = new ConfigUser { configMaxUser = new ConfigMaxUser { maxPresentBoxSize = 100 } };
+		PresentProxy presents = Add<PresentProxy>();
+		Listen(presents);
+		Http(presents).SetDummyResponse(HttpCommand.claim_present, "{\"foxUser\":{\"status\":{\"presentCount\":2}}}");
+		presents.ClaimPresent(new Present { presentId = 9 });
+		Pump(() => got != null);
+		Assert.Equal(HttpCommand.claim_present, cmd);
+		Assert.Equal(2, presents.GetLocalPresentBoxSize());
+
+		// Expired gifts count as claimed.
+		var all = new ClaimAllPresentsOutDto { presents = new() { new Present() }, expiredPresents = new() { new Present() } };
+		Http(presents).SetDummyResponse(HttpCommand.claim_all_presents, all);
+		presents.ClaimAllPresents();
+		Assert.Same(all, got);
+		Assert.True(presents.IsAllPresentsClaimed(all));
+		Assert.Equal(100, presents.GetMaxPresentBoxSize());
+	}
+
+	[Fact]
+	public void Change_deck_sends_the_edited_deck_and_keeps_the_answer()
+	{
+		Player[] players = Enumerable.Range(1, 12).Select(i => Fixtures.Player(i, 101, 1, 1)).ToArray();
+		foreach (Player p in players) p.potentialRating = 10;
+		Fixtures.Own(user, players);
+		Add<PlayerProxy>();
+		DeckProxy decks = Add<DeckProxy>();
+		Listen(decks);
+
+		Dictionary<int, Deck> editing = decks.GetEditingDecksAndReset();
+		Deck deck = editing[1];
+		Assert.False(decks.IsValidDeck(deck));
+		deck.formationId = 2;
+		deck.playersInvIdToPositions = Enumerable.Range(1, 11).ToDictionary(i => i, i => i);
+		Assert.True(decks.IsValidDeck(deck));
+		Assert.Equal(new[] { 1 }, decks.LocallyChangedDecks(editing));
+		Assert.Equal(110, decks.GetDeckPotentialRating(deck));
+		deck.playersInvIdToPositions.Remove(11);
+		deck.playersInvIdToPositions[-1] = 11;
+		Assert.False(decks.IsValidDeck(deck));
+		deck.playersInvIdToPositions.Remove(-1);
+		deck.playersInvIdToPositions[12] = 11;
+
+		var saved = new FoxUser { status = new Status(), players = new Players() };
+		Fixtures.Own(saved, players);
+		saved.players.decks[1] = decks.CloneDeck(deck);
+		Http(decks).SetDummyResponse(HttpCommand.change_formation, new SingleFoxUserOutDto { foxUser = saved });
+		decks.ChangeDeck(new DeckChangeInDto { deckId = 1, formationId = deck.formationId, playersInvIdToPositions = deck.playersInvIdToPositions, substitutesByInvId = deck.substitutesByInvId });
+		Assert.Equal(HttpCommand.change_formation, cmd);
+		Assert.Equal(2, decks.GetLocalDeck(1).formationId);
+		Assert.Contains(12, decks.GetPlayerInvIdsFromDeck(decks.GetLocalDeck(1)));
+		Assert.Empty(decks.ChangedDecks(decks.GetLocalDecks(), editing));
+	}
+
+	// C1: stats in a deck slot scale by position fit: a position in the same subgroup as one of the
+	// player's, a substitute slot (-1), or out of position.
+	[Theory]
+	[InlineData(3, PlayerProxy.PositionStatus.PLAYER_IN_RIGHT_POSITION, 80)]
+	[InlineData(-1, PlayerProxy.PositionStatus.PLAYER_IN_SUB_POSITION, 72)]
+	[InlineData(5, PlayerProxy.PositionStatus.PLAYER_OUT_OF_POSITION, 60)]
+	public void Stats_in_position(int position, PlayerProxy.PositionStatus status, int pass)
+	{
+		Fixtures.Cards(Db);
+		Player p = Fixtures.Player(1, 101, 1, 1);
+		p.parameters.parameters[ConfigPlayerPrimaryParameter.PASS] = 80;
+		p.baseParameters = p.parameters;
+		Fixtures.Own(user, p);
+		Add<DeckProxy>();
+		PlayerProxy players = Add<PlayerProxy>();
+		Assert.Equal(status, players.GetPlayerPositionStatus(p, position));
+		Assert.Equal(pass, players.GetPlayerStatsInPosition(p, position).parameters[ConfigPlayerPrimaryParameter.PASS]);
+	}
+
+	// E10 then F0: after use_recovery_item the stamina refills locally with the server clock,
+	// one point per secondsToRecoverOneStamina, capped at max (also the challenge tickets).
+	[Fact]
+	public void Recovery_item_then_stamina_refills_with_server_time()
+	{
+		Db.ConfigGame = new ConfigGame
+		{
+			configStamina = new ConfigStamina { secondsToRecoverOneStamina = 60 },
+			configChallengeTickets = new ConfigChallengeTickets { secondsToRecoverOneTicket = 600 },
+		};
+		Add<UserProxy>();
+		ItemProxy items = Add<ItemProxy>();
+		Listen(items);
+		long now = 1_700_000_000_000L;
+		var after = new FoxUser { players = new Players(), status = new Status
+		{
+			stamina = new Stamina { currentValue = 5, maxValue = 10, lastRestoreTime = now - 125_000 },
+			challengeTickets = new RecoverableItem { currentValue = 0, maxValue = 3, lastRestoreTime = now - 1_000 },
+		} };
+		Http(items).SetDummyResponse(HttpCommand.use_recovery_item, new SingleFoxUserOutDto { foxUser = after, serverTime = now });
+		items.RequestUseRecoveryItem();
+		Assert.Equal(HttpCommand.use_recovery_item, cmd);
+		Assert.Equal(7, UserProxy.instance.GetNowStamina());
+		Assert.Equal(0, UserProxy.instance.GetLocalChallengeTickets());
+		StandIn.Step(180f);
+		Assert.Equal(10, UserProxy.instance.GetNowStamina());
+		Assert.Equal(0, UserProxy.instance.GetLocalChallengeTickets());
+		StandIn.Step(3600f);
+		Assert.Equal(3, UserProxy.instance.GetLocalChallengeTickets());
+	}
+}
