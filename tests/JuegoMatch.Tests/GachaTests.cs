@@ -42,7 +42,7 @@ public class GachaTests : GameTest
 			{
 				status = new Dictionary<ConfigEventType, Dictionary<int, CountAndResetTime>>
 				{
-					{ ConfigEventType.GACHA, new Dictionary<int, CountAndResetTime> { { 11, new CountAndResetTime { discountRemainingCount = discountLeft } } } }
+					{ ConfigEventType.GACHA, new Dictionary<int, CountAndResetTime> { { 11, new CountAndResetTime { discountRemainingCount = discountLeft } }, { 7, new CountAndResetTime() } } }
 				}
 			},
 			events = new GetEventsOutDto { events = new ClientEvents { gachaEvents = new() { ev }, gachaEventGroupDetails = groups } },
@@ -107,5 +107,35 @@ public class GachaTests : GameTest
 		Assert.Equal(new[] { 3 }, gacha.GetDictOfEventGroupDetails().Keys);
 		tutorial.IsTutorialFinished = true;
 		Assert.Equal(2, gacha.GetDictOfEventGroupDetails().Count);
+	}
+
+	// E2: get_gacha_status refreshes the daily counts; a free group is offered only while its daily count
+	// lasts (or its reset time has passed), its event has not ended and the cost ticket is held.
+	[Theory]
+	[InlineData(1, 1, 0, 2, true)]
+	[InlineData(0, 1, 0, 2, false)]
+	[InlineData(0, -1, 0, 2, true)]
+	[InlineData(1, 1, -1, 2, false)]
+	[InlineData(1, 1, 1, 0, false)]
+	public void Free_gacha_offered_by_status(int left, int resetHours, int endHours, int tickets, bool offered)
+	{
+		const long now = 1_700_000_000_000, hour = 3_600_000;
+		Clock(now);
+		HomeData(0, 0);
+		Db.ConfigItems = new ConfigItems { configGachaTicketItem = new() { new ConfigGachaTicketItem { type = "T1" } } };
+		user.items = new Items { gachaTicketItems = new() { { "T1", tickets } } };
+		Add<ItemProxy>();
+		Add<UserProxy>();
+		metas[0].costType = ConfigCostType.TICKET;
+		metas[0].costTicketType = "T1";
+		ev.eventMeta.end = endHours == 0 ? 0 : now + endHours * hour;
+		var status = new GachaStatusOutDto { eventsCountStatus = new CountStatus { status = new()
+		{
+			{ ConfigEventType.GACHA, new() { { 7, new CountAndResetTime { remainingCount = left, resetTime = now + resetHours * hour } } } }
+		} } };
+		Http(gacha).SetDummyResponse(HttpCommand.get_gacha_status, status);
+		gacha.LoadGachaStatus();
+		var group = new GachaEventGroupDetail { id = 3, categoryType = ConfigGachaCategoryType.LIMITED, gachaMetaIds = new() { 7 } };
+		Assert.Equal(offered, gacha.GetDrawInfoFromGroupDetail(group) != null);
 	}
 }

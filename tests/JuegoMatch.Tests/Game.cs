@@ -58,6 +58,23 @@ public abstract class GameTest : IDisposable
 
 	protected static HttpSendRequest Http(Component proxy) => proxy.GetComponentInChildren<HttpSendRequest>();
 
+	// Sets the server clock (ms), as every answer carrying serverTime does.
+	protected void Clock(long ms)
+	{
+		HttpSendRequest http = HttpSendRequest.Create(root, r => { }, e => { }, new HttpSendRequest.Options(1));
+		http.SetDummyResponse(HttpCommand.login, new TokenOutputDto { serverTime = ms });
+		http.Send<TokenOutputDto>(HttpCommand.login);
+	}
+
+	protected Server server;
+
+	// Points the client at a local server answering each api command given in pairs (command, json), others "{}".
+	protected void Serve(params string[] answers)
+	{
+		server = new Server(c => (200, Server.Text(Array.IndexOf(answers, c) is int i && i % 2 == 0 ? answers[i + 1] : "{}")));
+		ServerManager.currentBaseUrl = server.url;
+	}
+
 	// Steps frames (bounded) until done; the short sleep lets the JSON worker and the local server
 	// answer before many frames of game time pass (the client gives up after 60 s without progress).
 	protected static void Pump(Func<bool> done)
@@ -70,5 +87,9 @@ public abstract class GameTest : IDisposable
 		Assert.True(done(), "the callback never fired");
 	}
 
-	public void Dispose() => UnityEngine.Object.DestroyImmediate(root);
+	public void Dispose()
+	{
+		server?.Dispose();
+		UnityEngine.Object.DestroyImmediate(root);
+	}
 }

@@ -4,7 +4,7 @@ using System.Linq;
 using FOX3api;
 using Xunit;
 
-// N4: master data list, version diff, table download and dispatch, protobuf read and the saved copy.
+// N3 asset-bundle versions; N4: master data list, version diff, table download and dispatch, protobuf read and the saved copy.
 public class MasterDataTests : GameTest
 {
 	static Dictionary<string, HttpGetMasterDataItem> List(params (string name, string md5, int length)[] items) =>
@@ -72,5 +72,37 @@ public class MasterDataTests : GameTest
 		again.Init();
 		Pump(() => { again.Update(); return again.isFinish; });
 		Assert.Equal(4, server.log.Count);
+	}
+
+	static List<HttpGetAssetManifestResponse.Resources> Bundles(params string[] nameMd5) =>
+		nameMd5.Select(b => new HttpGetAssetManifestResponse.Resources { name = b.Split(':')[0], md5 = b.Split(':')[1], size = 9 }).ToList();
+
+	// A new or changed bundle is fetched when wanted now; a changed one not wanted now, or one dropped from
+	// the manifest, is deleted if its file is there; an available one whose file is gone is fetched again.
+	[Fact]
+	public void Asset_versions_fetch_and_delete_bundles()
+	{
+		var files = new HashSet<string>();
+		var v = new AssetVersionManager("test-assets", i => i.name != "later", i => files.Contains(i.name), i => 7);
+		v.Clear();
+		v.Import(Bundles("a:1", "later:1"));
+		Assert.Equal(new[] { "a" }, v.needUpdateList.Select(i => i.name));
+		files.UnionWith(new[] { "a", "later" });
+		v.OnUpdateFile("a");
+		v.OnUpdateFile("later");
+		Assert.Empty(v.needUpdateList);
+		files.Remove("a");
+		v.Reimport();
+		Assert.Equal(new[] { "a" }, v.needUpdateList.Select(i => i.name));
+		files.Add("a");
+		v.OnUpdateFile("a");
+
+		v.Import(Bundles("a:1", "later:2"));
+		Assert.Empty(v.needUpdateList);
+		Assert.Equal(new[] { "later" }, v.needDeleteList.Select(i => i.name));
+		v.Import(Bundles("later:2"));
+		Assert.Equal(new[] { "a" }, v.needDeleteList.Select(i => i.name));
+		v.OnDeleteFile("a");
+		Assert.Equal(new[] { "later" }, v.GetItems().Select(i => i.name));
 	}
 }

@@ -57,4 +57,42 @@ public class PvpTests : GameTest
 		Assert.Equal(remain, pvp.GetRemainDay());
 		Assert.Equal(new System.DateTime(2026, 1, 29, 0, 0, 0, System.DateTimeKind.Local).ToUniversalTime(), pvp.GetSeasonStartDateUtc());
 	}
+
+	// F7: the auto match is prepared for the league (token kept), then started with the token.
+	[Fact]
+	public void Auto_match_is_prepared_then_started()
+	{
+		Fixtures.Own(user, Fixtures.Player(1, 101, 1, 1));
+		Add<MatchProxy>();
+		PvpLeagueProxy pvp = Add<PvpLeagueProxy>();
+		string token = null;
+		Http(pvp).SetDummyResponse(HttpCommand.pvp_prepare_automatch, new PvpPrepareAutoMatchOutDto { autoMatchToken = "T" });
+		pvp.PrepAutoMatch(1, r => token = r.autoMatchToken);
+		Assert.Equal("T", token);
+		Assert.Equal("T", pvp.AutoMatchToken);
+		PvpAutoMatchOutDto auto = null;
+		Http(pvp).SetDummyResponse(HttpCommand.pvp_start_automatch, new PvpAutoMatchOutDto { pvpAutoMatchStatus = AutoMatchStatus.COMPLETED });
+		pvp.StartAutoMatch(pvp.AutoMatchToken, r => auto = r);
+		Assert.Equal(AutoMatchStatus.COMPLETED, auto.pvpAutoMatchStatus);
+		Assert.Same(auto, pvp.AutoMatchDto);
+	}
+
+	// F8: ranking and record answers are kept and handed on; an unranked user (rank 0) is placed last.
+	[Fact]
+	public void Ranking_and_record_are_fetched()
+	{
+		PvpLeagueProxy pvp = Add<PvpLeagueProxy>();
+		PvpRankingOutDto ranking = null;
+		Http(pvp).SetDummyResponse(HttpCommand.pvp_get_ranking, new PvpRankingOutDto());
+		pvp.GetRanking(3, 1, RankingType.TOP_RANKING, r => ranking = r);
+		Assert.NotNull(ranking);
+		Assert.Same(ranking, pvp.RankingDto);
+		PvpHistoryOutputDto history = null;
+		Http(pvp).SetDummyResponse(HttpCommand.pvp_get_history, new PvpHistoryOutputDto());
+		pvp.GetHistory(1, r => history = r);
+		Assert.NotNull(history);
+		Assert.Same(history, pvp.HistoryDto);
+		Assert.Equal(500, PvpLeagueProxy.GetNormalizedRank(0, 500));
+		Assert.Equal(7, PvpLeagueProxy.GetNormalizedRank(7, 500));
+	}
 }

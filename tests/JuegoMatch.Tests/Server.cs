@@ -1,15 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 
-// A local HTTP server on 127.0.0.1 answering each request with answer(path and query); it logs the paths.
+// A local HTTP server on 127.0.0.1 answering each request with answer(the api command's name, else path and
+// query); it logs the paths, and in sent the form bodies (decoded).
 public sealed class Server : IDisposable
 {
 	readonly HttpListener listener = new HttpListener();
-	public readonly List<string> log = new List<string>();
+	public readonly List<string> log = new List<string>(), sent = new List<string>();
 	public readonly string url;
 
 	public Server(Func<string, (int code, byte[] body)> answer)
@@ -27,8 +29,9 @@ public sealed class Server : IDisposable
 				HttpListenerContext ctx;
 				try { ctx = listener.GetContext(); } catch { return; }
 				string path = ctx.Request.Url.PathAndQuery.TrimStart('/');
-				lock (log) log.Add(path);
-				var (code, body) = answer(path);
+				string form = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+				lock (log) { log.Add(path); if (form != "") sent.Add(WebUtility.UrlDecode(form)); }
+				var (code, body) = answer(System.Web.HttpUtility.ParseQueryString(form)["service"] ?? path);
 				ctx.Response.StatusCode = code;
 				ctx.Response.OutputStream.Write(body, 0, body.Length);
 				ctx.Response.Close();
