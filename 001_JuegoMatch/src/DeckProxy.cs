@@ -87,9 +87,7 @@ public class DeckProxy : BaseProxy<DeckProxy>
 
 	private Player GetLocalPlayer(int inventoryId)
 	{
-		Player player;
-		GetLocalPlayersByInvId().TryGetValue(inventoryId, out player);
-		return player;
+		return SingletonMono<PlayerProxy>.instance.GetLocalPlayer(inventoryId);
 	}
 
 	/// <summary>
@@ -387,7 +385,7 @@ public class DeckProxy : BaseProxy<DeckProxy>
 		return GetDeckFormationDefinition(deck.formationId);
 	}
 
-	private static int[] FormationPositions(int formationId)
+	public static int[] FormationPositions(int formationId)
 	{
 		ConfigFormationDefinition d = instance.GetDeckFormationDefinition(formationId);
 		return new[] { d.position1Id, d.position2Id, d.position3Id, d.position4Id, d.position5Id, d.position6Id,
@@ -443,7 +441,7 @@ public class DeckProxy : BaseProxy<DeckProxy>
 		Player player;
 		int inventoryId = GetInventoryIdByPositionId(deck, positionId);
 		return playersByInventoryId.TryGetValue(inventoryId, out player)
-			&& ConfigPlayerExtensions.IsLimited(SingletonMono<PlayerProxy>.instance.GetPlayerByConfigId(player.id));
+			&& SingletonMono<PlayerProxy>.instance.IsLimited(player);
 	}
 	#endregion
 
@@ -618,7 +616,7 @@ public class DeckProxy : BaseProxy<DeckProxy>
 	/// </summary>
 	public PlayerItemEnums.LimitedStatus GetLimitedBonusForPlayerInDeck(Player player, bool isMainPlayer)
 	{
-		if (!ConfigPlayerExtensions.IsLimited(SingletonMono<PlayerProxy>.instance.GetPlayerByConfigId(player.id)))
+		if (!SingletonMono<PlayerProxy>.instance.IsLimited(player))
 		{
 			return PlayerItemEnums.LimitedStatus.DISABLED;
 		}

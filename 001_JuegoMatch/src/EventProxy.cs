@@ -261,12 +261,6 @@ public class EventProxy : BaseProxy<EventProxy>
 	}
 
 	#region banners
-	private static List<BannerProperty> Sorted(List<BannerProperty> list)
-	{
-		list.Sort();
-		return list;
-	}
-
 	/// <summary>
 	/// The shown events of every kind whose show flag is set, as banners with the given priority
 	/// and redirect, plus the gacha groups with their own flags.
@@ -280,7 +274,7 @@ public class EventProxy : BaseProxy<EventProxy>
 			foreach (ConfigEventMeta e in events)
 			{
 				EventMeta meta = ((IEventMetaHolder)e).eventMeta;
-				if (show(e) && IsEventActivated(meta))
+				if (show(e))
 				{
 					var o = new BannerProperty.Options();
 					o.priority = priority(e);
@@ -322,7 +316,8 @@ public class EventProxy : BaseProxy<EventProxy>
 				}
 			}
 		}
-		return Sorted(list);
+		list.Sort();
+		return list;
 	}
 
 	public List<BannerProperty> GetHomeTopBannerSortedList()

@@ -7,9 +7,7 @@ public static class MasterDataUtility
 {
     public static Color RGBAToColor(this string rgba)
     {
-        string[] items = rgba.Split(',');
-        byte a = items.Length > 3 ? byte.Parse(items[3].Trim()) : (byte)255;
-        return new Color32(byte.Parse(items[0].Trim()), byte.Parse(items[1].Trim()), byte.Parse(items[2].Trim()), a);
+        return PlayerProxy.TryParseColor(rgba);
     }
 
     public static Color RGBToColor(this string rgb)

@@ -17,19 +17,11 @@ public static class PlayerAPIUtility
 	/// </summary>
 	public static Player ConvertConfigPlayerToPlayer(ConfigPlayer configPlayer, int rarity)
 	{
-		var player = new Player();
-		player.id = configPlayer.id;
-		player.rarity = rarity;
+		var reward = new SceneShopGacha.GachaPlayerReward();
+		reward.id = configPlayer.id;
+		reward.rarity = rarity;
+		Player player = GachaProxy.MakePlayer(reward);
 		player.level = 1;
-		int to = SingletonMono<PlayerProxy>.instance.GetConfigRarityForId(rarity).to;
-		var parameters = new Dictionary<ConfigPlayerPrimaryParameter, int>();
-		parameters[configPlayer.param1] = configPlayer.param1Init + Mathf.RoundToInt((configPlayer.param1Max - configPlayer.param1Init) * to / 100f);
-		parameters[configPlayer.param2] = configPlayer.param2Init + Mathf.RoundToInt((configPlayer.param2Max - configPlayer.param2Init) * to / 100f);
-		parameters[configPlayer.param3] = configPlayer.param3Init + Mathf.RoundToInt((configPlayer.param3Max - configPlayer.param3Init) * to / 100f);
-		parameters[configPlayer.param4] = configPlayer.param4Init + Mathf.RoundToInt((configPlayer.param4Max - configPlayer.param4Init) * to / 100f);
-		parameters[configPlayer.param5] = configPlayer.param5Init + Mathf.RoundToInt((configPlayer.param5Max - configPlayer.param5Init) * to / 100f);
-		player.parameters = new PlayerStats();
-		player.parameters.parameters = parameters;
 		player.baseParameters = PlayerExtensions.CloneStats(player.parameters);
 		return player;
 	}

@@ -19,11 +19,7 @@ public static class SpawnPoolUtility
         }
         GameObject owner = poolPrefab != null ? Object.Instantiate(poolPrefab) : new GameObject();
         owner.name = poolName + "Pool";
-        SpawnPool pool = owner.GetComponent<SpawnPool>();
-        if (pool == null)
-        {
-            pool = owner.AddComponent<SpawnPool>();
-        }
+        SpawnPool pool = Torravan.GameObjectHelper.TryAddComponent<SpawnPool>(owner);
         pool.poolName = poolName;
         PoolManager.Pools[poolName] = pool;
     }

@@ -73,8 +73,7 @@ namespace UnityEngine
             c.destroyed = true;
         }
 
-        public static Object Instantiate(Object original) => Instantiate(original, null, false);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
+        public static Object Instantiate(Object original)
         {
             if (Dead(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             if (!(original is GameObject) && !(original is Component))
@@ -87,16 +86,14 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             GameObject clone = CloneTree(src, map);
             clone.name = src.name + "(Clone)";
-            if (parent != null) clone.transform.SetParent(parent, instantiateInWorldSpace);
             foreach (var pair in map) if (pair.Value is Component && !(pair.Value is Transform)) Remap(pair.Value, map);
             foreach (var pair in map) if (pair.Value is MonoBehaviour b) StandIn.behaviours.Add(b);
             StandIn.Refresh(clone);
             return map[original];
         }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Instantiate(original, position, rotation, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            Object o = Instantiate(original, parent, false);
+            Object o = Instantiate(original);
             Transform t = o is GameObject g ? g.transform : ((Component)o).transform;
             t.position = position;
             t.rotation = rotation;

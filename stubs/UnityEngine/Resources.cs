@@ -10,13 +10,11 @@ namespace UnityEngine
         readonly byte[] data;
         internal TextAsset(string name, byte[] data) { this.name = name; this.data = data; }
         public byte[] bytes => data;
-        public string text
+        public string text => Utf8(data);
+        internal static string Utf8(byte[] data)
         {
-            get
-            {
-                int skip = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0;
-                return System.Text.Encoding.UTF8.GetString(data, skip, data.Length - skip);
-            }
+            int skip = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0;
+            return System.Text.Encoding.UTF8.GetString(data, skip, data.Length - skip);
         }
     }
 

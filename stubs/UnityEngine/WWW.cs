@@ -77,15 +77,7 @@ namespace UnityEngine
         public float progress => done ? 1f : loaded;
         public string error => done ? err : null;
         public byte[] bytes => done ? data ?? new byte[0] : null;
-        public string text
-        {
-            get
-            {
-                if (!done || data == null) return "";
-                int skip = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0;
-                return Encoding.UTF8.GetString(data, skip, data.Length - skip);
-            }
-        }
+        public string text => done && data != null ? TextAsset.Utf8(data) : "";
         public Dictionary<string, string> responseHeaders => done ? headersIn : new Dictionary<string, string>();
         public ThreadPriority threadPriority { get; set; } = ThreadPriority.Normal;
         public void Dispose() { if (!done) cancel.Cancel(); }

@@ -69,7 +69,6 @@ namespace JuegoMatch
 		public MatchDef.MatchPhase currentScenePhase { get; private set; }
 
 		private Transform ball;
-		private Dictionary<MatchDef.TeamSide, List<CreateModelInfo>> createModelInfo;
 		private Dictionary<MatchDef.TeamSide, Dictionary<int, int>> juegoPlayerIdToInventoryId;
 		private readonly Dictionary<int, JuegoPlayerLoadInfo> scenePlayers = new Dictionary<int, JuegoPlayerLoadInfo>();
 		private readonly Dictionary<string, GameObject> effectCache = new Dictionary<string, GameObject>();
@@ -86,21 +85,12 @@ namespace JuegoMatch
 			Dictionary<MatchDef.TeamSide, Dictionary<int, int>> juegoPlayerIdToInventoryId, bool isTraining)
 		{
 			JuegoSceneManager manager = go.AddComponent<JuegoSceneManager>();
-			manager.createModelInfo = createModelInfo;
 			manager.juegoPlayerIdToInventoryId = juegoPlayerIdToInventoryId;
 			GameObject prefab = BundleResource.Load<GameObject>(BALL_PREFAB);
 			manager.ball = prefab != null ? SpawnPoolUtility.Spawn("MainPool", prefab, go.transform) : new GameObject("JuegoBall").transform;
 			manager.ball.SetParent(go.transform);
 			manager.isInit = true;
 			return manager;
-		}
-
-		public static void Destroy()
-		{
-			if (instance != null)
-			{
-				GameObjectHelper.SafeDestroy(instance.gameObject);
-			}
 		}
 
 		#region resources
@@ -217,10 +207,7 @@ namespace JuegoMatch
 			}
 			if (deck.playersInvIdToPositions.TryGetValue(inventoryId, out positionId))
 			{
-				ConfigFormationDefinition d = SingletonMono<DeckProxy>.instance.GetDeckFormationDefinition(deck);
-				int[] positions = { d.position1Id, d.position2Id, d.position3Id, d.position4Id, d.position5Id, d.position6Id,
-					d.position7Id, d.position8Id, d.position9Id, d.position10Id, d.position11Id };
-				return Array.IndexOf(positions, positionId) + 1;
+				return Array.IndexOf(DeckProxy.FormationPositions(deck.formationId), positionId) + 1;
 			}
 			int sub = deck.substitutesByInvId == null ? -1 : deck.substitutesByInvId.IndexOf(inventoryId);
 			return sub < 0 ? -1 : TEAM_SIZE + 1 + sub;

@@ -61,11 +61,6 @@ namespace Torravan
             }
         }
 
-        public static void DestroyAllChildren(GameObject parent)
-        {
-            DestroyAllChildren(parent.transform);
-        }
-
         /// <summary>
         /// Sets the layer on the object and on everything below it.
         /// </summary>

@@ -1,6 +1,6 @@
 // Stand-in for PrefabEvolution's runtime types the game's PrefabEvolution files build on:
-// PEPrefabScript (base of EvolvePrefab) holds the prefab links/modifications data and the
-// hide-internals setting (which only the editor shows); BaseExposedData (base of
+// PEPrefabScript (base of EvolvePrefab) holds the prefab links/modifications data (the
+// hide-internals setting only matters in the editor); BaseExposedData (base of
 // ExposedPropertyGroup) holds the exposed property's id.
 using System;
 using UnityEngine;
@@ -11,11 +11,9 @@ namespace PrefabEvolution
 	{
 		public object Links;
 		public object Modifications;
-		public bool hideInternalObjects;
 
 		public void SetHideInternalObjects(bool value)
 		{
-			hideInternalObjects = value;
 		}
 	}
 

@@ -1,5 +1,5 @@
-// Stand-in for UniRate (store rating prompt): holds the prompt texts and counts logged events; no
-// store and no dialog exist here, so no prompt is shown.
+// Stand-in for UniRate (store rating prompt): holds the prompt texts; no store and no dialog exist
+// here, so a logged event never leads to a prompt.
 using UnityEngine;
 
 public class UniRate : MonoBehaviour
@@ -11,7 +11,6 @@ public class UniRate : MonoBehaviour
 	public string cancelButtonLabel;
 	public string remindButtonLabel;
 	public string rateButtonLabel;
-	public int eventCount;
 
 	public static UniRate Instance
 	{
@@ -24,6 +23,5 @@ public class UniRate : MonoBehaviour
 
 	public void LogEvent(bool canPromptForRating)
 	{
-		eventCount++;
 	}
 }

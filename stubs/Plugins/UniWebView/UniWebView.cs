@@ -23,9 +23,6 @@ public class UniWebView : MonoBehaviour
 	public string url;
 	public UniWebViewEdgeInsets insets = new UniWebViewEdgeInsets(0, 0, 0, 0);
 	public bool backButtonEnable = true;
-	public bool isShowing;
-	public bool toolBarShowing;
-	public bool showSpinnerWhenLoading = true;
 
 	readonly List<string> history = new List<string>();
 	int current = -1;
@@ -71,19 +68,17 @@ public class UniWebView : MonoBehaviour
 
 	public void Show(bool fade = false, UniWebViewTransitionEdge direction = UniWebViewTransitionEdge.None, float duration = 0.4f, Action finishAction = null)
 	{
-		isShowing = true;
 		if (finishAction != null) finishAction();
 	}
 
 	public void Hide(bool fade = false, UniWebViewTransitionEdge direction = UniWebViewTransitionEdge.None, float duration = 0.4f, Action finishAction = null)
 	{
-		isShowing = false;
 		if (finishAction != null) finishAction();
 	}
 
-	public void ShowToolBar(bool animate) { toolBarShowing = true; }
-	public void HideToolBar(bool animate) { toolBarShowing = false; }
-	public void SetShowSpinnerWhenLoading(bool show) { showSpinnerWhenLoading = show; }
+	public void ShowToolBar(bool animate) { }
+	public void HideToolBar(bool animate) { }
+	public void SetShowSpinnerWhenLoading(bool show) { }
 
 	public void CleanCache()
 	{
