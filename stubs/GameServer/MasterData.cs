@@ -18,7 +18,7 @@ namespace GameServer
 			+ "links ConfigLinks matchExperience ConfigMatchExperiences navigators ConfigNavigators "
 			+ "playerBonusEffects ConfigPlayerBonusEffects players ConfigPlayers pvp ConfigPvp scenarioFlow ConfigScenarioFlow "
 			+ "skills ConfigSkill sound ConfigSound storepaiditems ConfigStore teamKits ConfigTeamKits "
-			+ "teamStrategy ConfigTeamStrategy training ConfigTraining transfer ConfigTransfer user ConfigUser";
+			+ "teamStrategy ConfigTeamStrategy training ConfigTraining transfer ConfigTransfer user ConfigUser candyRebirth ConfigCandyRebirth";
 
 		readonly Dictionary<string, byte[]> tables = new Dictionary<string, byte[]>();
 		readonly long version;
