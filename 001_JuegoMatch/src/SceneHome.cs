@@ -1205,10 +1205,10 @@ public class SceneHome : SceneTop<SceneHome> {
         case ConfigRedirectType.HOME:
             GetGameHomeTop().MoveToMenuPage( GameHome.Page.Home );
             break;
-        case ConfigRedirectType.shop:
+        case ConfigRedirectType.SCOUT:
             GetGameHomeTop().MoveToMenuPage( GameHome.Page.Shop );
             break;
-        case ConfigRedirectType.gacha:
+        case ConfigRedirectType.SCOUT_GACHA:
             {
                 GachaEventGroupDetail detail = param.GetGachaEventGroupDetail();
                 ClientGachaEvent evntData = param.GetGachaEvent();
@@ -1235,28 +1235,28 @@ public class SceneHome : SceneTop<SceneHome> {
                 }
             }
             break;
-        case ConfigRedirectType.point_exchange:
+        case ConfigRedirectType.SCOUT_POINTS:
             GotoPointExchangeScene();
             break;
-        case ConfigRedirectType.item_purchase:
+        case ConfigRedirectType.SCOUT_ITEMS:
             InitShop( ShopProxy.Mode.Item );
             break;
-        case ConfigRedirectType.coin_purchase:
+        case ConfigRedirectType.SCOUT_COINS:
             InitShop( ShopProxy.Mode.Coin );
             break;
         case ConfigRedirectType.TEAM:
             GetGameHomeTop().MoveToMenuPage( GameHome.Page.Team );
             break;
-        case ConfigRedirectType.team_edit:
+        case ConfigRedirectType.TEAM_FORMATION:
             ChangeScene( SceneManager.SceneName.TeamDeck );
             break;
         case ConfigRedirectType.MATCH:
             GetGameHomeTop().MoveToMenuPage( GameHome.Page.Match );
 			break;
-        case ConfigRedirectType.matchLeague:
+        case ConfigRedirectType.MATCH_PVP:
             ChangeScene( SceneManager.SceneName.LeagueRankOpening );
             break;
-        case ConfigRedirectType.coachSelection:
+        case ConfigRedirectType.PLAYER:
             GetGameHomeTop().MoveToMenuPage( GameHome.Page.Player );
             break;
         // common is handled the same way as eventList.

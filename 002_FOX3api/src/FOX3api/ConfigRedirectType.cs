@@ -18,15 +18,7 @@ namespace FOX3api
 		MATCH=10,
 		MATCH_PVP=11,
 		PLAYER=12,
-		coachSelection,
-		coin_purchase,
 		common,
-		eventList,
-		gacha,
-		item_purchase,
-		matchLeague,
-		point_exchange,
-		shop,
-		team_edit
+		eventList
 	}
 }
