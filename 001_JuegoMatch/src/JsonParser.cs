@@ -433,7 +433,9 @@ public static class JsonParser
 			PropertyInfo[ ] ary = type.GetProperties( );
 			for( int i = 0, max = ary.Length; i < max; i++ ) {
 				PropertyInfo pi = ary[ i ];
-				hash ^= pi.Name.GetHashCode( );
+				int nameHash = 0;
+				foreach( char c in pi.Name ) { nameHash = nameHash * 31 + c; }
+				hash ^= nameHash;
 				hash ^= GetClassHash( pi.PropertyType );
 			}
 		}

@@ -105,4 +105,12 @@ public class MasterDataTests : GameTest
 		v.OnDeleteFile("a");
 		Assert.Equal(new[] { "later" }, v.GetItems().Select(i => i.name));
 	}
+
+	// The class hash saved with ServerMasterData.bin is the same in every process (pinned here), so a
+	// restart keeps the saved tables; a per-process string hash would differ from run to run.
+	[Fact]
+	public void Saved_class_hash_is_the_same_in_every_run()
+	{
+		Assert.Equal(-531079043, Db.classHashValues["ConfigLinks"]);
+	}
 }

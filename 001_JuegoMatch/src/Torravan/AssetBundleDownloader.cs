@@ -58,7 +58,7 @@ namespace Torravan
         {
             if (m_thread != null)
             {
-                m_thread.Abort();
+                m_thread.Interrupt();
                 m_thread = null;
             }
         }
