@@ -4,8 +4,7 @@ using FOX3api;
 /// A point-transfer event: rewards for points carried over from an earlier game, claimed with
 /// the old account's id and password.
 /// </summary>
-public class ClientPointTransfer : IEventMetaHolder
+public class ClientPointTransfer : ConfigEventMeta, IEventMetaHolder
 {
 	public EventMeta eventMeta { get; set; }
-	public string titleText { get; set; }
 }

@@ -17,7 +17,6 @@ public class EventProxy : BaseProxy<EventProxy>
 {
 	private GetEventsOutDto cachedEvents;
 	private string eventsMd5;
-	private List<ClientPointTransfer> pointTransferEvents = new List<ClientPointTransfer>();
 
 	private void Start()
 	{
@@ -155,7 +154,7 @@ public class EventProxy : BaseProxy<EventProxy>
 	public List<ClientPlayerBoostEvent> GetPlayerBoostEvent() { return Events.playerBoostEvents; }
 	public List<ClientPointExchange> GetPointExchangeEvents() { return Active(Events.pointsExchangeEvents); }
 	public List<ClientSerialCodeEvent> GetSerialCodeEvents() { return Active(Events.serialCodeEvents); }
-	public List<ClientPointTransfer> GetPointTransferEvents() { return Active(pointTransferEvents); }
+	public List<ClientPointTransfer> GetPointTransferEvents() { return Active(Events.pointTransferEvents); }
 
 	public ClientCampaignEvent GetCampaignEvent(int campaignId)
 	{
@@ -169,7 +168,7 @@ public class EventProxy : BaseProxy<EventProxy>
 
 	public ClientPointTransfer GetClientPointTransferEventById(int eventId)
 	{
-		return pointTransferEvents.Find(e => e.eventMeta.eventId == eventId);
+		return Events.pointTransferEvents == null ? null : Events.pointTransferEvents.Find(e => e.eventMeta.eventId == eventId);
 	}
 
 	public ClientSpecialMatchEvent FindSpecialMatchEventById(int id)

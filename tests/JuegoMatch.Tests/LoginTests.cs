@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
@@ -5,7 +6,8 @@ using FOX3api;
 using UnityEngine;
 using Xunit;
 
-// A2 start-up login against the server stand-in (stubs/GameServer, started once in-process), A3 pre-reset.
+// A2 start-up login against the server stand-in (stubs/GameServer, started once in-process), A3 pre-reset,
+// A9 point-transfer claim.
 public class LoginTests : GameTest
 {
 	static readonly string url = Start();
@@ -76,5 +78,21 @@ public class LoginTests : GameTest
 		Assert.Equal(agreed ? "T" : null, UserData.instance.NewAccountToken);
 		Assert.Equal(agreed, UserData.instance.PrevClientId != null);
 		Assert.Equal(!agreed, TutorialProxy.instance.IsTutorialFinished);
+	}
+
+	// The seed's point-transfer event arrives with the login's events; the claim's rewards are keyed by its id,
+	// which finds the event whose title the other menu's reward message shows (SceneHomeOtherMenu.OnRewardClaimed).
+	[Fact]
+	public void Point_transfer_claim_finds_its_event()
+	{
+		UserData.instance.clientId = null;
+		Run();
+		PointTransferProxy transfer = Add<PointTransferProxy>();
+		Assert.Equal(url + "point-transfer", transfer.GetClientPointTransfer().eventMeta.webview);
+		TransferPointsOutDto answer = null;
+		transfer.SetRequestCallback((c, r) => answer = (TransferPointsOutDto)r);
+		transfer.GetPlayerTransferReward("U1", "pw");
+		Pump(() => answer != null);
+		Assert.Equal("Point Transfer", EventProxy.instance.GetClientPointTransferEventById(answer.rewards.Keys.First()).titleText);
 	}
 }

@@ -32,6 +32,7 @@ namespace FOX3api
 		/// Point exchange events, kept apart from points events.
 		/// </summary>
 		public List<ClientPointExchange> pointsExchangeEvents { get; set; }
+		public List<ClientPointTransfer> pointTransferEvents { get; set; }
 		public List<ClientQuestEvent> questEvents { get; set; }
 		public List<ClientSerialCodeEvent> serialCodeEvents { get; set; }
 		public List<ClientShopBundleEvent> shopBundleEvents { get; set; }
