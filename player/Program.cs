@@ -10,7 +10,7 @@ static class Program
 {
     static int Main(string[] args)
     {
-        string server = null;
+        string server = "http://127.0.0.1:8080/";
         string data = Path.Combine(Path.GetTempPath(), "juegomatch-player");
         int frames = 1800;
         for (int i = 0; i + 1 < args.Length; i += 2)
@@ -29,19 +29,16 @@ static class Program
             if (type == LogType.Exception && failure == null) failure = message;
         };
 
-        if (server != null)
-        {
-            var select = new GameObject("ServerSelect");
-            UserData user = UserData.Create(select);
-            user.Load();
-            user.serverKey = "local";
-            user.serverShortName = "local";
-            user.serverUrl = server;
-            user.serverUrlVersion = "1.7.1";
-            user.ForceSave();
-            UnityEngine.Object.DestroyImmediate(select);
-            Console.WriteLine("server: " + server);
-        }
+        var select = new GameObject("ServerSelect");
+        UserData user = UserData.Create(select);
+        user.Load();
+        user.serverKey = "local";
+        user.serverShortName = "local";
+        user.serverUrl = server;
+        user.serverUrlVersion = "1.7.1";
+        user.ForceSave();
+        UnityEngine.Object.DestroyImmediate(select);
+        Console.WriteLine("server: " + server);
 
         var steps = new (string name, Func<bool> reached)[]
         {

@@ -24,7 +24,9 @@ public class ItemProxy : BaseProxy<ItemProxy>
 		Manager,
 		Candy
 	}
-	// Candy class title ids (ConfigCandyRebirthCondition.classTitleId) 1 to 3.
+	/// <summary>
+	/// Candy class title ids (ConfigCandyRebirthCondition.classTitleId) 1 to 3.
+	/// </summary>
 	public enum CandyItemTitleId
 	{
 		Normal = 1,
@@ -298,7 +300,9 @@ public class ItemProxy : BaseProxy<ItemProxy>
 		}
 		return 0;
 	}
-	// The candy item of this class (ConfigCandyItem.candyTitleId), 0 when the master has none.
+	/// <summary>
+	/// The candy item of this class (ConfigCandyItem.candyTitleId), 0 when the master has none.
+	/// </summary>
 	public int GetItemIdByCandyItemTitleId(CandyItemTitleId titleId)
 	{
 		ConfigCandyItem item = ServerMasterData.GetDatabase().ConfigItems.configCandyItem.Find(x => x.candyTitleId == (int)titleId);

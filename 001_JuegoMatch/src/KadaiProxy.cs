@@ -1961,9 +1961,6 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
     }
 
     /// <summary>
-    /// Throws when player.kadais is null.
-    /// </summary>
-    /// <summary>
     /// The ability has been acquired: one of the user's players holds it.
     /// </summary>
     public bool IsDroppedAbility(int abilityId)
@@ -1978,6 +1975,9 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
         return false;
     }
 
+    /// <summary>
+    /// Throws when player.kadais is null.
+    /// </summary>
     public bool IsFullKadais(Player player)
     {
         ConfigRarity configRarity = SingletonMono<PlayerProxy>.instance.GetConfigRarityForId(player.rarity);

@@ -1628,8 +1628,10 @@ public class PlayerProxy : BaseProxy<PlayerProxy>
 		return playerStats;
 	}
 
-	// Candy rebirth: the requirement row of level L has id L; upgradeConditionIdCsv lists the
-	// conditions (candy class and count) it costs, distributionBonus the points it gives.
+	/// <summary>
+	/// Candy rebirth: the requirement row of level L has id L; upgradeConditionIdCsv lists the
+	/// conditions (candy class and count) it costs, distributionBonus the points it gives.
+	/// </summary>
 	public List<ConfigCandyRebirthRequirement> GetCandyRebirthRequirements(int levelFrom, int levelTo)
 	{
 		return ServerMasterData.GetDatabase().ConfigCandyRebirth.configCandyRebirthRequirement.FindAll(x => x.id > levelFrom && x.id <= levelTo);
@@ -1652,7 +1654,9 @@ public class PlayerProxy : BaseProxy<PlayerProxy>
 		return bonus == null ? 0 : bonus.ovrBonus;
 	}
 
-	// Without a target level, the next one.
+	/// <summary>
+	/// Without a target level, the next one.
+	/// </summary>
 	public bool CanCandyRebirth(FOX3api.Player player, int targetLv = 0)
 	{
 		if (targetLv == 0)
@@ -1681,7 +1685,9 @@ public class PlayerProxy : BaseProxy<PlayerProxy>
 		return true;
 	}
 
-	// Players with neither a rebirth they can pay for nor points left to distribute, by inventory id.
+	/// <summary>
+	/// Players with neither a rebirth they can pay for nor points left to distribute, by inventory id.
+	/// </summary>
 	public Dictionary<int, FOX3api.Player> CandyRebirthPlayersToBeDisabled()
 	{
 		var players = new Dictionary<int, FOX3api.Player>();
@@ -1695,8 +1701,10 @@ public class PlayerProxy : BaseProxy<PlayerProxy>
 		return players;
 	}
 
-	// The tactic of the player's highest primary stat (plus the distribution, if any) through
-	// ConfigPlayerTactic; when the highest stats lead to different tactics, the fallout tactic.
+	/// <summary>
+	/// The tactic of the player's highest primary stat (plus the distribution, if any) through
+	/// ConfigPlayerTactic; when the highest stats lead to different tactics, the fallout tactic.
+	/// </summary>
 	public static ConfigTactic GetPlayerTactic(FOX3api.Player player, Dictionary<ConfigPlayerPrimaryParameter, int> distribution)
 	{
 		ConfigCandyRebirth config = ServerMasterData.GetDatabase().ConfigCandyRebirth;

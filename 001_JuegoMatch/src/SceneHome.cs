@@ -1145,7 +1145,7 @@ public class SceneHome : SceneTop<SceneHome> {
     }
 
     public void GotoShopGachaScene() {
-        // Before the tutorial is finished, the first-time gacha scene is used.
+        // Before the tutorial is finished, the free gacha scene is used.
         nextSceneName = (TutorialProxy.instance.IsTutorialFinished) ? SceneManager.SceneName.ShopGacha : SceneManager.SceneName.ShopGachaFree;
         isFinish = true;
     }

@@ -781,7 +781,7 @@ public class ScenePlayerTraining : SceneTop<ScenePlayerTraining>
 				UpdateTitleLabels();
 			}
 			else {
-				// After a second training, back goes to TrainingTop instead of the previous scene.
+				// After a second training, back goes to the training screen instead of the previous scene.
 				nextSceneName = isSecondTraining() ? SceneManager.SceneName.PlayerTraining : SceneManager.instance.PeekLastScene();
 				TrainingProxy.instance.CleanProxy();
 				isFinish = true;

@@ -518,8 +518,8 @@ public class TutorialProxy : BaseProxy<TutorialProxy>
 
 	public SceneManager.SceneName ResumeAndReturnSceneName()
 	{
-		// A player who finished the main tutorial resumes in the league tutorial; otherwise in the
-		// match summary tutorial.
+		// A player who finished the main tutorial resumes at the league top; otherwise in the
+		// match.
 		return IsTutorialFinished ? SceneManager.SceneName.MatchLeagueTop : SceneManager.SceneName.JuegoMatch ;
 	}
 

@@ -7,7 +7,6 @@ public abstract class UITweener : MonoBehaviour
 	public enum Style { Once, Loop, PingPong }
 
 	public Style style = Style.Once;
-	public bool ignoreTimeScale = true;
 	public float delay;
 	public float duration = 1f;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
@@ -35,8 +34,8 @@ public abstract class UITweener : MonoBehaviour
 
 	void Update()
 	{
-		float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
-		float time = ignoreTimeScale ? RealTime.time : Time.time;
+		float delta = RealTime.deltaTime;
+		float time = RealTime.time;
 		if (!mStarted) { mStarted = true; mStartTime = time + delay; }
 		if (time < mStartTime) return;
 

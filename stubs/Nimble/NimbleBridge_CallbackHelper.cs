@@ -15,7 +15,6 @@ public class NimbleBridge_CallbackHelper : MonoBehaviour
 		if (instance == null)
 		{
 			var go = new GameObject("NimbleCallbackHelper");
-			DontDestroyOnLoad(go);
 			instance = go.AddComponent<NimbleBridge_CallbackHelper>();
 		}
 		return instance;

@@ -25,7 +25,6 @@ namespace UnityEngine
         public static string dataPath => Dir("");
         public static string persistentDataPath => Dir("persistent");
         public static string temporaryCachePath => Dir("cache");
-        public static string streamingAssetsPath => Path.Combine(StandIn.DataRoot, "StreamingAssets");
         public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
         public static bool isEditor => false;
         public static bool isPlaying => true;

@@ -43,11 +43,7 @@ namespace UnityEngine
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); }
 
         public void Invoke(string methodName, float time) => StandIn.invokes.Add(new StandIn.Invocation { owner = this, method = methodName, at = Time.time + time });
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => StandIn.invokes.Add(new StandIn.Invocation { owner = this, method = methodName, at = Time.time + time, rate = repeatRate });
         public void CancelInvoke() => StandIn.invokes.RemoveAll(i => i.owner == this);
-        public void CancelInvoke(string methodName) => StandIn.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        public bool IsInvoking() => StandIn.invokes.Any(i => i.owner == this);
-        public bool IsInvoking(string methodName) => StandIn.invokes.Any(i => i.owner == this && i.method == methodName);
     }
 
     public class YieldInstruction { }
@@ -69,24 +65,6 @@ namespace UnityEngine
     {
         public abstract bool keepWaiting { get; }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < until;
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
@@ -94,7 +72,7 @@ namespace UnityEngine
 
     public static class StandIn
     {
-        internal sealed class Invocation { public MonoBehaviour owner; public string method; public float at, rate; }
+        internal sealed class Invocation { public MonoBehaviour owner; public string method; public float at; }
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -115,8 +93,8 @@ namespace UnityEngine
             foreach (Invocation i in invokes.ToArray())
             {
                 if (i.at > Time.time || !invokes.Contains(i)) continue;
-                if (i.rate > 0f) i.at += i.rate; else invokes.Remove(i);
-                if (i.owner.destroyed) { invokes.Remove(i); continue; }
+                invokes.Remove(i);
+                if (i.owner.destroyed) continue;
                 if (!Message(i.owner, i.method)) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
             }
             Resume(false);

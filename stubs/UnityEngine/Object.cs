@@ -15,7 +15,7 @@ namespace UnityEngine
         static int s_nextId;
         int id = ++s_nextId;
         string _name = "";
-        internal bool destroyed, keepOnLoad;
+        internal bool destroyed;
 
         public string name
         {
@@ -36,11 +36,6 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t = 0f) { if (!Dead(obj)) StandIn.destroyQueue.Add((obj, Time.time + t)); }
         public static void DestroyObject(Object obj, float t = 0f) => Destroy(obj, t);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) => Kill(obj);
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target is Component c ? c.go : target as GameObject;
-            if (go != null) go.transform.root.gameObject.keepOnLoad = true;
-        }
 
         internal static void Kill(Object o)
         {
@@ -106,7 +101,6 @@ namespace UnityEngine
         {
             var copy = (Object)MemberwiseClone();
             copy.id = ++s_nextId;
-            copy.keepOnLoad = false;
             return copy;
         }
 

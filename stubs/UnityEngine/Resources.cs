@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Resources, AssetBundle, TextAsset and SceneManager. The game's assets are not in the source:
+// Stand-in for the Unity engine: Resources, AssetBundle, TextAsset and the SceneManagement namespace. The game's assets are not in the source:
 // data files under <DataRoot>/Resources load as TextAssets, missing art comes back as a blank placeholder, any other missing asset as null.
 using System;
 using System.IO;
@@ -78,13 +78,6 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public static class SceneManager
-    {
-        public static void LoadScene(string sceneName)
-        {
-            Debug.LogWarning("Missing asset: scene " + sceneName);
-            foreach (GameObject g in StandIn.objects.ToArray())
-                if (g.transform.parent == null && !g.keepOnLoad) Object.Destroy(g);
-        }
-    }
+    // NormalDialog and TwoRowsDialog name this namespace in a using line; nothing calls SceneManager.
+    public static class SceneManager { }
 }

@@ -525,8 +525,7 @@ namespace Torravan
             /// </summary>
             DebugPlayerlist,
             DebugInoueTest, DebugAiba, DebugDavid, DebugOmar, DebugGoda, DebugRyo, DebugMitz,
-            MatchTop, PvpLeagueTop, PvpLeagueRanking, PvpLeagueSeasonHistory, PvpLeagueOtherUserDeck, PvpLeagueTournament,
-            ShopGachaFirst, TrainingTop, TutorialMatchLeague, MatchSummaryTutorial
+            MatchTop, PvpLeagueTop, PvpLeagueRanking, PvpLeagueSeasonHistory, PvpLeagueOtherUserDeck, PvpLeagueTournament
         }
 
         private enum Step : int {

@@ -403,7 +403,8 @@ namespace FOX3api
 
     [ProtoContract]
     public class ConfigClientParams : ConfigBaseObject
-    {        [ProtoMember(12)]
+    {
+        [ProtoMember(12)]
         public int daysAsNewbie { get; set; }
 
         [ProtoMember(13)]
@@ -843,7 +844,8 @@ namespace FOX3api
     /// </summary>
     [ProtoContract]
     public class ConfigGame : ConfigBaseLocalization
-    {        [ProtoMember(9)]
+    {
+        [ProtoMember(9)]
         public List<ConfigGraphicsQualitySetting> configGraphicsQualitySetting { get; set; }
 
         public ConfigGame()

@@ -2,7 +2,7 @@
 // DataEventHandlerFunction delegate names; nothing in the game raises or reads one.
 namespace UnionAssets.FLE
 {
-    public class CEvent
-    {
-    }
+	public class CEvent
+	{
+	}
 }
