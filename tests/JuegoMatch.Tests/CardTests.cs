@@ -5,7 +5,6 @@ using Xunit;
 // D3 evolution and D6 transfer of players.
 public class CardTests : GameTest
 {
-	HttpCommand cmd;
 	object got;
 
 	public CardTests()
@@ -41,13 +40,13 @@ public class CardTests : GameTest
 		user.points.training = 52;
 		Assert.False(evolution.CanPlayerEvolve());
 
-		Player evolved = Fixtures.Player(1, 101, 2, 1);
-		evolution.SetCompleteCallback((c, r) => { cmd = c; got = r; });
-		Http(evolution).SetDummyResponse(HttpCommand.player_evolve, new PlayerEvolutionOutDto { success = true, trainedPlayer = evolved });
+		Serve("player_evolve", "{\"success\":true,\"trainedPlayer\":{\"inventoryId\":1,\"level\":1}}");
+		evolution.SetCompleteCallback((c, r) => got = r);
 		evolution.ExecuteEvolution();
-		Assert.Equal(HttpCommand.player_evolve, cmd);
+		Pump(() => got != null);
+		Assert.StartsWith("service=player_evolve&data={\"trainedPlayerInventoryId\":1,\"usedPlayersInventoryId\":[2,3]", server.sent[0]);
 		Assert.True(evolution.EvolutionSuccess);
-		Assert.Same(evolved, evolution.trainedPlayer);
+		Assert.Equal((1, 1), (evolution.trainedPlayer.inventoryId, evolution.trainedPlayer.level));
 	}
 
 	// GetTotalTP = sum per card of (int)((baseTP[stars] + level * bonusPerLv + mastered kadai bonus) * first transfer event coefficient).
@@ -82,10 +81,11 @@ public class CardTests : GameTest
 		// (100 + 5*20 + 30) * 1.25 = 287.5 -> 287; (50 + 4*10) * 1.25 = 112.5 -> 112
 		Assert.Equal(399, transfer.GetTotalTP());
 
-		transfer.SetCompleteCallback((c, r) => { cmd = c; got = r; });
-		Http(transfer).SetDummyResponse(HttpCommand.player_transfer, new PlayerTransferOutDto { bonusItems = new() { 900 } });
+		Serve("player_transfer", "{\"bonusItems\":[900]}");
+		transfer.SetCompleteCallback((c, r) => got = r);
 		transfer.ExecuteTransfer();
-		Assert.Equal(HttpCommand.player_transfer, cmd);
+		Pump(() => got != null);
+		Assert.StartsWith("service=player_transfer&data={\"transferedPlayersInventoryId\":[1,2]", server.sent[0]);
 		Assert.Equal(new[] { 900 }, transfer.GetBonusItemsIds());
 		Assert.Empty(transfer.GetPlayersToTransfer());
 	}

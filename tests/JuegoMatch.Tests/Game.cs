@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using FOX3api;
 using Torravan;
@@ -25,7 +26,8 @@ public class EngineRoot : IDisposable
 
 // A fresh "Boot" object per test holding what Boot and Resident give every proxy: Boot itself (disabled:
 // its start needs the UI prefabs; error reports look it up), GameWork (with UserData), ThreadManager
-// (JSON parsing), LocalizationProxy, NotificationsProxy and AnalyticsProxy.
+// (JSON parsing), LocalizationProxy, NotificationsProxy, AnalyticsProxy, and Resident's LoadingAnimation, busy cover
+// (CommMarkPanel) and input mask (MenuCollisionMask), whose prefabs are not here: they hold what the prefab gives them.
 [Collection("engine")]
 public abstract class GameTest : IDisposable
 {
@@ -41,6 +43,13 @@ public abstract class GameTest : IDisposable
 		root.AddComponent<LocalizationProxy>();
 		root.AddComponent<NotificationsProxy>();
 		root.AddComponent<AnalyticsProxy>();
+		LoadingAnimation.Create(root);
+		GameObject cover = new GameObject("CommMarkPanel"), full = new GameObject("FullScreen"), mask = new GameObject("MenuCollisionMask");
+		cover.transform.parent = mask.transform.parent = root.transform;
+		full.transform.parent = cover.transform;
+		mask.SetActive(false);
+		Prefab(root.AddComponent<CommMarkPanel>(), ("m_panel", cover.AddComponent<UIPanel>()), ("fullScreen", full));
+		Prefab(root.AddComponent<Menu.MenuCollisionMask>(), ("collisionObj", mask));
 	}
 
 	protected static ServerMasterDatabase Db => ServerMasterData.GetDatabase();
@@ -54,6 +63,13 @@ public abstract class GameTest : IDisposable
 		T c = go.AddComponent<T>();
 		StandIn.Step(0.02f);
 		return c;
+	}
+
+	// The classes of the game, holding the objects their prefabs would give them.
+	static void Prefab(Component c, params (string field, object value)[] fields)
+	{
+		foreach (var (field, value) in fields)
+			c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(c, value);
 	}
 
 	protected static HttpSendRequest Http(Component proxy) => proxy.GetComponentInChildren<HttpSendRequest>();

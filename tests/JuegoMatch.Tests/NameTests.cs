@@ -2,9 +2,28 @@ using System.Collections.Generic;
 using FOX3api;
 using Xunit;
 
-// A8: set the club name: local clean-up and checks, then change_username.
+// A7: the tutorial's name entry and its end; A8: set the club name: local clean-up and checks, then change_username.
 public class NameTests : GameTest
 {
+	// An empty or space-only name is refused; a name goes out as check_ngword, the tutorial's end as complete_tutorial.
+	[Fact]
+	public void Tutorial_name_is_checked_and_the_tutorial_completed()
+	{
+		TutorialProxy tutorial = Add<TutorialProxy>();
+		Assert.True(tutorial.IsSpaceOnly(""));
+		Serve("check_ngword", "{\"ok\":true,\"text\":\"Reds\"}", "complete_tutorial", "{\"tutorialRewards\":{}}");
+		var got = new List<object>();
+		tutorial.SetCompleteCallback((c, r) => got.Add(r));
+		tutorial.CheckNGWord("Reds");
+		Pump(() => got.Count == 1);
+		tutorial.CompleteTutorial(ConfigTutorialType.MAIN);
+		Pump(() => got.Count == 2);
+		Assert.Equal("Reds", Assert.IsType<CheckOutDto>(got[0]).text);
+		Assert.NotNull(Assert.IsType<CompleteTutorialOutputDto>(got[1]).tutorialRewards);
+		Assert.StartsWith("service=check_ngword&data={\"str\":\"Reds\"", server.sent[0]);
+		Assert.StartsWith("service=complete_tutorial&data={\"tutorialType\":\"MAIN\"", server.sent[1]);
+	}
+
 	[Fact]
 	public void Club_name_is_cleaned_checked_and_saved()
 	{

@@ -29,12 +29,10 @@ public class RebirthTests : GameTest
 		rebirth.CleanProxy();
 	}
 
-	// count 0 is FAILURE, above 0 SUCCESS, below 0 MASSIVE_FAILURE; cost ceil(rarity coef * grade coef of rebirths+1).
-	[Theory]
-	[InlineData(0, RebirthProxy.RebirthResult.FAILURE)]
-	[InlineData(1, RebirthProxy.RebirthResult.SUCCESS)]
-	[InlineData(-1, RebirthProxy.RebirthResult.MASSIVE_FAILURE)]
-	public void Rebirth_result_from_count(int count, RebirthProxy.RebirthResult result)
+	// Cost ceil(rarity coef * grade coef of rebirths+1); target and material go out as player_rebirth, and the
+	// answer's count gives the result: above 0 SUCCESS, 0 FAILURE, below 0 MASSIVE_FAILURE.
+	[Fact]
+	public void Rebirth_is_sent_and_its_count_gives_the_result()
 	{
 		Player target = Fixtures.Player(1, 101, 2, 21, 1), material = Fixtures.Player(2, 102, 2, 1);
 		Fixtures.Own(user, target, material);
@@ -43,14 +41,20 @@ public class RebirthTests : GameTest
 		rebirth.SetPartnerPlayer(material);
 		Assert.Equal(300, rebirth.GetRebirthTPCost());
 		Assert.True(rebirth.CanDoLimitbreak());
-		Player reborn = Fixtures.Player(1, 101, 2, 21, 2);
 		object got = null;
 		rebirth.AddRebirthCallback((c, r) => got = r);
-		Http(rebirth).SetDummyResponse(HttpCommand.player_rebirth, new PlayerRebirthOutDto { targetPlayer = reborn, count = count });
+		Serve("player_rebirth", "{\"targetPlayer\":{\"inventoryId\":1,\"rebirths\":2},\"count\":1}");
 		rebirth.ExecuteLimitbreak();
-		Assert.IsType<PlayerRebirthOutDto>(got);
-		Assert.Equal(result, rebirth.GetResult());
-		Assert.Same(reborn, rebirth.GetRebirthPlayer());
+		Pump(() => got != null);
+		Assert.StartsWith("service=player_rebirth&data={\"materialPlayerInventoryId\":2,\"targetPlayerInventoryId\":1", server.sent[0]);
+		Assert.Equal(RebirthProxy.RebirthResult.SUCCESS, rebirth.GetResult());
+		Assert.Equal(2, rebirth.GetRebirthPlayer().rebirths);
+		foreach (var (count, result) in new[] { (0, RebirthProxy.RebirthResult.FAILURE), (-1, RebirthProxy.RebirthResult.MASSIVE_FAILURE) })
+		{
+			Http(rebirth).SetDummyResponse(HttpCommand.player_rebirth, new PlayerRebirthOutDto { targetPlayer = target, count = count });
+			rebirth.ExecuteLimitbreak();
+			Assert.Equal(result, rebirth.GetResult());
+		}
 	}
 
 	// GetPercentageOfSuccess = min(1, matRarity*matGrade / (tgtRarity*tgtGrade)), rounded to 3 decimals.

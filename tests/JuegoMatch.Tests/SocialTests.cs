@@ -31,12 +31,15 @@ public class SocialTests : GameTest
 		SocialProxy social = Add<SocialProxy>();
 		var got = new List<object>();
 		social.SetEventCallback((c, r) => got.Add(r));
-		Http(social).SetDummyResponse(HttpCommand.serial_code_claim, new SerialCodeClaimOutDto());
+		Serve("serial_code_claim", "{}", "accept_user_invite", "{}");
 		social.SetSerialCode(3, "ABC");
-		Http(social).SetDummyResponse(HttpCommand.accept_user_invite, new AcceptUserInviteOutDto());
+		Pump(() => got.Count == 1);
 		social.AcceptUserInvite("U9");
+		Pump(() => got.Count == 2);
 		Assert.IsType<SerialCodeClaimOutDto>(got[0]);
 		Assert.IsType<AcceptUserInviteOutDto>(got[1]);
+		Assert.StartsWith("service=serial_code_claim&data={\"code\":\"ABC\",\"eventId\":3", server.sent[0]);
+		Assert.StartsWith("service=accept_user_invite&data={\"otherUserId\":\"U9\"", server.sent[1]);
 	}
 
 	// Each answer is kept by its type; the four operations go out as friend_operation with their codes.

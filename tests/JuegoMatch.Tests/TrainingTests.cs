@@ -40,17 +40,14 @@ public class TrainingTests : GameTest
 		Assert.Equal(20, training.GetLevelForExperienceAndRarity(2, 1950));
 		Assert.Equal(21, training.GetLevelForExperienceAndRarity(2, 2500));
 
-		HttpCommand cmd = 0;
 		object got = null;
-		training.SetCompleteCallback((c, r) => { cmd = c; got = r; });
-		Player trained = Fixtures.Player(1, 101, 2, 21);
-		trained.potentialRating = 50;
-		var after = new FoxUser { status = new Status(), players = new Players(), points = new Points() };
-		Fixtures.Own(after, trained);
-		Http(training).SetDummyResponse(HttpCommand.player_training, new PlayerTrainingOutDto { trainedPlayer = trained, foxUser = after });
+		training.SetCompleteCallback((c, r) => got = r);
+		string trained = "{\"inventoryId\":1,\"rarity\":2,\"level\":21,\"experience\":2000,\"potentialRating\":50}";
+		Serve("player_training", "{\"trainedPlayer\":" + trained + ",\"foxUser\":{\"players\":{\"playersByInventoryId\":{\"1\":" + trained + "}}}}");
 		training.TrainPlayer();
-		Assert.Equal(HttpCommand.player_training, cmd);
-		Assert.Same(trained, training.GetLastTrainedPlayer());
+		Pump(() => got != null);
+		Assert.StartsWith("service=player_training&data={\"trainedPlayerInventoryId\":1,\"usedPlayersInventoryId\":[2,3]", server.sent[0]);
+		Assert.Equal(21, training.GetLastTrainedPlayer().level);
 		Assert.True(training.IsMaxExperience());
 		Assert.Equal(20, training.LastTrainedMyDeckPotentialRatingIncrese);
 	}

@@ -1,16 +1,16 @@
 using System.Collections.Generic;
 using System.Linq;
 using FOX3api;
+using Pathfinding.Serialization.JsonFx;
 using UnityEngine;
 using Xunit;
 
 // Jobs that end in the user's saved state: present box (E8), deck edit (C1), stamina refill (E10).
 public class UserTests : GameTest
 {
-	HttpCommand cmd;
 	object got;
 
-	void Listen<T>(BaseProxy<T> proxy) where T : Component => proxy.SetCompleteCallback((c, r) => { cmd = c; got = r; });
+	void Listen<T>(BaseProxy<T> proxy) where T : Component => proxy.SetCompleteCallback((c, r) => got = r);
 
 	[Fact]
 	public void Claim_present_updates_the_box()
@@ -19,10 +19,10 @@ public class UserTests : GameTest
 		Db.ConfigUser = new ConfigUser { configMaxUser = new ConfigMaxUser { maxPresentBoxSize = 100 } };
 		PresentProxy presents = Add<PresentProxy>();
 		Listen(presents);
-		Http(presents).SetDummyResponse(HttpCommand.claim_present, "{\"foxUser\":{\"status\":{\"presentCount\":2}}}");
+		Serve("claim_present", "{\"foxUser\":{\"status\":{\"presentCount\":2}}}");
 		presents.ClaimPresent(new Present { presentId = 9 });
 		Pump(() => got != null);
-		Assert.Equal(HttpCommand.claim_present, cmd);
+		Assert.StartsWith("service=claim_present&data={\"presentId\":9", server.sent[0]);
 		Assert.Equal(2, presents.GetLocalPresentBoxSize());
 
 		// Expired gifts count as claimed.
@@ -58,12 +58,11 @@ public class UserTests : GameTest
 		deck.playersInvIdToPositions.Remove(-1);
 		deck.playersInvIdToPositions[12] = 11;
 
-		var saved = new FoxUser { status = new Status(), players = new Players() };
-		Fixtures.Own(saved, players);
-		saved.players.decks[1] = decks.CloneDeck(deck);
-		Http(decks).SetDummyResponse(HttpCommand.change_formation, new SingleFoxUserOutDto { foxUser = saved });
+		Serve("change_formation", "{\"foxUser\":{\"players\":{\"decks\":{\"1\":" + JsonWriter.Serialize(deck) + "}}}}");
 		decks.ChangeDeck(new DeckChangeInDto { deckId = 1, formationId = deck.formationId, playersInvIdToPositions = deck.playersInvIdToPositions, substitutesByInvId = deck.substitutesByInvId });
-		Assert.Equal(HttpCommand.change_formation, cmd);
+		Pump(() => got != null);
+		Assert.Contains("\"deckId\":1,", server.sent[0]);
+		Assert.Contains("\"formationId\":2,\"playersInvIdToPositions\":{\"1\":1,\"2\":2,\"3\":3,\"4\":4,\"5\":5,\"6\":6,\"7\":7,\"8\":8,\"9\":9,\"10\":10,\"12\":11}", server.sent[0]);
 		Assert.Equal(2, decks.GetLocalDeck(1).formationId);
 		Assert.Contains(12, decks.GetPlayerInvIdsFromDeck(decks.GetLocalDeck(1)));
 		Assert.Empty(decks.ChangedDecks(decks.GetLocalDecks(), editing));
@@ -102,14 +101,11 @@ public class UserTests : GameTest
 		ItemProxy items = Add<ItemProxy>();
 		Listen(items);
 		long now = 1_700_000_000_000L;
-		var after = new FoxUser { players = new Players(), status = new Status
-		{
-			stamina = new Stamina { currentValue = 5, maxValue = 10, lastRestoreTime = now - 125_000 },
-			challengeTickets = new RecoverableItem { currentValue = 0, maxValue = 3, lastRestoreTime = now - 1_000 },
-		} };
-		Http(items).SetDummyResponse(HttpCommand.use_recovery_item, new SingleFoxUserOutDto { foxUser = after, serverTime = now });
+		Serve("use_recovery_item", "{\"serverTime\":" + now + ",\"foxUser\":{\"status\":{\"stamina\":{\"currentValue\":5,\"maxValue\":10,\"lastRestoreTime\":" + (now - 125_000)
+			+ "},\"challengeTickets\":{\"currentValue\":0,\"maxValue\":3,\"lastRestoreTime\":" + (now - 1_000) + "}}}}");
 		items.RequestUseRecoveryItem();
-		Assert.Equal(HttpCommand.use_recovery_item, cmd);
+		Pump(() => got != null);
+		Assert.StartsWith("service=use_recovery_item&data={\"type\":\"special\"", server.sent[0]);
 		Assert.Equal(7, UserProxy.instance.GetNowStamina());
 		Assert.Equal(0, UserProxy.instance.GetLocalChallengeTickets());
 		StandIn.Step(180f);
