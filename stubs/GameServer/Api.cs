@@ -146,11 +146,15 @@ namespace GameServer
 			case "change_username":
 				user.name = (string)request["str"];
 				break;
+			case "check_ngword":
+				fields["text"] = request["str"];
+				break;
 			case "change_formation":
 				int deckId = (int)request["deckId"];
 				Deck deck;
 				if (!user.players.decks.TryGetValue(deckId, out deck)) user.players.decks[deckId] = deck = new Deck();
-				JsonConvert.PopulateObject(request.ToString(), deck, Settings);
+				// The sent positions and substitutes replace the held ones (Replace), not merged into them.
+				JsonConvert.PopulateObject(request.ToString(), deck, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore, ObjectCreationHandling = ObjectCreationHandling.Replace, Converters = Settings.Converters });
 				if ((bool?)request["currentTeamDeck"] == true) user.players.currentTeamDeckId = deckId;
 				if ((bool?)request["awayTeamDeck"] == true) user.players.awayTeamDeckId = deckId;
 				break;

@@ -70,10 +70,10 @@ public class LoginTests : GameTest
 		TutorialProxy.instance.IsTutorialFinished = false;
 		UserData.instance.clientId = "Uold";
 		UserData.instance.NewAccountToken = UserData.instance.PrevClientId = null;
-		if (agreed) Http(UserProxy.instance).SetDummyResponse(HttpCommand.pre_reset_account, new preResetAccountOutDto { newAccountToken = "T" });
+		if (agreed) Http(UserProxy.instance).SetDummyResponse(HttpCommand.pre_reset_account, Server.StandIn("pre_reset_account", new BaseInputDto()));
 		else Http(UserProxy.instance).SetDummyResponse(HttpCommand.pre_reset_account, "{\"type\":\"NO\",\"handling\":\"IGNORE\"}", true);
 		Run();
-		Assert.Equal(agreed ? "T" : null, UserData.instance.NewAccountToken);
+		Assert.Equal(agreed, UserData.instance.NewAccountToken != null);
 		Assert.Equal(agreed, UserData.instance.PrevClientId != null);
 		Assert.Equal(!agreed, TutorialProxy.instance.IsTutorialFinished);
 	}

@@ -41,5 +41,10 @@ public sealed class Server : IDisposable
 
 	public static byte[] Text(string s) => Encoding.UTF8.GetBytes(s);
 
+	// The game server stand-in (stubs/GameServer, from its seed) answering one api command, for SetDummyResponse
+	// where the proxy's request shows the spinner (a UI prefab, not here).
+	public static string StandIn(string service, object request) =>
+		new GameServer.Api(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "seed.json")), "http://127.0.0.1/").Command(service, GameServer.Api.Json(request), out _);
+
 	public void Dispose() => listener.Close();
 }

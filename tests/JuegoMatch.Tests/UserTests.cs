@@ -58,15 +58,17 @@ public class UserTests : GameTest
 		deck.playersInvIdToPositions.Remove(-1);
 		deck.playersInvIdToPositions[12] = 11;
 
-		var saved = new FoxUser { status = new Status(), players = new Players() };
-		Fixtures.Own(saved, players);
-		saved.players.decks[1] = decks.CloneDeck(deck);
-		Http(decks).SetDummyResponse(HttpCommand.change_formation, new SingleFoxUserOutDto { foxUser = saved });
-		decks.ChangeDeck(new DeckChangeInDto { deckId = 1, formationId = deck.formationId, playersInvIdToPositions = deck.playersInvIdToPositions, substitutesByInvId = deck.substitutesByInvId });
+		// The server stand-in holds deck 1 with starters 1-11 and substitute 12; the deck that comes back is the sent one.
+		var sent = new DeckChangeInDto { deckId = 1, formationId = deck.formationId, playersInvIdToPositions = deck.playersInvIdToPositions, substitutesByInvId = deck.substitutesByInvId };
+		Http(decks).SetDummyResponse(HttpCommand.change_formation, Server.StandIn("change_formation", sent));
+		decks.ChangeDeck(sent);
+		Pump(() => got != null);
 		Assert.Equal(HttpCommand.change_formation, cmd);
-		Assert.Equal(2, decks.GetLocalDeck(1).formationId);
-		Assert.Contains(12, decks.GetPlayerInvIdsFromDeck(decks.GetLocalDeck(1)));
-		Assert.Empty(decks.ChangedDecks(decks.GetLocalDecks(), editing));
+		Deck back = decks.GetLocalDeck(1);
+		Assert.Equal(2, back.formationId);
+		Assert.Equal(sent.playersInvIdToPositions.OrderBy(p => p.Key), back.playersInvIdToPositions.OrderBy(p => p.Key));
+		Assert.Equal(sent.substitutesByInvId, back.substitutesByInvId);
+		Assert.True(decks.IsValidDeck(back));
 	}
 
 	// C1: stats in a deck slot scale by position fit: a position in the same subgroup as one of the
