@@ -58,14 +58,18 @@ public class UserTests : GameTest
 		deck.playersInvIdToPositions.Remove(-1);
 		deck.playersInvIdToPositions[12] = 11;
 
-		Serve("change_formation", "{\"foxUser\":{\"players\":{\"decks\":{\"1\":" + JsonWriter.Serialize(deck) + "}}}}");
-		decks.ChangeDeck(new DeckChangeInDto { deckId = 1, formationId = deck.formationId, playersInvIdToPositions = deck.playersInvIdToPositions, substitutesByInvId = deck.substitutesByInvId });
+		// The server stand-in holds deck 1 with starters 1-11 and substitute 12; the deck that comes back is the sent one.
+		var sent = new DeckChangeInDto { deckId = 1, formationId = deck.formationId, playersInvIdToPositions = deck.playersInvIdToPositions, substitutesByInvId = deck.substitutesByInvId };
+		Serve("change_formation", Server.StandIn("change_formation", sent));
+		decks.ChangeDeck(sent);
 		Pump(() => got != null);
 		Assert.Contains("\"deckId\":1,", server.sent[0]);
 		Assert.Contains("\"formationId\":2,\"playersInvIdToPositions\":{\"1\":1,\"2\":2,\"3\":3,\"4\":4,\"5\":5,\"6\":6,\"7\":7,\"8\":8,\"9\":9,\"10\":10,\"12\":11}", server.sent[0]);
-		Assert.Equal(2, decks.GetLocalDeck(1).formationId);
-		Assert.Contains(12, decks.GetPlayerInvIdsFromDeck(decks.GetLocalDeck(1)));
-		Assert.Empty(decks.ChangedDecks(decks.GetLocalDecks(), editing));
+		Deck back = decks.GetLocalDeck(1);
+		Assert.Equal(2, back.formationId);
+		Assert.Equal(sent.playersInvIdToPositions.OrderBy(p => p.Key), back.playersInvIdToPositions.OrderBy(p => p.Key));
+		Assert.Equal(sent.substitutesByInvId, back.substitutesByInvId);
+		Assert.True(decks.IsValidDeck(back));
 	}
 
 	// C1: stats in a deck slot scale by position fit: a position in the same subgroup as one of the
