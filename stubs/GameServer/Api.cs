@@ -52,6 +52,8 @@ namespace GameServer
 		static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
 		{
 			NullValueHandling = NullValueHandling.Ignore,
+			// A sent deck's positions and substitutes replace the held ones, not merged into them.
+			ObjectCreationHandling = ObjectCreationHandling.Replace,
 			Converters = { new StringEnumConverter() }
 		};
 		static readonly JsonSerializer Serializer = JsonSerializer.Create(Settings);
@@ -153,8 +155,7 @@ namespace GameServer
 				int deckId = (int)request["deckId"];
 				Deck deck;
 				if (!user.players.decks.TryGetValue(deckId, out deck)) user.players.decks[deckId] = deck = new Deck();
-				// The sent positions and substitutes replace the held ones (Replace), not merged into them.
-				JsonConvert.PopulateObject(request.ToString(), deck, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore, ObjectCreationHandling = ObjectCreationHandling.Replace, Converters = Settings.Converters });
+				JsonConvert.PopulateObject(request.ToString(), deck, Settings);
 				if ((bool?)request["currentTeamDeck"] == true) user.players.currentTeamDeckId = deckId;
 				if ((bool?)request["awayTeamDeck"] == true) user.players.awayTeamDeckId = deckId;
 				break;
