@@ -74,9 +74,9 @@ public class AbilityDroppableDialog : DialogBase {
         Transform abilityRoot = dialog.FindChild("Ability");
 
         int num = 0;
-        // With a null list the bound stays at MaxAbilityCounts but abilityIds[num] is still read.
+        // With a null list the bound is 0, so every slot is left for the loop below.
         // Otherwise extra ids past three are ignored.
-        for (int c = (abilityIds != null) ? Mathf.Min(abilityIds.Count, MaxAbilityCounts) : MaxAbilityCounts; num < c; num++) {
+        for (int c = (abilityIds != null) ? Mathf.Min(abilityIds.Count, MaxAbilityCounts) : 0; num < c; num++) {
             InitDroppableAbility(num, abilityRoot, abilityIds[num]);
         }
         // Remaining slots get -1, which shows them as Disabled.
