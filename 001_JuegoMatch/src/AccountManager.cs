@@ -124,9 +124,9 @@ public class AccountManager : MonoBehaviour
 
 	private HttpResponseError OnPeekHttpFailed (HttpResponseError err)
 	{
-		// Restores the server settings saved in switchServer when the account is missing on the
-		// switched-to server.
-		if(err.type == "USER_DOES_NOT_EXIST" && changeServer == true)
+		// Restores the server settings saved in switchServer when a request to the switched-to
+		// server fails; a retried one keeps them, as it is sent again to the same server.
+		if(changeServer == true && err.handling != HttpResponseError.Handling.RETRY_DIALOG)
 		{
 				ServerManager.currentBaseUrl = currentServerUrl;
 				SingletonMono<UserData>.instance.serverShortName = currentServerShortName;
