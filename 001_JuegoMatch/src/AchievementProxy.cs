@@ -73,7 +73,7 @@ public class AchievementProxy : BaseProxy<AchievementProxy> {
       userAchievement.achievement = achievement;
       userAchievement.achievementStage = achievementStage;
       userAchievement.rewardItem = SingletonMono<ItemProxy>.instance.GetConfigItemById(userAchievement.achievementStage.rewardId);
-      userAchievement.isCleared = userAchievement.achievement.lastClaimedStage == achievementStage.level;
+      userAchievement.isCleared = userAchievement.achievement.lastClaimedStage == achievementStage.numStages;
 
       achievementList.Add(userAchievement);
     }
