@@ -107,7 +107,7 @@ public class AssetVersionManager : VersionManager
         VersionManagerItem item;
         // The stored size is refreshed only for known names. OnUpdateItem is still called for
         // unknown ones.
-        if (items.TryGet(name, out item))
+        if (items.TryGetValue(name, out item))
         {
             item.sizeInStorage = GetFileSize(item);
         }
