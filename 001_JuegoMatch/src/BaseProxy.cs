@@ -69,7 +69,7 @@ public abstract class BaseProxy<T> : SingletonMono<T> where T : Component
 	}
 
 	/// <summary>
-	/// Fires the completion callback once, then drops it, so a later response does not reach a
+	/// Drops the completion callback and fires it once, so a later response does not reach a
 	/// caller that already got its result.
 	/// </summary>
 	protected void OnHttpSuccessClearCallback(object obj)
@@ -77,8 +77,9 @@ public abstract class BaseProxy<T> : SingletonMono<T> where T : Component
 		string logPreix = this.GetLogPrefix("OnHttpSuccess");
 		DebugUtils.Log(logPreix);
 		if (this.ky != null) {
-			this.ky(this.httpSendRequest.lastCommand, obj);
+			RequestCompleted callback = this.ky;
 			this.ky = null;
+			callback(this.httpSendRequest.lastCommand, obj);
 		}
 	}
 
