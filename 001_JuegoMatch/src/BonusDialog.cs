@@ -29,6 +29,7 @@ public class BonusDialog : DialogBase
         {
             InitParam ret = new InitParam()
             {
+                buttonType = buttonType,
                 size = size,
                 title = title,
                 message = message,
