@@ -342,7 +342,10 @@ public class CarouselControl : MonoBehaviour
         }
 
         pages [currentPageCounter].SetActive (value);
-        GetPagerControl ().gameObject.SetActive (value);
+        if (GetPagerControl () != null)
+        {
+            GetPagerControl ().gameObject.SetActive (value);
+        }
     }
 
     /// <summary>
@@ -380,7 +383,7 @@ public class CarouselControl : MonoBehaviour
 
             CreatePage (page, xPos);
 
-            UIPanel pagePanel = page.AddComponent<UIPanel> ();
+            UIPanel pagePanel = GameObjectHelper.TryAddComponent<UIPanel> (page);
             pagePanel.clipping = UIDrawCall.Clipping.SoftClip;
             pagePanel.SetRect (0f, uiPanel.baseClipRegion.y, (int)uiPanel.GetViewSize ().x, (int)uiPanel.GetViewSize ().y);
             pagePanel.clipOffset = uiPanel.clipOffset;
@@ -537,6 +540,14 @@ public class CarouselControl : MonoBehaviour
     /// </summary>
     private void CreateTabs()
     {
+        if (tabs != null)
+        {
+            foreach (GameObject oldTab in tabs)
+            {
+                Destroy (oldTab);
+            }
+        }
+
         tabs = new List<GameObject> ();
 
         float tabWidth = GetControlSize ().x / _numberOfPages;
