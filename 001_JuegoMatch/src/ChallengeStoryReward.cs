@@ -85,13 +85,13 @@ public class ChallengeStoryReward : MonoBehaviour {
 				DebugUtils.LogWarning("This texture image was already moved to 2DPlayers :" + itemImageName);
 			}
 
-			// This branch sets the title but leaves rewardType at None, so a won-match reward
-			// still ends up hidden below.
+			// This branch sets the title and marks the reward as a won-match reward.
 			if(rewardType == RewardType.None)
 			{
 				if(status.rewardCondition.conditionCount >= 1
 				   && status.rewardCondition.conditionType == FOX3api.ChallengeEndRewardConditionType.WON_MATCHES) {
 					uiLabelTitle.text = SingletonMono<LocalizationProxy>.instance.GetKey("Match.Challenge.StoryReward.WonMatchOne");
+					rewardType = RewardType.WonMatchOne;
  				}
 			}
 
@@ -144,8 +144,8 @@ public class ChallengeStoryReward : MonoBehaviour {
 			mode = Mode.Normal;
 		}
 
-		// Always returns None, whatever rewardType was worked out above.
-		return RewardType.None;
+		// Returns the rewardType worked out above.
+		return rewardType;
 	}
 
 	public void Play(float _delay = 0f)
