@@ -329,6 +329,7 @@ public class ChallengeTrainingSelectPlateWidget : MonoBehaviour
 			}
 			
 			lvLabel.text = initParam.level.ToString();
+			lvTextObj.gameObject.SetActive(true);
 			
 			titleSprite.spriteName = TitleTrainingBaseSpriteName;
 			
