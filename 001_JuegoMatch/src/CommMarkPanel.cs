@@ -107,6 +107,7 @@ public class CommMarkPanel : SingletonMono<CommMarkPanel>
 			{
 				LoadingAnimation.instance.Show(LoadingAnimation.AnimationType.Spinner);
 				SetActive(true);
+				counter = 0;
 			}
 			counter++;
 		}
