@@ -153,6 +153,8 @@ public class CryptedFileStream : Stream
         {
             var cs = new MemoryStream();
             Crypt(cs, ms);
+            fs.SetLength(0);
+            fs.Position = 0;
             fs.Write(cs.GetBuffer(), 0, (int)cs.Length);
         }
         catch (Exception ex)
