@@ -454,6 +454,9 @@ public class DivergenceHistory
 		List<UnlockDifficultyAndLeague> list = new List<UnlockDifficultyAndLeague> ();
 		
 		HistoryHeader header = SearchByEventId (SingletonMono<DivergenceProxy>.instance.NowSelectedInfo.eventId);
+		if(null == header){
+			return list;
+		}
 		
 		for(int i = 0; i < header.infoList.Count; ++i){
 			DifficultyInfo difficultyInfo = header.infoList[i];
