@@ -253,8 +253,8 @@ public class EvolveAnimation : MonoBehaviour
             currentEffects[index].PlayerIcon.Play(currentEffects[index].PlayerIcon.GetCurrentAnimatorStateInfo(0).shortNameHash, 0, 1);
         }
 
-        // The callback runs here and again if OnAnimationEnd fires later, so the end callback may
-        // run twice.
+        // The callback runs here; it is cleared once run, so a later OnAnimationEnd does not run
+        // it again.
         InvokeCallback();
     }
 
@@ -262,7 +262,9 @@ public class EvolveAnimation : MonoBehaviour
     {
         if(endCallback != null)
         {
-            endCallback();
+            System.Action callback = endCallback;
+            endCallback = null;
+            callback();
         }
     }
 
