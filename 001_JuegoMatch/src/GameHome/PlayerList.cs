@@ -194,8 +194,8 @@ namespace GameHome {
 				pi.SetTapCallback(OnPlayerTapped);
 				// Notice
 				Transform noticeParent = SetScreenTopNoticeActive(player.transform,notice.category);
-				Transform from = noticeParent.FindChild ("from");
-				Transform to = 	noticeParent.FindChild ("to");
+				Transform from = noticeParent != null ? noticeParent.FindChild ("from") : null;
+				Transform to = 	noticeParent != null ? noticeParent.FindChild ("to") : null;
 				if (!string.IsNullOrEmpty(notice.fromValue) && from != null)
 				{
 					if (notice.category == NoticeCategoryType.REIN)
