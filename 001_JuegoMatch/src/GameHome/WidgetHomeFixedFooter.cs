@@ -193,9 +193,9 @@ namespace GameHome {
 
 				// チーム編成のボタンにチュートリアル矢印を合わせるための情報保存
 				if (pageInfo.page == Page.Team) {
-					// Only the second Team plate this component creates is kept, since the counter
+					// Only the first Team plate this component creates is kept, since the counter
 					// is not reset between calls.
-					if (tutorialTeamFooterCount == 1) {
+					if (tutorialTeamFooterCount == 0) {
 						teamFooterButton = newObj.transform.FindChild("Top/Btn/Button").GetComponent<UIWidget>();
 					}
 					tutorialTeamFooterCount++;
