@@ -614,10 +614,6 @@ public class HttpSendRequest : MonoBehaviour
 			OnSuccess();
 			ProfilerUtility.EndSample();
 		}
-		if ( OnGlobalRequestFinished != null )
-		{
-			OnGlobalRequestFinished(lastCommand);
-		}
 	}
 
 	private void DeserializeJson( string jsonStr )
@@ -825,6 +821,11 @@ public class HttpSendRequest : MonoBehaviour
 		isSuccess = true;
 		isDummy = false;
 
+		if ( OnGlobalRequestFinished != null )
+		{
+			OnGlobalRequestFinished(lastCommand);
+		}
+
 		if ( successCallback != null )
 		{
 			successCallback( response );
@@ -883,6 +884,11 @@ public class HttpSendRequest : MonoBehaviour
 			isSuccess = false;
 			isFinish = true;
 			isDummy = false;
+			// OK_DIALOG raises the finished hook in OnErrorFinish.
+			if ( errorHandling != HttpResponseError.Handling.OK_DIALOG && OnGlobalRequestFinished != null )
+			{
+				OnGlobalRequestFinished(lastCommand);
+			}
 		}
 
 		switch ( errorHandling )
@@ -1076,6 +1082,11 @@ public class HttpSendRequest : MonoBehaviour
 		isDummy = false;
 
 		this.SetDisableButtonObject(true);
+
+		if ( OnGlobalRequestFinished != null )
+		{
+			OnGlobalRequestFinished(lastCommand);
+		}
 
 		if ( failedCallback != null )
 		{
