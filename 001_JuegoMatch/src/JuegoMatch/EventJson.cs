@@ -107,7 +107,10 @@ namespace JuegoMatch
                 // This direct cast throws if the reader produced anything other than an int array.
                 var tmp = (int[])data[plKey];
                 var lis = new List<int>();
-                lis.AddRange(tmp);
+                if (tmp != null)
+                {
+                    lis.AddRange(tmp);
+                }
                 juegoPlayerId = lis;
             }
             else
@@ -122,7 +125,7 @@ namespace JuegoMatch
                 soundEvents = new List<SoundEvent>();
                 // The length test reads the value as object[]; the loop below then needs the
                 // elements typed as dictionaries.
-                if (0 < (data[seKey] as object[]).Length)
+                if (data[seKey] != null && 0 < (data[seKey] as object[]).Length)
                 {
                     foreach (var item in (data[seKey] as Dictionary<string, object>[]))
                     {
