@@ -100,9 +100,16 @@ namespace JuegoMatch
             }
             else
             {
-                // The previous event scene is destroyed before the first load of a new scene, even
-                // if that scene was cached.
-                GameObjectHelper.Destroy(eventScene);
+                // The previous event scene is destroyed before the first load of a new scene; if
+                // that scene was cached it is only hidden.
+                if (eventScene != null && cacheEventObject.ContainsValue(eventScene))
+                {
+                    eventScene.SetActive(false); //非表示
+                }
+                else
+                {
+                    GameObjectHelper.Destroy(eventScene);
+                }
                 //アクティブシーン取得
                 var currentScene = SceneManager.instance.GetNowSceneGameObject();
                 var prf = LoadEventPrefab(sceneName);
