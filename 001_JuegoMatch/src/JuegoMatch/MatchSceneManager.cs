@@ -317,9 +317,11 @@ namespace JuegoMatch
                             {
                                 ///試合終わった
                                 MatchManager.instance.FinishMatch();
+                                step = Step.End;
+                                return;
                             }
-                            // After FinishMatch this still goes to TransitionLoop, unlike the
-                            // non-skip path, which ends at End.
+                            // After FinishMatch this ends at End, like the non-skip path;
+                            // otherwise it goes on to TransitionLoop.
                             step = Step.TransitionLoop;
                             return;
                         }
