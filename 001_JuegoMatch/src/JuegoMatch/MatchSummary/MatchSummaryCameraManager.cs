@@ -114,8 +114,8 @@ namespace JuegoMatch.MatchSummary
             switch (m_SceneType)
             {
                 case MatchSummarySceneTypes.Wide:
-                    // Wide view always reports that it is moving.
-                    return true;
+                    // Wide view never reports that it is moving.
+                    return false;
 
                 case MatchSummarySceneTypes.Normal:
                     return m_RailCamera.IsMoving();
