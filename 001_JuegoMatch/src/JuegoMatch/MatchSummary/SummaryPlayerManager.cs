@@ -480,10 +480,9 @@ namespace JuegoMatch.MatchSummary
             for (int i = 0, n = targetPositionIds.Count; i < n; ++i )
             {
                 int targetPositionId = targetPositionIds[i];
-                // Position ids are turned into inventory ids using the acting side's deck but
-                // looked up on targetSide. When the target is the other team, this works only if
-                // the positions map the same way.
-                int targetInvId = FindInventoryByPositionId(side, targetPositionId);
+                // Position ids are turned into inventory ids using targetSide's deck and
+                // looked up on targetSide.
+                int targetInvId = FindInventoryByPositionId(targetSide, targetPositionId);
 
                 DebugUtils.Log(side + ":" + targetPositionId + "(" + targetInvId + "):" + kadaiId, DebugUtils.Hockey.SEND_NEVER);
 
