@@ -47,6 +47,11 @@ public class iTween : MonoBehaviour
 		foreach (var t in target.GetComponents<iTween>()) t.Kill();
 	}
 
+	public static int Count(GameObject target)
+	{
+		return target.GetComponents<iTween>().Length;
+	}
+
 	public static void Pause(GameObject target, bool includechildren)
 	{
 		foreach (var t in includechildren ? target.GetComponentsInChildren<iTween>(true) : target.GetComponents<iTween>()) t.isPaused = true;

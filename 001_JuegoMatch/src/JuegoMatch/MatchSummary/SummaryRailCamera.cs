@@ -191,6 +191,10 @@ namespace JuegoMatch.MatchSummary
 				// zの距離が短い場合は動かさない
 				if(Mathf.Abs(lookatPos.z - to.z) < this.minLength && Mathf.Abs(lookatPos.x - to.x) < 5f && inScreen)
 				{
+					if(iTween.Count(gameObject) == 0 && callback != null)
+					{
+						callback();
+					}
 					return;
 				}
 
