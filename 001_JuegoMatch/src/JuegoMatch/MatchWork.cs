@@ -147,11 +147,11 @@ namespace JuegoMatch
             {
                 Deck deck = MatchProxy.GetFirstDeckFromQuestStatus(user);
 
-                // This only logs a warning; the indexer below still throws KeyNotFoundException
-                // when the id is absent.
+                // This logs a warning and returns -1 when the id is absent, like the player side.
                 if (!deck.playersInvIdToPositions.ContainsKey(invId))
                 {
                     DebugUtils.LogWarning("no invid", DebugUtils.Hockey.SEND_NEVER);
+                    return -1;
                 }
 
                 int positionId = deck.playersInvIdToPositions[invId];
@@ -304,8 +304,8 @@ namespace JuegoMatch
             {
                 deck = MatchProxy.instance.GetChosenDeck();
 
-                // The player side checks substitutesByInvId for null, but the opponent branch
-                // below indexes it without that check.
+                // The player side checks substitutesByInvId for null, as do the opponent
+                // branches below.
                 if (deck.substitutesByInvId != null)
                 {
                     for (int i = 0, max = deck.substitutesByInvId.Count; i < max; ++i)
@@ -336,16 +336,19 @@ namespace JuegoMatch
                 if (user != null)
                 {
                     deck = MatchProxy.GetFirstDeckFromQuestStatus(user);
-                    for (int i = 0, max = deck.substitutesByInvId.Count; i < max; ++i)
+                    if (deck.substitutesByInvId != null)
                     {
-                        int invId = deck.substitutesByInvId[i];
+                        for (int i = 0, max = deck.substitutesByInvId.Count; i < max; ++i)
+                        {
+                            int invId = deck.substitutesByInvId[i];
 
-                        // Opponent substitutes get only the Player object, with no ConfigPlayer,
-                        // unlike the player's own substitutes.
-                        Player player = MatchProxy.GetOpponentPlayerFromInventoryId(user, invId);
-                        MatchPlayerData data = new MatchPlayerData();
-                        data.player = player;
-                        subPlayerData[teamSide][invId] = data;
+                            // Opponent substitutes get only the Player object, with no ConfigPlayer,
+                            // unlike the player's own substitutes.
+                            Player player = MatchProxy.GetOpponentPlayerFromInventoryId(user, invId);
+                            MatchPlayerData data = new MatchPlayerData();
+                            data.player = player;
+                            subPlayerData[teamSide][invId] = data;
+                        }
                     }
                 }
                 else
