@@ -412,6 +412,11 @@ namespace JuegoMatch
                         if (playerObj == null)
                         {
                             DebugUtils.Log("playerObj is null.", DebugUtils.Hockey.SEND_ALWAYS);
+                            ModelData failedData = new ModelData();
+                            failedData.isReady = false;
+                            failedData.model = null;
+                            modelDict[teamSide][key] = failedData;
+                            return failedData;
                         }
 
                         // 原点から落ちたところに生成
