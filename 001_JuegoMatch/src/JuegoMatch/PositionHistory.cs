@@ -13,7 +13,7 @@ namespace JuegoMatch {
 		public int historyCount {get; private set;}
 
 		public PositionHistory(int historyCount) {
-			this.historyCount = historyCount;
+			this.historyCount = 0;
 			inIndex = 0;
 
 			history = new T[historyCount];
