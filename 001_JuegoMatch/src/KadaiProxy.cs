@@ -375,7 +375,7 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
         // id=0を除いて (navigation bar)
         foreach (ConfigKadaiItem item in database.ConfigKadaiSystem.configKadaiItem)
         {
-            if (item.id == 0) { return; }
+            if (item.id == 0) { continue; }
             ConfigKadaiItemById.Add(item.id, item);
         }
     }
@@ -536,10 +536,10 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
     {
         ConfigKadaiItemRarityById = new Dictionary<int, ConfigKadaiItemRarity>();
         ServerMasterDatabase database = ServerMasterData.GetDatabase();
-        // Same early return at id 0 as the item table.
+        // Skips id 0, as the item table does.
         foreach (ConfigKadaiItemRarity item in database.ConfigKadaiSystem.configKadaiItemRarity)
         {
-            if (item.id == 0) { return; }
+            if (item.id == 0) { continue; }
             ConfigKadaiItemRarityById.Add(item.id, item);
         }
     }
@@ -634,6 +634,7 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
         // are ignored.
         foreach (ConfigKadaiItem item in configKadaiItems)
         {
+            if (item == null) { continue; }
             switch (item.category) {
                 case CategoryPASS:
                     primarayParam.PASS++;
@@ -676,10 +677,10 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
     {
         ConfigKadaiPlayerParameterRarity = new Dictionary<int, ConfigPlayerParameterRarity>();
         ServerMasterDatabase database = ServerMasterData.GetDatabase();
-        // Same early return at id 0 as the item table.
+        // Skips id 0, as the item table does.
         foreach (ConfigPlayerParameterRarity item in database.ConfigKadaiSystem.configPlayerParameterRarity)
         {
-            if (item.id == 0) { return; }
+            if (item.id == 0) { continue; }
             ConfigKadaiPlayerParameterRarity.Add(item.id, item);
         }
     }
@@ -754,7 +755,7 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
 
         for (int i = 0; i < configKadaiItems.Count; i++)
         {
-            if (IsExistAssignedKadai(configKadaiItems[i].id))
+            if (configKadaiItems[i] != null && IsExistAssignedKadai(configKadaiItems[i].id))
             {
                 numDropped++;
             }
@@ -959,6 +960,7 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
         // プレイヤーの情報を入れないKADAIだけの一覧
         foreach (ConfigKadaiItem kadaiItem in configKadaiItems)
         {
+            if (kadaiItem == null) { continue; }
             int loopKey = kadaiItem.id;
 
             PlayerKadai pKadai = new PlayerKadai();
