@@ -171,6 +171,9 @@ public class ListDialog : DialogBase
 					}
 					scrollView.horizontalScrollBar = scrollBar;
 					scrollBar.alpha = 1.0f;
+					if(tableTrans != null)
+						foreach(UIDragScrollView drag in tableTrans.GetComponentsInChildren<UIDragScrollView>())
+							drag.enabled = true;
 					
 					if(horizontal == false)
 					{
@@ -227,6 +230,9 @@ public class ListDialog : DialogBase
 					}
 					scrollView.verticalScrollBar = scrollBar;
 					scrollBar.alpha = 1.0f;
+					if(tableTrans != null)
+						foreach(UIDragScrollView drag in tableTrans.GetComponentsInChildren<UIDragScrollView>())
+							drag.enabled = true;
 					
 					if(horizontal == false)
 					{
