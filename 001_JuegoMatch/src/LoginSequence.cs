@@ -61,6 +61,7 @@ public class LoginSequence : SequenceBase
                     // Save new account token
                     UserData.instance.NewAccountToken = preResetResult.newAccountToken;
                     UserData.instance.DeleteCurrentUser();
+                    step = Step.CreateUser;
                     CreateUser();
                 },
                 (HttpCommand command, object result) => {
@@ -71,13 +72,16 @@ public class LoginSequence : SequenceBase
                     // And was in the newer version, so it should not be FORCED to repeat the tutorial
                     TutorialProxy.instance.FinishMatchLeagueTutorialIfOldVersion();
                     TutorialProxy.instance.FinishTutorialIfOldVersion();                        
+                    step = Step.Login;
                     Login();
                 }
             );
         } else if( UserData.instance.clientId == null ) {
 			DebugUtils.Log( "no uid, start create user." );
+			step = Step.CreateUser;
 			CreateUser();
 		} else {
+			step = Step.Login;
 			Login();
 		}
 	}
