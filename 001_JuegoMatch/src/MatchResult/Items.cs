@@ -124,7 +124,7 @@ public class Items : MonoBehaviour
             yield return new WaitForSeconds(DurationTime);
         }
 
-        // Set only when the coroutine finishes, and skipping leaves IsFinished unset.
+        // Set when the coroutine finishes; SkipAnimation also sets IsFinished.
         IsFinished = true;
     }
 
@@ -140,6 +140,8 @@ public class Items : MonoBehaviour
         {
             item.gameObject.SetActive(true);
         }
+
+        IsFinished = true;
     }
 }
 
