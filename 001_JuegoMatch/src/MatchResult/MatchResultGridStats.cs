@@ -104,11 +104,10 @@ namespace MatchResult
           }
 
           ConfigPlayer player = ToConfigPlayer(side, inventoryId, opponentScorers);
-          // The assert only reports the problem. player.nameShort is read on the next use either
-          // way.
+          // The assert only reports the problem. An unknown player is shown with an empty name.
           DebugUtils.Assert(player != null, "Unknown player: side=" + side + ", inventoryId=" + inventoryId, DebugUtils.Hockey.SEND_ALWAYS);
 
-          GoalStats.Create(m_Table.gameObject, side, time, player.nameShort);
+          GoalStats.Create(m_Table.gameObject, side, time, player != null ? player.nameShort : string.Empty);
 
           scoreIndex++;
         }
