@@ -317,7 +317,7 @@ namespace MatchResult {
 		private void PlayModelNormalAnimation(MatchResultScore.ScoreResultType resultType) {
 			string stateName = null;
 
-			// PkDraw has no model clip; its state name stays null.
+			// PkDraw has no model clip of its own, so it plays the draw clip.
 			switch (resultType) {
 			case MatchResultScore.ScoreResultType.Win:
 				stateName = WinAnimation;
@@ -332,7 +332,7 @@ namespace MatchResult {
 				stateName = PkWinAnimation;
 				break;
 			case MatchResultScore.ScoreResultType.PkDraw:
-				stateName = null;
+				stateName = DrawAnimation;
 				break;
 			case MatchResultScore.ScoreResultType.PkLose:
 				stateName = PkLoseAnimation;
@@ -365,7 +365,7 @@ namespace MatchResult {
 				stateName = PkWinSkipAnimation;
 				break;
 			case MatchResultScore.ScoreResultType.PkDraw:
-				stateName = null;
+				stateName = DrawSkipAnimation;
 				break;
 			case MatchResultScore.ScoreResultType.PkLose:
 				stateName = PkLoseSkipAnimation;
@@ -450,7 +450,7 @@ namespace MatchResult {
 		private bool IsFinishedAnimation(Animator animator, string stateName) {
 			AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(0);
 			// The name check stops a stale or transitioning state from counting as finished. A
-			// state that never matches, as with PkDraw's null name, keeps the step in Animation.
+			// state that never matches keeps the step in Animation.
 			return (1.0f <= info.normalizedTime) && info.IsName(stateName);
 		}
 
