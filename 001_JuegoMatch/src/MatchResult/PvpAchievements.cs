@@ -52,7 +52,7 @@ namespace MatchResult
       for (int i = 0, max = itemIds.Count; i < max; i++){
         Component item = CreateItem(itemIds[i]);
         // An unknown id leaves a null slot in m_Items, and the Animate and SkipAnimation loops
-        // dereference every slot.
+        // skip null slots.
         if(item != null){
           m_Items[i] = item;
         }
@@ -121,7 +121,7 @@ namespace MatchResult
       gameObject.SetActive(true);
       foreach (var item in m_Items)
       {
-        item.gameObject.SetActive(false);
+        if (item != null) item.gameObject.SetActive(false);
       }
       StartCoroutine(AnimateCoroutine());
     }
@@ -133,6 +133,7 @@ namespace MatchResult
     {
       foreach (var item in m_Items)
       {
+        if (item == null) continue;
         item.gameObject.SetActive(true);
         yield return new WaitForSeconds(DurationTime);
       }
@@ -146,7 +147,7 @@ namespace MatchResult
       StopAllCoroutines();
       foreach (var item in m_Items)
       {
-        item.gameObject.SetActive(true);
+        if (item != null) item.gameObject.SetActive(true);
       }
     }
   }
