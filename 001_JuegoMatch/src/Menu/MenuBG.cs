@@ -121,7 +121,7 @@ namespace Menu
 			}
 			// lastBG and currentBG shift by one on each change, so LastBG names the background
 			// shown before the current one.
-			if (string.IsNullOrEmpty (lastBG)) {
+			if (!string.IsNullOrEmpty (lastBG)) {
 				BundleResource.UnmountForResource (lastBG);
 			}
 			lastBG = currentBG;
@@ -209,6 +209,7 @@ namespace Menu
 			if (colorFade) {
 				this.bgTexture.alpha = 1f;
 				fadeMode = FadeMode.FadeOut;
+				this.bgTexObjLast.SetActive (false);
 			} else {
 				fadeMode = FadeMode.None;
 				this.bgTexObj.SetActive (false);
