@@ -698,6 +698,7 @@ namespace Menu
                 naviScenario.FreeNaviList();
                 if (finishCallback != null)
                 {
+                    commentChangeTime = 0;
                     finishCallback();
                     return;
                 }   
@@ -1025,7 +1026,12 @@ namespace Menu
 				//シーズンを先に試みて
 				if (!string.IsNullOrEmpty(SingletonMono<NaviProxy>.instance.currentSeason))
 				{
-					isCompleated = SetImage(info.image + "/" + SingletonMono<NaviProxy>.instance.currentSeason + "/" + info.action, out isFade);
+					string seasonImage = info.image + "/" + SingletonMono<NaviProxy>.instance.currentSeason + "/" + info.action;
+					Texture2D seasonTex = null;
+					if (BundleResource.TryLoad<Texture2D>(string.Format(ImagePath, seasonImage), out seasonTex))
+					{
+						isCompleated = SetImage(seasonImage, out isFade);
+					}
 				}
 				if (!isCompleated)
 				{
