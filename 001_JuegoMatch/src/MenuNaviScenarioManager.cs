@@ -108,6 +108,9 @@ public class MenuNaviScenarioManager : MonoBehaviour
 						currentInfo = currentList [currentIndex];
 						// If this removal empties the list, later calls return the default info.
 						currentList.RemoveAt (currentIndex);
+						if (currentIndex >= currentList.Count) {
+								currentIndex = 0;
+						}
 				} else {
 						currentInfo = currentList [currentIndex];
 						currentIndex = (currentIndex + 1) % currentList.Count;
