@@ -96,8 +96,7 @@ public class MessageVariable
 			{
 				return string.Empty;
 			}
-			// Reads through UserProxy.instance, which this case does not check for null.
-			return UserProxy.instance.GetLocalClubName();
+			return GameWork.instance.foxUser.profile.clubName;
 		case "NowStamina":
 			if (GameWork.instance == null)
 			{
