@@ -321,7 +321,7 @@ public class MultipleBigPlayerWidget : WidgetItem
 		swipeDir = dir;
 
 		// A vertical swipe is turned into left or right by the sign of delta.x; with delta.x of
-		// zero it stays vertical and takes the else branch below.
+		// zero it stays vertical and moves no player.
 		switch (dir)
 		{
 		case NGUIDetectSwipe.Direction.Up:		// 上向にフリック
@@ -335,6 +335,11 @@ public class MultipleBigPlayerWidget : WidgetItem
 				swipeDir = NGUIDetectSwipe.Direction.Left;
 			}
 			break;
+		}
+
+		if (swipeDir != NGUIDetectSwipe.Direction.Left && swipeDir != NGUIDetectSwipe.Direction.Right)
+		{
+			return;
 		}
 
 		var playerCount = bigPlayersRegularPlayers.Length;
