@@ -144,14 +144,14 @@ public class NGUIDragDropItem : UIDragDropItem
 				else
 				{
 					// アイテムが入ってる。
-					if(changeOnDrop && myItem.changeOnDrop)
+					if(changeOnDrop && surfaceItem.changeOnDrop)
 					{
 						surfaceItem.stacked = true;
 						surfaceItem.enabled = true;
 						
 						// The dragged object takes the place of its left-behind copy, which is
 						// then removed.
-						gameObject.transform.position = myItem._clone.transform.position;
+						gameObject.transform.position = myItem._clone != null ? myItem._clone.transform.position : orgPos;
 						
 						Torravan.GameObjectHelper.SafeDestroy(myItem._clone);
 						
