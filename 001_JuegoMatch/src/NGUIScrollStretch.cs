@@ -42,6 +42,12 @@ public class NGUIScrollStretch : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if( stretchFlag ){
+			if( onceSetupParam ){
+				gameObject.transform.localPosition = localPos;
+				if( scrollPanel != null ){
+					scrollPanel.baseClipRegion = panelClipRegion;
+				}
+			}
 			onceSetupParam = false;
 
 			stretchFlag = false;
