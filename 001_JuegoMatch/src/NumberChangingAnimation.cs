@@ -71,7 +71,7 @@ public class NumberChangingAnimation : MonoBehaviour
 
 		// A step can be negative when counting down; a zero duration gives an infinite step, which
 		// ends the count in the first update.
-		var stepPerSeconds = (to-from)/duration;
+		var stepPerSeconds = from == to ? 0f : (to-from)/duration;
 		RunAnimation(stepPerSeconds, from, to, callback);
 	}
 	
