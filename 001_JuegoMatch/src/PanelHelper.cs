@@ -8,6 +8,7 @@ public class PanelHelper
 {
     private float positionY;
     private float positionX;
+    private bool positionYSet;
 
     public PanelHelper() { }
 
@@ -35,12 +36,13 @@ public class PanelHelper
 
     public void SetPosition(GameObject parent, GameObject widget, int margin, bool vertical = true)
     {
-        // Zero means nothing has been placed yet. For a 600-high view and a 100-high first item,
+        // The start is computed once, before anything is placed. For a 600-high view and a 100-high first item,
         // the start is 250.
-        if (positionY == 0)
+        if (!positionYSet)
         {
             var panel = parent.GetComponent<UIPanel>();
             positionY = (panel.GetViewSize().y - NGUIMath.CalculateRelativeWidgetBounds(widget.transform).size.y) / 2;
+            positionYSet = true;
         }
 
         if (vertical)
