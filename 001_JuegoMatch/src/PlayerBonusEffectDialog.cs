@@ -191,7 +191,7 @@ public class PlayerBonusEffectDialog : DialogBase
 						scrollCollider.enabled = false;
 					}
 					// ドラッグ判定
-					var drags = tableTrans.GetComponentsInChildren<UIDragScrollView>();
+					var drags = tableTrans != null ? tableTrans.GetComponentsInChildren<UIDragScrollView>() : null;
 					if (drags != null && drags.Length > 0)
 					{
 						for (var i = 0; i < drags.Length; ++i)
@@ -240,7 +240,7 @@ public class PlayerBonusEffectDialog : DialogBase
 						scrollCollider.enabled = false;
 					}
 					// ドラッグ判定
-					var drags = tableTrans.GetComponentsInChildren<UIDragScrollView>();
+					var drags = tableTrans != null ? tableTrans.GetComponentsInChildren<UIDragScrollView>() : null;
 					if (drags != null && drags.Length > 0)
 					{
 						for (var i = 0; i < drags.Length; ++i)
