@@ -25,6 +25,7 @@ public class PlayerCreator : MonoBehaviour
 	RenderTexture m_normalRT;
 	Material m_instancedMaterial;  // Body Material after processed
 	Mesh m_combinedMesh;	// Body Mesh after processed
+	Mesh[] m_lodCombinedMeshes;	// Body Mesh of each LOD after processed
 
 	private PlayerCreatorResourceData m_texResourceData;
 
@@ -143,14 +144,15 @@ public class PlayerCreator : MonoBehaviour
 		Destroy();
 		
 		int numLods = m_lodPlayerModelRefInfo.Length;
+		m_lodCombinedMeshes = new Mesh[numLods];
 		
 		for (int lodIndex = 0; lodIndex < numLods; lodIndex++) {
 			
 			PlayerModelRefInfo playerModelRefInfo = m_lodPlayerModelRefInfo[lodIndex];
 			
-			// Each LOD gets its own combined mesh, but the field keeps only the last one, so only
-			// that mesh is freed by Destroy.
+			// Each LOD gets its own combined mesh; every one is kept so that Destroy frees them all.
 			m_combinedMesh = CombineMeshes(playerModelRefInfo.BodyMesh, headPrefab, hairPrefab);
+			m_lodCombinedMeshes[lodIndex] = m_combinedMesh;
 			playerModelRefInfo.BodyRenderer.sharedMesh = m_combinedMesh;
 		}
 
@@ -268,6 +270,16 @@ public class PlayerCreator : MonoBehaviour
 		GameObjectHelper.SafeDestroy( m_normalRT );
 		
 		GameObjectHelper.SafeDestroy( m_instancedMaterial );
+		if (null != m_lodCombinedMeshes)
+		{
+			foreach (Mesh lodMesh in m_lodCombinedMeshes)
+			{
+				if (lodMesh != m_combinedMesh)
+				{
+					GameObjectHelper.SafeDestroy( lodMesh );
+				}
+			}
+		}
 		GameObjectHelper.SafeDestroy( m_combinedMesh );
 		
 	}
