@@ -117,9 +117,9 @@ public class PlayerIconExtension : MonoBehaviour
 
     private IEnumerator WaitForAnimation()
     {
-        // Waits on layer 0 until normalizedTime reaches the state's length value, then holds the
+        // Waits on layer 0 until normalizedTime reaches 1 (one full play of the clip), then holds the
         // badge for ANIMATION_VIEW_TIME seconds before switching.
-        while (currentAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < currentAnimator.GetCurrentAnimatorStateInfo(0).length)
+        while (currentAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1.0f)
         {
             yield return null;
         }
@@ -134,6 +134,7 @@ public class PlayerIconExtension : MonoBehaviour
     /// </summary>
     public void StopAnimation()
     {
+        StopAllCoroutines();
         LevelUp.Play("Idle");
         Kadai.Play("Idle");
     }
