@@ -226,7 +226,7 @@ public class PlayerItem : BasePlayerItem
     {
         // A Unity object that has been destroyed compares equal to null, so this stops a download
         // that finishes after the item is gone from writing to its textures.
-        if (this == null)
+        if (this == null || this.player != player)
         {
             return;
         }
