@@ -227,6 +227,10 @@ public class PlayerItemBig : WidgetItem, ISpawnable
 		{
 			AddLoadedCallback(loadedCallback);
 		}
+		else
+		{
+			this.loadedCallback = null;
+		}
 
 		gameObject.name = "PlayerItemBig";
 
@@ -371,13 +375,16 @@ public class PlayerItemBig : WidgetItem, ISpawnable
 				PlayerProxy.TryParseColor(cr.itemJerseyNameFontColor),
 				PlayerProxy.TryParseColor(cr.itemClubNameFontColor));
 
-		// The limited label is only ever switched on here, never off, so on a reused card it can
-		// stay visible from an earlier player.
+		// The limited label is switched on for limited players and off for all others.
 		if (cp.IsLimited())
 		{
 			limitedLabel.gameObject.SetActive(true);
 			limitedLabel.text = cp.limitedText;
 			limitedLabel.color = cr.itemLimitedTextColor.RGBAToColor();
+		}
+		else
+		{
+			limitedLabel.gameObject.SetActive(false);
 		}
 
 		if (useEffect)
