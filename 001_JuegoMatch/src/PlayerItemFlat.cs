@@ -109,6 +109,7 @@ public class PlayerItemFlat : BasePlayerItem
         // raise would never be undone.
         depthWidgets = new Stack<UIWidget>();
         m_uiWidget.depth += DRAG_DEPTH;
+        depthWidgets.Push(m_uiWidget);
         Transform[] parts = transform.FindChild("PlayerItemInside/Parts").GetComponentsInChildren<Transform>();
         foreach (Transform part in parts)
         {
