@@ -99,6 +99,7 @@ public class PlayerItemFlatTextures
 		foreach (Player player in playerItemsToLoad) {
 			if( !player.IsPlayerValid() ) {
 				OnPlayerLoadComplete(player.id);
+				OnPlayerItemBGLoadComplete(player);
 				continue;
 			}
 
