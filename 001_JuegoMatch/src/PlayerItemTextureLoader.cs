@@ -59,10 +59,11 @@ public class PlayerItemTextureLoader : Torravan.SingletonMono<PlayerItemTextureL
 		
 		foreach(var bundleName in work)
 		{
-			// The lambda captures the foreach variable. Under the .NET 3.5 compiler every
-			// iteration shares one variable, so a callback that runs after the loop can remove a
-			// different bundle name than the one it was started for.
-			Torravan.BundleResource.EnsureAssetBundleExistsAsync(bundleName, () => downloadingItemSizes.Remove(bundleName));
+			// The lambda captures a copy made in each iteration. Under the .NET 3.5 compiler every
+			// iteration shares one foreach variable, so each callback removes the bundle name it
+			// was started for only through this copy.
+			var startedBundleName = bundleName;
+			Torravan.BundleResource.EnsureAssetBundleExistsAsync(startedBundleName, () => downloadingItemSizes.Remove(startedBundleName));
 		}
 	}
 	
