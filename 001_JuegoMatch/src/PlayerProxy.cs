@@ -168,8 +168,9 @@ public class PlayerProxy : BaseProxy<PlayerProxy>
 	
 	public bool isPlayerCoach(int configPlayerId)
 	{
-		// coachIds is only filled by InitPlayersById, and this overload does not call it, so
-		// coachIds must already be built. If it is null, Count throws.
+		// coachIds is only filled by InitPlayersById, which is called here if it is not built yet.
+		if(null == coachIds)
+			InitPlayersById();
 		DebugUtils.Assert(coachIds.Count > 0, "InitPlayersById must be called before isPlayerCoach", DebugUtils.Hockey.SEND_ALWAYS);
 
 		return coachIds.Contains(configPlayerId);
@@ -1200,9 +1201,11 @@ public class PlayerProxy : BaseProxy<PlayerProxy>
 		// Filter to only include players not in decks	
 		List<FOX3api.Player> localPlayersNotInDeck = new List<FOX3api.Player>();
 		FOX3api.Player[] allPlayers = GetLocalPlayers();
+		if(null == coachIds)
+			InitPlayersById();
 		foreach(FOX3api.Player player in allPlayers)
 		{
-			// coachIds must already be built here, because this method does not initialize it.
+			// coachIds is built above if it was not built yet.
 			if(false == playerIdsInDeck.Contains(player.inventoryId) && false == coachIds.Contains(player.id))
 			{
 				localPlayersNotInDeck.Add(player);
