@@ -132,6 +132,8 @@ namespace PvpLeague
 
             m_PlayerTopAnimationLine.gameObject.SetActive(isUser1Win);
             m_PlayerBottomAnimationLine.gameObject.SetActive(isUser2Win);
+            m_PlayerTopHeightAnimationLine.gameObject.SetActive(isUser1Win);
+            m_PlayerBottomHeightAnimationLine.gameObject.SetActive(isUser2Win);
             // The animation root is turned on before the scales are reset to zero. The animated
             // case then grows the lines from zero; the static case sets them straight to full
             // size.
