@@ -1470,8 +1470,7 @@ public class PvpLeagueProxy : BaseProxy<PvpLeagueProxy>
 				leagueId, 
 				type, 
 				dto => {
-					// On failure the comm mark stays visible; the failure callback is expected to
-					// deal with it.
+					// The comm mark is hidden on both the success and the failure path.
 					SingletonMono<CommMarkPanel>.instance.SetDisp( false );
 					if( successCallback != null )
 					{
@@ -1479,6 +1478,7 @@ public class PvpLeagueProxy : BaseProxy<PvpLeagueProxy>
 					}
 				}, 
 				() => {
+					SingletonMono<CommMarkPanel>.instance.SetDisp( false );
 					if( faildCallback != null )
 					{
 						faildCallback();
