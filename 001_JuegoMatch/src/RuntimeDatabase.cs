@@ -65,8 +65,8 @@ public abstract class RuntimeDatabase {
 		}
 		ProfilerUtility.BeginSample("RuntimeDatabase::LoadDatabase");
 		T loadedDatabase = null;
+		Stream stream = null;
 		try {
-			Stream stream;
 			if (isCrypted) {
 				ProfilerUtility.BeginSample("Crypted");
 				ProfilerUtility.EndSample();
@@ -84,6 +84,9 @@ public abstract class RuntimeDatabase {
 		}
 		catch (Exception)
 		{
+			if (stream != null) {
+				stream.Close();
+			}
 			loadedDatabase = new T();
 		}
 		ProfilerUtility.EndSample();
