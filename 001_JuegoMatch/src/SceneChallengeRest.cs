@@ -137,6 +137,7 @@ public class SceneChallengeRest : SceneTop<SceneChallengeRest>
 
 				if (this.helper.isTweenEnd)
 				{
+					buttonObj.SetActive(true);
 					mode = Mode.WaitTap;
 				}
 				break;
