@@ -386,7 +386,11 @@ public class SceneChallengeTraining : SceneTop<SceneChallengeTraining> {
 				// The header counts switch to the new report values only after the item window
 				// finishes, so the totals change in step with the reward animation.
 				headerGauge.SetBallNum(newRepo.balls);
-				EndAnimation();
+				if(bGetTicket == true) {
+					StartGetTicket();
+				} else {
+					EndAnimation();
+				}
 			}
 			break;
 		case Mode.TicketAnim:
