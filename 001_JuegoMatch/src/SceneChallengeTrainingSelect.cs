@@ -1069,7 +1069,9 @@ public class SceneChallengeTrainingSelect : Torravan.SceneTop<SceneChallengeTrai
 				// 終了
 				mode = Mode.WaitKadaiTraining;
 				staminaRate = 1f;
-				Torravan.SingletonMono<Menu.MenuCollisionMask>.instance.Off();
+				if( !onTraining ) {
+					Torravan.SingletonMono<Menu.MenuCollisionMask>.instance.Off();
+				}
 			}
 			// ゲージ更新
 			float power = ( preStamina + staminaDelta * staminaRate );
