@@ -44,7 +44,7 @@ public class SceneDebugSample : SceneTop<SceneDebugSample>
 	{
 		var ui = SceneManager.instance.GetNowSceneUI();
 
-		var buttonObj = Resources.Load<GameObject>("Prefabs/SceneUI/SceneDebug/SceneDebugMenu/ButtonMenu.prefab");
+		var buttonObj = Resources.Load<GameObject>("Prefabs/SceneUI/SceneDebug/SceneDebugMenu/ButtonMenu");
 
 		// メニューの生成.
 		scrollView = ui.transform.FindChild("Scroll View").gameObject.GetComponent<UIScrollView>();
