@@ -1472,7 +1472,9 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 				this.paramsTop.conditionObjs[i].SetActive(false);
 				this.paramsTop.conditionIcons[i].gameObject.SetActive(false);
 			}
+			this.paramsTop.matchDescriptionLabel.gameObject.SetActive(true);
 			this.SetTitleText(this.paramsTop.matchDescriptionLabel, stage.opponentDescription, stage.opponentDescriptionFontSize.ToString());
+			orCreate.SetEnable(true, false, false);
 		}
 		else
 		{
