@@ -463,6 +463,12 @@ public class SceneDownload : SceneTop<SceneDownload> {
 
 	private void OnCloseNotEnoughStorageDialog(object param) {
 		notEnoughStorageDialog.Close(delegate(object obj) { notEnoughStorageDialog = null; });
+		// Only the storage check stops the download (Error); a dialog from a failed save only
+		// pauses it until closed.
+		if (step == Step.Error) {
+			nextSceneName = Torravan.SceneManager.SceneName.Title;
+			step = Step.Finish;
+		}
 	}
 
 	private void OnClickConfirmDialog(object param) {
