@@ -73,8 +73,12 @@ public class SceneFriendDeck : SceneTop<SceneFriendDeck>
         WidgetTeamDeck.Options options = new WidgetTeamDeck.Options();
 
         // With no selected user or no decks the widget is never spawned, so widgetTeamDeck stays
-        // null and IsFinishInitScene would throw when it reads IsWidgetLoaded.
-        if(SingletonMono<FriendProxy>.instance.selectedPlayers == null || SingletonMono<FriendProxy>.instance.selectedPlayers.decks == null) return;
+        // null and the scene goes back to the last scene.
+        if(SingletonMono<FriendProxy>.instance.selectedPlayers == null || SingletonMono<FriendProxy>.instance.selectedPlayers.decks == null) {
+            isFinish = true;
+            nextSceneName = SingletonMono<SceneManager> .instance.PeekLastScene();
+            return;
+        }
             
         options.isHideBonusEffects = true;
 
@@ -134,7 +138,7 @@ public class SceneFriendDeck : SceneTop<SceneFriendDeck>
     }
     protected override bool IsFinishInitScene()
     {
-        return widgetTeamDeck.IsWidgetLoaded;
+        return widgetTeamDeck == null || widgetTeamDeck.IsWidgetLoaded;
     }
     /// <summary>
     /// Shared close handler for the result and limit dialogs. A null param comes from
@@ -317,7 +321,7 @@ public class SceneFriendDeck : SceneTop<SceneFriendDeck>
         if(bNextButton == false) {
             // With the friend count at the limit or above it, no request is sent and only a limit
             // dialog is shown. Its OK leaves the scene through OnDialogButtonPressed with a
-            // non-null param, so from the ranking scene the cache is still set to FRIEND.
+            // null param, so the ranking cache is not changed.
             if(SingletonMono<FriendProxy>.instance.nowFriendNum >= SingletonMono<FriendProxy>.instance.friendLimit) {
                 NormalDialog.InitParam initParam = NormalDialog.InitParam.Create(DialogBase.ButtonType.One,
                                                                                  DialogBase.InitParam.defaultSize,
@@ -325,7 +329,7 @@ public class SceneFriendDeck : SceneTop<SceneFriendDeck>
                                                                                  SingletonMono<LocalizationProxy>.instance.GetKey("FriendDialog.MessageLimitMeApprove"),  "",
                                                                                  SingletonMono<LocalizationProxy>.instance.GetKey("Common.Ok"), 
                                                                                  "",   
-                                                                                 OnDialogButtonPressed,
+                                                                                 FailedCallback,
                                                                                  null,
                                                                                  "Normal");
                 dialog = NormalDialog.Create(ui, initParam);
@@ -367,7 +371,7 @@ public class SceneFriendDeck : SceneTop<SceneFriendDeck>
                                                                          SingletonMono<LocalizationProxy>.instance.GetKey("FriendDialog.HeaderLimit"),
                                                                          SingletonMono<LocalizationProxy>.instance.GetKey("FriendDialog.MessageLimitMe"),  "",
                                                                          SingletonMono<LocalizationProxy>.instance.GetKey("Common.Ok"),  "",    
-                                                                         OnDialogButtonPressed,
+                                                                         FailedCallback,
                                                                          null,
                                                                          "Normal");
                 dialog = NormalDialog.Create(ui, initParam);
