@@ -329,7 +329,11 @@ public class SceneLeagueRankMatchAutoResult : SceneTop<SceneLeagueRankMatchAutoR
         }
 
         FriendProxy.instance.SetCompleteCallback(CallbackSearch);
-        FriendProxy.instance.SetFailedCallback(null);
+        FriendProxy.instance.SetFailedCallback(_param =>
+        {
+            CommMarkPanel.instance.SetDisp(false);
+            this.bButtonPressed = false;
+        });
         FriendProxy.instance.SendSearch(clientId);
     }
 
