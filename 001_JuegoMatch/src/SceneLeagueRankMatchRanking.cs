@@ -360,6 +360,8 @@ public class SceneLeagueRankMatchRanking : Torravan.SceneTop<SceneLeagueRankMatc
 			},
 			() =>
 			{
+				// ローディング終了
+				Torravan.SingletonMono<CommMarkPanel>.instance.SetDisp(false);
 				this.bButtonPressed = false;
 			}
 		);
@@ -559,7 +561,7 @@ public class SceneLeagueRankMatchRanking : Torravan.SceneTop<SceneLeagueRankMatc
 
 				// スクロールビュー更新
 				RefreshScrollView(rankingResult);
-			});
+			}, () => Torravan.SingletonMono<CommMarkPanel>.instance.SetDisp (false));
 		}
 	}
 
@@ -600,7 +602,11 @@ public class SceneLeagueRankMatchRanking : Torravan.SceneTop<SceneLeagueRankMatc
 					Torravan.SingletonMono<CommMarkPanel>.instance.SetDisp(false);
 					GoToNextScene(Torravan.SceneManager.SceneName.LeagueRankMatchRecord);
 				},
-				null);
+				delegate {
+					// ローディング終了
+					Torravan.SingletonMono<CommMarkPanel>.instance.SetDisp(false);
+					bButtonPressed = false;
+				});
 		}
 		else
 		{
@@ -633,7 +639,11 @@ public class SceneLeagueRankMatchRanking : Torravan.SceneTop<SceneLeagueRankMatc
 			Torravan.SingletonMono<FriendProxy>.instance.SetCompleteCallback (this.CallbackSearch);
 			// Handlers are set on the shared proxy before the request so the reply reaches this
 			// scene.
-			Torravan.SingletonMono<FriendProxy>.instance.SetFailedCallback (null);
+			Torravan.SingletonMono<FriendProxy>.instance.SetFailedCallback (delegate {
+				// ローディング終了
+				Torravan.SingletonMono<CommMarkPanel>.instance.SetDisp(false);
+				bButtonPressed = false;
+			});
 			Torravan.SingletonMono<FriendProxy>.instance.SendSearch (rankingData.clientId);
 		}
 	}
