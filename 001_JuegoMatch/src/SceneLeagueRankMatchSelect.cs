@@ -91,8 +91,8 @@ public class SceneLeagueRankMatchSelect : SceneTop<SceneLeagueRankMatchSelect>
 							tabType,
 							(FOX3api.PvpRankingOutDto rankingDto)=>{
 								// bPrepEnd is set only once the ranking arrives; until then the
-								// scene does not finish initialising. No failure callback is
-								// passed here.
+								// scene does not finish initialising. The failure callback below
+								// also ends initialisation.
 								paramsTop.myStatusObj.SetActive(false);
 								paramsTop.streakOfWinsObj.SetActive(false);
 								bPrepEnd = true;
@@ -102,7 +102,10 @@ public class SceneLeagueRankMatchSelect : SceneTop<SceneLeagueRankMatchSelect>
 								nextSceneName = SceneManager.SceneName.LeagueRankMatchRanking;
 								isFinish = true;
 							},
-							null);
+							()=>{
+								bPrepEnd = true;
+								Menu.MenuCollisionMask.instance.Off();
+							});
 					}
 					else {
 						// A season still in progress falls through to the normal rival list.
