@@ -128,7 +128,7 @@ public class ScenePlayerEvolution : SceneTop<ScenePlayerEvolution>
 		playerListScript.UncheckAllPlayers();
 		// After unchecking, the evolving player stays disabled so it cannot be picked as its own
 		// partner.
-		DisablePlayersInList(new List<FOX3api.Player>{PlayerListWindow.lastTouchedItem});
+		DisablePlayersInList(new List<FOX3api.Player>{EvolutionProxy.instance.trainedPlayer});
 		SingletonMono<EvolutionProxy>.instance.SetEvolutionPartners(PlayerListWindow.playersChecked);
 		widgetPlayerEvolution.SetTrainingPartnerIcons(PlayerListWindow.playersChecked);
 	}
@@ -292,7 +292,7 @@ public class ScenePlayerEvolution : SceneTop<ScenePlayerEvolution>
 	private void PlayerTapAction(PlayerListWindow.TapMode mode)
 	{
 		List<FOX3api.Player> playersToDisable = new List<FOX3api.Player>();
-		playersToDisable.Add(PlayerListWindow.lastTouchedItem);
+		playersToDisable.Add(mode == PlayerListWindow.TapMode.CHECKING ? EvolutionProxy.instance.trainedPlayer : PlayerListWindow.lastTouchedItem);
 		FOX3api.Player currChallengePlayer = ChallengeProxy.instance.GetCurrentChallengePlayer();
 		if (currChallengePlayer != null) {
 			playersToDisable.Add(currChallengePlayer);
@@ -684,6 +684,7 @@ public class ScenePlayerEvolution : SceneTop<ScenePlayerEvolution>
 
 		}else if(this.newStageRecordByAchievementId != null && this.newStageRecordByAchievementId.Count > 0){
 			ShowAchievements ();
+			this.newStageRecordByAchievementId = null;
 		} else {
 			Finish();
 		}
