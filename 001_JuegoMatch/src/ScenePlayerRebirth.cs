@@ -220,6 +220,7 @@ public class ScenePlayerRebirth : SceneTop<ScenePlayerRebirth>
                 {
                     this.SetCachedCheckedPlayersOnList();
                     bool isPlayerSelected = localCheckedPlayers.Count > 0;
+                    SingletonMono<RebirthProxy>.instance.SetPartnerPlayer(isPlayerSelected ? localCheckedPlayers[0] : null);
                     SetListOrWidgetActive(false, true, false);
                     // The next button is enabled only when a partner had been confirmed before.
                     footer.SetNextButtonState(isPlayerSelected);
@@ -465,7 +466,7 @@ public class ScenePlayerRebirth : SceneTop<ScenePlayerRebirth>
             }
         }
         // The rebirth target itself can never be picked as its own partner.
-        disabled.Add(PlayerListWindow.lastTouchedItem);
+        disabled.Add(SingletonMono<RebirthProxy>.instance.rebirthPlayer);
 
         var challengePlayer = SingletonMono<ChallengeProxy>.instance.GetCurrentChallengePlayer();
         if (challengePlayer != null)
@@ -801,6 +802,7 @@ public class ScenePlayerRebirth : SceneTop<ScenePlayerRebirth>
         if (this.newStageRecordByAchievementId != null && this.newStageRecordByAchievementId.Count > 0)
         {
             ShowAchievements();
+            this.newStageRecordByAchievementId = null;
         }
         else
         {
