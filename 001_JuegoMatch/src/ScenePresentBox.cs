@@ -466,7 +466,7 @@ public class ScenePresentBox : SceneTop<ScenePresentBox>
                 }
                 else
                 {
-                    step = Step.Init;
+                    step = Step.Clean;
                 }
             }
             return;
