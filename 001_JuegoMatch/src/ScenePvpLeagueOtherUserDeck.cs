@@ -22,7 +22,7 @@ public class ScenePvpLeagueOtherUserDeck : SceneTop<ScenePvpLeagueOtherUserDeck>
 
 
     // With no user, players or decks, no widget is spawned and widgetTeamDeck stays null, which
-    // IsFinishInitScene then dereferences.
+    // IsFinishInitScene then checks for.
     if (partnerClubUser == null || partnerClubUser.players == null || partnerClubUser.players.decks == null) {
       return;
     }
@@ -53,7 +53,7 @@ public class ScenePvpLeagueOtherUserDeck : SceneTop<ScenePvpLeagueOtherUserDeck>
 
   /// <summary> シーンの初期化終了確認 </summary>
   protected override bool IsFinishInitScene() {
-    return widgetTeamDeck.IsWidgetLoaded;
+    return widgetTeamDeck == null || widgetTeamDeck.IsWidgetLoaded;
   }
 
   /// <summary> 遷移前に戻るボタン処理 </summary>
