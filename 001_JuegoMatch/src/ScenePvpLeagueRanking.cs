@@ -131,12 +131,11 @@ public class ScenePvpLeagueRanking : SceneTop<ScenePvpLeagueRanking>
                 m_IsSelectedTopRank = !m_IsSelectedTopRank;
                 label.text = GetTopRankMyRankButtonString();
                 var proxy = SingletonMono<PvpLeagueProxy>.instance;
-                // Only the first switch to the near-own list fetches; switching back to top uses
-                // the cache and does not redraw here.
+                // Only the first switch to the near-own list fetches; other switches use the
+                // cache and redraw here.
                 if ((!m_IsSelectedTopRank) && (m_AroundRankingCachedDto == null))
                 {
-                    // The communication mark stays up until the callback hides it; nothing here
-                    // hides it if the request does not call back.
+                    // The communication mark stays up until either callback hides it.
                     SingletonMono<CommMarkPanel>.instance.SetDisp(true);
                     var seasonId = proxy.RankingSeasonId;
                     var leagueId = proxy.RankingLeagueId;
@@ -149,7 +148,11 @@ public class ScenePvpLeagueRanking : SceneTop<ScenePvpLeagueRanking>
                             // argument, so it relies on the proxy storing the latest response.
                             m_AroundRankingCachedDto = proxy.RankingDto;
                             ModifyScrollView();
-                        }, null);
+                        }, () => SingletonMono<CommMarkPanel>.instance.SetDisp(false));
+                }
+                else
+                {
+                    ModifyScrollView();
                 }
             }, null);
     }
