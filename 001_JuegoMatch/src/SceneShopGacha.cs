@@ -890,6 +890,10 @@ public class SceneShopGacha : SceneTop<SceneShopGacha>
 			var playerList = nowGachaInfoList[i].playerRewardList;
 			m_numAllPlayers += playerList.Count;
 		}
+		if (m_numAllPlayers == 0)
+		{
+			allPlayersLoaded = true;
+		}
 		m_gachaPlayerInfoCtrlList.Clear();
 
 		for (int i = 0; i < options.pageTable.Length; i++)
@@ -1064,7 +1068,7 @@ public class SceneShopGacha : SceneTop<SceneShopGacha>
 		++m_numPlayersDownloaded;
 		// Downloads are counted, not matched by player. m_numAllPlayers counts duplicates across
 		// pages, and every requested download is expected to call back once. If the total is 0, no
-		// callback ever arrives, allPlayersLoaded stays false, and scene init never finishes.
+		// callback ever arrives, so SetupVisual sets allPlayersLoaded up front.
 		if (m_numPlayersDownloaded >= m_numAllPlayers)
 		{
 			allPlayersLoaded = true;
@@ -1239,12 +1243,20 @@ public class SceneShopGacha : SceneTop<SceneShopGacha>
 
 			// サーバ確定情報から引く
 			tempGachaInfo.singleEvent = GachaProxy.instance.GetClientGachaEventById(gachaGroupDetail.gachaMetaIds[0]);
+			if (tempGachaInfo.singleEvent == null)
+			{
+				continue;
+			}
 			int metaIndex = GetGachaConfigMetaIndex(tempGachaInfo, tempGachaInfo.singleEvent);
 			tempGachaInfo.singleGachaConfigMeta = tempGachaInfo.singleEvent.metas[metaIndex];
 			
 			if (gachaGroupDetail.gachaMetaIds.Count > 1)
 			{
 				tempGachaInfo.multiEvent = GachaProxy.instance.GetClientGachaEventById(gachaGroupDetail.gachaMetaIds[1]);
+				if (tempGachaInfo.multiEvent == null)
+				{
+					continue;
+				}
 				metaIndex = GetGachaConfigMetaIndex(tempGachaInfo, tempGachaInfo.multiEvent);
 				tempGachaInfo.multiGachaConfigMeta = tempGachaInfo.multiEvent.metas[metaIndex];
 			}
