@@ -404,6 +404,11 @@ public class SceneShopGachaFree : SceneTop<SceneShopGachaFree>
 			}
 		}
 
+		if (gachaInfoList == null)
+		{
+			gachaInfoList = new Dictionary<FOX3api.ConfigGachaCategoryType, List<List<GachaProxy.DrawInfo>>>();
+		}
+
 		// Sized one beyond the category count; the extra trailing slot keeps the enum default, and
 		// MakePages only reads indexes below gachaInfoList.Count.
 		categoryTable = new FOX3api.ConfigGachaCategoryType[gachaInfoList.Count+1];
