@@ -427,6 +427,7 @@ public class SceneTeamDeck : SceneTop<SceneTeamDeck>
         // edits are discarded and only the current-deck selection is sent.
         deckChangeInDtos = param as List<DeckChangeInDto>;
         numDecksUpdated = 0;
+        isTemporaryChange = false;
         
         if (!widgetTeamDeck.IsFormationFooter)
         {
