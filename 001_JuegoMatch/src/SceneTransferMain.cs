@@ -105,9 +105,14 @@ public class SceneTransferMain : SceneTop<SceneTransferMain> {
     playerListScript.RecreatePlayerList(SingletonMono<PlayerProxy>.instance.GetLocalPlayers(true), false);
     playerListScript.SetTPValue(0, true);
     int deckId = SingletonMono<MatchProxy>.instance.ChosenDeckId;
-    // After a transfer, only the chosen deck's players are disabled; the challenge player disabled
-    // at setup is not added again here.
-    playerListScript.DisablePlayers(new HashSet<Player>(SingletonMono<PlayerProxy>.instance.GetLocalPlayersInDeck(deckId)));
+    // After a transfer, the chosen deck's players and the current challenge player are disabled
+    // again, as at setup.
+    HashSet<Player> playersToDisable = new HashSet<Player>(SingletonMono<PlayerProxy>.instance.GetLocalPlayersInDeck(deckId));
+    Player challengePlayer = SingletonMono<ChallengeProxy>.instance.GetCurrentChallengePlayer();
+    if (challengePlayer != null) {
+      playersToDisable.Add(challengePlayer);
+    }
+    playerListScript.DisablePlayers(playersToDisable);
     // Clears the check marks after a transfer so the Next button state and TP total start again
     // from zero.
     PlayerListWindow.SetCheckedPlayers(new Player[0]);
