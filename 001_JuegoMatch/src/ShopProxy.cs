@@ -475,8 +475,11 @@ public class ShopProxy : BaseProxy<ShopProxy>
 	// SKUからアイテムを見つける
 	private Item FindItemBySKU(string sku)
 	{
-		// Requires the coin list to exist. Returns null for a SKU that is not in the current
-		// catalog.
+		// Returns null when the coin list does not exist yet, or for a SKU that is not in the
+		// current catalog.
+		if (!items.ContainsKey(Mode.Coin)) {
+			return null;
+		}
 		List<Item> list = items[Mode.Coin];
 		for (int i = 0, itemCount = list.Count; i < itemCount; ++i) {
 			if (list[i].sku == sku) {
@@ -498,8 +501,8 @@ public class ShopProxy : BaseProxy<ShopProxy>
 				BuyItemInDto param = new BuyItemInDto();
 				param.itemId = item.id;
 				param.shopId = item.shopId;
-				// The collision mask stays on until OnHttpSuccess or an OK_DIALOG failure turns it
-				// off.
+				// The collision mask stays on until OnHttpSuccess or an OK_DIALOG or CUSTOM failure
+				// turns it off.
 				this.httpSendRequest.Send<BuyItemOutDto>(HttpCommand.buy_item, param);
 			}
 			else {
@@ -621,7 +624,8 @@ public class ShopProxy : BaseProxy<ShopProxy>
 		// The server receives the local currency code and the formatted store price joined by ';'.
 		// For example "JPY" and "¥120" become "JPY;¥120". If the dictionary has no localCurrency,
 		// the string starts with ';'.
-		inputDto.currency = localCurrency + ";" + FindItemBySKU(transaction.GetItemSku()).price;
+		Item skuItem = FindItemBySKU(transaction.GetItemSku());
+		inputDto.currency = localCurrency + ";" + (skuItem != null ? skuItem.price : "");
 
 		SingletonMono<AnalyticsProxy>.instance.TrackEvent("Catalog", "Purchase");
 		// Set before the request is sent because the apply_receipt success handler reads this
@@ -635,7 +639,7 @@ public class ShopProxy : BaseProxy<ShopProxy>
 		Log("ItemGranted");
 		NimbleBridge_MTXCatalogItem nimbleCatalog = null;
 		string transactionSku = transaction.GetItemSku();
-		foreach (NimbleBridge_MTXCatalogItem catalogItem in this.catalogItems) {
+		foreach (NimbleBridge_MTXCatalogItem catalogItem in this.catalogItems ?? new NimbleBridge_MTXCatalogItem[0]) {
 			if (catalogItem.GetSku() == transactionSku) {
 				nimbleCatalog = catalogItem;
 				break;
@@ -685,6 +689,8 @@ public class ShopProxy : BaseProxy<ShopProxy>
 		NimbleBridge_Error errorResumeTransaction = NimbleBridge_MTX.GetComponent().ResumeTransaction(transaction.GetTransactionId(), OnUnverifiedReceiptReceived, OnPurchaseComplete, OnItemGranted, OnFinalize);
 		if (!errorResumeTransaction.IsNull()) {
 			Log("Error making resumeTransaction call, " + transaction.GetItemSku() + " reason:" + errorResumeTransaction.GetReason());
+			SingletonMono<CommMarkPanel>.instance.SetDisp(false);
+			SingletonMono<Menu.MenuCollisionMask>.instance.Off();
 			OnNimbleError("Retry", errorResumeTransaction);
 		}
 	}
@@ -984,9 +990,9 @@ private void OnNimbleError(string title, NimbleBridge_Error error){
 
 	private void OnHttpFailed(HttpResponseError err)
 	{
-		// Only errors shown through the standard OK dialog release the input mask and the cart.
-		// Other handlings just log.
-		if(err.handling == HttpResponseError.Handling.OK_DIALOG)
+		// Only errors shown through the standard OK dialog or the custom expiry dialog release the
+		// input mask and the cart. Other handlings just log.
+		if(err.handling == HttpResponseError.Handling.OK_DIALOG || err.handling == HttpResponseError.Handling.CUSTOM)
 		{
 			SingletonMono<Menu.MenuCollisionMask>.instance.Off();
             this.itemInCart = null;
