@@ -254,6 +254,8 @@ public class SkillsPentagon : MonoBehaviour
 			paramTriangle[parameterType].SetActive(isShowDiff);
 			SetParametersValue(parameterType, playerStats1.parameters[parameterType], playerStats2.parameters[parameterType], isShowDiff);
 		}
+		foreach (var parameterType in playerStats1.parameters.Keys)
+			maxValue = Math.Max(playerStats2.parameters[parameterType], maxValue);
 		DrawPentagons(isReverseDepth);
 	}
 
@@ -286,6 +288,8 @@ public class SkillsPentagon : MonoBehaviour
 			paramTriangle[parameterType].SetActive(isShowDiff);
 			SetParametersValue(parameterType, playerStats1.parameters[parameterType], playerStats2.parameters[parameterType], isShowDiff);
 		}
+		foreach (var parameterType in playerStats1.parameters.Keys)
+			maxValue = Math.Max(playerStats2.parameters[parameterType], maxValue);
 
 		DrawPentagons();
 	}
@@ -296,8 +300,8 @@ public class SkillsPentagon : MonoBehaviour
 		// Compare mode is keyed off value2 alone: SetParameters passes -1, and a real second value
 		// of 0 is also treated as "no comparison", hiding the second chart.
 		var isCompareMode = value2 > 0;
-		// This resets maxValue from config on every parameter, so only the last parameter's value2
-		// survives as a raised maximum when DrawPentagons runs.
+		// This resets maxValue from config on every parameter; the compare callers raise it again
+		// over every second value before DrawPentagons runs.
 		SetMaxValueForPentagon(type);
 		paramValues01[type] = value1;
 		if (isCompareMode)
@@ -328,7 +332,7 @@ public class SkillsPentagon : MonoBehaviour
 
 				// The triangle is placed from the label's printed width, so this must run after
 				// SetParametersText has written the new text.
-				SetParamTrianglePosition(type, Mathf.Abs(diff));
+				if (isShowDiff) SetParamTrianglePosition(type, Mathf.Abs(diff));
 			}
 			else
 			{
