@@ -27,8 +27,8 @@ public class SoundProxy : BaseProxy<SoundProxy>
 			return;
 		}
 
-		InitProxy();
 		needToReinit = false;
+		InitProxy();
 	}
 
 	//
@@ -99,7 +99,7 @@ public class SoundProxy : BaseProxy<SoundProxy>
 	public string GetSeClipNameFromLabel( SoundLabel.SELabel label )
 	{
 		FOX3api.ConfigSE se;
-		if( GetClientSound().configSE.TryGet( (int)label, out se ) )
+		if( GetClientSoundSE().configSE.TryGet( (int)label, out se ) )
 		{
 			return se.name;
 		}
