@@ -168,7 +168,7 @@ public class StadiumLightingController : BaseLightingController<StadiumLightingD
 		}
 
 		// ライトの場合 intensity を適用
-		if (m_lights != null)
+		if (m_lights != null && ld.ActiveRealtimeLights != null)
 		{
 			for (int j = 0, count = m_lights.Length; j < count; ++j)
 			{
@@ -255,9 +255,14 @@ public class StadiumLightingController : BaseLightingController<StadiumLightingD
 				MeshFilter f = meshFilters[j];
 
 				// Meshes are swapped by name for the "<name>_h0" model, so after the first apply
-				// the name is already the substitute's; a second apply looks up that name.
+				// the name is already the substitute's; a second apply finds no model for that
+				// name and keeps the mesh.
 				var name = f.sharedMesh.name;
-				f.sharedMesh = GetOrLoadCrowdMeshSubstitute(name);
+				var substitute = GetOrLoadCrowdMeshSubstitute(name);
+				if (null != substitute)
+				{
+					f.sharedMesh = substitute;
+				}
 			}
 		}
 	}
@@ -288,9 +293,9 @@ public class StadiumLightingController : BaseLightingController<StadiumLightingD
 			var gameObject = BundleResource.Load<GameObject>(string.Format("Init/MatchBundles/Stadiums/Models/Common_Model/spectators/{0}_h0.fbx", name));
 			DebugUtils.Assert(null != gameObject);
 			
-			var meshFilter = gameObject.GetComponent<MeshFilter>();
+			var meshFilter = null != gameObject ? gameObject.GetComponent<MeshFilter>() : null;
 
-			m_crowdMeshSubstitutes.Add(name, meshFilter.sharedMesh);
+			m_crowdMeshSubstitutes.Add(name, null != meshFilter ? meshFilter.sharedMesh : null);
 		}
 
 		return m_crowdMeshSubstitutes[name];
