@@ -870,7 +870,7 @@ public class SwipeFooter : MonoBehaviour, ISpawnable
 		}
 		// Background fade follows how far the centre plate is from 0, scaled by the page-switch
 		// threshold. thresholdAng is 0 when only one plate is shown.
-		fadeRate = plateTbl[nowNo].absAng / thresholdAng;
+		fadeRate = (thresholdAng > 0f) ? (plateTbl[nowNo].absAng / thresholdAng) : 0f;
 
 		switch (fadeMode)
 		{
@@ -1164,6 +1164,7 @@ public class SwipeFooter : MonoBehaviour, ISpawnable
 				SingletonMono<SoundProxy>.instance.PlaySoundEffect( SoundLabel.SEEvent.Swipe );
 			}
 			options.callbackChange(pageNow, pagePre, nowObj, preObj);
+		}
 
 			// プレート更新
 			if (pre != -1)
@@ -1207,7 +1208,6 @@ public class SwipeFooter : MonoBehaviour, ISpawnable
 					}
 				}
 			}
-		}
 		ProfilerUtility.EndSample();
 	}
 
