@@ -143,7 +143,7 @@ public class SwipeLinear : MonoBehaviour
 			
 			if(!linearStarted) difference += margin;
 			
-			if(nearest != 0)
+			if(i != 0)
 			{
 				if(!(nearest > Mathf.Abs(options.pageTable[i].transform.localPosition.x)))
 					continue;
