@@ -38,6 +38,7 @@ namespace Torravan
 
 		Queue<DownloadRequest> m_toSaveRequests = new Queue<DownloadRequest>();
 		Queue<DownloadRequest> m_finishedRequests = new Queue<DownloadRequest>();
+		Queue<DownloadRequest> m_retryRequests = new Queue<DownloadRequest>();
 
 		Thread m_thread = null;
 
@@ -120,6 +121,10 @@ namespace Torravan
 			DownloadRequest req = null;
 			lock (lockObject)
 			{
+				while (m_retryRequests.Count > 0)
+				{
+					AddRequest(m_retryRequests.Dequeue(), false);
+				}
 				if (m_finishedRequests.Count > 0)
 				{
 					req = m_finishedRequests.Dequeue();
@@ -186,7 +191,7 @@ namespace Torravan
 							else
 							{
 								m_toSaveRequests.Dequeue();
-								AddRequest(req, false);
+								m_retryRequests.Enqueue(req);
 							}
 						}
 					}
