@@ -482,6 +482,7 @@ namespace Torravan
             {
                 if (callback != null && loadedBundles.Contains(info.name))
                 {
+                    loadedBundles.Retain(info.name, autoLoad);
                     AssetBundleRequest request = loadedBundles.Get(info.name).LoadAssetAsync<T>(ASSETNAME_PREFIX + path);
                     callback(request);
                     return;
@@ -708,8 +709,17 @@ namespace Torravan
                         AssetBundle depReq = this.LoadImmediate(dependency);
                         ProfilerUtility.EndSample();
 
+                        if (depReq == null)
+                        {
+                            ProfilerUtility.EndSample();
+                            ProfilerUtility.EndSample();
+                            return null;
+                        }
+
                         var depends = GetDependedData(dependency);
                         loadedBundles.Add(dependency, depReq, depends, autoLoaded);
+                        if (!autoLoaded)
+                            DropCreationReference(dependency);
                     }
                 }
                 ProfilerUtility.EndSample();
@@ -761,6 +771,8 @@ namespace Torravan
                         {
                             AssetBundleData[] depends = GetDependedData(dependency);
                             loadedBundles.Add(dependency, bundle, depends, autoLoaded);
+                            if (!autoLoaded)
+                                DropCreationReference(dependency);
                         });
                     }
                 }
@@ -820,6 +832,15 @@ namespace Torravan
                 target.Unload(false);
             }
             return true;
+        }
+
+        private void DropCreationReference(string assetBundleName)
+        {
+            foreach (var item in GetDirectDependencies(assetBundleName))
+            {
+                DropCreationReference(item);
+            }
+            --loadedBundles.GetData(assetBundleName).referenceCount;
         }
 
         private AssetBundleData[] GetDependedData(string assetBundleName)
