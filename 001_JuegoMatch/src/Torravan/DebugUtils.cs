@@ -193,8 +193,8 @@ public class DebugUtils
 
 	public static List<string> GetLoadedObjectsSize(int miSize)
 	{
-		// SortedList rejects duplicate keys, so two objects with the same byte size make Add
-		// throw.
+		// SortedList rejects duplicate keys, so objects with the same byte size share one
+		// entry.
 		SortedList<int, string> sortedObjList = new SortedList<int, string>(new IntDescendingComparer());
 
 		// load list
@@ -208,7 +208,12 @@ public class DebugUtils
 			int size = UnityEngine.Profiler.GetRuntimeMemorySize(obj);
 			// Objects below miSize are left out of the listing but still counted in the total.
 			if(size >= miSize)
-				sortedObjList.Add(size, name);
+			{
+				if(sortedObjList.ContainsKey(size))
+					sortedObjList[size] += ", " + name;
+				else
+					sortedObjList.Add(size, name);
+			}
 			dalTotalSize += size;
 		}
 		
