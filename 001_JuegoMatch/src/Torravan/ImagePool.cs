@@ -96,12 +96,13 @@ namespace Torravan
 
 		private void OnComplete()
 		{
-			for(int i = 0, count = downloadedCallbackList.Count; i < count; i++)
-			{
-				downloadedCallbackList[i]();
-			}
+			CallbackAllDownloaded[] callbacks = downloadedCallbackList.ToArray();
 			downloadedCallbackList.Clear();
 			retryCount.Clear();
+			for(int i = 0, count = callbacks.Length; i < count; i++)
+			{
+				callbacks[i]();
+			}
 		}
 
 		private void StartDownloadInner(bool isUseLastTexture, CallbackAllDownloaded callbackAllDownloaded, bool skipDownloadError)
@@ -274,8 +275,8 @@ namespace Torravan
 			// The whole queue is cleared on finish or abort, so files not yet fetched after
 			// CancelDownload are dropped.
 			downloadFiles.Clear();
-			OnComplete();
 			isDownloading = false;
+			OnComplete();
         }
 
 		public int CheckDownload()
