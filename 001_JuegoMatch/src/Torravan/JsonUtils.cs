@@ -81,7 +81,9 @@ namespace Torravan
 			if(IsEmpty(json, key)) return new List<T>();
 			var t = typeof(T);
 			// Non-numeric T is unboxed directly, so elements must already be boxed T.
-			if(t == typeof(int) || t == typeof(long) || t == typeof(float) || t == typeof(double)) {
+			if(t == typeof(int) || t == typeof(long) || t == typeof(float) || t == typeof(double)
+				|| t == typeof(byte) || t == typeof(sbyte) || t == typeof(short) || t == typeof(ushort)
+				|| t == typeof(uint) || t == typeof(ulong) || t == typeof(decimal)) {
 				return ToNumberArray<T>(json[key]);
 			} else {
 				return ToObjectArray<T>(json[key]);
