@@ -588,6 +588,7 @@ namespace Torravan
         /// </summary>
         private Dictionary<SceneName, GameObject> cachedSceneUI = new Dictionary<SceneName, GameObject>();
         private Dictionary<SceneName, GameObject> cachedSceneObj = new Dictionary<SceneName, GameObject>();
+        private Dictionary<SceneName, GameObject> cachedSceneBG = new Dictionary<SceneName, GameObject>();
         private Dictionary<SceneName, List<string>> mountedAssetBundleNames = new Dictionary<SceneName, List<string>>();
 
         /// <summary>
@@ -1043,6 +1044,12 @@ namespace Torravan
             }
             this.cachedSceneObj.Clear();
 
+            foreach (var pair in this.cachedSceneBG) {
+                var obj = pair.Value;
+                GameObjectHelper.Destroy(obj);
+            }
+            this.cachedSceneBG.Clear();
+
             foreach (var pair in this.mountedAssetBundleNames) {
                 var bundleNames = pair.Value;
                 BundleResource.UnmountAssetBundles(bundleNames);
@@ -1063,11 +1070,6 @@ namespace Torravan
                 DebugUtils.Log("Same Scene Change", DebugUtils.Hockey.SEND_NEVER);
             }
 
-            // ゲーム中はキャッシュの促す影響を受けないようにする
-            if (sceneName == SceneName.JuegoMatch) {
-                DestroyCachedResource();
-            }
-
             if (SingletonMono<AssetBundleLoader>.instance != null) {
                 // Background downloads are turned off for the scenes in bgDownloadRestrictedScenes
                 // and turned back on for every other scene, so the setting never carries over from
@@ -1079,6 +1081,11 @@ namespace Torravan
             // Runs the string overload before the history update below, so that overload still
             // sees the outgoing scene in nowSceneName when it decides what to cache or destroy.
             this.ChangeScene("Scene" + sceneName.ToString(), releaseAssetBundle);
+
+            // ゲーム中はキャッシュの促す影響を受けないようにする
+            if (sceneName == SceneName.JuegoMatch) {
+                DestroyCachedResource();
+            }
 
             // 過去に行ったことのあるシーンに遷移する場合は履歴を一時削除する
             SceneName peek = PeekLastScene();
@@ -1160,6 +1167,11 @@ namespace Torravan
                     this.cachedSceneUI[nowSceneName] = prevSceneUiObj;
                     this.cachedSceneUI[nowSceneName].SetActive(false);
                 }
+                if (prevSceneBgObj != null) {
+                    this.cachedSceneBG[nowSceneName] = prevSceneBgObj;
+                    this.cachedSceneBG[nowSceneName].SetActive(false);
+                    prevSceneBgObj = null;
+                }
             } else {
                 // This branch handles every scene that is not cached this time, including Home
                 // when it is already cached. In that case the live Home objects are the cached
@@ -1238,6 +1250,11 @@ namespace Torravan
                     prevSceneUiObj.gameObject.transform.localPosition = Vector3.zero;
                     SingletonMono<TransitionManager>.instance.SwitchScene(prevSceneUiObj);
                     prevSceneUiObj.SetActive(true);
+                }
+
+                if (this.cachedSceneBG.ContainsKey(scene)) {
+                    prevSceneBgObj = this.cachedSceneBG[scene];
+                    prevSceneBgObj.SetActive(true);
                 }
 
                 ProfilerUtility.EndSample();
