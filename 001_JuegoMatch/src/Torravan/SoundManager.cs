@@ -34,6 +34,8 @@ namespace Torravan
 		/// </summary>
 		float delta_volume = 0.0f;
 
+		int seStopCount = 0;
+
 		readonly string resourceSeRoot = "Sound/SE/";
 		readonly string resourceBgmRoot = "Sound/BGM/";
 
@@ -300,9 +302,11 @@ namespace Torravan
 			string fileName = "JIT/SingleFiles/Chants/" + label + ".mp3";
 
 
-			// Loads asynchronously. If StopAllSes runs before the callback fires, this chant still
-			// starts afterwards.
+			// Loads asynchronously. If StopAllSes runs before the callback fires, this chant is
+			// not started.
+			int stopCount = seStopCount;
 			BundleResource.LoadAsync<AudioClip>(fileName, (AudioClip ac) => {
+				if (stopCount != seStopCount) return;
 				GameObject soundObject = CreateSoundObject("se2d");
 
 				AudioSource source2d = soundObject.AddComponent<AudioSource>();
@@ -401,6 +405,7 @@ namespace Torravan
 		/// </summary>
 		public void StopAllSes()
 		{
+			seStopCount++;
 			if (soundObj == null)
 			{
 				return;
@@ -556,7 +561,7 @@ namespace Torravan
 			}
 
 			// This duplicate check applies only to non-overlay calls. An overlay call with the
-			// same name starts a second copy.
+			// same name replaces the copy already playing.
 			if (!isOverlay)
 			{
 				// 2重再生はしない
@@ -606,6 +611,8 @@ namespace Torravan
 			pb.soundObject = soundObject;
 			pb.audioSources = sources;
 			// The entry is keyed by the main clip name even when only the intro plays.
+			PlayingBgm oldPb;
+			if (this.playingBgm.TryGetValue(clipName, out oldPb)) GameObjectHelper.Destroy(oldPb.soundObject);
 			this.playingBgm[clipName] = pb;
 
 			// Fade処理リセット
@@ -734,7 +741,7 @@ namespace Torravan
 						else
 						{
 							// When bgmVolumeExternal is 0 the volume never falls and the fade
-							// never completes. This is also why the queued BGM in ChangeBgm waits.
+							// never completes.
 							sources[i].volume -= delta_volume * Time.deltaTime * this.bgmVolumeExternal;
 							if (sources[i].volume <= 0.0f)
 							{
@@ -768,6 +775,7 @@ namespace Torravan
 				PlayBgm(bgmLabel);
 			}else{
 				FadeOutBgm(fade_time);
+				if (delta_volume <= 0.0f) StopBgm(true);
 				bgm_queue.Enqueue(bgmLabel);
 			}
 		}
