@@ -50,6 +50,10 @@ namespace Torravan
 		protected SystemDialogBase () {
 		}
 
+		private sealed class DefaultSystemDialog : SystemDialogBase
+		{
+		}
+
 		/// <summary>
 		/// 初期化パラメーターの作成
 		/// </summary>
@@ -105,7 +109,7 @@ namespace Torravan
 		public static SystemDialogBase Create (GameObject go , InitParam initParam) {
 			// Adds the component to the given object and builds the dialog UI straight away, so
 			// fields are set before the first Update.
-			SystemDialogBase com = go.AddComponent <SystemDialogBase> ();
+			SystemDialogBase com = go.AddComponent <DefaultSystemDialog> ();
 			com.Init(initParam);
 			return com;
 		}
