@@ -126,7 +126,14 @@ namespace Torravan
 						}
 
 						// 実行（コールバック処理）
-						this.execTask.onExec(this.execTask.param);
+						try
+						{
+							this.execTask.onExec(this.execTask.param);
+						}
+						catch (Exception e)
+						{
+							Debug.LogException(e);
+						}
 
 						// 完了タスクリストに追加
 						lock(this.syncObj)
