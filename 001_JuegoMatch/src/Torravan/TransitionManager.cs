@@ -258,23 +258,24 @@ namespace Torravan
         // トランジション切り替え(遷移方法ごとのキーを渡す)
         private bool ChangeTransition(string transitionName)
         {
-            // Switching to the current transition is a no-op and still returns true.
-            if (this.transitionName == transitionName) return true;
+            // Switching to the current transition drops any pending switch and still returns true.
+            if (this.transitionName == transitionName) { nextTransitionName = null; return true; }
 
             if (!registTransition.ContainsKey(transitionName))
             {
                 return false;
             }
-            TransitionBase tb = registTransition[transitionName];
+            TransitionBase tb = this.transitionName != null ? registTransition[this.transitionName] : null;
 
-            // If the target is mid-transition it is told its scene is ready so it can move on; the
-            // switch still happens at once.
-            if (tb.status != TransitionBase.Status.TransitionFinish)
+            // If the current transition is mid-transition it is told its scene is ready so it can
+            // move on; the switch waits in nextTransitionName until Update sees it finish.
+            if (tb != null && tb.status != TransitionBase.Status.TransitionFinish)
             {
                 DebugUtils.LogWarning("Can't change transition in this timing!!");
-                // This acts on the transition that is current now, which is not the target checked
-                // above.
+                // This acts on the transition that is current now, the one checked above.
                 FinishInitScene();
+                nextTransitionName = transitionName;
+                return true;
             }
 
             nextTransitionName = null;
