@@ -345,9 +345,9 @@ public class TrainingProxy : BaseProxy<TrainingProxy>
 	public int GetLevelForExperienceAndRarity(int rarity, int exp) {
 		int maxLevel = this.GetMaxLevelForRarity(rarity);
 		
-		// Experience above the max-level threshold caps at maxLevel; otherwise the first level
+		// Experience at or above the max-level threshold caps at maxLevel; otherwise the first level
 		// whose next-level threshold exceeds exp is returned.
-		if (GetMaxExperienceForRarityAndLevel(rarity, maxLevel) < exp) {
+		if (GetMaxExperienceForRarityAndLevel(rarity, maxLevel) <= exp) {
 			return maxLevel;
 		}
 		
@@ -357,7 +357,7 @@ public class TrainingProxy : BaseProxy<TrainingProxy>
 				return level;
 			}
 		}
-		// Reached only when exp equals the max threshold exactly or no level qualifies.
+		// Reached only when no level qualifies.
 		return 0; 
 	}
 	
