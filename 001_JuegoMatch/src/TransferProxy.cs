@@ -69,7 +69,7 @@ public class TransferProxy : BaseProxy<TransferProxy> {
 	public int GetTotalTP() {
 		int total = 0;
 		ServerMasterDatabase db = ServerMasterData.GetDatabase();
-		for (int i = 0; i < this.playersToTransfer.Length; i++) {
+		for (int i = 0; i < this.GetPlayersToTransfer().Length; i++) {
 			FOX3api.Player transferPlayer = this.playersToTransfer[i];
 			ConfigRarity configRarity = PlayerProxy.instance.GetConfigRarityForId(transferPlayer.rarity);
 			// Transfer rows are matched by the rarity's star count, not the rarity id; no match
