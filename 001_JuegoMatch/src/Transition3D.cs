@@ -4,6 +4,7 @@ using Torravan;
 public class Transition3D : TransitionBase {
 
 	private MSizeTransitionManager m_Transition = null;
+	private bool m_IsPlayRequested = false;
 
 	//----------------------------------------------------
 	// Create
@@ -16,10 +17,16 @@ public class Transition3D : TransitionBase {
 	}
 
 	private void Init(){
-	  // m_Transition stays null until the async load finishes; StartTransition called before then
-	  // dereferences null.
+	  // m_Transition stays null until the async load finishes; a StartTransition called before then
+	  // is held and played here once the load is done.
 	  MSizeTransitionManager.CreateAsync(transform, null, (MSizeTransitionManager transition) => {
 			m_Transition = transition;
+			if(m_IsPlayRequested){
+				m_IsPlayRequested = false;
+				m_Transition.Play (delegate() {
+					status = Status.TransitionLoop;
+				});
+			}
 		});
 	}
 
@@ -51,6 +58,11 @@ public class Transition3D : TransitionBase {
 	public override void StartTransition(bool isBackToPrevScene){
 		// The loop state is set in the callback, which Update calls when the In animations end;
 		// the line below sets TransitionIn right away.
+		if(m_Transition == null){
+			m_IsPlayRequested = true;
+			status = Status.TransitionIn;
+			return;
+		}
 		m_Transition.Play (delegate() {
 			status = Status.TransitionLoop;
 		});
