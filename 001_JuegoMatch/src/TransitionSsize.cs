@@ -42,9 +42,8 @@ public class TransitionSsize : TransitionBase
                 break;
 
             case Status.TransitionOut:
-                // The status is set to finished right away, so Stop runs only once; its callback
-                // sets the same value again.
-                status = Status.TransitionFinish;
+                // Stop is called on every frame while the status is TransitionOut, but only the
+                // first call starts the Out phase; its callback sets the status to finished.
                 m_Transition.Stop(() =>
                 {
                     status = Status.TransitionFinish;
