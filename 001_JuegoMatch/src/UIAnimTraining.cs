@@ -209,7 +209,7 @@ public class UIAnimTraining : UIAnimationScript {
       // The last step counts from the previous level's max to this level's max experience.
       startExperience = TrainingProxy.instance.GetMaxExperienceForRarityAndLevel(currentRarity, startLevel - 2);
       RunNumberAnimations(startExperience, maxExperience, OnNumberAnimationFinished);
-      skillsPentagon.SetParametersCompare(originalStats, GetParametersForLevelStep(startLevel-1), true);
+      skillsPentagon.SetParametersCompare(originalStats, GetParametersForLevelStep(levelUpCounts-1), true);
     } else {
       startLevel++;
       // The next step starts where this one ends; startExperience is updated after the run has
@@ -219,7 +219,7 @@ public class UIAnimTraining : UIAnimationScript {
       if(levelUpCounts > 1) {
         levelLabel.text = (startLevel - 1).ToString();
         StartAnimation(null, AnimationType.LevelUp);
-        skillsPentagon.SetParametersCompare(originalStats, GetParametersForLevelStep(startLevel-1), true);
+        skillsPentagon.SetParametersCompare(originalStats, GetParametersForLevelStep(levelUpCounts-1), true);
       }
       levelUpCounts++;
     }
@@ -246,6 +246,7 @@ public class UIAnimTraining : UIAnimationScript {
   /// DoFinalAnimation.
   /// </summary>
   private void OnNumberAnimationFinished() {
+    doLevelUp = true;
     maxExperience = finalExpValue;
     startLevel++;
     levelLabel.text = (startLevel - 1).ToString();
