@@ -35,7 +35,7 @@ public class WidgetCoachRecommendPosition : MonoBehaviour
 
     public static WidgetCoachRecommendPosition Create(GameObject parent)
     {
-        GameObject prefab = BundleResource.Load<GameObject>("Init/Prefabs/SceneUI/Common/WidgetCoachClass.prefab");
+        GameObject prefab = BundleResource.Load<GameObject>("Init/Prefabs/SceneUI/Common/WidgetCoachRecommendPosition.prefab");
         GameObject inst = NGUITools.AddChild(parent, prefab);
         
         WidgetCoachRecommendPosition script = inst.GetComponent<WidgetCoachRecommendPosition>();
