@@ -244,8 +244,8 @@ public class WidgetCommonFilter : MonoBehaviour
             if (i < sortOptionButtons.Count)
             {
                 // Right-aligns the lines in the slots. For example, 5 slots and 2 properties use
-                // slots 3 and 4. The index goes negative if there are more properties than slots.
-                int buttonIndex = sortOptionButtons.Count - options.sortProperties.Length + i;
+                // slots 3 and 4. With more properties than slots, the first ones fill every slot.
+                int buttonIndex = sortOptionButtons.Count - Math.Min(options.sortProperties.Length, sortOptionButtons.Count) + i;
                 LabelLine line = CreateLabelLine(sortOptionButtons[buttonIndex], localizedName, SORT_GROUP);
                 labelLinesList.Add(line);
                 if (i == 0)
@@ -525,9 +525,10 @@ public class WidgetCommonFilter : MonoBehaviour
     private bool GetAscendantValueForSceneName(SceneManager.SceneName sceneName)
     {
         int asc = PlayerPrefs.GetInt(ascPrefKey(sceneName));
-        // A missing pref reads as 0, which means descending. Every ButtonInfo therefore reloads
-        // direction from prefs, not from the field.
-        ascendant = asc == ASCENDANT_INT;
+        // A missing pref reads as 0, which means nothing saved, so the field is kept. Otherwise
+        // every ButtonInfo reloads direction from prefs, not from the field.
+        if (asc > 0)
+            ascendant = asc == ASCENDANT_INT;
 
         SetAscendantText();
 
