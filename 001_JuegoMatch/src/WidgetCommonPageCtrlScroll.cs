@@ -172,8 +172,8 @@ public class WidgetCommonPageCtrlScroll : MonoBehaviour
         if (no >= maxPage)
             return;
         Vector3 pos = trScrollView.localPosition;
-        // Offset is page * 4 * 308, so page 1 gives 1232.
-        pos.x = (no * WIDGET_NUM_BY_PAGE) * WIDGET_WIDTH;
+        // Offset is -(page * 2 * 308), so page 1 gives -616.
+        pos.x = -(no * WIDGET_NUM_WIDTH_BY_PAGE) * WIDGET_WIDTH;
         trScrollView.localPosition = pos;
         UpdateArrow ();
     }
