@@ -162,6 +162,8 @@ public class WidgetDivergenceListPlate : MonoBehaviour {
             }
         } else if(remainNum == 0) {
             overObj.SetActive(true);
+            // Exhausted plates stay closed regardless of the time window.
+            timeDuration = null;
         } else {
             noneOpenObj.SetActive(true);
             conditionTopObj.SetActive(true);
