@@ -42,13 +42,10 @@ public class WidgetFriend : MonoBehaviour {
 		Transform panelTramsform = this.gameObject.transform.FindChild ("Panel");
 		GameObject panelObj = ((Component)panelTramsform).gameObject;
 		
-		this.btn = panelObj.GetComponent<Torravan.SimpleSpriteButton>();
-		// The button is created only on the first Setup of a pooled object and is reused after
-		// that.
-		if (this.btn == null) {
-			this.btn = SimpleButtonUtility.GetOrCreate<Torravan.SimpleSpriteButton>(panelObj, this.options.clickCallbackFunc, this.options.clickCallbackParam);
-			this.btn.useDisableColor = false;
-		}
+		// The button is created on the first Setup of a pooled object and reused after that; each
+		// Setup rebinds it to the callback of the current options (Init resets useDisableColor).
+		this.btn = SimpleButtonUtility.GetOrCreate<Torravan.SimpleSpriteButton>(panelObj, this.options.clickCallbackFunc, this.options.clickCallbackParam);
+		this.btn.useDisableColor = false;
 
 		this.btn.SetEnable(this.options.enabled, false, false);
 
