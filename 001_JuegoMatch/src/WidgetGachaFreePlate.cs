@@ -197,9 +197,14 @@ public class WidgetGachaFreePlate : MonoBehaviour
 			}
 			else
 			{
+				long eventEndTime = options.gachaInfo[0].gachaEvent.eventMeta.end;
+				bool eventEnded = 0 < eventEndTime && (int)((eventEndTime - HttpSendRequest.GetCurrentTime()) / 1000) <= 0;
 				if (!commonShopPlate.IsEnable())
 				{
-					commonShopPlate.SetEnable();
+					if (!eventEnded)
+					{
+						commonShopPlate.SetEnable();
+					}
 					commonShopPlate.goExpireBase.SetActive(false);
 				}
 			}
