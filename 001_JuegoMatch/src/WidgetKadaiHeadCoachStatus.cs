@@ -171,6 +171,7 @@ public class WidgetKadaiHeadCoachStatus : MonoBehaviour {
 
 		// ---------------------------------------------------
 		// 契約満了
+		button.FindChild("Contract").gameObject.SetActive(true);
 		UILabel contractLength = button.FindChild("Contract/ContractLength").GetComponent<UILabel>();
 		// Contract types not listed here leave the label text as it was in the prefab.
 		switch(options.configKadaiManager.contractType)
@@ -218,7 +219,7 @@ public class WidgetKadaiHeadCoachStatus : MonoBehaviour {
 			}
 			
 			// A fixed-period event coach hides the contract row, since the event expiry already
-			// shows the end. Nothing here turns it back on.
+			// shows the end. The contract section above turns it back on for each Init.
 			if(options.configKadaiManager.contractType == KadaiManagerContractType.FIXED_PERIOD)
 			{
 				button.FindChild("Contract").gameObject.SetActive(false);
