@@ -127,6 +127,10 @@ public class WidgetKadaiSwipe : MonoBehaviour
             playerKadais.Add(playerKadai);
             kadaiItems[kadaiItemsRegistered] = obj;
             ++kadaiItemsRegistered;
+            if (isKadaiCallbackRegistered)
+            {
+                goKadai.parent.gameObject.GetOrCreate<SimpleSpriteButton>(OnKadaiClicked, playerKadai);
+            }
 
         }
 
@@ -159,8 +163,8 @@ public class WidgetKadaiSwipe : MonoBehaviour
                 var goKadaiWidget= goKadai.parent.gameObject;
                 goKadaiWidget.GetOrCreate<SimpleSpriteButton>(OnKadaiClicked, playerKadais[i]);
             }
-            // Set even if some plates were not built yet, so plates filled later never receive a
-            // click handler.
+            // Set even if some plates were not built yet; plates filled later receive their click
+            // handler at setup.
             isKadaiCallbackRegistered = true;
         }
     }
