@@ -392,7 +392,7 @@ public class WidgetMatchProgressBar : MonoBehaviour {
 				if( downPoint <= 0 )	// 降格ポイントがない
 				{
 					beginPosition = this.gaugeObjTbl[0].transform.localPosition.x;
-					endPosition = this.upGradePointObj.transform.localPosition.x;
+					endPosition = isLastDivision ? this.gaugeObjLimit.transform.localPosition.x : this.upGradePointObj.transform.localPosition.x;
 				}
 				else if( isLastDivision )	// 最終クラスに該当している
 				{
