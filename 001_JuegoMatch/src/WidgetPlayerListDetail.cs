@@ -36,6 +36,7 @@ public class WidgetPlayerListDetail : MonoBehaviour
 	private PlayerItemBig playerItem;
 
 	private bool magnified;
+	private bool isMagnifyTweening;
 	private Vector3 originalPosition;
 
 	private float tweenDuration = 0.2f;
@@ -153,6 +154,12 @@ public class WidgetPlayerListDetail : MonoBehaviour
 	/// </summary>
 	private void OnMagnifyIconPressed()
 	{
+		if (isMagnifyTweening)
+		{
+			return;
+		}
+		isMagnifyTweening = true;
+
 		UIEventTrigger pressIconTrigger = playerItem.transform.parent.Find("MagnifyIcon").GetComponent<UIEventTrigger>();
 
 		//remove event trigger until new values have been set.
@@ -214,6 +221,7 @@ public class WidgetPlayerListDetail : MonoBehaviour
 	private void OnScaleIconFinished()
 	{
 		magnified = !magnified;
+		isMagnifyTweening = false;
 
 		InitMagnitudeIcon();
 	}
