@@ -760,6 +760,7 @@ public class WidgetTeamDeck : MonoBehaviour, ISpawnable
     public void ToggleActiveDeck()
     {
         //Hide last one
+        if(currentDeckTransform != null) currentDeckTransform.gameObject.SetActive(false);
         RemoveLines();
 
         SetActiveDeckData();
