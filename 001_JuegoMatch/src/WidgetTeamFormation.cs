@@ -36,6 +36,8 @@ public class WidgetTeamFormation : MonoBehaviour, ISpawnable
 		// Clears the current-pick highlight so a pooled instance comes back clean; the
 		// original-formation highlight is left alone.
 		HighlightFormation(curFormationIndex, false, false);
+		curFormationIndex = -1;
+		curFormationId = 0;
 	}
 
 	public int OrigFormationId{
