@@ -461,6 +461,13 @@ public class WidgetTutorialOverlay : MonoBehaviour
 		}
 	}
 
+	private void OnEnable()
+	{
+		if (!isTappable) {
+			StartCoroutine( SetTappable() );
+		}
+	}
+
 	private IEnumerator SetTappable()
 	{
 		yield return new WaitForSeconds( NAVI_TAP_WAIT_TIME );
