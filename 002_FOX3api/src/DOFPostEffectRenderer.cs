@@ -23,6 +23,7 @@ public class DOFPostEffectRenderer : BasePostEffectRenderer
 
 	private RenderTexture m_cocTex;
 	private RenderTexture m_blurredTex;
+	private bool m_ownsBlurredTex;
 
 	private readonly static int BLURRED_TEX_PARAM = Shader.PropertyToID( "_BlurredTex" );
 	private readonly static int COC_TEX_PARAM = Shader.PropertyToID( "_COCTex" );
@@ -66,6 +67,11 @@ public class DOFPostEffectRenderer : BasePostEffectRenderer
 		// For example, a normalized size of 0.01 on a 1920-wide input gives 19.2 texels.
 		float dofBlurSize = m_dofBlurNormalizedSize * renderParams.MainInputRT.width; // Scaled to texel size.
 
+		if( m_ownsBlurredTex )
+		{
+			PostEffectTexturesCache.ReleaseTemporaryRT( m_blurredTex );
+			m_ownsBlurredTex = false;
+		}
 		// If the blur passes are skipped, the downsampled scene itself is used as the blurred
 		// texture.
 		m_blurredTex = downSampledInputTexture;
@@ -86,6 +92,7 @@ public class DOFPostEffectRenderer : BasePostEffectRenderer
 
 			m_separableBlurRenderer.SetBlurOffsets( new Vector2( 0.0f, dofBlurSize ) );
 			m_blurredTex = m_separableBlurRenderer.RenderToTexture( renderParams );
+			m_ownsBlurredTex = true;
 
 			// The horizontal result is only needed as the vertical pass's input, so it is released
 			// here; the vertical result stays in m_blurredTex.
