@@ -169,10 +169,11 @@ public class HomeProxy : BaseProxy<HomeProxy>
 			{
 				Torravan.SingletonMono<NaviProxy>.instance.SetHomeData(loginOutDto);
 			}
-			// invokeNext runs once and is then cleared, so a later home-data response does not
-			// fire the same continuation again.
-			ky(httpSendRequest.lastCommand, param);
+			// invokeNext is cleared before it runs once, so a later home-data response does not
+			// fire the same continuation again, and one that it sets for a follow-up is kept.
+			RequestCompleted callback = ky;
 			ky = null;
+			callback(httpSendRequest.lastCommand, param);
 		}
 	}
 
