@@ -78,7 +78,9 @@ public class Rebirth : UIAnimationScript {
 
   private void InvokeCallback() {
     if (endCallback != null) {
-      endCallback();
+      Action callback = endCallback;
+      endCallback = null;
+      callback();
     }
   }
   
