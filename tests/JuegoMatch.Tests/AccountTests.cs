@@ -34,4 +34,25 @@ public class AccountTests : GameTest
 		Assert.Equal(("K0", "EU", "1.6.0", "http://127.0.0.1:9/K0/"), (data.serverKey, data.serverShortName, data.serverUrlVersion, ServerManager.currentBaseUrl));
 		Assert.Equal(FoxLocalization.Language.eng, LocalizationProxy.instance.CurrentLanguage);
 	}
+
+	// A restore that the new server refuses for another reason (a wrong password) rolls the switch back too.
+	[Fact]
+	public void Server_switch_rolls_back_on_a_wrong_password()
+	{
+		UserData data = UserData.instance;
+		data.serverListRawString = "{\"default\":{\"K2\":{\"name\":\"Asia\",\"short_name\":\"AS\",\"url\":\"http://127.0.0.1:9/K2/\",\"language\":\"eng\"}}}";
+		(data.serverKey, data.serverShortName, data.serverUrlVersion) = ("K0", "EU", "1.6.0");
+		data.serverUrl = ServerManager.currentBaseUrl = "http://127.0.0.1:9/K0/";
+		var scene = new GameObject("SceneTitle");
+		scene.transform.parent = root.transform;
+		AccountManager.Create(scene);
+		StandIn.Step(0.02f);
+
+		scene.SendMessage("switchServer", "AS");
+		HttpSendRequest http = scene.GetComponent<HttpSendRequest>();
+		http.SetDummyResponse(HttpCommand.register_new_device, "{\"type\":\"DEVICE_TRANSFER_PASSWORD_MISMATCH\",\"handling\":\"IGNORE\"}", true);
+		http.Send<SingleFoxUserOutDto>(HttpCommand.register_new_device, new RegisterNewDeviceInDto());
+		Pump(() => http.isFinish);
+		Assert.Equal(("K0", "EU", "http://127.0.0.1:9/K0/"), (data.serverKey, data.serverShortName, ServerManager.currentBaseUrl));
+	}
 }

@@ -44,6 +44,24 @@ public class RulesTests : GameTest
 		Assert.IsType<LeagueEmblemsOutDto>(got);
 	}
 
+	// A completion callback that sets a new one and claims again gets the second answer to it.
+	[Fact]
+	public void Achievement_claimed_again_from_its_callback()
+	{
+		AchievementProxy achievements = Add<AchievementProxy>();
+		Serve("claim_achievement", "{}");
+		var claim = new AchievementProxy.UserAchievement { clientAchievementEvent = Ach(4, ConfigLimitType.PERMANENT, 1, 3) };
+		object second = null;
+		achievements.SetCompleteCallback((c, r) =>
+		{
+			achievements.SetCompleteCallback((c2, r2) => second = r2);
+			achievements.ClaimAchievement(claim);
+		});
+		achievements.ClaimAchievement(claim);
+		Pump(() => second != null);
+		Assert.Equal(2, server.sent.Count);
+	}
+
 	// Stable bubble sort on several properties (later ones break ties); descending reverses; the
 	// filter compares ToString values.
 	[Fact]

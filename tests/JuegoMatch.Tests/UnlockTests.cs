@@ -42,6 +42,16 @@ public class UnlockTests : GameTest
 		Assert.True(div.IsAllDispConditions(new List<ConfigDivergenceCondition>()));
 	}
 
+	// A history that holds no entry for the selected event has nothing to unlock.
+	[Fact]
+	public void Divergence_history_without_the_selected_event_unlocks_nothing()
+	{
+		DivergenceProxy div = Add<DivergenceProxy>();
+		div.NowSelectedInfo.eventId = 6;
+		var history = new DivergenceHistory { historyList = new() { new DivergenceHistory.HistoryHeader { eventId = 5 } } };
+		Assert.Empty(history.CheckUnlockDifficultyAndLeague());
+	}
+
 	// Divisions 1-5, 6-10, 11-20: the division follows the clear count; the next stage is the first not cleared.
 	[Theory]
 	[InlineData(4, RewardsGroup.DIVISION1, 4)]
