@@ -61,6 +61,31 @@ public class TeamTests : GameTest
 		Assert.Equal(3, kadai.currentKadaiManagerId);
 	}
 
+	// A coach's abilities: the item and rarity tables skip their id 0 (navigation) rows and read on; an item the
+	// coach's filter names but the table lacks is left out of the counts and the list.
+	[Fact]
+	public void Coach_abilities_are_read_past_the_id_0_rows()
+	{
+		Fixtures.Cards(Db);
+		Db.ConfigKadaiSystem = new ConfigKadaiSystem
+		{
+			configKadaiItem = new() { new() { id = 0 }, new() { id = 5, category = KadaiProxy.CategoryPASS, rarity = 3 }, new() { id = 6, category = KadaiProxy.CategorySHOOT, rarity = 3 } },
+			configKadaiItemRarity = new() { new() { id = 0 }, new() { id = 3 } },
+			configKadaiFilter = new() { new() { kadaiManagerId = 1, kadaiItemId = 5 }, new() { kadaiManagerId = 1, kadaiItemId = 6 }, new() { kadaiManagerId = 1, kadaiItemId = 9 } },
+		};
+		user.players.playersByInventoryId[1].kadais = new() { { 1, new Kadai { id = 6 } } };
+		user.players.assignedKadaiIds = new() { 6, 9 };
+		Add<PlayerProxy>();
+		KadaiProxy kadai = Add<KadaiProxy>();
+		KadaiProxy.KadaiManagerPrimaryParameter counts = kadai.GetKadaiManagerPrimaryParameter(1);
+		Assert.Equal((1, 1), (counts.PASS, counts.SHOOT));
+		Assert.Equal(1, kadai.GetDroppedKadaiNum(1));
+		List<KadaiProxy.PlayerKadai> list = kadai.GetPlayerKadaisFromKadaiManager(1);
+		Assert.Equal(new[] { 5, 6 }, list.Select(k => k.kadaiId).OrderBy(id => id));
+		Assert.All(list, k => Assert.NotNull(k.configKadaiItemRarity));
+		Assert.Same(user.players.playersByInventoryId[1], list.Single(k => k.kadaiId == 6).player);
+	}
+
 	// The training slot (-1) goes out as slot 0.
 	[Theory]
 	[InlineData(2, 2)]
