@@ -45,4 +45,30 @@ public class MatchTests : GameTest
 		Assert.True(keeper.pos.x < turns[0].playerInfo[MatchDef.TeamSide.Opponent][9].pos.x);
 		Assert.Equal(keeper.pos, ts.playerData[MatchDef.TeamSide.Player][1].playerTransform.localPosition);
 	}
+
+	// The match's players: an opponent deck sent without substitutes gives none; an inventory id not in the
+	// opponent's deck has position -1, as on the player's side.
+	[Fact]
+	public void Opponent_deck_without_substitutes_builds_the_match_players()
+	{
+		Fixtures.Cards(Db);
+		Fixtures.Own(user, Fixtures.Player(1, 101, 1, 1));
+		Add<PlayerProxy>();
+		Add<DeckProxy>();
+		MatchProxy match = Add<MatchProxy>();
+		match.matchType = MatchProxy.MatchTypes.Exhibition;
+		Player rival = Fixtures.Player(9, 102, 1, 1);
+		match.exhibitionOpponent = new PublicUser { players = new Players
+		{
+			playersByInventoryId = new() { { 9, rival } },
+			decks = new() { { 1, new Deck { deckId = 1, playersInvIdToPositions = new() { { 9, 4 } } } } },
+		} };
+		MatchWork work = MatchWork.Create(root);
+		work.UpdateDeck();
+		Assert.Same(rival, work.matchPlayerData[MatchDef.TeamSide.Opponent][9].player);
+		Assert.Empty(work.subPlayerData[MatchDef.TeamSide.Opponent]);
+		Assert.Equal(4, work.GetPositionId(MatchDef.TeamSide.Opponent, 9));
+		Assert.Equal(-1, work.GetPositionId(MatchDef.TeamSide.Opponent, 1));
+		Assert.Equal(-1, work.GetPositionId(MatchDef.TeamSide.Player, 9));
+	}
 }
