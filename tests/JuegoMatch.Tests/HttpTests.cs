@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using FOX3api;
 using Xunit;
 
@@ -65,6 +66,32 @@ public class HttpTests : GameTest
 		http.SetDummyResponse(HttpCommand.claim_present, "{\"type\":\"GACHA_LIMIT_REACHED\",\"handling\":\"CUSTOM\"}", true);
 		Assert.True(http.Send<ClaimPresentOutDto>(HttpCommand.claim_present));
 		Assert.Equal("SWAPPED", error.type);
+	}
+
+	// The global finished hook is raised once for every request, however it ends: failed, answered by a server
+	// that wants a newer client, or answered.
+	[Fact]
+	public void Each_request_raises_the_finished_hook_once()
+	{
+		var finished = new List<HttpCommand>();
+		HttpSendRequest.OnGlobalRequestFinished = finished.Add;
+		try
+		{
+			HttpSendRequest http = Sender(HttpSendRequest.Options.IGNORE_ERROR);
+			http.SetDummyResponse(HttpCommand.claim_present, "{\"handling\":\"IGNORE\"}", true);
+			http.Send<ClaimPresentOutDto>(HttpCommand.claim_present);
+			http.SetDummyResponse(HttpCommand.login, "{\"lastClientVersion\":\"1.8.0\"}");
+			http.Send<TokenOutputDto>(HttpCommand.login);
+			Pump(() => error.type == HttpSendRequest.API_VERSION_INVALID);
+			http.SetDummyResponse(HttpCommand.login, "{}");
+			http.Send<TokenOutputDto>(HttpCommand.login);
+			Pump(() => answer != null);
+			Assert.Equal(new[] { HttpCommand.claim_present, HttpCommand.login, HttpCommand.login }, finished);
+		}
+		finally
+		{
+			HttpSendRequest.OnGlobalRequestFinished = null;
+		}
 	}
 
 	// Real HTTP: an error with an empty body is retried 3 times, 1 s apart; 503 means maintenance
