@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using FOX3api;
+using UnityEngine;
 using Xunit;
 
 // D2: train a player with two partners.
@@ -50,5 +51,18 @@ public class TrainingTests : GameTest
 		Assert.Equal(21, training.GetLastTrainedPlayer().level);
 		Assert.True(training.IsMaxExperience());
 		Assert.Equal(20, training.LastTrainedMyDeckPotentialRatingIncrese);
+	}
+
+	// The result screen counts experience for the length of its "LevelUpText" clip, 0 without one; an
+	// unchanged value must still end the count and call back.
+	[Fact]
+	public void Experience_count_of_no_length_and_no_change_ends()
+	{
+		var label = new GameObject("CurrentValue").AddComponent<UILabel>();
+		label.transform.parent = root.transform;
+		bool done = false;
+		NumberChangingAnimation.Create(label.gameObject).RunAnimationWithDuration(0f, 1950, 1950, () => done = true);
+		StandIn.Step(0.02f);
+		Assert.True(done);
 	}
 }
