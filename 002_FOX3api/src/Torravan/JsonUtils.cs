@@ -84,7 +84,9 @@ namespace Torravan
 			if( IsEmpty(json,key) ){ return new List<T>(); }
 
 			Type type = typeof(T);
-			if( type == typeof(int) || type == typeof(long) || type == typeof(float) || type == typeof(double) ){
+			if( type == typeof(int) || type == typeof(long) || type == typeof(float) || type == typeof(double)
+				|| type == typeof(byte) || type == typeof(sbyte) || type == typeof(short) || type == typeof(ushort)
+				|| type == typeof(uint) || type == typeof(ulong) || type == typeof(decimal) ){
 				return ToNumberArray<T>(json[key]);
 			}
 			return ToObjectArray<T>(json[key]);
