@@ -174,12 +174,16 @@ public abstract class DialogBase : MonoBehaviour
         }
     }
 
+	private sealed class DefaultDialog : DialogBase
+	{
+	}
+
 	/// <summary>
 	/// ダイアログ生成
 	/// </summary>
 	public static DialogBase Create(GameObject go, InitParam initParam)
 	{
-		DialogBase itemDialog = go.AddComponent<DialogBase>();
+		DialogBase itemDialog = go.AddComponent<DefaultDialog>();
 		itemDialog.Init(initParam);
 		return itemDialog;
 	}
