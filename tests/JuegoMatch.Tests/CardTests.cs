@@ -89,4 +89,12 @@ public class CardTests : GameTest
 		Assert.Equal(new[] { 900 }, transfer.GetBonusItemsIds());
 		Assert.Empty(transfer.GetPlayersToTransfer());
 	}
+
+	// With no selection (none set yet, or reset after a transfer or ResetPlayersList) the total is 0.
+	[Fact]
+	public void Transfer_points_without_a_selection_are_zero()
+	{
+		TransferProxy transfer = Add<TransferProxy>();
+		Assert.Equal(0, transfer.GetTotalTP());
+	}
 }
