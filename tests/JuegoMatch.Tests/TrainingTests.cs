@@ -65,4 +65,16 @@ public class TrainingTests : GameTest
 		StandIn.Step(0.02f);
 		Assert.True(done);
 	}
+
+	// A player at the rarity's cap (level 21, 2000 xp) reads as level 21 in the training preview.
+	[Fact]
+	public void Experience_at_the_cap_is_the_max_level()
+	{
+		Fixtures.Cards(Db);
+		Fixtures.Own(user, Fixtures.Player(1, 101, 2, 21));
+		Add<PlayerProxy>();
+		TrainingProxy training = Add<TrainingProxy>();
+		training.SetTrainingPlayer(1);
+		Assert.Equal(21, training.GetLevelForExperienceAndRarity(2, training.trainingPlayer.experience));
+	}
 }
