@@ -179,7 +179,7 @@ public class PlayerListWindow : SingletonMono<PlayerListWindow>
 	}
 
 	/// <summary>
-	/// Filtered by the filter's group and sorted by its key (newest first by default).
+	/// Filtered by the filter's group and sorted by its key (oldest first by default).
 	/// </summary>
 	private Player[] FilterAndSort(Player[] players)
 	{
