@@ -149,7 +149,10 @@ public override void Update() {
 		
 		// The keys are iterated from a copy because a completion callback may remove entries from
 		// the map during this loop.
-		foreach(string name in new List<string>(downloadingItemSizes.Keys)) {
+		foreach(string key in new List<string>(downloadingItemSizes.Keys)) {
+			// The callback captures a copy made in each iteration, since the .NET 3.5 compiler
+			// shares one foreach variable across all iterations.
+			string name = key;
 			BundleResource.EnsureAssetBundleExistsAsync(name, delegate() {
 				// The ContainsKey guard keeps a repeated callback for the same bundle from
 				// subtracting its size twice.
