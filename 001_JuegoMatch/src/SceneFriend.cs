@@ -483,6 +483,7 @@ public class SceneFriend : SceneTop<SceneFriend>
 	private void FailedCallbackSearch(System.Object param)
 	{
 		this.bSendSearch = false;
+		CommMarkPanel.instance.SetDisp (false);
 		return;
 	}
 
