@@ -95,4 +95,17 @@ public class PvpTests : GameTest
 		Assert.Equal(500, PvpLeagueProxy.GetNormalizedRank(0, 500));
 		Assert.Equal(7, PvpLeagueProxy.GetNormalizedRank(7, 500));
 	}
+
+	// Going to the ranking shows the busy cover; a failed ranking request hides it again before the failure callback.
+	[Fact]
+	public void Failed_ranking_hides_the_busy_cover()
+	{
+		Add<HomeProxy>();
+		PvpLeagueProxy pvp = Add<PvpLeagueProxy>();
+		bool failed = false;
+		Http(pvp).SetDummyResponse(HttpCommand.pvp_get_ranking, "{\"type\":\"X\",\"handling\":\"IGNORE\"}", true);
+		pvp.GotoRanking(() => { }, () => failed = true);
+		Assert.True(failed);
+		Assert.False(root.transform.Find("CommMarkPanel/FullScreen").gameObject.activeSelf);
+	}
 }

@@ -1,6 +1,8 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using FOX3api;
+using UnityEngine;
 using Xunit;
 
 // C2 auto deck, C3 head coach, C4 ability removal, D5 candy rebirth: what is sent and what the answer leaves.
@@ -22,6 +24,31 @@ public class TeamTests : GameTest
 		Assert.Equal(HttpCommand.auto_formation, cmd);
 		Assert.Equal(3, decks.GetLocalDeck(1).formationId);
 		Assert.Equal(new[] { 2 }, decks.GetPlayerInvIdsFromDeck(decks.GetLocalDeck(1)));
+	}
+
+	// The deck's player list: owned players neither in the deck nor coaches, with the coach list built on first use.
+	[Fact]
+	public void Players_not_in_deck_leave_out_coaches()
+	{
+		Fixtures.Cards(Db);
+		Db.ConfigPlayers.configPlayer.Add(new ConfigPlayer { id = 104, playerItemType = ConfigPlayerItemType.COACH_BOOST_12 });
+		user.players.playersByInventoryId[3] = Fixtures.Player(3, 104, 1, 1);
+		PlayerProxy players = Add<PlayerProxy>();
+		Assert.Equal(new[] { 2 }, players.GetLocalPlayersNotInDeck(user.players.decks[1]).Select(p => p.inventoryId));
+		Assert.True(players.isPlayerCoach(104));
+	}
+
+	// The deck's cards are drawn once onto shared textures; an empty slot counts as drawn, so the drawing ends.
+	[Fact]
+	public void Card_textures_are_drawn_past_an_empty_slot()
+	{
+		Camera Cam(string name) { var go = new GameObject(name); go.transform.parent = root.transform; return go.AddComponent<Camera>(); }
+		var textures = new PlayerItemFlatTextures(Cam("ResidentPlayerItemCamera"), Cam("ResidentPlayerItemBGCamera"));
+		textures.Init("TEAM_DECK");
+		IEnumerator flatten = textures.Flatten(new List<Player> { new Player { inventoryId = -1 } });
+		int steps = 0;
+		while (flatten.MoveNext() && steps < 100) steps++;
+		Assert.True(steps < 100, "the drawing never ended");
 	}
 
 	static ConfigKadaiManager Coach(int id, int priority, KadaiManagerClassification c = KadaiManagerClassification.NORMAL, int division = 0) =>
