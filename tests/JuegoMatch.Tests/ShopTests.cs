@@ -53,6 +53,23 @@ public class ShopTests : GameTest
 		Assert.StartsWith("service=apply_receipt&data={\"currency\":\";2\",\"googleSignedData\":null,\"receipt\":\"R1\"", Assert.Single(server.sent));
 	}
 
+	// A purchase the store still holds as pending is resumed before any screen built the catalogue: its receipt
+	// still goes out as apply_receipt (no price known), then the transaction is granted and finalized.
+	[Fact]
+	public void Pending_purchase_is_resumed_before_the_catalogue()
+	{
+		NimbleBridge_MTX.TestReceipt = "R2";
+		NimbleBridge_MTX.GetComponent().PurchaseItem("coins100", t => { }, t => { });
+		NimbleBridge_MTX.TestReceipt = null;
+		ShopProxy shop = Add<ShopProxy>();
+		Serve("apply_receipt", "{}");
+		shop.RetryRecoverdTransactions();
+		Assert.True(Mask.IsOn());
+		Pump(() => !Mask.IsOn());
+		Assert.Empty(NimbleBridge_MTX.GetComponent().GetPendingTransactions());
+		Assert.StartsWith("service=apply_receipt&data={\"currency\":\";\",\"googleSignedData\":null,\"receipt\":\"R2\"", Assert.Single(server.sent));
+	}
+
 	// An item goes out as buy_item (its id and shop), a bundle as buy_bundle; each ends in its task's callback.
 	[Fact]
 	public void Items_and_bundles_are_bought_from_the_server()
