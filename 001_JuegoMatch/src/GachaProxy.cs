@@ -474,7 +474,7 @@ public class GachaProxy : BaseProxy<GachaProxy>
 			for(var i=0; i<groupDetail.gachaMetaIds.Count; i++)
 			{
 				var kv = SingletonMono<GachaProxy>.instance.GetClientGachaEventById(groupDetail.gachaMetaIds[i]);
-				if(SingletonMono<EventProxy>.instance.IsEventActivated(kv.eventMeta, false))
+				if(kv != null && SingletonMono<EventProxy>.instance.IsEventActivated(kv.eventMeta, false))
 				{
 					gachaEvents.Add(kv);
 				}
@@ -565,6 +565,10 @@ public class GachaProxy : BaseProxy<GachaProxy>
 		drawInfo.groupId = groupDetail.id;
 		drawInfo.categoryType = groupDetail.categoryType;
 		drawInfo.gachaEvent = GetClientGachaEventById(groupDetail.gachaMetaIds[0]);
+		if(drawInfo.gachaEvent == null)
+		{
+			return null;
+		}
 		drawInfo.gachaConfigMeta = drawInfo.gachaEvent.metas[0];
 
 		//毎日１回ガチャのリミットを超えていた場合
