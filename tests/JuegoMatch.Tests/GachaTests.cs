@@ -109,6 +109,19 @@ public class GachaTests : GameTest
 		Assert.Equal(2, gacha.GetDictOfEventGroupDetails().Count);
 	}
 
+	// A group naming a gacha sheet the client does not hold is passed over: Home's list of group events keeps
+	// the held ones, and the free draw list gets no entry for it.
+	[Fact]
+	public void Group_naming_an_unknown_sheet_is_passed_over()
+	{
+		HomeData(0, 0);
+		GachaEventGroupDetail paid = gacha.GetDictOfEventGroupDetails()[4];
+		paid.categoryType = ConfigGachaCategoryType.STANDARD;
+		paid.gachaMetaIds.AddRange(new[] { 8, 7 });
+		Assert.Equal(new[] { ev }, gacha.GetClientGachaEventFromGroupDetails());
+		Assert.Null(gacha.GetDrawInfoFromGroupDetail(new GachaEventGroupDetail { id = 5, categoryType = ConfigGachaCategoryType.LIMITED, gachaMetaIds = new() { 8 } }));
+	}
+
 	// E2: get_gacha_status refreshes the daily counts; a free group is offered only while its daily count
 	// lasts (or its reset time has passed), its event has not ended and the cost ticket is held.
 	[Theory]
