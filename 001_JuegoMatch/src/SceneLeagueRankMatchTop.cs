@@ -275,8 +275,7 @@ public class SceneLeagueRankMatchTop : SceneTop<SceneLeagueRankMatchTop> {
 						PvpLeagueProxy.instance.RankingSeasonId	= seasonNo;
 						PvpLeagueProxy.instance.RankingLeagueId	= leagueNo;
 
-						// This GetRanking call has no failure callback, so on failure bPrepEnd
-						// stays false and the collision mask stays on.
+						// On failure, as for the status, preparation still completes.
 						PvpLeagueProxy.instance.GetRanking(seasonNo, leagueNo, type,
 							(PvpRankingOutDto rankingDto) =>
 							{
@@ -287,7 +286,11 @@ public class SceneLeagueRankMatchTop : SceneTop<SceneLeagueRankMatchTop> {
 								nextSceneName = SceneManager.SceneName.LeagueRankMatchRanking;
 								isFinish = true;
 							},
-							null
+							() =>
+							{
+								bPrepEnd = true;
+								MenuCollisionMask.instance.Off();
+							}
 						);
 
 					} else {
@@ -544,7 +547,11 @@ public class SceneLeagueRankMatchTop : SceneTop<SceneLeagueRankMatchTop> {
 															nextSceneName = SceneManager.SceneName.LeagueRankMatchRanking;
 															isFinish = true;
 														},
-														null
+														() =>
+														{
+															MenuCollisionMask.instance.Off();
+															bButtonPressed = false;
+														}
 													);
 												} else {
 													MenuCollisionMask.instance.Off();
@@ -726,8 +733,7 @@ public class SceneLeagueRankMatchTop : SceneTop<SceneLeagueRankMatchTop> {
 						PvpLeagueProxy.instance.RankingSeasonId	= seasonNo;
 						PvpLeagueProxy.instance.RankingLeagueId	= leagueNo;
 
-						// This GetRanking call has no failure callback, so on failure the
-						// collision mask stays on and bButtonPressed stays true.
+						// On failure, as for the status, the mask and the button guard are released.
 						PvpLeagueProxy.instance.GetRanking(seasonNo, leagueNo, type,
 							(PvpRankingOutDto rankingDto) =>
 							{
@@ -736,7 +742,11 @@ public class SceneLeagueRankMatchTop : SceneTop<SceneLeagueRankMatchTop> {
 								nextSceneName = SceneManager.SceneName.LeagueRankMatchRanking;
 								isFinish = true;
 							},
-							null
+							() =>
+							{
+								MenuCollisionMask.instance.Off();
+								bButtonPressed = false;
+							}
 						);
 					} else {
 						MenuCollisionMask.instance.Off();
