@@ -851,9 +851,9 @@ public class SceneHome : SceneTop<SceneHome> {
                                 CommMarkPanel.instance.SetDisp(false);
                                 GotoScene(SceneManager.SceneName.LeagueRankMatchRanking);
                             },
-                            null );
+                            () => CommMarkPanel.instance.SetDisp(false) );
                     },
-                    null );
+                    () => CommMarkPanel.instance.SetDisp(false) );
                 return true;
             }
         }
@@ -1324,7 +1324,7 @@ public class SceneHome : SceneTop<SceneHome> {
                         CommMarkPanel.instance.SetDisp(false);
                         GotoScene(SceneManager.SceneName.LeagueRankMatchRanking);
                     },
-                    null );
+                    () => CommMarkPanel.instance.SetDisp(false) );
             },
             null);
     }
