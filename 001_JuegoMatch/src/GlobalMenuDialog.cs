@@ -332,7 +332,7 @@ public class GlobalMenuDialog : SingletonMono<GlobalMenuDialog>{
           SingletonMono<PvpLeagueProxy>.instance.GetRanking(sid, lid, rankingType, (PvpRankingOutDto rankingDto) => {
             SingletonMono<CommMarkPanel>.instance.SetDisp(false);
             ChangeScene(SceneManager.SceneName.LeagueRankMatchRanking, isForce);
-          });
+          }, () => SingletonMono<CommMarkPanel>.instance.SetDisp(false));
         },
         null
       );
