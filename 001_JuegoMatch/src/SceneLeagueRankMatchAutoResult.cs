@@ -178,6 +178,11 @@ public class SceneLeagueRankMatchAutoResult : SceneTop<SceneLeagueRankMatchAutoR
                             MenuCollisionMask.instance.Off();
                             nextSceneName = SceneManager.SceneName.LeagueRankMatchRanking;
                             isFinish = true;
+                        },
+                        () =>
+                        {
+                            MenuCollisionMask.instance.Off();
+                            bButtonPressed = false;
                         });
                 }
                 else
