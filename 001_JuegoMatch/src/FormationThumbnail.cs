@@ -61,7 +61,6 @@ public class FormationThumbnail : MonoBehaviour
 	const int PlayerIconThumbnailWidth  = 97;
 	const int PlayerIconThumbnailHeight = 115;
 	const int PlayerIconThumbnailDepth  = 28;
-	// NOTE: Bug #15588
 	static private string[] PlayerIconThumbnailPaths = new string[]{
 		"Init/SingleFiles/PlayerIconThumbnail/44x52/1.png",
 		"Init/SingleFiles/PlayerIconThumbnail/44x52/2.png",
@@ -93,7 +92,6 @@ public class FormationThumbnail : MonoBehaviour
 		
 		// Every call adds a new child under m_Positions; earlier formations are not removed.
 		GameObject activeFormation = NGUITools.AddChild(m_Positions, fomation);
-        // NOTE: Bug #23632
         activeFormation.transform.localPosition = new Vector2(0.0f, 18.0f); 
         activeFormation.transform.localScale = new Vector2(FormationScale, FormationScale); 
 
@@ -110,7 +108,6 @@ public class FormationThumbnail : MonoBehaviour
 			// Each position's slot child is named "M" plus the position value, inside the child
 			// named "Area1".
 			Transform playerParent = UICombo.FindChild("M" + playerPosition);
-			// NOTE: Bug #15588
 			playerParent.FindChild("img").gameObject.SetActive(false);
 			AddPlayerIconThumbnail(playerParent, rarity.id);
 		}
