@@ -147,13 +147,13 @@ namespace JuegoMatch
             switch (Torravan.SingletonMono<MatchProxy>.instance.matchType)	//BGM(ロビーはFootholdから) 
             {
                 case MatchProxy.MatchTypes.Pvp:	//フレンド対戦試合
-                    Torravan.SingletonMono<Torravan.SoundManager>.instance.PlayBgm(SoundLabel.BGMLabel.BGM_0009, false);	//v1.1.3 UO-537
+                    Torravan.SingletonMono<Torravan.SoundManager>.instance.PlayBgm(SoundLabel.BGMLabel.BGM_0009, false);
                     break;
                 case MatchProxy.MatchTypes.Special:	//フィールドトライアル
-                    Torravan.SingletonMono<Torravan.SoundManager>.instance.PlayBgm(SoundLabel.BGMLabel.BGM_0008, false);	//v1.1.3 UO-537
+                    Torravan.SingletonMono<Torravan.SoundManager>.instance.PlayBgm(SoundLabel.BGMLabel.BGM_0008, false);
                     break;
                 default:	//スキップ時もここに行く
-                    Torravan.SingletonMono<Torravan.SoundManager>.instance.PlayBgm(SoundLabel.BGMLabel.BGM_0009, false);	//v1.1.3 UO-537
+                    Torravan.SingletonMono<Torravan.SoundManager>.instance.PlayBgm(SoundLabel.BGMLabel.BGM_0009, false);
                     break;
             }
 
