@@ -1484,7 +1484,7 @@ public class KadaiProxy : BaseProxy<KadaiProxy>
     }
 
     /// <summary>
-    /// ローカルにあるFoxUser.players.kadaiManagerを返す。(※)いずれはデータ管理の仕組みを使用する(#48888)
+    /// ローカルにあるFoxUser.players.kadaiManagerを返す。(※)いずれはデータ管理の仕組みを使用する
     /// </summary>
     public KadaiManager GetCurrentKadaiManager()
     {
