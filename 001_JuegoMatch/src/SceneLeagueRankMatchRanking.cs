@@ -326,7 +326,7 @@ public class SceneLeagueRankMatchRanking : Torravan.SceneTop<SceneLeagueRankMatc
 
 		this.bButtonPressed = true;
 
-		// N.OTATKBS-165 ホーム画面に戻った際に、遷移していた画面への遷移を防ぐため
+		// ホーム画面に戻った際に、遷移していた画面への遷移を防ぐため
 		Torravan.SingletonMono<PvpLeagueProxy>.instance.IsFinishedRankingAnimation = false;
 		GoToNextScene(Torravan.SceneManager.SceneName.Home);
 	}
@@ -354,7 +354,7 @@ public class SceneLeagueRankMatchRanking : Torravan.SceneTop<SceneLeagueRankMatc
 			{
 				// ローディング終了
 				Torravan.SingletonMono<CommMarkPanel>.instance.SetDisp(false);
-				Torravan.SingletonMono<PvpLeagueProxy>.instance.IsFinishedRankingAnimation = false;	// N.OTATKBS-165 ホーム画面に戻った際に、遷移していた画面への遷移を防ぐため
+				Torravan.SingletonMono<PvpLeagueProxy>.instance.IsFinishedRankingAnimation = false;	// ホーム画面に戻った際に、遷移していた画面への遷移を防ぐため
 				Torravan.SingletonMono<MatchProxy>.instance.matchType = MatchProxy.MatchTypes.Pvp;
 				GoToNextScene(Torravan.SceneManager.SceneName.LeagueRankOpening);
 			},
