@@ -161,7 +161,6 @@ public abstract class WidgetKadaiPlayerBase : MonoBehaviour
                 {
                     playerItem = PlayerItem.Create(transPlayerHolder.gameObject, initParam.playerKadai.player);
                     playerItem.transform.localPosition = new Vector3(0, 0, 0); // 正規化本線に合わせたが、てきとーに決めた値
-                    // issue 6625
                     playerItem.SetTapMode(PlayerListWindow.TapMode.NONE);
                     playerItem.Position = 0;
 
