@@ -130,7 +130,6 @@ public class WidgetKadaiPlayerChallengeSelectLong : WidgetKadaiPlayerBase
             // 一緒にコライダーもオフる
             buttonCollider.enabled = false;
 
-            // issue 6668
             // playeritemにもdishKadaiItemにもDragScrollViewつける
             playerItem.SetTapMode(PlayerListWindow.TapMode.SINGLE_TAP);
             playerItem.AddDragScrollView();
