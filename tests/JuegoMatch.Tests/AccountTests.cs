@@ -2,8 +2,9 @@ using FOX3api;
 using UnityEngine;
 using Xunit;
 
-// N1: a restore id carrying another server's prefix switches the server, from this version's section of the
-// server list, else its "default" one; a restore that the new server refuses (USER_DOES_NOT_EXIST, a wrong password) rolls it back.
+// A restore id carrying another server's prefix switches the server, from this version's section of the
+// server list, else its "default" one; a restore that the new server refuses (USER_DOES_NOT_EXIST, a wrong
+// password) rolls it back.
 // The restore dialog's prefab is not here: the test sends switchServer as the dialog's OK handler calls it, then
 // register_new_device through the manager's own sender.
 public class AccountTests : GameTest
