@@ -3,7 +3,7 @@ using FOX3api;
 using Torravan;
 using Xunit;
 
-// B3 banner redirects: the home scene's redirect cases use the values the server sends.
+// Banner redirects: the home scene's redirect cases use the values the server sends.
 public class BannerTests : GameTest
 {
 	// Coin packs open the coin shop in coin mode; a gacha banner without its event falls back to the gacha scene.
