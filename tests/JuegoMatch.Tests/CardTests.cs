@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using FOX3api;
 using Xunit;
 
-// D3 evolution and D6 transfer of players.
+// Evolution and transfer of players.
 public class CardTests : GameTest
 {
 	object got;
