@@ -1,7 +1,7 @@
 using FOX3api;
 using Xunit;
 
-// G1-G3: a challenge started, trained, rested and finalized; the XP bar of a trained ability.
+// A challenge started, trained, rested and finalized; the XP bar of a trained ability.
 public class ChallengeTests : GameTest
 {
 	[Fact]
