@@ -2,7 +2,7 @@ using System.IO;
 using Torravan;
 using Xunit;
 
-// A6 clear cache (Title options): the asset-bundle downloads are cancelled, then the cache folder is emptied.
+// Clear cache (Title options): the asset-bundle downloads are cancelled, then the cache folder is emptied.
 public class ClearCacheTests : GameTest
 {
 	[Fact]
