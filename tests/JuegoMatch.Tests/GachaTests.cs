@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using FOX3api;
 using Xunit;
 
-// E1/E3: gacha draw, step-up meta and discount.
+// Gacha draw, step-up meta and discount.
 public class GachaTests : GameTest
 {
 	readonly HomeProxy home;
@@ -122,7 +122,7 @@ public class GachaTests : GameTest
 		Assert.Null(gacha.GetDrawInfoFromGroupDetail(new GachaEventGroupDetail { id = 5, categoryType = ConfigGachaCategoryType.LIMITED, gachaMetaIds = new() { 8 } }));
 	}
 
-	// E2: get_gacha_status refreshes the daily counts; a free group is offered only while its daily count
+	// get_gacha_status refreshes the daily counts; a free group is offered only while its daily count
 	// lasts (or its reset time has passed), its event has not ended and the cost ticket is held.
 	[Theory]
 	[InlineData(1, 1, 0, 2, true)]
