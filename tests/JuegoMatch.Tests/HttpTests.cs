@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using FOX3api;
 using Xunit;
 
-// N2: the transport every job runs on.
+// The transport every job runs on.
 public class HttpTests : GameTest
 {
 	object answer;
