@@ -3,7 +3,7 @@ using FOX3api;
 using Xunit;
 using L = FoxLocalization.Language;
 
-// N7: FoxLocalization.GetKey, before and after the clientI18N table arrives.
+// FoxLocalization.GetKey, before and after the clientI18N table arrives.
 public class LocalizationTests : GameTest
 {
 	static string Key(L lang, string key, out bool ok, params string[] p) => FoxLocalization.GetKey(lang, key, out ok, p);
