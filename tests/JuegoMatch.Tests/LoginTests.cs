@@ -6,8 +6,8 @@ using FOX3api;
 using UnityEngine;
 using Xunit;
 
-// A2 start-up login against the server stand-in (stubs/GameServer, started once in-process), A3 pre-reset,
-// A9 point-transfer claim.
+// Start-up login against the server stand-in (stubs/GameServer, started once in-process), pre-reset,
+// point-transfer claim.
 public class LoginTests : GameTest
 {
 	static readonly string url = Start();
