@@ -4,7 +4,7 @@ using System.Linq;
 using FOX3api;
 using Xunit;
 
-// N3 asset-bundle versions; N4: master data list, version diff, table download and dispatch, protobuf read and the saved copy.
+// Asset-bundle versions; master data list, version diff, table download and dispatch, protobuf read and the saved copy.
 public class MasterDataTests : GameTest
 {
 	static Dictionary<string, HttpGetMasterDataItem> List(params (string name, string md5, int length)[] items) =>
