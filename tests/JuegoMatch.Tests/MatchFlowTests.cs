@@ -4,7 +4,7 @@ using FOX3api;
 using Xunit;
 using Done = BaseProxy<MatchProxy>.RequestCompleted;
 
-// F1 league, F4 friendly and F5 special matches (start_*, end_* against a local server), F10 substitutions.
+// League, friendly and special matches (start_*, end_* against a local server), substitutions.
 public class MatchFlowTests : GameTest
 {
 	readonly MatchProxy match;
@@ -84,7 +84,7 @@ public class MatchFlowTests : GameTest
 		Assert.NotNull(HomeProxy.instance.LoginOutDto.eventsCountStatus);
 	}
 
-	// F10: a swap undone by its reverse leaves nothing pending; 3 per match in all; substitute_players sends
+	// A swap undone by its reverse leaves nothing pending; 3 per match in all; substitute_players sends
 	// the saved lineup, whose deck becomes the chosen one (positions mapped by formation).
 	[Fact]
 	public void Substitutions_are_counted_and_sent()
