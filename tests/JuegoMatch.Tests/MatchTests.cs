@@ -3,7 +3,7 @@ using JuegoMatch;
 using UnityEngine;
 using Xunit;
 
-// F0/N8: start a match, then the turn summary is built from the server's scenario.
+// Start a match, then the turn summary is built from the server's scenario.
 public class MatchTests : GameTest
 {
 	const string Scenario = "{\"scenarios\":[{\"id\":1,\"time\":600,\"turns\":["
