@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using FOX3api;
 using Xunit;
 
-// A7: the tutorial's name entry and its end; A8: set the club name: local clean-up and checks, then change_username.
+// The tutorial's name entry and its end; set the club name: local clean-up and checks, then change_username.
 public class NameTests : GameTest
 {
 	// An empty or space-only name is refused; a name goes out as check_ngword, the tutorial's end as complete_tutorial.
