@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using FOX3api;
 using Xunit;
 
-// F6: league status, then the points a win is expected to bring (CalcExpectedPoint):
+// League status, then the points a win is expected to bring (CalcExpectedPoint):
 // (oppRate*matchWinPoint + 50*possessionCoeff + giant killing (rate diff*coeff, only if positive)) * streak rate,
 // the rate taken for one more win than the streak (capped at the table's max), or for 1 win after a won last match.
 public class PvpTests : GameTest
@@ -58,7 +58,7 @@ public class PvpTests : GameTest
 		Assert.Equal(new System.DateTime(2026, 1, 29, 0, 0, 0, System.DateTimeKind.Local).ToUniversalTime(), pvp.GetSeasonStartDateUtc());
 	}
 
-	// F7: the auto match is prepared for the league (token kept), then started with the token.
+	// The auto match is prepared for the league (token kept), then started with the token.
 	[Fact]
 	public void Auto_match_is_prepared_then_started()
 	{
@@ -77,7 +77,7 @@ public class PvpTests : GameTest
 		Assert.Same(auto, pvp.AutoMatchDto);
 	}
 
-	// F8: ranking and record answers are kept and handed on; an unranked user (rank 0) is placed last.
+	// Ranking and record answers are kept and handed on; an unranked user (rank 0) is placed last.
 	[Fact]
 	public void Ranking_and_record_are_fetched()
 	{
