@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using FOX3api;
 using Xunit;
 
-// D4: rebirth (limit break) of a player with a material player.
+// Rebirth (limit break) of a player with a material player.
 public class RebirthTests : GameTest
 {
 	readonly RebirthProxy rebirth;
