@@ -3,7 +3,7 @@ using System.Linq;
 using FOX3api;
 using Xunit;
 
-// I1 achievements, D1 player sort and filter, A4 user id prefix.
+// Achievements, player sort and filter, user id prefix.
 public class RulesTests : GameTest
 {
 	static ClientAchievementEvent Ach(int id, ConfigLimitType limit, int priority, params int[] reqs) => new ClientAchievementEvent
@@ -77,7 +77,7 @@ public class RulesTests : GameTest
 		Assert.Equal(new[] { 1, 3 }, SortFilterHelper.FilterObjectsByProperty(players, "rarity", "2").Select(p => p.inventoryId));
 	}
 
-	// A4: "prefix-id" ids; a 5-character first part of two is an id, not a prefix.
+	// "prefix-id" ids; a 5-character first part of two is an id, not a prefix.
 	[Theory]
 	[InlineData("abc-12345", "abc", "12345")]
 	[InlineData("12345-xyz", null, "12345-xyz")]
