@@ -4,7 +4,7 @@ using FOX3api;
 using UnityEngine;
 using Xunit;
 
-// N9 background services: the server time on resume, the navigator's tips.
+// Background services: the server time on resume, the navigator's tips.
 public class ServiceTests : GameTest
 {
 	// get_server_time only once logged in; its errors are ignored (an OK dialog would need a prefab).
