@@ -4,7 +4,7 @@ using System.Linq;
 using FOX3api;
 using Xunit;
 
-// E5 coins for real money (against the Nimble store stand-in), E6 items and bundles, E7 event point exchange.
+// Coins for real money (against the Nimble store stand-in), items and bundles, event point exchange.
 public class ShopTests : GameTest
 {
 	static Menu.MenuCollisionMask Mask => Menu.MenuCollisionMask.instance;
