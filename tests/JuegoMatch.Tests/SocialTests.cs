@@ -4,7 +4,7 @@ using System.Linq;
 using FOX3api;
 using Xunit;
 
-// E9 inventory, E11 serial and invite codes, H1-H3 friends.
+// Inventory, serial and invite codes, friends.
 public class SocialTests : GameTest
 {
 	// Tickets first, then recovery items; only those held (amount above 0) and known to the master data.
