@@ -5,7 +5,7 @@ using FOX3api;
 using UnityEngine;
 using Xunit;
 
-// C2 auto deck, C3 head coach, C4 ability removal, D5 candy rebirth: what is sent and what the answer leaves.
+// Auto deck, head coach, ability removal, candy rebirth: what is sent and what the answer leaves.
 public class TeamTests : GameTest
 {
 	object got;
