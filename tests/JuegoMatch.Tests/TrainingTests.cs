@@ -3,7 +3,7 @@ using FOX3api;
 using UnityEngine;
 using Xunit;
 
-// D2: train a player with two partners.
+// Train a player with two partners.
 public class TrainingTests : GameTest
 {
 	[Fact]
