@@ -3,7 +3,7 @@ using System.Linq;
 using FOX3api;
 using Xunit;
 
-// F9 divergence and F2 adventure: what the status answers unlock.
+// Divergence and adventure: what the status answers unlock.
 public class UnlockTests : GameTest
 {
 	object got;
