@@ -5,7 +5,7 @@ using Pathfinding.Serialization.JsonFx;
 using UnityEngine;
 using Xunit;
 
-// Jobs that end in the user's saved state: present box (E8), deck edit (C1), stamina refill (E10).
+// Jobs that end in the user's saved state: present box, deck edit, stamina refill.
 public class UserTests : GameTest
 {
 	object got;
@@ -72,7 +72,7 @@ public class UserTests : GameTest
 		Assert.True(decks.IsValidDeck(back));
 	}
 
-	// C1: stats in a deck slot scale by position fit: a position in the same subgroup as one of the
+	// Stats in a deck slot scale by position fit: a position in the same subgroup as one of the
 	// player's, a substitute slot (-1), or out of position.
 	[Theory]
 	[InlineData(3, PlayerProxy.PositionStatus.PLAYER_IN_RIGHT_POSITION, 80)]
@@ -91,7 +91,7 @@ public class UserTests : GameTest
 		Assert.Equal(pass, players.GetPlayerStatsInPosition(p, position).parameters[ConfigPlayerPrimaryParameter.PASS]);
 	}
 
-	// E10 then F0: after use_recovery_item the stamina refills locally with the server clock,
+	// After use_recovery_item the stamina refills locally with the server clock,
 	// one point per secondsToRecoverOneStamina, capped at max (also the challenge tickets).
 	[Fact]
 	public void Recovery_item_then_stamina_refills_with_server_time()
