@@ -245,7 +245,7 @@ public class MatchLeague : MonoBehaviour
 		UpdateInformations(nowStats);
 		
 		//ヘッドコーチ更新
-		Transform qhtr = gameObject.transform.FindChild("HeadCoach");
+		Transform headCoachTr = gameObject.transform.FindChild("HeadCoach");
 		
 		Transform tmptf = gameObject.transform.FindChild("InfoHeadCoach");
 		Transform infoHeadCoachTr = tmptf;
@@ -266,8 +266,8 @@ public class MatchLeague : MonoBehaviour
 		uiKadaiHeadCoachExpirationRemainLabel = tmptf.GetComponent<UILabel>();
 		UpdateHeadCoachExpiration();
 
-		UILabel KahReamingLabel = qhtr.FindChild("OwnTeam/CoachCount/RemainingCount").GetComponent<UILabel>();
-		UILabel KahReamingOffLabel = qhtr.FindChild("OwnTeam/CoachCount/RemainingCountNone").GetComponent<UILabel>();
+		UILabel KahReamingLabel = headCoachTr.FindChild("OwnTeam/CoachCount/RemainingCount").GetComponent<UILabel>();
+		UILabel KahReamingOffLabel = headCoachTr.FindChild("OwnTeam/CoachCount/RemainingCountNone").GetComponent<UILabel>();
 		
 		showNoKadaiHeadCoachChangeDialog = false;
 		int remainKadaiNum = KadaiProxy.instance.GetRemainKadaiNumFromCurrentKadaiManager();
@@ -365,8 +365,8 @@ public class MatchLeague : MonoBehaviour
 				ConfigFormationDefinition cff2 = DeckProxy.instance.GetDeckFormationDefinition(endeck);
 				tlbl.text = cff2.name;
 
-				Transform ructr = gameObject.transform.FindChild("HeadCoach/SkillsPentagon");
-				SkillsPentagon sp = ructr.gameObject.GetComponent<SkillsPentagon>();
+				Transform skillsPentagonTr = gameObject.transform.FindChild("HeadCoach/SkillsPentagon");
+				SkillsPentagon sp = skillsPentagonTr.gameObject.GetComponent<SkillsPentagon>();
 				sp.Init();
 				sp.mode = SkillsPentagon.PentagonMode.FOR_DECK;
 				sp.diffMode = SkillsPentagon.PentagonDiffMode.NoDiff;
