@@ -299,13 +299,13 @@ public class MatchLeague : MonoBehaviour
 		}
 		
 		//対戦成績
-		List<FOX3api.DivisionOfficialMatch> QKlist = MatchProxy.instance.GetOfficalMatchList();
+		List<FOX3api.DivisionOfficialMatch> officialMatches = MatchProxy.instance.GetOfficalMatchList();
 		int currentid = MatchProxy.instance.GetCurrentOfficalMatchId();
 		int currentindex = MatchProxy.instance.GetOfficalMatchIndexFromId(currentid);
 
 		// Assumes the current official match id resolves to a valid index in the list.
-		PublicUser bcrival = QKlist[currentindex].opponent;
-		MatchProxy.instance.selectQuestLeagueMatch = QKlist[currentindex];
+		PublicUser opponent = officialMatches[currentindex].opponent;
+		MatchProxy.instance.selectQuestLeagueMatch = officialMatches[currentindex];
 		
 		//自分の成績
 		Transform ttrans;
@@ -343,26 +343,26 @@ public class MatchLeague : MonoBehaviour
 		ttrans = enTRANS.FindChild("Name/Label");
 		tlbl = ttrans.GetComponent<UILabel>();
 		// When the opponent has no player or deck data the enemy side keeps its prefab defaults.
-		if(bcrival != null && bcrival.players != null && bcrival.players.decks != null) //勝った場合は対戦相手がいない
+		if(opponent != null && opponent.players != null && opponent.players.decks != null) //勝った場合は対戦相手がいない
 		{
-			tlbl.text = bcrival.name;
-			int enfieldid = bcrival.players.currentTeamDeckId;
-			Deck endeck = null;
-			if(bcrival.players.decks.ContainsKey(enfieldid))
+			tlbl.text = opponent.name;
+			int opponentDeckId = opponent.players.currentTeamDeckId;
+			Deck opponentDeck = null;
+			if(opponent.players.decks.ContainsKey(opponentDeckId))
 			{
-				endeck = bcrival.players.decks[enfieldid];
+				opponentDeck = opponent.players.decks[opponentDeckId];
 			}
 			
-			if(endeck != null && nodeck != null)
+			if(opponentDeck != null && nodeck != null)
 			{
 				ttrans = enTRANS.FindChild("Rank/Label");
 				tlbl = ttrans.GetComponent<UILabel>();
-				int enRank = DeckProxy.instance.GetDeckPotentialRating(endeck);
+				int enRank = DeckProxy.instance.GetDeckPotentialRating(opponentDeck);
 				tlbl.text = enRank.ToString();
 				
 				ttrans = enTRANS.FindChild("Formation/Label");
 				tlbl = ttrans.GetComponent<UILabel>();
-				ConfigFormationDefinition cff2 = DeckProxy.instance.GetDeckFormationDefinition(endeck);
+				ConfigFormationDefinition cff2 = DeckProxy.instance.GetDeckFormationDefinition(opponentDeck);
 				tlbl.text = cff2.name;
 
 				Transform skillsPentagonTr = gameObject.transform.FindChild("HeadCoach/SkillsPentagon");
@@ -370,10 +370,10 @@ public class MatchLeague : MonoBehaviour
 				sp.Init();
 				sp.mode = SkillsPentagon.PentagonMode.FOR_DECK;
 				sp.diffMode = SkillsPentagon.PentagonDiffMode.NoDiff;
-				sp.SetParametersCompareAnimation(nodeck.deckStats, endeck.deckStats, false);
+				sp.SetParametersCompareAnimation(nodeck.deckStats, opponentDeck.deckStats, false);
 
 				ttrans = enTRANS.FindChild("HeadCoachIcon");
-				ConfigKadaiManager ckm = KadaiProxy.instance.GetConfigKadaiManagerById(bcrival.players.kadaiManager.managerId);
+				ConfigKadaiManager ckm = KadaiProxy.instance.GetConfigKadaiManagerById(opponent.players.kadaiManager.managerId);
 				var options = new KadaiManagerItem.Options();
 				options.configKadaiManager = ckm;
 				options.faceType = KadaiManagerItem.FaceType.Normal;
@@ -396,7 +396,7 @@ public class MatchLeague : MonoBehaviour
 			UILabel uiLabel = cosTr.GetComponent<UILabel>();
 			if(uiLabel != null)
 			{
-				int cost = QKlist[currentindex].config.requiredStamina;
+				int cost = officialMatches[currentindex].config.requiredStamina;
 				uiLabel.text = LocalizationProxy.instance.GetKey("Match.Quest.League.RecoveryItemNum", cost.ToString());
 			}
 		}
