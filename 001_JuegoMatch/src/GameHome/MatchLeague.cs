@@ -476,12 +476,12 @@ public class MatchLeague : MonoBehaviour
 	private void MakeLeagueIcon(int nowLeague)
 	{
 		// Old icons are destroyed before a new one is created so a redraw never stacks icons.
-		WidgetLeagueDivisionIcon[] wastd = nowGradeIconObj.GetComponentsInChildren<WidgetLeagueDivisionIcon>();
-		if(wastd != null)
+		WidgetLeagueDivisionIcon[] oldDivisionIcons = nowGradeIconObj.GetComponentsInChildren<WidgetLeagueDivisionIcon>();
+		if(oldDivisionIcons != null)
 		{
-			for(int i = 0; i < wastd.Length; i++) 
+			for(int i = 0; i < oldDivisionIcons.Length; i++) 
 			{
-				Destroy(wastd[i].gameObject);
+				Destroy(oldDivisionIcons[i].gameObject);
 			}
 		}
 		
