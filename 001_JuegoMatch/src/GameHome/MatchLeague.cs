@@ -1267,20 +1267,20 @@ public class MatchLeague : MonoBehaviour
 	/// </summary>
 	private void UpdateInformations(FOX3api.DivisionStats stats)
 	{
-		Transform uwmtr = gameObject.transform.FindChild("Information");
+		Transform informationTr = gameObject.transform.FindChild("Information");
 		
 		UILabel tempLabel;
 		
-		Transform wintslr = uwmtr.FindChild("Scores/WIN/Label");
-		tempLabel = wintslr.GetComponent<UILabel>();
+		Transform scoreLabelTr = informationTr.FindChild("Scores/WIN/Label");
+		tempLabel = scoreLabelTr.GetComponent<UILabel>();
 		tempLabel.text = LocalizationProxy.instance.GetKey("Match.Quest.League.RecordValue", stats.win.ToString());
 		
-		wintslr = uwmtr.FindChild("Scores/DRAW/Label");
-		tempLabel = wintslr.GetComponent<UILabel>();
+		scoreLabelTr = informationTr.FindChild("Scores/DRAW/Label");
+		tempLabel = scoreLabelTr.GetComponent<UILabel>();
 		tempLabel.text = LocalizationProxy.instance.GetKey("Match.Quest.League.RecordValue", stats.draw.ToString());
 		
-		wintslr = uwmtr.FindChild("Scores/LOSE/Label");
-		tempLabel = wintslr.GetComponent<UILabel>();
+		scoreLabelTr = informationTr.FindChild("Scores/LOSE/Label");
+		tempLabel = scoreLabelTr.GetComponent<UILabel>();
 		tempLabel.text = LocalizationProxy.instance.GetKey("Match.Quest.League.RecordValue", stats.lost.ToString());
 	}
 	
