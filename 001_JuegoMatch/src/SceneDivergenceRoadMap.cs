@@ -33,24 +33,25 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 	/// </summary>
 	private void SetupHistory()
 	{
-		// flag means the history must be written back to UserData and force-saved. flag2 means at
-		// least one stage was unlocked just now, which means the unlock effect must play.
-		bool flag = false;
+		// historyChanged means the history must be written back to UserData and force-saved.
+		// stageNewlyUnlocked means at least one stage was unlocked just now, which means the unlock
+		// effect must play.
+		bool historyChanged = false;
 		DivergenceHistory divergenceHistory = SingletonMono<UserData>.instance.divergenceHistory;
 		if (divergenceHistory == null)
 		{
 			divergenceHistory = new DivergenceHistory();
-			flag = true;
+			historyChanged = true;
 		}
 		// When RecoverDataInRoadMap returns true it has changed the history, so the history is
 		// saved.
 		if (divergenceHistory.RecoverDataInRoadMap())
 		{
-			flag = true;
+			historyChanged = true;
 		}
 		DivergenceHistory.LeagueInfo leagueInfo = divergenceHistory.SearchByLeagueId(SingletonMono<DivergenceProxy>.instance.NowSelectedInfo.eventId, SingletonMono<DivergenceProxy>.instance.NowSelectedInfo.difficultyId, SingletonMono<DivergenceProxy>.instance.NowSelectedInfo.leagueId);
 		this.stageList = new List<SceneDivergenceRoadMap.StageData>();
-		bool flag2 = false;
+		bool stageNewlyUnlocked = false;
 		DivergenceMatchStageConfig matchStageConfigCurrentStage = SingletonMono<DivergenceProxy>.instance.GetMatchStageConfigCurrentStage();
 		// The current stage is always recorded as unlocked in the history. Its banner URL is
 		// refreshed on every visit, so the banner list below includes it.
@@ -79,7 +80,7 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 				}
 				stageInfo.bannerUrl = matchStageConfigCurrentStage.banner;
 			}
-			flag = true;
+			historyChanged = true;
 		}
 		int divergenceMatchStageNum = SingletonMono<DivergenceProxy>.instance.GetDivergenceMatchStageNum();
 		for (int i = 0; i < divergenceMatchStageNum; i++)
@@ -95,7 +96,7 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 					// as newly unlocked. Only stages that were already stored as locked can
 					// trigger the unlock effect.
 					divergenceHistory.RegisterStage(leagueInfo, divergenceMatchStageConfig);
-					flag = true;
+					historyChanged = true;
 				}
 				else
 				{
@@ -106,7 +107,7 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 						stageInfo2.notDataComplete = false;
 					}
 					stageInfo2.bannerUrl = divergenceMatchStageConfig.banner;
-					flag = true;
+					historyChanged = true;
 					// A stage counts as newly unlocked only when the proxy reports it open and the
 					// history still has it locked. Setting unlocked to true here means the effect
 					// plays once, on this visit only.
@@ -116,8 +117,8 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 						{
 							stageInfo2.unlocked = true;
 							stageData.nowUnlocked = true;
-							flag = true;
-							flag2 = true;
+							historyChanged = true;
+							stageNewlyUnlocked = true;
 						}
 					}
 				}
@@ -128,12 +129,12 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 		// Plates and routes are laid out in widgetId order, with stageId breaking ties. Route slot
 		// indices and plate indices both depend on this order.
 		this.stageList.Sort(new Comparison<SceneDivergenceRoadMap.StageData>(this.CompareByWidgetId));
-		if (flag)
+		if (historyChanged)
 		{
 			SingletonMono<UserData>.instance.divergenceHistory = divergenceHistory;
 			SingletonMono<UserData>.instance.ForceSave();
 		}
-		if (flag2)
+		if (stageNewlyUnlocked)
 		{
 			this.effectMode = SceneDivergenceRoadMap.EffectMode.WaitUnlock;
 		}
@@ -693,29 +694,29 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 		this.roadmapMatchStageConfigList[index] = config;
 		this.paramsTop.nextStageObjs[index].SetActive(true);
 		Transform transform = this.paramsTop.nextStageObjs[index].transform.FindChild("Rock");
-		Transform transform2 = this.paramsTop.nextStageObjs[index].transform.FindChild("Data");
-		UISprite component = transform2.FindChild("StageIcon").GetComponent<UISprite>();
+		Transform dataTr = this.paramsTop.nextStageObjs[index].transform.FindChild("Data");
+		UISprite component = dataTr.FindChild("StageIcon").GetComponent<UISprite>();
 		component.spriteName = SingletonMono<DivergenceProxy>.instance.GetRoadIconSpriteName(rank);
-		SingletonMono<DivergenceProxy>.instance.SetupTicketOrPlayerIcon(stage, transform2.FindChild("StageItemIcon01").gameObject, transform2.FindChild("StageItemIcon02").gameObject);
-		bool flag = true;
+		SingletonMono<DivergenceProxy>.instance.SetupTicketOrPlayerIcon(stage, dataTr.FindChild("StageItemIcon01").gameObject, dataTr.FindChild("StageItemIcon02").gameObject);
+		bool showStageNo = true;
 		// A negative stageNo means no number is shown. Otherwise the route shows stageNo + 1 and
 		// the follow-up plate shows stageNo + 2. For example, at stage 3 the route reads 4 and the
 		// future plate reads 5.
 		if (stageNo < 0)
 		{
-			flag = false;
+			showStageNo = false;
 		}
-		if (flag)
+		if (showStageNo)
 		{
 			stageNo++;
-			transform2.FindChild("StageAText").GetComponent<UILabel>().text = SceneDivergenceRoadMap.GetStageNoName(stageNo);
+			dataTr.FindChild("StageAText").GetComponent<UILabel>().text = SceneDivergenceRoadMap.GetStageNoName(stageNo);
 		}
 		else
 		{
-			transform2.FindChild("StageAText").GetComponent<UILabel>().text = string.Empty;
+			dataTr.FindChild("StageAText").GetComponent<UILabel>().text = string.Empty;
 		}
-		bool flag2 = SingletonMono<DivergenceProxy>.instance.IsUnlockedEntryStage(stage.stageId);
-		if (flag2)
+		bool isEntryUnlocked = SingletonMono<DivergenceProxy>.instance.IsUnlockedEntryStage(stage.stageId);
+		if (isEntryUnlocked)
 		{
 			if (stageData.nowUnlocked)
 			{
@@ -743,7 +744,7 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 		if (stage.nextStageId1 > 0 || stage.nextStageId2 > 0 || stage.nextStageId3 > 0 || stage.nextStageId4 > 0 || stage.nextStageId5 > 0 || stage.nextStageId6 > 0)
 		{
 			this.paramsTop.futureStageObjs[index].SetActive(true);
-			if (flag)
+			if (showStageNo)
 			{
 				stageNo++;
 				this.paramsTop.futureStageObjs[index].transform.FindChild("Data/StageAText").GetComponent<UILabel>().text = SceneDivergenceRoadMap.GetStageNoName(stageNo);
@@ -766,23 +767,23 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 		this.prevRoadmapMatchStageConfigList[index] = config;
 		this.paramsTop.prevNextStageObjs[index].SetActive(true);
 		Transform transform = this.paramsTop.prevNextStageObjs[index].transform.FindChild("Rock");
-		Transform transform2 = this.paramsTop.prevNextStageObjs[index].transform.FindChild("Data");
-		UISprite component = transform2.FindChild("StageIcon").GetComponent<UISprite>();
+		Transform dataTr = this.paramsTop.prevNextStageObjs[index].transform.FindChild("Data");
+		UISprite component = dataTr.FindChild("StageIcon").GetComponent<UISprite>();
 		component.spriteName = SingletonMono<DivergenceProxy>.instance.GetRoadIconSpriteName(rank);
-		SingletonMono<DivergenceProxy>.instance.SetupTicketOrPlayerIcon(stage, transform2.FindChild("StageItemIcon01").gameObject, transform2.FindChild("StageItemIcon02").gameObject);
-		bool flag = true;
+		SingletonMono<DivergenceProxy>.instance.SetupTicketOrPlayerIcon(stage, dataTr.FindChild("StageItemIcon01").gameObject, dataTr.FindChild("StageItemIcon02").gameObject);
+		bool showStageNo = true;
 		if (stageNo < 0)
 		{
-			flag = false;
+			showStageNo = false;
 		}
-		if (flag)
+		if (showStageNo)
 		{
 			stageNo++;
-			transform2.FindChild("StageAText").GetComponent<UILabel>().text = SceneDivergenceRoadMap.GetStageNoName(stageNo);
+			dataTr.FindChild("StageAText").GetComponent<UILabel>().text = SceneDivergenceRoadMap.GetStageNoName(stageNo);
 		}
 		else
 		{
-			transform2.FindChild("StageAText").GetComponent<UILabel>().text = string.Empty;
+			dataTr.FindChild("StageAText").GetComponent<UILabel>().text = string.Empty;
 		}
 		// Previous-map routes use the lock state stored in prevStageList rather than the proxy, so
 		// the earlier tier looks the way it did before.
@@ -799,7 +800,7 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 		if (stage.nextStageId1 > 0 || stage.nextStageId2 > 0 || stage.nextStageId3 > 0 || stage.nextStageId4 > 0 || stage.nextStageId5 > 0 || stage.nextStageId6 > 0)
 		{
 			this.paramsTop.prevFutureStageObjs[index].SetActive(true);
-			if (flag)
+			if (showStageNo)
 			{
 				stageNo++;
 				this.paramsTop.prevFutureStageObjs[index].transform.FindChild("Data/StageAText").GetComponent<UILabel>().text = SceneDivergenceRoadMap.GetStageNoName(stageNo);
@@ -1178,16 +1179,16 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 		bool result;
 		if (this.IsReplayed())
 		{
-			bool flag = false;
+			bool anyEntryUnlocked = false;
 			for (int i = 0; i < this.stageList.Count; i++)
 			{
 				if (SingletonMono<DivergenceProxy>.instance.IsUnlockedEntryStage(this.stageList[i].config.stage.stageId))
 				{
-					flag = true;
+					anyEntryUnlocked = true;
 					break;
 				}
 			}
-			if (flag)
+			if (anyEntryUnlocked)
 			{
 				result = false;
 			}
@@ -1451,12 +1452,12 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 		ConfigDivergenceMatchStage stage = matchStageConfig.stage;
 		this.paramsTop.scrollListObj.SetActive(false);
 		this.paramsTop.nextMatchObj.SetActive(true);
-		bool flag = false;
+		bool isRematch = false;
 		DivergenceMatchStageConfig matchStageConfigCurrentStage = SingletonMono<DivergenceProxy>.instance.GetMatchStageConfigCurrentStage();
-		// flag marks a rematch of the current stage. The rematch badge replaces the road icon.
+		// isRematch marks a rematch of the current stage. The rematch badge replaces the road icon.
 		if (matchStageConfigCurrentStage != null && matchStageConfigCurrentStage.stage.stageId == stage.stageId)
 		{
-			flag = true;
+			isRematch = true;
 		}
 		SimpleSpriteButton orCreate = SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(this.paramsTop.matchStartButtonObj, new SimpleButtonBase.buttonCallBack(this.OnPressMatch), null);
 		int requiredStaminaPoints = matchStageConfig.stage.requiredStaminaPoints;
@@ -1464,8 +1465,8 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 		{
 			requiredStaminaPoints.ToString()
 		});
-		bool flag2 = SingletonMono<DivergenceProxy>.instance.IsUnlockedEntryStage(stage.stageId);
-		if (flag || flag2)
+		bool isEntryUnlocked = SingletonMono<DivergenceProxy>.instance.IsUnlockedEntryStage(stage.stageId);
+		if (isRematch || isEntryUnlocked)
 		{
 			for (int i = 0; i < this.paramsTop.conditionObjs.Length; i++)
 			{
@@ -1524,7 +1525,7 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 			this.SetTitleText(this.paramsTop.matchSubTitleLabel, stage.subtitleText, stage.subtitleFontSize.ToString());
 			this.paramsTop.matchRoadRankLabel.gameObject.SetActive(false);
 		}
-		if (flag)
+		if (isRematch)
 		{
 			this.paramsTop.matchRematchObj.SetActive(true);
 			this.paramsTop.matchRoadIconSprite.gameObject.SetActive(false);
