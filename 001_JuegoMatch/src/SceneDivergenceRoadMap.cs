@@ -14,7 +14,7 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 	protected override void InitScene()
 	{
 		this.mode = SceneDivergenceRoadMap.Mode.Init;
-		this.waitUnlockCount = 1f;
+		this.waitUnlockCount = SceneDivergenceRoadMap.WAIT_UNLOCK_SEC;
 		this.ui = SingletonMono<SceneManager>.instance.GetNowSceneUI();
 		this.paramsTop = this.ui.GetComponent<ParamsDivergenceRoadMap>();
 		Header.MenuHeader.ShowInGameObject(this.ui, false);
@@ -444,7 +444,7 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 				"islocal",
 				true,
 				"time",
-				2f,
+				SceneDivergenceRoadMap.MapMoveSec,
 				"easeType",
 				"easeOutExpo",
 				"oncomplete",
@@ -457,7 +457,7 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 
 	private void MovedMap()
 	{
-		TweenAlpha tweenAlpha = TweenAlpha.Begin(this.paramsTop.prevMapWidget.gameObject, 0.3f, 0f);
+		TweenAlpha tweenAlpha = TweenAlpha.Begin(this.paramsTop.prevMapWidget.gameObject, SceneDivergenceRoadMap.MapAlphaFadeSec, 0f);
 		EventDelegate.Set(tweenAlpha.onFinished, new EventDelegate.Callback(this.MapAlphaFadeOutFinish));
 	}
 
@@ -466,7 +466,7 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 		this.paramsTop.prevMapWidget.gameObject.SetActive(false);
 		this.paramsTop.nowMapWidget.alpha = 0f;
 		this.paramsTop.nowMapWidget.gameObject.SetActive(true);
-		TweenAlpha tweenAlpha = TweenAlpha.Begin(this.paramsTop.nowMapWidget.gameObject, 0.3f, 1f);
+		TweenAlpha tweenAlpha = TweenAlpha.Begin(this.paramsTop.nowMapWidget.gameObject, SceneDivergenceRoadMap.MapAlphaFadeSec, 1f);
 		EventDelegate.Set(tweenAlpha.onFinished, new EventDelegate.Callback(this.MapAlphaFadeInFinish));
 		this.paramsTop.nowStageAnim.gameObject.SetActive(true);
 		this.paramsTop.nowStageAnim.PlayEnd();
@@ -1481,7 +1481,7 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 		{
 			if (matchStageConfig.unlockConditions != null && matchStageConfig.unlockConditions.Count > 0)
 			{
-				for (int j = 0; j < 2; j++)
+				for (int j = 0; j < SceneDivergenceRoadMap.MAX_COND_NUM; j++)
 				{
 					if (j >= this.paramsTop.conditionObjs.Length)
 					{
@@ -1808,7 +1808,7 @@ public class SceneDivergenceRoadMap : SceneTop<SceneDivergenceRoadMap>
 
 	private const float WAIT_UNLOCK_SEC = 1f;
 
-	private float waitUnlockCount = 1f;
+	private float waitUnlockCount = SceneDivergenceRoadMap.WAIT_UNLOCK_SEC;
 
 	private bool finishedFadeIn;
 
