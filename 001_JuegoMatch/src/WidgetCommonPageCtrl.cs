@@ -81,10 +81,10 @@ public class WidgetCommonPageCtrl : MonoBehaviour
 		{
 			// Column across all pages: page i/4 gives two columns plus i%2. Example: i=5 is on
 			// page 1, column 3, row 0, at x = -155 + 3*308 = 769.
-			int num = i / 4 * 2 + i % 2;
-			int num2 = i % 4 / 2;
-			float x = -155f + (float)num * 308f;
-			float y = 138.5f + (float)num2 * -327f;
+			int column = i / 4 * 2 + i % 2;
+			int row = i % 4 / 2;
+			float x = -155f + (float)column * 308f;
+			float y = 138.5f + (float)row * -327f;
 			GameObject gameObject = NGUITools.AddChild(this.pagePanel, this.options.prefab);
 			gameObject.transform.localPosition = new Vector3(x, y, 0f);
 			gameObject.name = string.Format("{0}_{1:D3}", this.options.prefab.name, i);
