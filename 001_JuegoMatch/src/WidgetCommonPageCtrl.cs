@@ -81,17 +81,17 @@ public class WidgetCommonPageCtrl : MonoBehaviour
 		{
 			// Column across all pages: page i/4 gives two columns plus i%2. Example: i=5 is on
 			// page 1, column 3, row 0, at x = -155 + 3*308 = 769.
-			int column = i / 4 * 2 + i % 2;
-			int row = i % 4 / 2;
-			float x = -155f + (float)column * 308f;
-			float y = 138.5f + (float)row * -327f;
+			int column = i / WidgetCommonPageCtrl.WIDGET_NUM_BY_PAGE * WidgetCommonPageCtrl.WIDGET_NUM_WIDTH_BY_PAGE + i % WidgetCommonPageCtrl.WIDGET_NUM_WIDTH_BY_PAGE;
+			int row = i % WidgetCommonPageCtrl.WIDGET_NUM_BY_PAGE / WidgetCommonPageCtrl.WIDGET_NUM_WIDTH_BY_PAGE;
+			float x = WidgetCommonPageCtrl.WIDGET_START_X + (float)column * WidgetCommonPageCtrl.WIDGET_WIDTH;
+			float y = WidgetCommonPageCtrl.WIDGET_START_Y + (float)row * WidgetCommonPageCtrl.WIDGET_HEIGHT;
 			GameObject gameObject = NGUITools.AddChild(this.pagePanel, this.options.prefab);
 			gameObject.transform.localPosition = new Vector3(x, y, 0f);
 			gameObject.name = string.Format("{0}_{1:D3}", this.options.prefab.name, i);
 			this.options.setupWidget(i, gameObject, this.options.param);
 		}
 		// Page count rounded up: 5 widgets give 2 pages, 0 widgets give 0 pages.
-		this.maxPage = (this.options.widgetCount + 3) / 4;
+		this.maxPage = (this.options.widgetCount + WidgetCommonPageCtrl.WIDGET_NUM_BY_PAGE - 1) / WidgetCommonPageCtrl.WIDGET_NUM_BY_PAGE;
 		this.nowPage = 0;
 		this.widgetCommonArrow = WidgetCommonArrow.Create(base.gameObject, WidgetCommonArrow.Disp.None);
 		this.UpdateArrow();
