@@ -126,13 +126,13 @@ public class WidgetCommonPageCtrl : MonoBehaviour
 					iTween.MoveTo(this.pagePanel, iTween.Hash(new object[]
 					{
 						"x",
-						this.pagePanel.transform.localPosition.x - 616f,
+						this.pagePanel.transform.localPosition.x - WidgetCommonPageCtrl.pageMoveOfs,
 						"y",
 						this.pagePanel.transform.localPosition.y,
 						"islocal",
 						true,
 						"time",
-						0.3f,
+						WidgetCommonPageCtrl.CATEGORY_MOVE_SEC,
 						"oncomplete",
 						"MovedPanel",
 						"oncompletetarget",
@@ -151,13 +151,13 @@ public class WidgetCommonPageCtrl : MonoBehaviour
 					iTween.MoveTo(this.pagePanel, iTween.Hash(new object[]
 					{
 						"x",
-						this.pagePanel.transform.localPosition.x + 616f,
+						this.pagePanel.transform.localPosition.x + WidgetCommonPageCtrl.pageMoveOfs,
 						"y",
 						this.pagePanel.transform.localPosition.y,
 						"islocal",
 						true,
 						"time",
-						0.3f,
+						WidgetCommonPageCtrl.CATEGORY_MOVE_SEC,
 						"oncomplete",
 						"MovedPanel",
 						"oncompletetarget",
@@ -248,7 +248,7 @@ public class WidgetCommonPageCtrl : MonoBehaviour
 			return;
 		}
 		Vector3 localPosition = this.pagePanel.transform.localPosition;
-		localPosition.x = this.originalLocalPosition.x - 616f * (float)no;
+		localPosition.x = this.originalLocalPosition.x - WidgetCommonPageCtrl.pageMoveOfs * (float)no;
 		this.pagePanel.transform.localPosition = localPosition;
 		this.nowPage = no;
 		this.UpdateArrow();
