@@ -37,8 +37,8 @@ namespace Torravan
             Time.timeScale = 1;
 
             //do clean store
-            GameObject[] array = Boot.FindRootObject(base.gameObject.transform);
-            string[] array2 = new string[]
+            GameObject[] rootObjects = Boot.FindRootObject(base.gameObject.transform);
+            string[] keptRootNames = new string[]
 			{
 				"Boot",
                 "Astar",
@@ -46,20 +46,20 @@ namespace Torravan
                 "HockeyAppUnityAndroid",
 			};
 
-            foreach (var item in array)
+            foreach (var item in rootObjects)
             {
-                bool flag = false;
-                string[] array3 = array2;
+                bool isKept = false;
+                string[] array3 = keptRootNames;
                 for (int i = 0; i < array3.Length; i++)
                 {
-                    string text = array3[i];
-                    if (item.name == text)
+                    string keptName = array3[i];
+                    if (item.name == keptName)
                     {
-                        flag = true;
+                        isKept = true;
                         break;
                     }
                 }
-                if (flag)
+                if (isKept)
                 {
                     continue;
                 }
