@@ -49,10 +49,9 @@ namespace Torravan
             foreach (var item in rootObjects)
             {
                 bool isKept = false;
-                string[] array3 = keptRootNames;
-                for (int i = 0; i < array3.Length; i++)
+                for (int i = 0; i < keptRootNames.Length; i++)
                 {
-                    string keptName = array3[i];
+                    string keptName = keptRootNames[i];
                     if (item.name == keptName)
                     {
                         isKept = true;
