@@ -173,10 +173,10 @@ public class ChallengeEffectManager : SingletonMono<ChallengeEffectManager>
         // 自分と相手の名前を表示
         DispMatchupName();
 
-        List<FOX3api.FocusSceneKadai> lskl = JuegoMatch.ChallengeEffect.GetFocusSceneKadais();
+        List<FOX3api.FocusSceneKadai> focusSceneKadais = JuegoMatch.ChallengeEffect.GetFocusSceneKadais();
         // A null list means no cues were given, and one default cue is created for the Player
         // side.
-        if (lskl == null)
+        if (focusSceneKadais == null)
         {
             var ce = JuegoMatch.ChallengeEffect.Create(this.parent, MatchDef.TeamSide.Player, matchPhase, ej, this.effectSetting);
             challengeEffectList.Add(ce);
@@ -192,9 +192,9 @@ public class ChallengeEffectManager : SingletonMono<ChallengeEffectManager>
             };
 
             // 攻め指示
-            for (int i = 0; i < lskl.Count; i++)
+            for (int i = 0; i < focusSceneKadais.Count; i++)
             {
-                var ske = lskl[i];
+                var ske = focusSceneKadais[i];
                 if (ske.side == FOX3api.GoalSide.USER)
                 {
                     // 自分側
@@ -207,9 +207,9 @@ public class ChallengeEffectManager : SingletonMono<ChallengeEffectManager>
             }
 
             // 守り指示
-            for (int i = 0; i < lskl.Count; i++)
+            for (int i = 0; i < focusSceneKadais.Count; i++)
             {
-                var ske = lskl[i];
+                var ske = focusSceneKadais[i];
                 if (ske.side == FOX3api.GoalSide.OPPONENT &&
                     ske.kadaiEffect == FOX3api.KadaiEffect.SUPPORTED)
                 {
@@ -223,7 +223,7 @@ public class ChallengeEffectManager : SingletonMono<ChallengeEffectManager>
 
             // An empty list shows the default cue only when the check flag is on; otherwise the
             // scene has no cue.
-            if (lskl.Count         == 0 &&
+            if (focusSceneKadais.Count         == 0 &&
                 GameConfig.juegoMatchConfig.isCheckChallengeEffect == true)
             {
                 // テストで指示が入っていない場合はディフォルトの指示のエフェクトを表示して確認する
