@@ -87,8 +87,7 @@ public class ChallengeEffectManager : SingletonMono<ChallengeEffectManager>
                 // are ignored.
                 for (int i = 0; i < cscfList.Count; i++)
                 {
-                    ConfigScene cscf = null;
-                    cscf = cscfList[i];
+                    ConfigScene cscf = cscfList[i];
                     if (cscf.id == iSceneName)
                     {
                         config = cscf;
