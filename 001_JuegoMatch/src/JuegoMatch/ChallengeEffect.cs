@@ -345,8 +345,7 @@ namespace JuegoMatch
 				break;
 			}
 
-			int invId2 = invId;
-			FOX3api.Player player = GetPlayer(ts, invId2);
+			FOX3api.Player player = GetPlayer(ts, invId);
 			FOX3api.ConfigPlayer configPlayer = Torravan.SingletonMono<PlayerProxy>.instance.GetPlayerByConfigId(player.id);
 			playerName = configPlayer.nameShort;
 
