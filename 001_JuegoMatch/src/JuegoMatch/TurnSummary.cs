@@ -2207,44 +2207,44 @@ namespace JuegoMatch
             // Clearing both flags keeps Update from ending Step.Move until this short extra tween
             // completes.
             SetBallMoveFinish(false);
-            Hashtable aaa = new Hashtable();
+            Hashtable ballMoveArgs = new Hashtable();
 
             if (matchupData.matchUp.action == PlayerActionType.MD || matchupData.matchUp.action == PlayerActionType.MA)
             {
-                aaa.Add("position", (playerEnemy.pos));
+                ballMoveArgs.Add("position", (playerEnemy.pos));
             }
             else
             {
-                aaa.Add("position", (ball));
+                ballMoveArgs.Add("position", (ball));
             }
-            aaa.Add("easetype", easeType);
-            aaa.Add("time", time);
-            aaa.Add("islocal", true);
-            aaa.Add("oncomplete", "OnCompleteMatchup");
-            aaa.Add("oncompletetarget", ballTransform.gameObject);
-            aaa.Add("oncompleteparams", "test");
-            iTween.MoveTo(ballTransform.gameObject, aaa);
+            ballMoveArgs.Add("easetype", easeType);
+            ballMoveArgs.Add("time", time);
+            ballMoveArgs.Add("islocal", true);
+            ballMoveArgs.Add("oncomplete", "OnCompleteMatchup");
+            ballMoveArgs.Add("oncompletetarget", ballTransform.gameObject);
+            ballMoveArgs.Add("oncompleteparams", "test");
+            iTween.MoveTo(ballTransform.gameObject, ballMoveArgs);
 
             PlayerInfo enemyInfo = playerEnemy;
             SetPlayerMoveFinish(teamSide, enemyInfo.positionId, false);
             PlayerData pd = playerData[teamSide][enemyInfo.positionId];
 
-            Hashtable bbb = new Hashtable();
+            Hashtable enemyMoveArgs = new Hashtable();
             if (matchupData.matchUp.action == PlayerActionType.MD || matchupData.matchUp.action == PlayerActionType.MA)
             {
-                bbb.Add("position", (enemyInfo.pos));
+                enemyMoveArgs.Add("position", (enemyInfo.pos));
             }
             else
             {
-                bbb.Add("position", (ball));
+                enemyMoveArgs.Add("position", (ball));
             }
-            bbb.Add("isLocal", true);
-            bbb.Add("easetype", easeType);
-            bbb.Add("time", time);
-            bbb.Add("oncomplete", "OnComplete");
-            bbb.Add("oncompletetarget", pd.playerTransform.gameObject);
-            bbb.Add("oncompleteparams", "matchup dummy");
-            iTween.MoveTo(pd.playerTransform.gameObject, bbb);
+            enemyMoveArgs.Add("isLocal", true);
+            enemyMoveArgs.Add("easetype", easeType);
+            enemyMoveArgs.Add("time", time);
+            enemyMoveArgs.Add("oncomplete", "OnComplete");
+            enemyMoveArgs.Add("oncompletetarget", pd.playerTransform.gameObject);
+            enemyMoveArgs.Add("oncompleteparams", "matchup dummy");
+            iTween.MoveTo(pd.playerTransform.gameObject, enemyMoveArgs);
         }
 
         public void Callback(MatchupData matchupData)
