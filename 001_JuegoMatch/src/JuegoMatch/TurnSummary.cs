@@ -1154,8 +1154,8 @@ namespace JuegoMatch
                 var playerDataTable = playerData[teamSide];
                 foreach (var kv in playerDataTable)
                 {
-                    PlayerData pavd = kv.Value;
-                    pavd.playerTransform.gameObject.SetActive(false);
+                    PlayerData pd = kv.Value;
+                    pd.playerTransform.gameObject.SetActive(false);
                 }
                 FOX3api.Deck deck = null;
                 if (teamSide == MatchDef.TeamSide.Player)
