@@ -203,27 +203,27 @@ namespace JuegoMatch.MatchSummary
 				// Distance at which the z spread plus defenseInterval fits in fov. Example: (20 +
 				// 5) * 0.5 / tan(16.875) is about 41.2.
 				float dist = (distanceZ + TurnSummary.instance.defenseInterval) * 0.5f / Mathf.Tan(fov * 0.5f * Mathf.Deg2Rad);
-				Vector3 vecf = new Vector3(-dist, 0, 0);
+				Vector3 cameraOffset = new Vector3(-dist, 0, 0);
 				// Rotating (-dist, 0, 0) by dramaticAngle about -z places the camera to one side
 				// and above the ground. x is added to from, while y replaces it.
-				vecf = conv * vecf;
-				from.x += vecf.x;
-				from.y = vecf.y;
+				cameraOffset = conv * cameraOffset;
+				from.x += cameraOffset.x;
+				from.y = cameraOffset.y;
 				from.z = (lookatPos.z + to.z) * 0.5f;
 
-				float xxf = (from - to).magnitude;
-				if(xxf < this.limitNear)
+				float cameraDistance = (from - to).magnitude;
+				if(cameraDistance < this.limitNear)
 				{
-					xxf = limitNear;
+					cameraDistance = limitNear;
 					Quaternion af = Quaternion.AngleAxis(dramaticAngle, new Vector3(0,0,-1));
-					var vv = new Vector3(-xxf, 0, 0);
-					vv = af * vv;
+					var nearOffset = new Vector3(-cameraDistance, 0, 0);
+					nearOffset = af * nearOffset;
 					// Restarts from ff so the first offset is not applied twice.
 					from = ff;
-					from.x += vv.x;
-					from.y = vv.y;
+					from.x += nearOffset.x;
+					from.y = nearOffset.y;
 					from.z = (lookatPos.z + to.z) * 0.5f;
-				}else if( xxf > this.limitFar)
+				}else if( cameraDistance > this.limitFar)
 				{
 					// This is the ground width covered at limitFar, less defenseInterval. The look
 					// point moves half of that from the ball toward the defender. Example: 2 * 40
@@ -235,13 +235,13 @@ namespace JuegoMatch.MatchSummary
 					ballPos = diff.normalized * cl * 0.5f + to;
 					ballPos.y = 0;
 
-					xxf = limitFar;
+					cameraDistance = limitFar;
 					Quaternion af = Quaternion.AngleAxis(dramaticAngle, new Vector3(0,0,-1));
-					var vvv = new Vector3(-xxf, 0, 0);
-					vvv = af * vvv;
+					var farOffset = new Vector3(-cameraDistance, 0, 0);
+					farOffset = af * farOffset;
 					from = ff;
-					from.x += vvv.x;
-					from.y = vvv.y;
+					from.x += farOffset.x;
+					from.y = farOffset.y;
 					from.z = ballPos.z;
 				}
 			}
