@@ -215,9 +215,8 @@ namespace JuegoMatch.MatchSummary
 				if(cameraDistance < this.limitNear)
 				{
 					cameraDistance = limitNear;
-					Quaternion af = Quaternion.AngleAxis(dramaticAngle, new Vector3(0,0,-1));
 					var nearOffset = new Vector3(-cameraDistance, 0, 0);
-					nearOffset = af * nearOffset;
+					nearOffset = conv * nearOffset;
 					// Restarts from ff so the first offset is not applied twice.
 					from = ff;
 					from.x += nearOffset.x;
@@ -236,9 +235,8 @@ namespace JuegoMatch.MatchSummary
 					ballPos.y = 0;
 
 					cameraDistance = limitFar;
-					Quaternion af = Quaternion.AngleAxis(dramaticAngle, new Vector3(0,0,-1));
 					var farOffset = new Vector3(-cameraDistance, 0, 0);
-					farOffset = af * farOffset;
+					farOffset = conv * farOffset;
 					from = ff;
 					from.x += farOffset.x;
 					from.y = farOffset.y;
