@@ -300,7 +300,7 @@ namespace JuegoMatch.MatchSummary
 			}
 
 			var hash = new Hashtable();
-			hash.Add("position", (Vector3)zoomPoint);
+			hash.Add("position", zoomPoint);
 			hash.Add("easetype", easeType);
 			hash.Add("time", moveTime );
 			hash.Add("islocal", true);
