@@ -722,9 +722,9 @@ public class SwipeFooter : MonoBehaviour, ISpawnable
 		int y = backHeight / 2;
 		fadeMaskWidget.height = maskHeight;
 
-		Transform hoge = fadeMaskWidget.cachedTransform;
-		Vector3 pos = hoge.localPosition;
-		hoge.localPosition = new Vector3(pos.x, y, pos.y);
+		Transform fadeMaskTr = fadeMaskWidget.cachedTransform;
+		Vector3 pos = fadeMaskTr.localPosition;
+		fadeMaskTr.localPosition = new Vector3(pos.x, y, pos.y);
 	}
 
 	bool bReady = false;
