@@ -462,7 +462,7 @@ public class SwipeFooter : MonoBehaviour, ISpawnable
 		plate.ang	= ang;
 		if (sidePlateNum > 0)
 		{
-			ang += oneAngle / (float)sidePlateNum;
+			ang += oneAngle / sidePlateNum;
 		}
 
 		ProfilerUtility.EndSample();
@@ -549,11 +549,11 @@ public class SwipeFooter : MonoBehaviour, ISpawnable
 		sidePlateNum = options.dispPlateNum / 2;					// プレートを左右に何枚もってるか
 		// When dispPlateNum is 1, sidePlateNum is 0 and this division gives infinity. Such a
 		// footer runs as one panel with input turned off.
-		ofsAngle = oneAngle / (float)sidePlateNum;
+		ofsAngle = oneAngle / sidePlateNum;
 		thresholdAng = 0f;
 		if (sidePlateNum > 0)
 		{
-			thresholdAng = oneAngle / (float)sidePlateNum * thresholdRate;
+			thresholdAng = oneAngle / sidePlateNum * thresholdRate;
 		}
 		limitAng = (oneAngle * limitRate);
 
@@ -593,7 +593,7 @@ public class SwipeFooter : MonoBehaviour, ISpawnable
 			// Plates are laid out oneAngle/sidePlateNum apart, and the start angle is shifted so
 			// the plate at nowNo sits at 0. Example: dispPlateNum 5 gives sidePlateNum 2, spacing
 			// 12.5, and nowNo 5 starts at -62.5.
-			ang = -(oneAngle / (float)sidePlateNum) * nowNo;				// 現在のページの位置に合わせてスタートする
+			ang = -(oneAngle / sidePlateNum) * nowNo;				// 現在のページの位置に合わせてスタートする
 		}
 		for (int i = 0; i < realNum; i++)
 		{
