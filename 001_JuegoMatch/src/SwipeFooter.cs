@@ -1166,48 +1166,48 @@ public class SwipeFooter : MonoBehaviour, ISpawnable
 			options.callbackChange(pageNow, pagePre, nowObj, preObj);
 		}
 
-			// プレート更新
-			if (pre != -1)
+		// プレート更新
+		if (pre != -1)
+		{
+			if (options.loop)
 			{
-				if (options.loop)
+				if (dir == NGUIDetectSwipe.Direction.Right)
 				{
-					if (dir == NGUIDetectSwipe.Direction.Right)
+					// On a loop, the plate that left the far edge is moved to the other edge
+					// one spacing beyond the last plate, and both edge indices advance with
+					// wraparound, so the three copies form an endless ring.
+					float ang = plateTbl[rightEdgeIndex].ang + ofsAngle;
+					plateTbl[leftEdgeIndex].ang = ang;
+					leftEdgeIndex++;
+					if (leftEdgeIndex >= realNum)
 					{
-						// On a loop, the plate that left the far edge is moved to the other edge
-						// one spacing beyond the last plate, and both edge indices advance with
-						// wraparound, so the three copies form an endless ring.
-						float ang = plateTbl[rightEdgeIndex].ang + ofsAngle;
-						plateTbl[leftEdgeIndex].ang = ang;
-						leftEdgeIndex++;
-						if (leftEdgeIndex >= realNum)
-						{
-							leftEdgeIndex = 0;
-						}
-						rightEdgeIndex++;
-						if (rightEdgeIndex >= realNum)
-						{
-							rightEdgeIndex = 0;
-						}
+						leftEdgeIndex = 0;
 					}
-					else if (dir == NGUIDetectSwipe.Direction.Left)
+					rightEdgeIndex++;
+					if (rightEdgeIndex >= realNum)
 					{
-						// Mirror of the right-swipe case: the right edge plate jumps to one
-						// spacing before the left edge plate.
-						float ang = plateTbl[leftEdgeIndex].ang - ofsAngle;
-						plateTbl[rightEdgeIndex].ang = ang;
-						leftEdgeIndex--;
-						if (leftEdgeIndex < 0)
-						{
-							leftEdgeIndex = realNum - 1;
-						}
-						rightEdgeIndex--;
-						if (rightEdgeIndex < 0)
-						{
-							rightEdgeIndex = realNum - 1;
-						}
+						rightEdgeIndex = 0;
+					}
+				}
+				else if (dir == NGUIDetectSwipe.Direction.Left)
+				{
+					// Mirror of the right-swipe case: the right edge plate jumps to one
+					// spacing before the left edge plate.
+					float ang = plateTbl[leftEdgeIndex].ang - ofsAngle;
+					plateTbl[rightEdgeIndex].ang = ang;
+					leftEdgeIndex--;
+					if (leftEdgeIndex < 0)
+					{
+						leftEdgeIndex = realNum - 1;
+					}
+					rightEdgeIndex--;
+					if (rightEdgeIndex < 0)
+					{
+						rightEdgeIndex = realNum - 1;
 					}
 				}
 			}
+		}
 		ProfilerUtility.EndSample();
 	}
 
