@@ -392,9 +392,9 @@ public class SceneHomeOtherMenu : SceneTop<SceneHomeOtherMenu>
             var enumerator = responseDto.rewards.GetEnumerator();
             enumerator.MoveNext();
             int eventId = enumerator.Current.Key;
-            ClientPointTransfer eventz = EventProxy.instance
+            ClientPointTransfer pointTransferEvent = EventProxy.instance
                                                         .GetClientPointTransferEventById(eventId);
-            string eventTitle = eventz.titleText;
+            string eventTitle = pointTransferEvent.titleText;
             message = LocalizationProxy.instance.GetKey(
                     "PointEvent.RewardMessage",
                     eventTitle);
