@@ -252,7 +252,7 @@ namespace JuegoMatch.MatchSummary
         /// Runs for each player a group challenge hits. Effects are created lazily and reused, then
         /// replayed from the start.
         /// </summary>
-        public void ShowGroupTargetKadai(ConfigKadaiItem kadaiItem, PlayerStats effet)
+        public void ShowGroupTargetKadai(ConfigKadaiItem kadaiItem, PlayerStats effectStats)
         {
             var parameterRarity = SingletonMono<KadaiProxy>.instance.GetConfigKadaiPlayerParameterRarity(kadaiItem.primaryStat1Rarity);
             if (m_GroupFrontLight == null)
@@ -268,7 +268,7 @@ namespace JuegoMatch.MatchSummary
             }
             // The back light destroys itself at the end of its animation; Unity's null check then
             // returns true, so the next call recreates it.
-            m_BackLight.PlayAnimation(() => SingletonMono<SummaryKadaiCaptionManager>.instance.ShowInvoke(m_KadaiInvokeCaptionsRoot, TeamSide, kadaiItem, parameterRarity, effet));
+            m_BackLight.PlayAnimation(() => SingletonMono<SummaryKadaiCaptionManager>.instance.ShowInvoke(m_KadaiInvokeCaptionsRoot, TeamSide, kadaiItem, parameterRarity, effectStats));
             if (m_GroupNegativeEffect == null)
             {
                 var go = InstantiatePrefab(m_ItemLightRoot, m_ItemGroupKadaiUpDownEffectPrefab);
@@ -276,7 +276,7 @@ namespace JuegoMatch.MatchSummary
             }
             // paramsSum of zero or more plays the up animation; a negative sum plays the down
             // animation.
-            m_GroupNegativeEffect.PlayUpDownAnimation(effet.paramsSum);
+            m_GroupNegativeEffect.PlayUpDownAnimation(effectStats.paramsSum);
         }
 
         /// <summary>
