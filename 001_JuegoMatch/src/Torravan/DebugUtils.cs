@@ -199,7 +199,7 @@ public class DebugUtils
 
 		// load list
 		UnityEngine.Object[] aobjAll = UnityEngine.Resources.FindObjectsOfTypeAll(typeof(UnityEngine.Object));
-		long dalTotalSize = 0;
+		long totalSize = 0;
 
 		for (int i = 0, imax = aobjAll.Length; i < imax; ++i )
 		{
@@ -214,12 +214,12 @@ public class DebugUtils
 				else
 					sortedObjList.Add(size, name);
 			}
-			dalTotalSize += size;
+			totalSize += size;
 		}
 		
 		List<string> listLog = new List<string>();
 		// Bytes to megabytes: 3145728 bytes shows as "3.00MB".
-		listLog.Add(string.Format("{0}{1:N}{2}", "TotalObjectSize using:", dalTotalSize/(1024f*1024f), "MB"));
+		listLog.Add(string.Format("{0}{1:N}{2}", "TotalObjectSize using:", totalSize/(1024f*1024f), "MB"));
 		GetMemoryDebugStringListInto(sortedObjList, listLog);
 		return listLog;
 	}
