@@ -40,8 +40,7 @@ public class DebugUtils
 		if(item == null)
 			return "(null)";
 		
-		string text = item.ToString();
-        return text;
+        return item.ToString();
     }
     
     private static void LogInternal<T>(T item, LogLevel requestedLevel)
