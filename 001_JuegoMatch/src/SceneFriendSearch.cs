@@ -287,21 +287,21 @@ public class SceneFriendSearch : SceneTop<SceneFriendSearch>
     void SetScrollCollision(BoxCollider scrollCollider, UIScrollView scrollView, GameObject tblObj)
     {
         if(scrollView != null) {
-            bool isScrollEnableVV = false;
+            bool isScrollable = false;
             if(scrollView.movement == UIScrollView.Movement.Horizontal) {
                 Vector4 viewSize = scrollView.panel.finalClipRegion;
                 if(scrollView.bounds.size.x > (float)viewSize.z) {
-                    isScrollEnableVV = true;
+                    isScrollable = true;
                 }
             }
             else if(scrollView.movement == UIScrollView.Movement.Vertical) {
                 Vector4 viewSize = scrollView.panel.finalClipRegion;
                 if(scrollView.bounds.size.y > (float)viewSize.w) {
-                    isScrollEnableVV = true;
+                    isScrollable = true;
                 }
             }
             
-            if(isScrollEnableVV) {
+            if(isScrollable) {
                 if(scrollCollider != null) {
                     scrollCollider.enabled = true;
                 }
