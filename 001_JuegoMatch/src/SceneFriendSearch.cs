@@ -290,13 +290,13 @@ public class SceneFriendSearch : SceneTop<SceneFriendSearch>
             bool isScrollable = false;
             if(scrollView.movement == UIScrollView.Movement.Horizontal) {
                 Vector4 viewSize = scrollView.panel.finalClipRegion;
-                if(scrollView.bounds.size.x > (float)viewSize.z) {
+                if(scrollView.bounds.size.x > viewSize.z) {
                     isScrollable = true;
                 }
             }
             else if(scrollView.movement == UIScrollView.Movement.Vertical) {
                 Vector4 viewSize = scrollView.panel.finalClipRegion;
-                if(scrollView.bounds.size.y > (float)viewSize.w) {
+                if(scrollView.bounds.size.y > viewSize.w) {
                     isScrollable = true;
                 }
             }
