@@ -148,13 +148,13 @@ public class SkillsPentagon : MonoBehaviour
 		foreach (var kvp in paramIndex)
 		{
 			var key = kvp.Value;
-			var gx = transform.FindChild(key);
+			var paramTr = transform.FindChild(key);
 
 			var pObj = new ParameterObject();
-			pObj.paramString = gx.gameObject.GetComponent<UISprite>();
-			for (int i = 0; i < gx.childCount; ++i)
+			pObj.paramString = paramTr.gameObject.GetComponent<UISprite>();
+			for (int i = 0; i < paramTr.childCount; ++i)
 			{
-				var child = gx.GetChild(i);
+				var child = paramTr.GetChild(i);
 				if (!child) continue;
 				switch (child.name)
 				{
