@@ -136,19 +136,19 @@ namespace GameHome
 			Transform buttonManagerTransform = transform.FindChild("ButtonManager");
 			SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(buttonManagerTransform.gameObject, OnButtonManager);
 			//--------
-			Transform conchTrn = transform.FindChild("HeadCoach");
-			Transform imageTrn = conchTrn.FindChild("Image");
+			Transform headCoachTrn = transform.FindChild("HeadCoach");
+			Transform imageTrn = headCoachTrn.FindChild("Image");
 			FOX3api.ConfigKadaiManager kManager = KadaiProxy.instance.GetConfigKadaiManagerById( kadaiManager.managerId );
 			KadaiManagerItem.Options kadaiManagerItemOptions;
 			kadaiManagerItemOptions = new KadaiManagerItem.Options();
 			kadaiManagerItemOptions.configKadaiManager = kManager;
 			kadaiManagerItemOptions.faceType = KadaiManagerItem.FaceType.Normal;
 			kadaiManagerItemOptions.scale = new Vector2( 0.665f, 0.665f );
-			KadaiManagerItem kitm = KadaiManagerItem.Create( imageTrn.gameObject, kadaiManagerItemOptions );
-			UIWidget wid = kitm.gameObject.GetComponent<UIWidget>();
+			KadaiManagerItem kadaiManagerItem = KadaiManagerItem.Create( imageTrn.gameObject, kadaiManagerItemOptions );
+			UIWidget wid = kadaiManagerItem.gameObject.GetComponent<UIWidget>();
 			wid.depth = 42;
 
-			Transform paramsTrn = conchTrn.FindChild( "Params" );
+			Transform paramsTrn = headCoachTrn.FindChild( "Params" );
 			Transform labelNameTrn = paramsTrn.FindChild( "LabelName" );
 			UILabel labelName = labelNameTrn.GetComponent<UILabel>();
 			labelName.text = kManager.name;
@@ -156,8 +156,8 @@ namespace GameHome
 			uiKadaiHeadCoachExpirationRemainLabel = labelRemainTrn.GetComponent<UILabel>();
 			UpdateHeadCoachExpiration();
 			//--
-			Transform coahingTrn = conchTrn.FindChild( "Coaching" );
-			Transform classTrn = coahingTrn.FindChild( "Class/WidgetCoachClass" );
+			Transform coachingTrn = headCoachTrn.FindChild( "Coaching" );
+			Transform classTrn = coachingTrn.FindChild( "Class/WidgetCoachClass" );
 			WidgetCoachClass classWidget = classTrn.GetComponent<WidgetCoachClass>();
 			classWidget.SetIcon( kManager.rarity );
 
