@@ -60,9 +60,9 @@ namespace JuegoMatch.MatchSummary
         {
             // Init runs here rather than in Awake, so callers must obtain the component through
             // Create before using it.
-            var fab = go.GetComponent<SummaryPlayerItemsCreator>();
-            fab.Init();
-            return fab;
+            var creator = go.GetComponent<SummaryPlayerItemsCreator>();
+            creator.Init();
+            return creator;
         }
 
         /// <summary>
