@@ -32,9 +32,9 @@ namespace JuegoMatch.MatchSummary
         /// </summary>
         public static SummaryPlayerManager Create(GameObject go)
         {
-            var fab = go.GetComponent<SummaryPlayerManager>();
-            fab.Init();
-            return fab;
+            var manager = go.GetComponent<SummaryPlayerManager>();
+            manager.Init();
+            return manager;
         }
 
         /// <summary>
