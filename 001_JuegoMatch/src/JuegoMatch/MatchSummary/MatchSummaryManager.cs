@@ -708,11 +708,11 @@ namespace JuegoMatch.MatchSummary {
 				SingletonMono<MatchSummaryProxy>.instance.ReplaceOpponentDeckSubstitutePlayers( opponentSubs );
 
 				for ( int i = 0, n = opponentSubs.Count; i < n; i++ ) {
-					// The in and out ids are swapped when read, so SubstituteOpponentPlayer gets
-					// inInvId as its first argument and outInvId as its second.
-					int outInventoryId = opponentSubs[ i ].inInvId;
-					int inInventoryId = opponentSubs[ i ].outInvId;
-					mPlayerManager.SubstituteOpponentPlayer( outInventoryId, inInventoryId );
+					// SubstituteOpponentPlayer gets inInvId as its first argument and outInvId as its
+					// second.
+					int inInventoryId = opponentSubs[ i ].inInvId;
+					int outInventoryId = opponentSubs[ i ].outInvId;
+					mPlayerManager.SubstituteOpponentPlayer( inInventoryId, outInventoryId );
 				}
 			}
 
