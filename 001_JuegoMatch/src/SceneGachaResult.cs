@@ -790,8 +790,8 @@ public class SceneGachaResult : Torravan.SceneTop<SceneGachaResult>
 			gachaResultAnimation.transform.FindChild("MainBase/Tex_RarityStar").gameObject.GetComponent<UITexture>().mainTexture = texture;
 		});
 
-		Texture2D nati = PlayerItemTextureLoader.instance.LoadNationalFlagImageTexture(configPlayer.nationalityId);
-		gachaResultAnimation.transform.FindChild("MainBase/Nationality/Tex_NationalityIcon").gameObject.GetComponent<UITexture>().mainTexture = nati;
+		Texture2D nationalFlagTex = PlayerItemTextureLoader.instance.LoadNationalFlagImageTexture(configPlayer.nationalityId);
+		gachaResultAnimation.transform.FindChild("MainBase/Nationality/Tex_NationalityIcon").gameObject.GetComponent<UITexture>().mainTexture = nationalFlagTex;
 
 		gachaResultUIPlate.SetActive(true);
 		
