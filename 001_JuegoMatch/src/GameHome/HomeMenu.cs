@@ -17,7 +17,7 @@ namespace GameHome
         /// </summary>
         private const float MID_FADE_VALUE = 0.5f;
         private const float BACK_FADE_VALUE = 0.9f;
-        private const int BADGE_MAX_VALUE = 0x3e7;
+        private const int BADGE_MAX_VALUE = 999;
         private const string BADGE_MAX_VALUE_STR = "999";
         [SerializeField]
         private Transform bigPlayerStartPosition;
