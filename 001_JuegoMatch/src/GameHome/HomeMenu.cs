@@ -12,8 +12,7 @@ namespace GameHome
     public class HomeMenu : GameMenuBase
     {
         /// <summary>
-        /// MID_FADE_VALUE, BACK_FADE_VALUE, BADGE_MAX_VALUE and BADGE_MAX_VALUE_STR are not read in
-        /// this class; SetBadge uses literal 999 values.
+        /// MID_FADE_VALUE and BACK_FADE_VALUE are not read in this class.
         /// </summary>
         private const float MID_FADE_VALUE = 0.5f;
         private const float BACK_FADE_VALUE = 0.9f;
@@ -335,7 +334,7 @@ namespace GameHome
             if ((num > 0) && (SingletonMono<TutorialProxy>.instance.IsTutorialFinished || (SingletonMono<TutorialProxy>.instance.CurrentStep == TutorialProxy.TUTORIAL_STEP.TUTORIAL_FINISH_HOME_1)))
             {
                 activeIcon.SetActive(true);
-                label.text = (num <= 0x3e7) ? num.ToString() : "999";
+                label.text = (num <= BADGE_MAX_VALUE) ? num.ToString() : BADGE_MAX_VALUE_STR;
             }
             else
             {
