@@ -83,7 +83,7 @@ namespace PvpLeague
             m_Days[index].SetDayStatus(WidgetPvpLeagueTopDay.Status.Current);
 
             // 将来
-            for (int i = day; i < 7; ++i)
+            for (int i = day; i < DaysCount; ++i)
             {
                 m_Days[i].SetDayStatus(WidgetPvpLeagueTopDay.Status.Future);
             }
