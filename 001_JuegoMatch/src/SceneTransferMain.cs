@@ -262,9 +262,8 @@ public class SceneTransferMain : SceneTop<SceneTransferMain> {
       // If this is the last row, create it with the remain cards quantity.
       // Else, fix it to five
       int itemsCount = (i > rows - 2 && itemModulus > 0) ? itemModulus : SceneTransferMain.MAX_ITEMS_ROW;
-      // The start index uses a literal 5, so it matches MAX_ITEMS_ROW only while that constant
-      // stays 5; with 12 ids the ranges are 0-4, 5-9 and 10-11.
-      List<int> currentItems = itemsIds.GetRange(i * 5, itemsCount);
+      // With 12 ids the ranges are 0-4, 5-9 and 10-11.
+      List<int> currentItems = itemsIds.GetRange(i * SceneTransferMain.MAX_ITEMS_ROW, itemsCount);
       WidgetItemRowForList.Options rowOptions = new WidgetItemRowForList.Options();
       rowOptions.itemsId = currentItems;
       rowOptions.type = WidgetItemRowForList.RowType.BIG;
