@@ -127,7 +127,7 @@ public class MultipleBigPlayerWidget : WidgetItem
 		DebugUtils.Assert(len >= 4);
 
 		// 最初の表示時のみ使用
-		m_bigPlayersInitialPos = new List<Vector3>(3)
+		m_bigPlayersInitialPos = new List<Vector3>(NUM_SLIDING_PLAYERS)
 		{
 			m_playerItemTransformList[0].localPosition,
 			m_playerItemTransformList[1].localPosition,
@@ -179,7 +179,7 @@ public class MultipleBigPlayerWidget : WidgetItem
 		bigPlayersRegularPlayers = options.players;
 		// At least three players are needed, because the first three indices are spawned straight
 		// away.
-		DebugUtils.Assert(options.players.Length >= 3);
+		DebugUtils.Assert(options.players.Length >= NUM_SLIDING_PLAYERS);
 		tapEnabled = options.tapEnabled;
 		colorDepth = options.colorDepth;
 
@@ -201,7 +201,7 @@ public class MultipleBigPlayerWidget : WidgetItem
 		m_swipeOffset = 0;
 		currentPlayerIndex = 0;
 
-		for(int i = 0; i < 3; i++)
+		for(int i = 0; i < NUM_SLIDING_PLAYERS; i++)
 		{
 			var pib = SpawnPlayerItemBig(i, m_playerItemTransformList[i], m_bigPlayersInitialPos[i]);
 
