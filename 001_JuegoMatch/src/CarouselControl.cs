@@ -448,7 +448,7 @@ public class CarouselControl : MonoBehaviour
         page.transform.parent = this.gameObject.transform;
         page.transform.localScale = Vector3.one;
         page.transform.localPosition = new Vector3 (xPos, 0f);
-        page.layer = 8;
+        page.layer = (int)LayerDef.Layer.NGUI;
         page.isStatic = true;
     }
 
