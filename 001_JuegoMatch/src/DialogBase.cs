@@ -214,7 +214,7 @@ public abstract class DialogBase : MonoBehaviour
             // The check is on resident, but the new parent is topResident.
             dialog.transform.parent = UIManager.instance.topResident.transform;
             dialog.transform.localPosition = Vector3.zero;
-            ChangeLayer(dialog, 18);
+            ChangeLayer(dialog, (int)LayerDef.Layer.NGUITOP);
         }
     }
 
@@ -229,7 +229,7 @@ public abstract class DialogBase : MonoBehaviour
             // dialog must be non-null here, because only sceneUI is checked.
             dialog.transform.parent = sceneUI.transform;
             dialog.transform.localPosition = Vector3.zero;
-            ChangeLayer(dialog, 8);
+            ChangeLayer(dialog, (int)LayerDef.Layer.NGUI);
         }
     }
 
