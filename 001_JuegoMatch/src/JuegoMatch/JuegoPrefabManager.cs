@@ -61,7 +61,7 @@ namespace JuegoMatch
             juegoPrefabManager2d.transform.localScale = Vector3.zero;
 
             // Moves the 2D root to layer 8.
-            GameObjectHelper.ChangeLayer(juegoPrefabManager2d, 8);
+            GameObjectHelper.ChangeLayer(juegoPrefabManager2d, (int)LayerDef.Layer.NGUI);
         }
 
         /// <summary>
