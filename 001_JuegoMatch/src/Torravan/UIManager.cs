@@ -75,7 +75,7 @@ namespace Torravan
 				var go = new GameObject("Resident");
 				// Layer 8 for the main UI resident, 18 for the top one; the Resident roots must
 				// match the layers their cameras render.
-				GameObjectHelper.ChangeLayer(go, 8);
+				GameObjectHelper.ChangeLayer(go, (int)LayerDef.Layer.NGUI);
 				go.transform.SetParent(uiCamera.gameObject.transform);
 				go.transform.localPosition = Vector3.zero;
 				go.transform.localScale = Vector3.one;
@@ -84,7 +84,7 @@ namespace Torravan
 			}
 			{
 				var go = new GameObject("Resident");
-				GameObjectHelper.ChangeLayer(go, 18);
+				GameObjectHelper.ChangeLayer(go, (int)LayerDef.Layer.NGUITOP);
 				// topCamera is used here with no null check.
 				go.transform.SetParent(topCamera.gameObject.transform);
 				go.transform.localPosition = Vector3.zero;
