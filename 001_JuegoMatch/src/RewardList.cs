@@ -110,7 +110,7 @@ public class RewardList : MonoBehaviour {
     setRewards(items, configPlayerIds);
     UpdateAnimationState();
     // Layer 18 is also applied to the navi in showNavi, so both draw on the same layer.
-    GameObjectHelper.ChangeLayer(gameObject, 18);
+    GameObjectHelper.ChangeLayer(gameObject, (int)LayerDef.Layer.NGUITOP);
     state = State.WaitBoxOpen;
   }
 
@@ -328,7 +328,7 @@ public class RewardList : MonoBehaviour {
     menuNavi.ShowByConditionName("COMMON_NAVI");
     menuNavi.SetMessage(naviMessage);
     menuNavi.Open();
-    GameObjectHelper.ChangeLayer(menuNavi.gameObject, 18);
+    GameObjectHelper.ChangeLayer(menuNavi.gameObject, (int)LayerDef.Layer.NGUITOP);
   }
 
   private enum State {
