@@ -265,7 +265,7 @@ public class SceneAchievement : SceneTop<SceneAchievement>
 
         // Moves the navi object and its children to layer 18 so it renders on the camera that
         // layer is meant for.
-        GameObjectHelper.ChangeLayer(menuNavi.gameObject, 18);
+        GameObjectHelper.ChangeLayer(menuNavi.gameObject, (int)LayerDef.Layer.NGUITOP);
     }
 
     void ShowNaviMessage()
