@@ -924,7 +924,7 @@ public class SceneGachaResult : Torravan.SceneTop<SceneGachaResult>
 		this.menuNavi.Open();
 		ShowNaviMessage();
 		
-		GameObjectHelper.ChangeLayer(menuNavi.gameObject, 18);
+		GameObjectHelper.ChangeLayer(menuNavi.gameObject, (int)LayerDef.Layer.NGUITOP);
 	}
 
 	/// <summary>
