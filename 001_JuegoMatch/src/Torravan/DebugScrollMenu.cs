@@ -67,7 +67,7 @@ namespace Torravan
             var go = NGUITools.AddChild(grid.gameObject, prefab);
 
             // Layer 18 matches the top camera's Resident layer.
-            GameObjectHelper.ChangeLayer(go, 18);
+            GameObjectHelper.ChangeLayer(go, (int)LayerDef.Layer.NGUITOP);
             
 
             UIWidget widget = go.GetComponent<UIWidget>();
