@@ -32,13 +32,13 @@ public class TouchEffect : SingletonMono<TouchEffect>
         effectParentObj.transform.localScale = Vector3.one;
         // Layer 18 is set on the parent and again on each instance, because the instantiated
         // prefab keeps its own layer.
-        GameObjectHelper.ChangeLayer(effectParentObj, 18);
+        GameObjectHelper.ChangeLayer(effectParentObj, (int)LayerDef.Layer.NGUITOP);
 
         for (int i = 0; i < maxEffect; i++)
         {
             GameObject prfEffectObj = BundleResource.Load<GameObject>("AnimationData/Assets/EffectPrefab/Touch_Effect.prefab");
             GameObject effectObj = NGUITools.AddChild(effectParentObj, prfEffectObj);
-            GameObjectHelper.ChangeLayer(effectObj, 18);
+            GameObjectHelper.ChangeLayer(effectObj, (int)LayerDef.Layer.NGUITOP);
 
             ParticleSystem effect = effectObj.GetComponent<ParticleSystem>();
             effect.Stop();
