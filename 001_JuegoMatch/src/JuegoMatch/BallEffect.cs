@@ -39,7 +39,7 @@ namespace JuegoMatch
 			var playerEff = Torravan.GameObjectHelper.Instantiate(playerEffs);
 			
 			// レイヤー変更
-			Torravan.GameObjectHelper.ChangeLayer(playerEff, 16);
+			Torravan.GameObjectHelper.ChangeLayer(playerEff, (int)LayerDef.Layer.Effects);
 			
 			// 子供として親に付ける
 			playerEff.transform.SetParent(this.gameObject.transform);
