@@ -22,7 +22,7 @@ namespace JuegoMatch
 			GameObject outparent = SceneManager.instance.GetNowSceneGameObject();
 			GameObject prefab = BundleResource.Load<GameObject>(prfName);
 			GameObject obj = GameObjectHelper.Instantiate(prefab);
-			GameObjectHelper.ChangeLayer(obj, 16);
+			GameObjectHelper.ChangeLayer(obj, (int)LayerDef.Layer.Effects);
 			obj.transform.SetParent(outparent.transform);
 
 			ChallengeAutoDestroyEffect ret = obj.AddComponent<ChallengeAutoDestroyEffect>();
