@@ -261,7 +261,7 @@ namespace JuegoMatch
             effectTransform.localRotation = Quaternion.identity;
             effectTransform.localScale = Vector3.one;
             // Moved to layer 16 so the effect is drawn by the camera rendering that layer.
-            Torravan.GameObjectHelper.ChangeLayer(effectGO, 16);
+            Torravan.GameObjectHelper.ChangeLayer(effectGO, (int)LayerDef.Layer.Effects);
             Destroy(effectGO, EffectLifeTime);
         }
 
