@@ -192,7 +192,7 @@ public class PlayerCreator : MonoBehaviour
 		}
 		
 		// Moves this object and its children to layer 10.
-		GameObjectHelper.ChangeLayer(this.gameObject, 10);
+		GameObjectHelper.ChangeLayer(this.gameObject, (int)LayerDef.Layer.Player);
 		
 		ProfilerUtility.EndSample();
 	}
