@@ -18,7 +18,7 @@ public static class WorkaroundStuff
 
 	public static void DestroyRenderTextureCamera(Camera camera)
 	{
-		Torravan.GameObjectHelper.ChangeLayer(camera.gameObject, 0);
+		Torravan.GameObjectHelper.ChangeLayer(camera.gameObject, (int)LayerDef.Layer.Default);
 		camera.gameObject.transform.parent = null;
 		camera.enabled = false;
 		camera.gameObject.SetActive(false);
