@@ -40,7 +40,7 @@ public class WidgetFriend : MonoBehaviour {
 		this.options = _options;
 
 		Transform panelTramsform = this.gameObject.transform.FindChild ("Panel");
-		GameObject panelObj = ((Component)panelTramsform).gameObject;
+		GameObject panelObj = panelTramsform.gameObject;
 		
 		// The button is created on the first Setup of a pooled object and reused after that; each
 		// Setup rebinds it to the callback of the current options (Init resets useDisableColor).
@@ -49,7 +49,7 @@ public class WidgetFriend : MonoBehaviour {
 
 		this.btn.SetEnable(this.options.enabled, false, false);
 
-		this.goMask = ((Component)this.gameObject.transform.FindChild ("GrayMask")).gameObject;			
+		this.goMask = this.gameObject.transform.FindChild ("GrayMask").gameObject;			
 		this.goMask.SetActive(!options.enabled);
 		
 		NGUIOutOfScrollArea.Create (this.gameObject, options.size, options.panel, OutOfButtonFunc, null);
@@ -57,27 +57,27 @@ public class WidgetFriend : MonoBehaviour {
 		Transform tRequest = panelTramsform.FindChild ("RequestIcon");
 		if (tRequest != null) {
 			if (this.options.isRequest) {
-				((Component)tRequest).gameObject.SetActive (true);
+				tRequest.gameObject.SetActive (true);
 			} else {
-				((Component)tRequest).gameObject.SetActive (false);
+				tRequest.gameObject.SetActive (false);
 			}
 		}
 		Transform lastLoginTime = panelTramsform.FindChild ("LoginTime");
 		if (lastLoginTime != null) {
-			UILabel timeLabel = ((Component)lastLoginTime).gameObject.GetComponent<UILabel> ();
+			UILabel timeLabel = lastLoginTime.gameObject.GetComponent<UILabel> ();
 			if (timeLabel != null) {
 				timeLabel.text = LocalizationProxy.instance.GetKey ("Friend.LastLoginValue",
 					new string[1]{ options.lastLoginDate });
 			}
 			if (this.options.isRequest) {
-				((Component)lastLoginTime).gameObject.SetActive (false);
+				lastLoginTime.gameObject.SetActive (false);
 			} else {
-				((Component)lastLoginTime).gameObject.SetActive (true);
+				lastLoginTime.gameObject.SetActive (true);
 			}
 		}
 		Transform tName = panelTramsform.FindChild ("Name");
 		if (tName != null) {
-			UILabel nameLabel = ((Component)tName).gameObject.GetComponent<UILabel> ();
+			UILabel nameLabel = tName.gameObject.GetComponent<UILabel> ();
 			if (nameLabel != null) {
 				nameLabel.text = LocalizationProxy.instance.GetKey ("Friend.UserNameValue",
 					new string[1]{ options.name });
@@ -85,7 +85,7 @@ public class WidgetFriend : MonoBehaviour {
 		}
 		Transform tLv = panelTramsform.FindChild ("Level");
 		if (tLv != null) {
-			UILabel lvLabel = ((Component)tLv).gameObject.GetComponent<UILabel> ();
+			UILabel lvLabel = tLv.gameObject.GetComponent<UILabel> ();
 			if (lvLabel != null) {
 				lvLabel.text = options.level.ToString ();
 				lvLabel.text = LocalizationProxy.instance.GetKey ("Friend.UserLevelValue",
@@ -97,9 +97,9 @@ public class WidgetFriend : MonoBehaviour {
 		if (iconLayout != null) {
 			// Removes the captain icon left over from a previous use of this pooled row before any
 			// new one is added.
-			PlayerItem[] items = ((Component)iconLayout).gameObject.GetComponentsInChildren<PlayerItem>();
+			PlayerItem[] items = iconLayout.gameObject.GetComponentsInChildren<PlayerItem>();
 			foreach(PlayerItem item in items) {
-				GameObject.Destroy(((Component)item).gameObject);
+				GameObject.Destroy(item.gameObject);
 			}
 			if(!options.isSkipLoadIcon) {
 				LoadIcon();
@@ -108,7 +108,7 @@ public class WidgetFriend : MonoBehaviour {
 
 		Transform hisoryLabelTrans = panelTramsform.FindChild ("MatchHistory");
 		if(hisoryLabelTrans != null) {
-			GameObject hisoryLabelObj = ((Component)hisoryLabelTrans).gameObject;
+			GameObject hisoryLabelObj = hisoryLabelTrans.gameObject;
 			if(string.IsNullOrEmpty(options.matchHistory)) {
 				hisoryLabelObj.SetActive(false);
 			} else {
@@ -145,7 +145,7 @@ public class WidgetFriend : MonoBehaviour {
 				durability = this.options.players.decks [this.options.players.currentTeamDeckId].captainInvId;
 				captainPlayer = this.options.players.playersByInventoryId [durability];
 			}
-			var playerItem = PlayerItem.Create (((Component)iconLayout).gameObject, captainPlayer, null);
+			var playerItem = PlayerItem.Create (iconLayout.gameObject, captainPlayer, null);
 			playerItem.transform.localPosition = new Vector3 (0, 0, 0);
 			
 			playerItem.SetTapMode (PlayerListWindow.TapMode.NONE);
