@@ -73,7 +73,7 @@ public class SceneFriend : SceneTop<SceneFriend>
 
 		MenuBG.instance.ShowBackground("Init/SingleFiles/BG/BG_Common03.png", true);
 		
-		GameObject btnContact = ((Component)this.ui.transform.FindChild("I_btn")).gameObject;
+		GameObject btnContact = this.ui.transform.FindChild("I_btn").gameObject;
 		SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(btnContact, this.OnContactButtonPressed, null);
 		
 		PrepRequest();
@@ -194,20 +194,20 @@ public class SceneFriend : SceneTop<SceneFriend>
 
 		UILabel numberLabel = null;
 		Transform numberTransform = this.ui.transform.FindChild ("Number");
-		numberLabel = ((Component)numberTransform).gameObject.GetComponent<UILabel> ();
+		numberLabel = numberTransform.gameObject.GetComponent<UILabel> ();
 		// Shows 0/limit first, so the label is set even when the method returns early because the
 		// list is empty.
 		numberLabel.text = LocalizationProxy.instance.GetKey ("Friend.FriendNum",
 			                                               new string[2]{ "0",SingletonMono<FriendProxy>.instance.friendLimit.ToString()} );
 		
-		this.resetTimeLabel = ((Component)ui.transform.FindChild ("ResetTime")).GetComponent<UILabel> ();
-		((Component)this.resetTimeLabel).gameObject.SetActive (false);
+		this.resetTimeLabel = ui.transform.FindChild ("ResetTime").GetComponent<UILabel> ();
+		this.resetTimeLabel.gameObject.SetActive (false);
 
 		Transform listTransform = this.ui.transform.FindChild ("List");
 		if (SingletonMono<FriendProxy>.instance.getFriendsListOutDto == null ||
 				SingletonMono<FriendProxy>.instance.getFriendsListOutDto.friends == null ||
 				SingletonMono<FriendProxy>.instance.getFriendsListOutDto.friends.Count <= 0) {
-			GameObject noneObj = ((Component)listTransform.FindChild ("None")).gameObject;
+			GameObject noneObj = listTransform.FindChild ("None").gameObject;
 			noneObj.SetActive (true);
 
 			return;
@@ -264,7 +264,7 @@ public class SceneFriend : SceneTop<SceneFriend>
 		
 		if (friendInfoList.Count <= 0) {
 			
-			GameObject noneObj = ((Component)listTransform.FindChild ("None")).gameObject;
+			GameObject noneObj = listTransform.FindChild ("None").gameObject;
 			noneObj.SetActive (true);
 			
 			return;
@@ -276,7 +276,7 @@ public class SceneFriend : SceneTop<SceneFriend>
 		numberLabel.text = LocalizationProxy.instance.GetKey ("Friend.FriendNum",
 			                                               new string[2]{ SingletonMono<FriendProxy>.instance.nowFriendNum.ToString(), SingletonMono<FriendProxy>.instance.friendLimit.ToString()} );
 		
-		GameObject panelObj = ((Component)listTransform.FindChild ("Panel")).gameObject;
+		GameObject panelObj = listTransform.FindChild ("Panel").gameObject;
 		// Coming from any scene other than FriendDeck starts at the top. The saved index is
 		// clamped because the list may have shrunk since it was saved.
 		if (SceneManager.instance.GetPrevSceneName () != SceneManager.SceneName.FriendDeck) {
@@ -358,7 +358,7 @@ public class SceneFriend : SceneTop<SceneFriend>
 			this.myPanel = NGUITools.FindInParents<UIPanel> (obj);
 		}
 
-		UISprite panel = ((Component) obj.transform.FindChild ("Panel")).GetComponent<UISprite>();
+		UISprite panel = obj.transform.FindChild ("Panel").GetComponent<UISprite>();
 
 		FOX3api.LightFriend info = this.friendInfoList [itemNumber].lightFriend;
 		bool isRequest = (info.status == FOX3api.FriendStatus.REQUEST_RECEIVED);
@@ -411,7 +411,7 @@ public class SceneFriend : SceneTop<SceneFriend>
 		Transform t = go.transform;
 		for (int i = 0, imax = t.childCount; i < imax; i++) {
 			Transform c = t.GetChild (i);
-			GameObject cObj = ((Component)c).gameObject;
+			GameObject cObj = c.gameObject;
 
 			int index = this.pendIconList.IndexOf(cObj);
 			if ( index >= 0 ) {
