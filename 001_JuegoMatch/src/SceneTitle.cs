@@ -30,16 +30,16 @@ public class SceneTitle : SceneTop<SceneTitle>
         Texture2D texture2D = new Texture2D(2, 2);
         TextAsset textAsset = Resources.Load<TextAsset>("Texture/Title/Title_BG_png");
         texture2D.LoadImage(textAsset.bytes, true);
-        ((Component)nowSceneUI.transform.FindChild("MoveBg")).gameObject.GetComponent<UITexture>().mainTexture = texture2D;
+        nowSceneUI.transform.FindChild("MoveBg").gameObject.GetComponent<UITexture>().mainTexture = texture2D;
 
 		Texture2D mainTexture = Resources.Load<Texture2D>(string.Format("{0}/{1}/StartUpLogo", "Texture/Logo", LocalizationProxy.instance.CurrentLanguage));
-        ((Component)nowSceneUI.transform.FindChild("logo01")).gameObject.GetComponent<UITexture>().mainTexture = mainTexture;
+        nowSceneUI.transform.FindChild("logo01").gameObject.GetComponent<UITexture>().mainTexture = mainTexture;
 
         // Buttons
-        GameObject gameObject = ((Component)nowSceneUI.transform.FindChild("ButtonStart")).gameObject;
+        GameObject gameObject = nowSceneUI.transform.FindChild("ButtonStart").gameObject;
         SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(gameObject, new SimpleButtonBase.buttonCallBack(OnClickStart), null);
 
-        gameObject = ((Component)nowSceneUI.transform.FindChild("ButtonOption")).gameObject;
+        gameObject = nowSceneUI.transform.FindChild("ButtonOption").gameObject;
         SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(gameObject, new SimpleButtonBase.buttonCallBack(OnClickOption), null);
 
         // Restore is only offered when no client id exists; a null id shows the button, while an
@@ -154,7 +154,7 @@ public class SceneTitle : SceneTop<SceneTitle>
     {
         GameObject nowSceneUI = SceneManager.instance.GetNowSceneUI();
 
-        GameObject gameObject = ((Component)nowSceneUI.transform.FindChild("ButtonRestore")).gameObject;
+        GameObject gameObject = nowSceneUI.transform.FindChild("ButtonRestore").gameObject;
         gameObject.SetActive(true);
         SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(gameObject, new SimpleButtonBase.buttonCallBack(OnClickRestore), null);
     }
@@ -163,7 +163,7 @@ public class SceneTitle : SceneTop<SceneTitle>
     {
         GameObject nowSceneUI = SceneManager.instance.GetNowSceneUI();
 
-        GameObject gameObject = ((Component)nowSceneUI.transform.FindChild("ButtonRestore")).gameObject;
+        GameObject gameObject = nowSceneUI.transform.FindChild("ButtonRestore").gameObject;
         gameObject.SetActive(false);
     }
 
