@@ -191,12 +191,12 @@ public class SceneTitleOption : SceneTop<SceneTitleOption>
             sceneUi.transform.FindChild("plate01/PlateB/Header").gameObject.SetActive(false);
         }
 
-        SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(((Component)sceneUi.transform.FindChild("ButtonBack")).gameObject, new SimpleButtonBase.buttonCallBack(OnClickBack), null);
-        SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(((Component)sceneUi.transform.FindChild("plate01/ButtonClearCache")).gameObject, new SimpleButtonBase.buttonCallBack(delegate(object param)
+        SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(sceneUi.transform.FindChild("ButtonBack").gameObject, new SimpleButtonBase.buttonCallBack(OnClickBack), null);
+        SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(sceneUi.transform.FindChild("plate01/ButtonClearCache").gameObject, new SimpleButtonBase.buttonCallBack(delegate(object param)
         {
             clearCacheSequence.Start();
         }), null);
-        SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(((Component)sceneUi.transform.FindChild("plate02/Group 3/ButtonLaunchMailer")).gameObject, new SimpleButtonBase.buttonCallBack(OnClickLaunchMailer), null);
+        SimpleButtonUtility.GetOrCreate<SimpleSpriteButton>(sceneUi.transform.FindChild("plate02/Group 3/ButtonLaunchMailer").gameObject, new SimpleButtonBase.buttonCallBack(OnClickLaunchMailer), null);
 
         InitSound();
 	}
