@@ -68,7 +68,7 @@ public class NGUIDetectSwipe : MonoBehaviour
 	{
 		if(myWidget == null)
 		{
-			myWidget = (UIWidget)GetComponent<UIWidget>();
+			myWidget = GetComponent<UIWidget>();
 		}
 		myParent = transform.parent.gameObject;
 		
