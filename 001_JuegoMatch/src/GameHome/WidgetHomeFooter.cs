@@ -165,7 +165,7 @@ namespace GameHome {
 			}
 
 			// SwipeFooterのボタン状態を初期化。
-			HomeSwipeFooterPlate hfp = obj.GetComponent<HomeSwipeFooterPlate>() as HomeSwipeFooterPlate;	//WIDGET
+			HomeSwipeFooterPlate hfp = obj.GetComponent<HomeSwipeFooterPlate>();	//WIDGET
 			hfp.ActivateTutorialButtonCheck (SingletonMono<TutorialProxy>.instance.IsTutorialFinished);
 
 			// The plate's parent is renamed by index, for example "Menu:3" for Team.
