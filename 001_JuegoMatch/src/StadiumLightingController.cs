@@ -147,7 +147,7 @@ public class StadiumLightingController : BaseLightingController<StadiumLightingD
 		{
 			for (int j = 0, count = renderers.Length; j < count; ++j)
 			{
-				Renderer renderer = renderers[j] as Renderer;
+				Renderer renderer = renderers[j];
 				if (!renderer.gameObject.activeSelf)
 				{
 					continue;
