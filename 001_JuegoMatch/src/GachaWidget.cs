@@ -22,11 +22,11 @@ public class GachaWidget : MonoBehaviour {
 		// Set title text
 		var TitleText = gameObject.transform.Find("BottomLabel/Title").gameObject.GetComponent<UILabel>();
 		// Only the first meta is read, so an event with an empty metas list throws here.
-		TitleText.text = ((FOX3api.ConfigGachaMeta)gachaEvent.metas[0]).titleText;
+		TitleText.text = gachaEvent.metas[0].titleText;
 
 		// Set effect text
 		var EffectText = gameObject.transform.Find("BottomLabel/Label").gameObject.GetComponent<UILabel>();
-		EffectText.text = ((FOX3api.ConfigGachaMeta)gachaEvent.metas[0]).detailsText;
+		EffectText.text = gachaEvent.metas[0].detailsText;
 
 		// Register scout button release handler
 		var ButtonTrigger = gameObject.transform.Find("ScoutButton/Button").gameObject.GetComponent<UIEventTrigger>();
