@@ -16,8 +16,7 @@ public class ScenePvpLeagueOtherUserDeck : SceneTop<ScenePvpLeagueOtherUserDeck>
   }
 
   private void InitDeck(Transform ui) {
-    // The cast assumes the stored profile is a PublicUserOutDto.
-    PublicUser partnerClubUser = ((PublicUserOutDto)SingletonMono<PvpLeagueProxy>.instance.PublicProfileDto).user;
+    PublicUser partnerClubUser = SingletonMono<PvpLeagueProxy>.instance.PublicProfileDto.user;
     WidgetTeamDeck.Options options = new WidgetTeamDeck.Options();
 
 
