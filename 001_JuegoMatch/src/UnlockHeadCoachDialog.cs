@@ -125,7 +125,7 @@ public class UnlockHeadCoachDialog : MonoBehaviour
 			// The icon takes on the placeholder's depth so it draws at the same level.
 			widget.depth = iconImageObj.GetComponent<UIWidget>().depth;
 
-			if( ((KadaiManagerClassification)options.configKadaiManager.classification) == KadaiManagerClassification.EVENT )
+			if( options.configKadaiManager.classification == KadaiManagerClassification.EVENT )
 			{
 				// イベントコーチで、イベント詳細情報がある場合は有効期限を表示
 				if ( EventProxy.instance.IsEventKantokuActive( options.configKadaiManager.id ) == true )
