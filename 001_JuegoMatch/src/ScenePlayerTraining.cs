@@ -395,7 +395,7 @@ public class ScenePlayerTraining : SceneTop<ScenePlayerTraining>
 	private void SetListTappingMode(Player[] players, PlayerListWindow.TapMode mode)
 	{
 		var isChecking = mode == PlayerListWindow.TapMode.CHECKING;
-		var sceneName = (SceneManager.SceneName)(isChecking ? SceneManager.SceneName.TrainingPlayerPartner : SceneManager.SceneName.TrainingPlayerSelection);
+		var sceneName = isChecking ? SceneManager.SceneName.TrainingPlayerPartner : SceneManager.SceneName.TrainingPlayerSelection;
 		PlayerListWindow.SubSceneName = sceneName;
 		playerListWindow.tapMode = mode;
 		playerListWindow.RefreshPlayerIconsWithPlayersList(players);
