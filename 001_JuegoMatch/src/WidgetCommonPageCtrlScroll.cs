@@ -73,7 +73,7 @@ public class WidgetCommonPageCtrlScroll : MonoBehaviour
         trScrollView = transform.FindChild("ScrollView");
 
         scrollView = trScrollView.gameObject.GetComponent<UIScrollView> ();
-        scrollView.onStoppedMoving = (UIScrollView.OnDragNotification)this.onStoppedMoving;
+        scrollView.onStoppedMoving = this.onStoppedMoving;
         scrollView.enabled = options.isEnabled;
         {
             GameObject panel = trScrollView.FindChild ("Panel").gameObject;
