@@ -246,7 +246,7 @@ namespace Header
 			levelNextLabel.text = nextExp.ToString();
 			
 			levelGauge1Sprite.width = (int)(levelMaxLength * rate);
-			levelGauge2Sprite.width = (int)levelGauge1Sprite.width;
+			levelGauge2Sprite.width = levelGauge1Sprite.width;
 
 			string remainStr = m_energyMaxText;
 			bool remainVisible = false;
@@ -275,7 +275,7 @@ namespace Header
 					// is not restarted every frame.
 					if (localLastStamina != nowStamina) {
 						staminaGauge1Sprite.width = (int)staminaMaxLength;
-						staminaGauge2Sprite.width = (int)staminaGauge1Sprite.width;
+						staminaGauge2Sprite.width = staminaGauge1Sprite.width;
 
 						staminaStatusLabelNow.text = staminaStatusLabelOver.text = nowStamina.ToString();
 						staminaStatusLabelMax.text = max.ToString();
@@ -391,7 +391,7 @@ namespace Header
 					rate2 = ((float)nowStamina) / ((float)max);
 				}
 				staminaGauge1Sprite.width = (int)(staminaMaxLength * rate2);
-				staminaGauge2Sprite.width = (int)staminaGauge1Sprite.width;
+				staminaGauge2Sprite.width = staminaGauge1Sprite.width;
 			}
 
 		}
