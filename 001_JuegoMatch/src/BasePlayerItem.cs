@@ -608,8 +608,7 @@ public abstract class BasePlayerItem : WidgetItem, ISpawnable
                     texture.mainTexture = BundleResource.Load<Texture>("Init/MatchBundles/MatchSummary/Textures/StaminaBar.png");
 
                     float rate = SummaryPlayerStamina.CalcStaminaRate(percentage);
-					Vector2 foffset = SummaryPlayerStamina.CalcMaterialOffset(rate);
-					Vector2 offset = new Vector2(foffset.x, 0.0f);
+					Vector2 offset = SummaryPlayerStamina.CalcMaterialOffset(rate);
 					texture.uvRect = new Rect(offset.x, 0, texture.uvRect.width, 1.0f);
 
 					texture.width = (int)(textureWidth * rate);
