@@ -315,7 +315,7 @@ public class ScenePlayerEvolution : SceneTop<ScenePlayerEvolution>
 			widgetPlayerEvolution.GetPlayerItemBig().AddTapCallback(OnBigPlayerItemTapped);
 
 			// A player that cannot evolve yet shows a cost of 0 rather than a partial cost.
-			int cost = EvolutionProxy.instance.CanPlayerEvolve() ? EvolutionProxy.instance.GetEvolutionCost(): (int)0;
+			int cost = EvolutionProxy.instance.CanPlayerEvolve() ? EvolutionProxy.instance.GetEvolutionCost(): 0;
 			widgetPlayerEvolution.SetTPCost(cost);
 
 			FOX3api.Player[] playersSameRarity = PlayerProxy.instance.GetPlayersWithStars(rarity.stars, false);
