@@ -373,12 +373,12 @@ public class SceneChallengeTrainingSelect : Torravan.SceneTop<SceneChallengeTrai
 
 					// ボタンのファンクション割り当て
 					if( ChallengeUtil.IsTrainingTypeRest( platewidgetInitParam.trainingOption.trainingType ) ) {
-						Torravan.SimpleButtonUtility.GetOrCreate<Torravan.SimpleSpriteButton>( platewidget.buttonTopObj, OnPressRest, (int)i );
+						Torravan.SimpleButtonUtility.GetOrCreate<Torravan.SimpleSpriteButton>( platewidget.buttonTopObj, OnPressRest, i );
 					} else {
 						if( taping ) {
 							// テーピングしているときは、押せないようにする
 						} else {
-							Torravan.SimpleButtonUtility.GetOrCreate<Torravan.SimpleSpriteButton>( platewidget.buttonTopObj, OnPressTraining, (int)i );
+							Torravan.SimpleButtonUtility.GetOrCreate<Torravan.SimpleSpriteButton>( platewidget.buttonTopObj, OnPressTraining, i );
 						}
 					}
 
