@@ -194,8 +194,8 @@ public class DrawHelper
         int x1 = (int)pt2.x;
         int y1 = (int)pt2.y;
         
-        int dy = (int) (y1 - y0);
-        int dx = (int) (x1 - x0);
+        int dy = y1 - y0;
+        int dx = x1 - x0;
         int stepx, stepy;
         
         if (dy < 0) { dy = -dy; stepy = -1; } else { stepy = 1; }
