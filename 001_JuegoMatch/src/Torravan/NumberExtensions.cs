@@ -57,7 +57,7 @@ namespace Torravan
                 number = romanArray.Length - 1;
             }
 
-            return romanArray[(int)number];
+            return romanArray[number];
         }
     }
 }
