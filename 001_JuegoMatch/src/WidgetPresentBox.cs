@@ -82,7 +82,7 @@ public class WidgetPresentBox : MonoBehaviour {
             long nowTime = HttpSendRequest.GetCurrentTime();
             // A present whose time has passed stays visible but its claim button is disabled. Zero
             // or negative means no expiry, and the label is hidden.
-            if ((long)options.expirationTime < nowTime)
+            if (options.expirationTime < nowTime)
             {
                 expLabel.text = SingletonMono<LocalizationProxy>.instance.GetKey("Present.LabelExpired");
                 isClaimable = false;
