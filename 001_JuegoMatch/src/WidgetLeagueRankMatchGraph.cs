@@ -181,7 +181,7 @@ public class WidgetLeagueRankMatchGraph : MonoBehaviour
 		// is better; e.g. demote 20, promote 5, rank 8 gives (20-8)/15 = 0.8 of the height.
 		int delta = demoteRank - promoteRank;
 
-		float fDelta = (float)delta;
+		float fDelta = delta;
 
 		float wHeight = graphAreaWidget.height;
 		
