@@ -57,7 +57,7 @@ public class SceneMatchResultReward : SceneTop<SceneMatchResultReward>
         {
             WidgetPrefabPath = "Prefabs/SceneUI/SceneKadaiHeadCoach/WidgetKadaiStatus.prefab",
             OnLoadItem = OnLoadItem,
-            NumItems = (int)Math.Ceiling((double)playerKadais.Count / 2.0)
+            NumItems = (int)Math.Ceiling(playerKadais.Count / 2.0)
         };
 
         WidgetCommonScrollView.Create(panel.GetComponent<WidgetCommonScrollViewHelper>(), option);
@@ -74,7 +74,7 @@ public class SceneMatchResultReward : SceneTop<SceneMatchResultReward>
 
         // Fills column by column: row i shows item i on the left and item i + rows on the right.
         // With 5 items and 3 rows, the rows are (0,3), (1,4) and (2) alone.
-        int itemNumberWhole = itemNumber + (int)Math.Ceiling((double)playerKadais.Count / 2.0);
+        int itemNumberWhole = itemNumber + (int)Math.Ceiling(playerKadais.Count / 2.0);
         if(playerKadais.Count > itemNumberWhole)
             opt.playerKadai2 = playerKadais[itemNumberWhole];
         
