@@ -58,7 +58,7 @@ public class Resident : SingletonMono<Resident> {
 		m_playerItemFlatTexturesRefreshCoroutine = new Coroutine[NUM_PLAYER_ITEM_FLAT_TEXTURES];
 		for (int i = 0; i < NUM_PLAYER_ITEM_FLAT_TEXTURES; ++i) {
 			string texturesName = ((PlayerItemFlatTexturesType)i).ToString();
-			float x = PLAYER_ITEM_FLAT_TEXTURES_START_X + ((float)PLAYER_ITEM_FLAT_TEXTURES_WIDTH * (float)i);
+			float x = PLAYER_ITEM_FLAT_TEXTURES_START_X + (PLAYER_ITEM_FLAT_TEXTURES_WIDTH * i);
 			float y = PLAYER_ITEM_FLAT_TEXTURES_START_Y;
 			Camera playerItemCam = InstantiateUICamera("ResidentPlayerItemCamera " + texturesName, new Vector3(x, y, 0.0f));
 			y += PLAYER_ITEM_FLAT_TEXTURES_HEIGHT;
