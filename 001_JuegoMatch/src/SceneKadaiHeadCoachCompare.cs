@@ -265,7 +265,7 @@ public class SceneKadaiHeadCoachCompare : SceneTop<SceneKadaiHeadCoachCompare> {
 		DebugUtils.LogError ( "Change manager failed: " + err.ToString(), DebugUtils.Hockey.SEND_ALWAYS );
 		// A failure is routed through the success path, so the scene leaves just as it does after
 		// a hire.
-		OnRequestComplete ( HttpCommand.change_manager, (object)err);
+		OnRequestComplete ( HttpCommand.change_manager, err);
 	}
 
 	void OnBackButtonPressed(object param) {
