@@ -658,7 +658,7 @@ public class SceneChallengeTrainingSelect : Torravan.SceneTop<SceneChallengeTrai
 
 							challengeSpecialButtonList[i] = specialButtonObjs[i].GetComponent<ChallengeSpecialButton>();
 
-							Torravan.SimpleButtonUtility.GetOrCreate<Torravan.SimpleSpriteButton>( challengeSpecialButtonList[i].buttonTopObj, OnPressSpecial, (object)challengeSpecialButtonList[i] );
+							Torravan.SimpleButtonUtility.GetOrCreate<Torravan.SimpleSpriteButton>( challengeSpecialButtonList[i].buttonTopObj, OnPressSpecial, challengeSpecialButtonList[i] );
 
 							ChallengeSpecialButton.InitParam specialInitParam = new ChallengeSpecialButton.InitParam();
 
