@@ -662,7 +662,7 @@ public class ScenePlayerEvolution : SceneTop<ScenePlayerEvolution>
 
 	private void ShowAchievements(){
 		UnityEngine.GameObject achievementPrefab = BundleResource.Load<UnityEngine.GameObject>("Init/AnimationData/Achievement/AchievementGet.prefab");
-		UnityEngine.GameObject gameObject = NGUITools.AddChild(UIManager.instance.topCamera.gameObject, achievementPrefab) as UnityEngine.GameObject;
+		UnityEngine.GameObject gameObject = NGUITools.AddChild(UIManager.instance.topCamera.gameObject, achievementPrefab);
 		this.achievementList = gameObject.AddComponent<AchievementList>();
 		this.achievementList.Init (this.newStageRecordByAchievementId);
 		this.achievementList.OnFinishEvent = Finish;
