@@ -15,7 +15,7 @@ public class WidgetSerialCode : MonoBehaviour
 	public static void Setup(GameObject goTable, string eventName, int eventId)
 	{
 		GameObject goPrefab = Torravan.BundleResource.Load<GameObject>("Init/Prefabs/SceneUI/SceneHomeSerialCode/WidgetSerialCode.prefab");
-		GameObject rootGO = NGUITools.AddChild(goTable, goPrefab) as GameObject;
+		GameObject rootGO = NGUITools.AddChild(goTable, goPrefab);
 		// The component is added here rather than read from the prefab, so the prefab is expected
 		// not to carry one already.
 		WidgetSerialCode widgetSerialCode = rootGO.AddComponent<WidgetSerialCode>();
