@@ -1111,7 +1111,7 @@ public class TutorialHelper : SingletonMono<TutorialHelper>
         
         GameObject rewardGetanimePrefab = BundleResource.Load<GameObject>("Init/AnimationData/MatchResultStatus/RewardGetAnime.prefab");
         {
-            var anime = (GameObject)NGUITools.AddChild(SingletonMono<Torravan.UIManager>.instance.topCamera.gameObject, rewardGetanimePrefab);
+            var anime = NGUITools.AddChild(SingletonMono<Torravan.UIManager>.instance.topCamera.gameObject, rewardGetanimePrefab);
             var rewardlist = anime.AddComponent<RewardList>();
             rewardlist.Init(SingletonMono<LocalizationProxy>.instance.GetKey(titleKey), 
                                     SingletonMono<LocalizationProxy>.instance.GetKey(naviMessageKey), 
