@@ -84,8 +84,8 @@ public class ButtonInPager : MonoBehaviour {
 			}
 		}
 
-		// Example: 3 named dots, 5 pages, spacing 20 gives cutNum 2, so the base grows by 40,
-		// i.e. widens by 40. Fewer pages than dots narrows it.
+		// Example: 3 named dots, 5 pages, spacing 20 gives cutNum 2, so the base widens by 40.
+		// Fewer pages than dots narrows it.
 		int cutNum = param.num - param.dotNameTbl.Length;
 		Transform trBase = tr.FindChild(param.baseName);
 		if (trBase != null) {
