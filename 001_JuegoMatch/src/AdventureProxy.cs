@@ -110,9 +110,9 @@ public class AdventureProxy : BaseProxy<AdventureProxy>
 
 		// The complete callback runs after the fields are updated, so handlers can read the new
 		// status through the properties.
-		if (this.ky != null)
+		if (this.completedCallback != null)
 		{
-			this.ky(httpSendRequest.lastCommand, param);
+			this.completedCallback(httpSendRequest.lastCommand, param);
 		}
 	}
 

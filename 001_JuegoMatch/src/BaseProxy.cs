@@ -49,7 +49,7 @@ public abstract class BaseProxy<T> : SingletonMono<T> where T : Component
 	}
 
 	protected HttpSendRequest httpSendRequest;
-	protected RequestCompleted ky = null;
+	protected RequestCompleted completedCallback = null;
 	protected HttpSendRequest.FailedCallback failedCallback = null;
 
 	public void SetFailedCallback(HttpSendRequest.FailedCallback callback)
@@ -59,12 +59,12 @@ public abstract class BaseProxy<T> : SingletonMono<T> where T : Component
 
 	public void SetCompleteCallback(RequestCompleted callback)
 	{
-		this.ky = callback;
+		this.completedCallback = callback;
 	}
 
 	public void ClearCallback()
 	{
-		this.ky = null;
+		this.completedCallback = null;
 		this.failedCallback = null;
 	}
 
@@ -76,9 +76,9 @@ public abstract class BaseProxy<T> : SingletonMono<T> where T : Component
 	{
 		string logPreix = this.GetLogPrefix("OnHttpSuccess");
 		DebugUtils.Log(logPreix);
-		if (this.ky != null) {
-			RequestCompleted callback = this.ky;
-			this.ky = null;
+		if (this.completedCallback != null) {
+			RequestCompleted callback = this.completedCallback;
+			this.completedCallback = null;
 			callback(this.httpSendRequest.lastCommand, obj);
 		}
 	}
@@ -91,8 +91,8 @@ public abstract class BaseProxy<T> : SingletonMono<T> where T : Component
 	{
 		string logPreix = this.GetLogPrefix("OnHttpSuccess");
 		DebugUtils.Log(logPreix);
-		if (this.ky != null) {
-			this.ky(this.httpSendRequest.lastCommand, obj);
+		if (this.completedCallback != null) {
+			this.completedCallback(this.httpSendRequest.lastCommand, obj);
 		}
 	}
 	

@@ -21,8 +21,8 @@ public class CandyRebirthProxy : BaseProxy<CandyRebirthProxy>
     /// Forwards the last command and its result to the single registered callback, if any.
     /// </summary>
     private void OnHttpSuccess(object param) {
-        if (ky != null) {
-            ky(httpSendRequest.lastCommand, param);
+        if (completedCallback != null) {
+            completedCallback(httpSendRequest.lastCommand, param);
         }
         ResetProxy();
     }
@@ -37,7 +37,7 @@ public class CandyRebirthProxy : BaseProxy<CandyRebirthProxy>
     /// Replaces rather than adds, so only the most recent caller hears the reply.
     /// </summary>
     public void AddCandyRebirthCallback(RequestCompleted callback) {
-        ky = callback;
+        completedCallback = callback;
     }
 
     public void ExecuteCandyRebirth(Player player, int targetLv) {

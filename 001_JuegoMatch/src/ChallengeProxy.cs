@@ -110,8 +110,8 @@ public class ChallengeProxy : BaseProxy<ChallengeProxy>
 		if(httpSendRequest.lastCommand == HttpCommand.finalize_challenge)
 			finalizeChallengeOutDto = param as FinalizeChallengeOutDto;
 		
-		if( ky != null )
-			ky(httpSendRequest.lastCommand, param);
+		if( completedCallback != null )
+			completedCallback(httpSendRequest.lastCommand, param);
 	}
 
 	/// <summary>

@@ -170,9 +170,9 @@ public class DivergenceProxy : BaseProxy<DivergenceProxy>
 
         // The completion callback fires for every successful command, after the status above has
         // been stored.
-        if ((ky != null))
+        if ((completedCallback != null))
         {
-            ky(httpSendRequest.lastCommand, param);
+            completedCallback(httpSendRequest.lastCommand, param);
         }
     }
 

@@ -63,11 +63,11 @@ public class EvolutionProxy : BaseProxy<EvolutionProxy>
 		}
 		
 		// Callbackの呼び出し
-		if(ky != null)
+		if(completedCallback != null)
 		{
 			// Callers receive null here for any command other than player_evolve, since the cast
 			// uses "as".
-			ky(httpSendRequest.lastCommand, (param as PlayerEvolutionOutDto));
+			completedCallback(httpSendRequest.lastCommand, (param as PlayerEvolutionOutDto));
 		}
 	}
 	

@@ -96,9 +96,9 @@ public class GachaProxy : BaseProxy<GachaProxy>
     
 	private void InvokeRequestCallback(HttpCommand command, object dto)
     {
-        if (this.ky != null)
+        if (this.completedCallback != null)
         {
-            ky(command, dto);
+            completedCallback(command, dto);
         }
     }
     

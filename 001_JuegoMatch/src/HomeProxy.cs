@@ -162,7 +162,7 @@ public class HomeProxy : BaseProxy<HomeProxy>
 		}
 
 		// デバッグ用 バトル後処理  
-		if (ky != null)
+		if (completedCallback != null)
 		{
 			DebugUtils.Log("HomeProxy:OnHttpSuccess", DebugUtils.Hockey.SEND_NEVER);
 			if (loginOutDto != null)
@@ -171,8 +171,8 @@ public class HomeProxy : BaseProxy<HomeProxy>
 			}
 			// invokeNext is cleared before it runs once, so a later home-data response does not
 			// fire the same continuation again, and one that it sets for a follow-up is kept.
-			RequestCompleted callback = ky;
-			ky = null;
+			RequestCompleted callback = completedCallback;
+			completedCallback = null;
 			callback(httpSendRequest.lastCommand, param);
 		}
 	}

@@ -1392,8 +1392,8 @@ public class MatchProxy : BaseProxy<MatchProxy>
 
         // callback is not cleared after use here, so it stays set until the next
         // SetCompleteCallback.
-        if (ky != null) {
-            ky(httpSendRequest.lastCommand, param);
+        if (completedCallback != null) {
+            completedCallback(httpSendRequest.lastCommand, param);
         }
     }
 

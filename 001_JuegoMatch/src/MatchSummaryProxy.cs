@@ -276,9 +276,9 @@ public class MatchSummaryProxy : BaseProxy<MatchSummaryProxy>
 		this.deckPendingChanges = null;
 		// Only current is cleared. Submitted swaps keep counting towards the match limit.
 		this.currentPlayerChangeData = new MatchSummary.PlayerChangeData();
-		if (this.ky != null)
+		if (this.completedCallback != null)
 		{
-			this.ky(this.httpSendRequest.lastCommand, param);
+			this.completedCallback(this.httpSendRequest.lastCommand, param);
 		}
 	}
 

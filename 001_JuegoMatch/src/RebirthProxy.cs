@@ -150,7 +150,7 @@ public class RebirthProxy : BaseProxy<RebirthProxy>
         afterMyDeckRating = DeckProxy.instance.GetDeckPotentialRating(deck);
         lastRebirthMyDeckPotentialRatingIncrese = afterMyDeckRating - beforeMyDeckRating;
 
-        ky?.Invoke(httpSendRequest.lastCommand, outDto);
+        completedCallback?.Invoke(httpSendRequest.lastCommand, outDto);
     }
 
     /// <summary>
@@ -236,7 +236,7 @@ public class RebirthProxy : BaseProxy<RebirthProxy>
 
     public void AddRebirthCallback(RequestCompleted callback)
     {
-        this.ky = callback;
+        this.completedCallback = callback;
     }
 
     public bool IsTPEnough()

@@ -150,9 +150,9 @@ public class TrainingProxy : BaseProxy<TrainingProxy>
 				proxyResponseData.trainedPlayer = proxyResponseData.trainedPlayer == null ? this.trainingPlayer : proxyResponseData.trainedPlayer;
 			break;
 		}
-		if(this.ky != null)
+		if(this.completedCallback != null)
 		{
-			this.ky(this.httpSendRequest.lastCommand, proxyResponseData);
+			this.completedCallback(this.httpSendRequest.lastCommand, proxyResponseData);
 		}
 	}
 	

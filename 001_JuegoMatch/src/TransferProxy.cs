@@ -26,8 +26,8 @@ public class TransferProxy : BaseProxy<TransferProxy> {
 	private void OnHttpSuccess(object param) {
 		this.bonusItems = ((PlayerTransferOutDto)param).bonusItems;
 		
-		if (this.ky != null) {
-			this.ky(this.httpSendRequest.lastCommand, param as FOX3api.PlayerTransferOutDto);
+		if (this.completedCallback != null) {
+			this.completedCallback(this.httpSendRequest.lastCommand, param as FOX3api.PlayerTransferOutDto);
 		}
 		
 		// Reset runs after the callback so the callback can still read the selection; bonusItems

@@ -970,12 +970,12 @@ public class TutorialProxy : BaseProxy<TutorialProxy>
 
 	private void OnHttpSuccess(object param)
 	{	
-		if(ky != null)
+		if(completedCallback != null)
 		{
 			DebugUtils.Log("TutorialProxy:OnHttpSuccess", DebugUtils.Hockey.SEND_NEVER);
 			// Passes the last command of httpSendRequest even when the success came from
 			// httpSendRequestSteps.
-			ky (httpSendRequest.lastCommand, param);
+			completedCallback (httpSendRequest.lastCommand, param);
 		}
 	}
 	

@@ -512,10 +512,10 @@ public class UserProxy : BaseProxy<UserProxy> {
 	{
 		DebugUtils.Log("UserProxy:OnHttpSuccess");
 
-		if (this.ky != null) 
+		if (this.completedCallback != null) 
 		{
 			// The general callback runs for every command before the per-command reset callbacks.
-			this.ky (this.httpSendRequest.lastCommand, result);
+			this.completedCallback (this.httpSendRequest.lastCommand, result);
 		}
 
 		HttpCommand httpCommand = this.httpSendRequest.lastCommand;
