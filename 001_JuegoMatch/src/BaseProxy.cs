@@ -24,8 +24,7 @@ public abstract class BaseProxy<T> : SingletonMono<T> where T : Component
 	{
 		get
 		{
-			FoxUser ret = this._previousFoxUser;
-			return ret;
+			return this._previousFoxUser;
 		}
 		set
 		{
