@@ -329,9 +329,9 @@ public class HomeProxy : BaseProxy<HomeProxy>
 			System.Collections.Generic.Dictionary<int, int> step = loginOutDto.nextStep[groupId];
 			if (step != null && step.ContainsKey(eventId))
 			{
-				int igacha = step[eventId];
-				DebugUtils.Log("NextStep:step="+igacha+" groupId="+groupId+" eventId="+eventId, DebugUtils.Hockey.SEND_NEVER);
-				return igacha;
+				int nextStep = step[eventId];
+				DebugUtils.Log("NextStep:step="+nextStep+" groupId="+groupId+" eventId="+eventId, DebugUtils.Hockey.SEND_NEVER);
+				return nextStep;
 			}
 		}
 
