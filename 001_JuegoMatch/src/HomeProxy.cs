@@ -7,16 +7,16 @@ public class HomeProxy : BaseProxy<HomeProxy>
 {
 	public enum INFO_TYPE
 	{
-		TRAINING = 0,		// @ revision history #880
-		CHALLENGE = 1,		// @ revision history #880
+		TRAINING = 0,
+		CHALLENGE = 1,
 		SEASON,	
 		COACH,		
 		ENHANCE,				
-		LIMITBREAK,					// @ S1.4
-		ADVENTURE,					// @ S1.5
-		LEAGUE_RANK_MATCH_CURRENT_REWARDS,	// @ S1.11 #1639
-		LEAGUE_RANK_MATCH_LAST_REWARDS,		// @ S1.11 #1639
-		LEAGUE_RANK_MATCH_RULES,			// @ S1.11 #1639
+		LIMITBREAK,
+		ADVENTURE,
+		LEAGUE_RANK_MATCH_CURRENT_REWARDS,
+		LEAGUE_RANK_MATCH_LAST_REWARDS,
+		LEAGUE_RANK_MATCH_RULES,
 		CANDY_REBIRTH,
 	}
 
@@ -29,11 +29,11 @@ public class HomeProxy : BaseProxy<HomeProxy>
 	List<FOX3api.ClientPlayerBonusEvent> keepPlayerBonusEvents = null;
 	System.Collections.Generic.Dictionary<string,int> keepUnlockInfo = null;
 
-	private bool isEventMatchCancel = false;					// @ S1.14
+	private bool isEventMatchCancel = false;
 	public bool IsEventMatchCancel{get{return isEventMatchCancel;}set{isEventMatchCancel = value;}}
 
 	public FOX3api.LoginOutDto PreLoadGetHomeData = null;
-	public const string NEW_HOME_NEWS_KEY = "NewHomeNews";	// @ S1.14 #917
+	public const string NEW_HOME_NEWS_KEY = "NewHomeNews";
 
 	public long staminaRecoverTime = 0;
 	public long ticketRecoverTime = 0;
@@ -48,11 +48,11 @@ public class HomeProxy : BaseProxy<HomeProxy>
 		{ INFO_TYPE.SEASON, "season" },
 		{ INFO_TYPE.COACH, "coach" },
 		{ INFO_TYPE.ENHANCE, "enhance" },
-		{ INFO_TYPE.LIMITBREAK, "limitBreak" },					// @ S1.4
-		{ INFO_TYPE.ADVENTURE, "adventure" },					// @ S1.5
-		{ INFO_TYPE.LEAGUE_RANK_MATCH_CURRENT_REWARDS, "leagueRankMatchCurrentRewards" },	// @ S1.11 #1639
-		{ INFO_TYPE.LEAGUE_RANK_MATCH_LAST_REWARDS, "leagueRankMatchLastRewards" },			// @ S1.11 #1639		
-		{ INFO_TYPE.LEAGUE_RANK_MATCH_RULES, "leagueRankMatchRules" },						// @ S1.11 #1639		
+		{ INFO_TYPE.LIMITBREAK, "limitBreak" },
+		{ INFO_TYPE.ADVENTURE, "adventure" },
+		{ INFO_TYPE.LEAGUE_RANK_MATCH_CURRENT_REWARDS, "leagueRankMatchCurrentRewards" },
+		{ INFO_TYPE.LEAGUE_RANK_MATCH_LAST_REWARDS, "leagueRankMatchLastRewards" },
+		{ INFO_TYPE.LEAGUE_RANK_MATCH_RULES, "leagueRankMatchRules" },
 		{ INFO_TYPE.CANDY_REBIRTH, "candyRebirth" }
 	};
 
@@ -362,7 +362,7 @@ public class HomeProxy : BaseProxy<HomeProxy>
 		return playerNotices;
 	}
 
-	// @ S1.8 specification change
+	// specification change
 	/// clear PVP entry state w timer start.
 	public void ClearMatchTypeInProgress()
 	{
@@ -744,8 +744,7 @@ public class HomeProxy : BaseProxy<HomeProxy>
 			SingletonMono<LocalizationProxy>.instance.GetKey("Common.Close"),
 			new SimpleButtonBase.buttonCallBack(OnInfoWebViewButton),
 			LoginOutDto.infoUrls[ infoName[ currentInfoType ] ],
-			// @ S1.8 InfoWebView External browser jump
-			// @ v1.9.1 #1151 InfoWebView External browser jump
+			// InfoWebView External browser jump
 			true,
 			"Normal"
 			);
@@ -946,7 +945,7 @@ public class HomeProxy : BaseProxy<HomeProxy>
 			return false;
 		}
 		
-		// @ S1.14 #917 大元がおかしかったら表示しない
+		// 大元がおかしかったら表示しない
 		FOX3api.LoginOutDto loginDto = LoginOutDto;
 		// With no home data or no news URL the New mark shows, once the feature gate allows it.
 		if(loginDto == null)
@@ -1076,7 +1075,7 @@ public class HomeProxy : BaseProxy<HomeProxy>
 			new HttpSendRequest.Options(3));
 
 		DeviceInDto dto = new DeviceInDto();
-		dto.clientVersion = "1.7.1";	// @ S1.14 #562
+		dto.clientVersion = "1.7.1";
 		dto.eaDeviceId = NimbleInformationProxy.eaDeviceId;
 		dto.deviceType = FOX3api.DeviceType.IOS;
 		// A null clientId is taken to mean a first-time download.
