@@ -496,9 +496,9 @@ public class NaviProxy : BaseProxy<NaviProxy>
 				{
 					List<BannerProperty> eventList = EventProxy.instance.GetEventBannerSortedList();
 					
-					int pymNum = eventList.Count;
+					int eventCount = eventList.Count;
 					int num = 0;
-					for (int i = 0; i < pymNum; i++) {
+					for (int i = 0; i < eventCount; i++) {
 						// Returns 1 if any event banner still has its first-view flag, else 0.
 						if (EventProxy.instance.GetFirstViewEventFlag(eventList[i].GetEventId()))
 							num = 1;
