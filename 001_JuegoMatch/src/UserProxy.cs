@@ -340,9 +340,9 @@ public class UserProxy : BaseProxy<UserProxy> {
 					for (int i = 0, iMax = tickets.Count; i < iMax; i++) {
 						// The cast assumes every gacha ticket entry carries a
 						// ConfigGachaTicketItem config.
-						ConfigGachaTicketItem ulatiTicket = (ConfigGachaTicketItem)tickets[i].configItem;
+						ConfigGachaTicketItem ticketItem = (ConfigGachaTicketItem)tickets[i].configItem;
 
-						if (ulatiTicket.type == ticketType)
+						if (ticketItem.type == ticketType)
 						{
 							return tickets[i].amount;
 						}
