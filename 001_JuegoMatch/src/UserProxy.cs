@@ -637,9 +637,9 @@ public class UserProxy : BaseProxy<UserProxy> {
 
 		if (data.status != null) {
 			if (data.status.stamina != null) {
-				current = ((RecoverableItem)data.status.stamina).currentValue;
+				current = data.status.stamina.currentValue;
 
-				int maxValue = ((RecoverableItem)data.status.stamina).maxValue;
+				int maxValue = data.status.stamina.maxValue;
 				
 				// Same refill rule as for tickets, applied to stamina.
 				int ticket = maxValue - current;
@@ -649,7 +649,7 @@ public class UserProxy : BaseProxy<UserProxy> {
 				long sMsec = ticket * secondsToRecoverOneStamina * 1000L;
 				
 				//回復時間
-				long lastRestoreTime = ((RecoverableItem)data.status.stamina).lastRestoreTime;
+				long lastRestoreTime = data.status.stamina.lastRestoreTime;
 				long diffMSec = lastRestoreTime + sMsec;
 				
 				if(cTime >= diffMSec){
