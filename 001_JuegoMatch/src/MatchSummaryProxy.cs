@@ -108,41 +108,41 @@ public class MatchSummaryProxy : BaseProxy<MatchSummaryProxy>
 	/// </summary>
 	public MatchSummary.PlayerChangeData UpdateSubstitutions(Player playerIn, Player playerOut)
 	{
-		int num = playerIn.inventoryId;
-		int num2 = playerOut.inventoryId;
+		int inId = playerIn.inventoryId;
+		int outId = playerOut.inventoryId;
 		MatchSummary.PlayerChangeData playerChangeData = new MatchSummary.PlayerChangeData();
 		// In and out lists are indexed in parallel, so OutPlayerInventoryIds must be at least as
 		// long as InPlayerInventoryIds here.
 		for (int i = 0; i < this.pendingPlayerChangeData.InPlayerInventoryIds.Count; i++)
 		{
-			int num3 = this.pendingPlayerChangeData.InPlayerInventoryIds[i];
-			if (num3 == playerOut.inventoryId)
+			int pendingInId = this.pendingPlayerChangeData.InPlayerInventoryIds[i];
+			if (pendingInId == playerOut.inventoryId)
 			{
 				// -1 marks the id as already cancelled so it is not appended below. Inventory ids
 				// are therefore expected to be non-negative.
-				num2 = -1;
+				outId = -1;
 			}
 			else
 			{
-				playerChangeData.InPlayerInventoryIds.Add(num3);
+				playerChangeData.InPlayerInventoryIds.Add(pendingInId);
 			}
-			int num4 = this.pendingPlayerChangeData.OutPlayerInventoryIds[i];
-			if (num4 == playerIn.inventoryId)
+			int pendingOutId = this.pendingPlayerChangeData.OutPlayerInventoryIds[i];
+			if (pendingOutId == playerIn.inventoryId)
 			{
-				num = -1;
+				inId = -1;
 			}
 			else
 			{
-				playerChangeData.OutPlayerInventoryIds.Add(num4);
+				playerChangeData.OutPlayerInventoryIds.Add(pendingOutId);
 			}
 		}
-		if (num > -1)
+		if (inId > -1)
 		{
-			playerChangeData.InPlayerInventoryIds.Add(num);
+			playerChangeData.InPlayerInventoryIds.Add(inId);
 		}
-		if (num2 > -1)
+		if (outId > -1)
 		{
-			playerChangeData.OutPlayerInventoryIds.Add(num2);
+			playerChangeData.OutPlayerInventoryIds.Add(outId);
 		}
 		this.pendingPlayerChangeData = playerChangeData;
 		// Called only for its asserts on the limit and on matching in/out counts. The return value
