@@ -235,9 +235,9 @@ public class MatchSummaryProxy : BaseProxy<MatchSummaryProxy>
 	{
 		// Submitted plus pending. Example: 2 submitted and 1 pending gives 3, leaving 0.
 		int num = this.submittedPlayerChangeData.InPlayerInventoryIds.Count + this.pendingPlayerChangeData.InPlayerInventoryIds.Count;
-		DebugUtils.Assert(num <= 3, "only allowed 3 subs per match", DebugUtils.Hockey.SEND_ALWAYS);
+		DebugUtils.Assert(num <= MAX_SUBSTITUTIONS_PER_MATCH, "only allowed 3 subs per match", DebugUtils.Hockey.SEND_ALWAYS);
 		DebugUtils.Assert(num == this.submittedPlayerChangeData.OutPlayerInventoryIds.Count + this.pendingPlayerChangeData.OutPlayerInventoryIds.Count, "number of in and out players must be equal", DebugUtils.Hockey.SEND_ALWAYS);
-		return 3 - num;
+		return MAX_SUBSTITUTIONS_PER_MATCH - num;
 	}
 
 	public Dictionary<int, int> GetPositionIdToStamina(MatchDef.TeamSide side)
