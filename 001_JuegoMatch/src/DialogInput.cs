@@ -96,14 +96,14 @@ public class DialogInput : DialogBase
 	    var title = Torravan.SingletonMono<LocalizationProxy>.instance.GetKey("Common.ErrorTitle");
 	    var buttons = DialogBase.ButtonType.One;
 
-	    NormalDialog.InitParam.Create(
+	    NormalDialog.Create(gameObject, NormalDialog.InitParam.Create(
 	        buttons,
 	        DialogBase.InitParam.bigSize,
 	        title,
 	        message,
 	        Torravan.SingletonMono<LocalizationProxy>.instance.GetKey("Common.No"),
 	        Torravan.SingletonMono<LocalizationProxy>.instance.GetKey("Common.Ok"),
-	        Torravan.SingletonMono<LocalizationProxy>.instance.GetKey("Common.Yes"), OnErrorDialogClosed);
+	        Torravan.SingletonMono<LocalizationProxy>.instance.GetKey("Common.Yes"), OnErrorDialogClosed));
 	}
 
 	/// <summary>
