@@ -164,21 +164,21 @@ public class SceneKadaiHeadCoachCompare : SceneTop<SceneKadaiHeadCoachCompare> {
 
 
 	/// <summary>
-	/// Without enough currency the message switches, and for soccer coins the dialog offers only
-	/// cancel, so the shop is never reached from it.
+	/// Without enough currency the message switches; for soccer coins the dialog keeps two buttons
+	/// so that Yes leads to the shop.
 	/// </summary>
 	void ShowConfirm(bool isTutorial) {
 		long localCurrency = UserProxy.instance.GetLocalCurrency(newKadaiManager.costType);
 
 		bool isEnoughCurrency = localCurrency >= newKadaiManager.cost;
 		bool isSoccerCoin = newKadaiManager.costType == ConfigCostType.COINS;
-		DialogBase.ButtonType buttonType = isTutorial ? DialogBase.ButtonType.Two : DialogBase.ButtonType.One;
+		DialogBase.ButtonType buttonType = DialogBase.ButtonType.Two;
 
 		string currencyString = ShopProxy.instance.GetCostTypeString(newKadaiManager.costType);
 		string confirmMessage = "Kadai.ConfirmCoachChange";
 		if ( !isEnoughCurrency ) {
 			confirmMessage = isSoccerCoin ? "Kadai.NotEnoughSoccerCoin" : "Kadai.NotEnoughCurrency";
-			buttonType = isSoccerCoin ? DialogBase.ButtonType.One : DialogBase.ButtonType.One;
+			buttonType = isSoccerCoin ? DialogBase.ButtonType.Two : DialogBase.ButtonType.One;
 		}
 
 		// The arguments are ordered to match the message placeholders: owned currency first, then
