@@ -293,9 +293,8 @@ public class PlayerItem : BasePlayerItem
 
             if (onLoadCompleted != null)
             {
-                // On success the callback gets the player id, but on the invalid path it gets the
-                // inventory id; callers must allow for either.
-                onLoadCompleted(player.id);
+                // The callback gets the inventory id, as on the invalid path.
+                onLoadCompleted(InventoryId);
             }
         }
     }
