@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 using Torravan;
 
 // ページコントロール
@@ -44,6 +45,8 @@ public class WidgetCommonPageCtrlScroll : MonoBehaviour
     private UIScrollView scrollView = null;
     private float Xmax = 0.0f;
     public GameObject blank;
+    // What Init added (blank clones, widgets, arrow), removed when Init runs again.
+    private List<GameObject> added = new List<GameObject>();
 
     // コンストラクタ
     //========================================================================>
@@ -70,6 +73,13 @@ public class WidgetCommonPageCtrlScroll : MonoBehaviour
 
     private void Init(Options options)
     {
+        // Create on a parent that already holds the widget runs Init again: what the last Init added
+        // goes first, at once, as the blank is cloned below and would carry the old widgets along.
+        foreach (GameObject goAdded in added) {
+            DestroyImmediate (goAdded);
+        }
+        added.Clear ();
+
         trScrollView = transform.FindChild("ScrollView");
 
         scrollView = trScrollView.gameObject.GetComponent<UIScrollView> ();
@@ -89,6 +99,8 @@ public class WidgetCommonPageCtrlScroll : MonoBehaviour
                 //先頭にダミーを表示
                 goDummy.transform.localPosition = new Vector3( x, y, 0 );
                 goDummy.name = string.Format ("blank_{0:D3}", i);
+                if ( i > 0 )
+                    added.Add (goDummy);
             }
         }
 
@@ -103,6 +115,7 @@ public class WidgetCommonPageCtrlScroll : MonoBehaviour
             GameObject go = NGUITools.AddChild ( blank, options.prefab );
             go.transform.localPosition = new Vector3( x, y, 0 );
             go.name = string.Format ("{0}_{1:D3}", options.prefab.name, i);
+            added.Add (go);
             options.setupWidget ( i, go, options.param );
             // Xmax is the x of widget index widgetCount - 3. For 7 widgets that is index 4 in
             // column 2, so x = 2 * 308 - 154 = 462. With fewer than 3 widgets no index matches and
@@ -130,6 +143,7 @@ public class WidgetCommonPageCtrlScroll : MonoBehaviour
         col.center = colCenter;
 
         widgetCommonArrow = WidgetCommonArrow.Create (gameObject, WidgetCommonArrow.Disp.None);
+        added.Add (widgetCommonArrow.gameObject);
         widgetCommonArrow.transform.localPosition = new Vector2 (0, WIDGET_COMMON_ARROW_Y);
         // Raised 3 above the arrow's own panel depth so the arrows draw over the scrolled widgets.
         widgetCommonArrow.SetUIPanelDepth (widgetCommonArrow.GetUIPanelDepth () + 3);
