@@ -141,6 +141,10 @@ public class PlayerItemBig : WidgetItem, ISpawnable
 	/// </summary>
 	private int[] bgRebirthEffectStep = new int[]{ 0, 1, 1, 2, 2, 3, 3, 4, 4, 5 };
 	private UnityEngine.Material playerMaterial;
+	/// <summary>
+	/// The portrait texture's own material, which playerMaterial replaced on it.
+	/// </summary>
+	private UnityEngine.Material playerTextureMaterial;
 	private PlayerItemEnums.ColorBeltType colorBeltType;
 	private Action<PlayerItemBig> loadedCallback;
 	
@@ -258,7 +262,7 @@ public class PlayerItemBig : WidgetItem, ISpawnable
 		PlayerItemUtility.TryUnloadUITexture(bgRebirthEffect);
 
 		// The portrait material is made per card in the load callback. Its texture is released
-		// here but the material is kept, so a pooled card can reuse it.
+		// here; the material is kept until the next SetPlayer or OnDestroy destroys it.
 		if (null != playerMaterial && null != playerMaterial.mainTexture)
 		{
 			SingletonMono<PlayerItemTextureLoader>.instance.Unload(playerMaterial.mainTexture);
@@ -295,9 +299,14 @@ public class PlayerItemBig : WidgetItem, ISpawnable
 
 	private void UpdateVisuals(bool useEffect)
 	{
-		// The material is dropped so the portrait callback creates a new one on the shader of the
-		// texture that is active now. Photo type 0 shows the action shot, types 1 and 2 the
-		// headshot.
+		// The material is destroyed and the texture it was set on gets its own back, so the portrait
+		// callback creates a new one on the shader of the texture that is active now. Photo type 0
+		// shows the action shot, types 1 and 2 the headshot.
+		if (playerMaterial != null)
+		{
+			playerActiveTexture.material = playerTextureMaterial;
+			GameObjectHelper.SafeDestroy(playerMaterial);
+		}
 		playerMaterial = null;
 
 		var cr = m_configRarity;
@@ -454,6 +463,7 @@ public class PlayerItemBig : WidgetItem, ISpawnable
 					}
 					if (playerMaterial == null)
 					{
+						playerTextureMaterial = playerActiveTexture.material;
 						playerMaterial = new UnityEngine.Material(playerActiveTexture.material.shader);
 						playerActiveTexture.material = playerMaterial;
 					}
