@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using FOX3api;
 using JuegoMatch;
 using UnityEngine;
@@ -70,5 +72,21 @@ public class MatchTests : GameTest
 		Assert.Equal(4, work.GetPositionId(MatchDef.TeamSide.Opponent, 9));
 		Assert.Equal(-1, work.GetPositionId(MatchDef.TeamSide.Opponent, 1));
 		Assert.Equal(-1, work.GetPositionId(MatchDef.TeamSide.Player, 9));
+	}
+
+	// A challenge effect's trail keeps its time through a pause and resume.
+	[Fact]
+	public void Challenge_effect_trail_keeps_its_time_through_a_pause()
+	{
+		ChallengeEffect effect = root.AddComponent<ChallengeEffect>();
+		var shown = new GameObject("Effect");
+		shown.transform.parent = root.transform;
+		TrailRenderer trail = shown.AddComponent<TrailRenderer>();
+		trail.time = 0.5f;
+		var effects = (List<GameObject>)typeof(ChallengeEffect).GetField("effectList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(effect);
+		effects.Add(shown);
+		effect.SetPause(true);
+		effect.SetPause(false);
+		Assert.Equal(0.5f, trail.time);
 	}
 }

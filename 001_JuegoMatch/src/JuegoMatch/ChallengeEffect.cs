@@ -1322,11 +1322,11 @@ namespace JuegoMatch
 			}
 			
 			TrailRenderer[] trailRenderers = go.GetComponentsInChildren<TrailRenderer>(true);
-			for(int i = 0; i < trailRenderers.Length; i++)
+			for(int i = 0; i < trailRenderers.Length && speed > 0f; i++)
 			{
 				// Trail time is divided by the speed, so the trail length keeps up with the
-				// playback rate. For example, 0.5 s at speed 2 becomes 0.25 s. A speed of 0 gives
-				// an infinite value.
+				// playback rate. For example, 0.5 s at speed 2 becomes 0.25 s. A speed of 0
+				// (pause) leaves the time as it is, so resuming at speed 1 keeps it unchanged.
 				trailRenderers[i].time = trailRenderers[i].time / speed;
 			}
 		}
