@@ -313,11 +313,11 @@ public class SceneMatchTop : Torravan.SceneTop<SceneMatchTop> {
 		{
 		case 0:	// リーグ戦 
 		default:
-			uiLabelTitle.text = SingletonMono<LocalizationProxy>.instance.GetKey("Match.Challenge.CategorySelect.PlateNameNoMatch");
+			uiLabelTitle.text = SingletonMono<LocalizationProxy>.instance.GetKey("Match.Quest.League.PlateName");
 			uiSpriteIcon.spriteName = "Icons_OfficialMatch";
 			break;
 		case 1:	//非公式試合 
-			uiLabelTitle.text = SingletonMono<LocalizationProxy>.instance.GetKey("Match.Quest.League.PlateName");
+			uiLabelTitle.text = SingletonMono<LocalizationProxy>.instance.GetKey("Match.Challenge.CategorySelect.PlateNameNoMatch");
 			uiSpriteIcon.spriteName = "Icons_Challenge";
 			break;
 		}

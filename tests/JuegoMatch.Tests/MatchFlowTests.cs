@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using FOX3api;
+using UnityEngine;
 using Xunit;
 using Done = BaseProxy<MatchProxy>.RequestCompleted;
 
@@ -117,5 +119,23 @@ public class MatchFlowTests : GameTest
 		subs.UpdateSubstitutions(P(10), P(3));
 		Assert.Equal(0, subs.GetRemainingSubstitutions());
 		Assert.False(subs.IsSubsAvailable());
+	}
+
+	// The match top's swipe plates: page 0 is the league, page 1 the challenges.
+	[Fact]
+	public void Match_top_plates_are_titled_by_their_page()
+	{
+		SceneMatchTop top = root.AddComponent<SceneMatchTop>();
+		MethodInfo setup = typeof(SceneMatchTop).GetMethod("CallbackSetupPlate", BindingFlags.Instance | BindingFlags.NonPublic);
+		foreach (var (no, key) in new[] { (0, "Match.Quest.League.PlateName"), (1, "Match.Challenge.CategorySelect.PlateNameNoMatch") })
+		{
+			var plate = new GameObject("Plate");
+			plate.transform.parent = root.transform;
+			UILabel title = new GameObject("TitleLabel").AddComponent<UILabel>();
+			title.transform.parent = plate.transform;
+			new GameObject("Icon").AddComponent<UISprite>().transform.parent = plate.transform;
+			setup.Invoke(top, new object[] { no, plate });
+			Assert.Equal("{" + key + "}", title.text);
+		}
 	}
 }
