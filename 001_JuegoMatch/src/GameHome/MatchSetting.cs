@@ -442,7 +442,8 @@ namespace GameHome
 		
 		/// <summary>
 		/// An already running match on the server is treated as a successful start. After any
-		/// failure the guard and collision mask are released so the player can retry.
+		/// failure the guard, the footer buttons and collision mask are released so the player can
+		/// retry.
 		/// </summary>
 		private void MatchStartOnHttpFailed (object param)
 		{
@@ -456,7 +457,7 @@ namespace GameHome
 				ShowMatchProxyErrorDialog (err);
 			}
 			bOnButtonPressed = false;
-			SingletonMono<MenuCollisionMask>.instance.Off();
+			this.widgetTeamDeck.EnableAllButtons ();
 		}
 		
 		private void OnDestroy ()
