@@ -383,10 +383,10 @@ public class NaviProxy : BaseProxy<NaviProxy>
 				}
 
 				case "numRegMatchTicket":
-					return GameWork.instance.FoxUser.status.stamina.currentValue;
+					return GameWork.instance.FoxUser.status.challengeTickets.currentValue;
 
 				case "clubStamina":
-					return GameWork.instance.FoxUser.status.challengeTickets.currentValue;
+					return GameWork.instance.FoxUser.status.stamina.currentValue;
 
 				case "numDayJoin":
 					return lifetimeLoginDayCount;

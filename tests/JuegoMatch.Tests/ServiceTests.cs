@@ -53,4 +53,23 @@ public class ServiceTests : GameTest
 		navi.SetHomeData(new LoginOutDto { lifetimeLoginDayCount = 5 });
 		Assert.Equal(shown ? new[] { 1 } : new int[0], navi.CreateNextList(ConfigScreenType.HOME_NEW, new List<NaviProxy.Info>()).Select(i => i.id));
 	}
+
+	// The club stamina and the regular match tickets are the user's stamina and challenge tickets.
+	[Fact]
+	public void Navigator_reads_stamina_and_tickets_by_their_keys()
+	{
+		ConfigNaviCondition Cond(int id, string key, long value) =>
+			new ConfigNaviCondition { id = id, conditString = key, operatorType = ConfigNaviOperatorType.EQUAL, values = new() { value } };
+		Db.ConfigNavigators = new ConfigNavigators
+		{
+			configNaviCondition = new() { Cond(1, "clubStamina", 7), Cond(2, "numRegMatchTicket", 2) },
+			configNavigatorDetail = new() { new ConfigNavigatorDetail { id = 1, screen = ConfigScreenType.HOME_NEW, season = "all", probability = 100, conditionIds = new() { 1, 2 } } },
+		};
+		Db.ConfigGame = new ConfigGame { configClientParams = new ConfigClientParams { daysAsNewbie = 9 } };
+		user.status.stamina = new Stamina { currentValue = 7 };
+		user.status.challengeTickets = new RecoverableItem { currentValue = 2 };
+		NaviProxy navi = Add<NaviProxy>();
+		navi.SetHomeData(new LoginOutDto());
+		Assert.Equal(new[] { 1 }, navi.CreateNextList(ConfigScreenType.HOME_NEW, new List<NaviProxy.Info>()).Select(i => i.id));
+	}
 }
