@@ -924,9 +924,8 @@ public class TutorialHelper : SingletonMono<TutorialHelper>
 		if (IsNaviMatchLeagueInProgress())
 		{
 			DebugUtils.LogWarning("No navi text set for " + SingletonMono<TutorialProxy>.instance.CurrentMatchLeagueStep + ", skipping to next step");
-			// The step is advanced here. The delayed Invoke re-enters ProgressMatchLeagueTutorial
-			// with default arguments, which advances once more at its end.
-			SingletonMono<TutorialProxy>.instance.ProgressMatchLeagueTutorial();
+			// The caller advances the step at its end. The delayed Invoke re-enters
+			// ProgressMatchLeagueTutorial with default arguments for the following step.
 			Invoke("ProgressMatchLeagueTutorial", 0.1f);
 			return;
 		}
