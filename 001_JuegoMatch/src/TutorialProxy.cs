@@ -973,9 +973,9 @@ public class TutorialProxy : BaseProxy<TutorialProxy>
 		if(completedCallback != null)
 		{
 			DebugUtils.Log("TutorialProxy:OnHttpSuccess", DebugUtils.Hockey.SEND_NEVER);
-			// Passes the last command of httpSendRequest even when the success came from
-			// httpSendRequestSteps.
-			completedCallback (httpSendRequest.lastCommand, param);
+			// Only httpSendRequestSteps answers with a TutorialOutputDto, so its command is passed
+			// for those and httpSendRequest's for the rest.
+			completedCallback (param is TutorialOutputDto ? httpSendRequestSteps.lastCommand : httpSendRequest.lastCommand, param);
 		}
 	}
 	

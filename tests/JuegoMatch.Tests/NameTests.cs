@@ -24,6 +24,21 @@ public class NameTests : GameTest
 		Assert.StartsWith("service=complete_tutorial&data={\"tutorialType\":\"MAIN\"", server.sent[1]);
 	}
 
+	// A tutorial step's answer reaches the listener as the tutorial command, also after a name check.
+	[Fact]
+	public void Tutorial_step_answer_comes_back_as_its_own_command()
+	{
+		TutorialProxy tutorial = Add<TutorialProxy>();
+		Serve("check_ngword", "{\"ok\":true,\"text\":\"Reds\"}");
+		var got = new List<HttpCommand>();
+		tutorial.SetCompleteCallback((c, r) => got.Add(c));
+		tutorial.CheckNGWord("Reds");
+		Pump(() => got.Count == 1);
+		tutorial.ProgressTutorial();
+		Pump(() => got.Count == 2);
+		Assert.Equal(new[] { HttpCommand.check_ngword, HttpCommand.tutorial }, got);
+	}
+
 	[Fact]
 	public void Club_name_is_cleaned_checked_and_saved()
 	{
