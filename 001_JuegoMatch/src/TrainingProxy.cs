@@ -194,14 +194,15 @@ public class TrainingProxy : BaseProxy<TrainingProxy>
 		FOX3api.ConfigPlayer trainedConfigPlayer = PlayerProxy.instance.GetPlayerByConfigId(this.trainingPlayer.id);
 		FOX3api.ConfigPlayer configPlayer = PlayerProxy.instance.GetPlayerByConfigId(usedPlayer.id);
 		
-		// A COACH_PLAYER partner grants exactly the target's max level as experience, or 0 once
-		// the target is already at max level; rarity bonus, position and floor are skipped.
+		// A COACH_PLAYER partner grants exactly the experience the target still needs to reach
+		// its max level, or 0 once the target is already at max level; rarity bonus, position and
+		// floor are skipped.
 		if (configPlayer.playerItemType == FOX3api.ConfigPlayerItemType.COACH_PLAYER) {
 			int maxLevel = this.GetMaxLevelForRarity(this.trainingPlayer.rarity);
 			if (this.trainingPlayer.level >= maxLevel) {
 				return 0;
 			} else {
-				return maxLevel;
+				return this.GetMaxExperienceForRarityAndLevel(this.trainingPlayer.rarity, maxLevel) - this.trainingPlayer.experience;
 			}
 		} else {
 			int minXp = this.configBonusByRarity[usedPlayer.rarity].minXp;

@@ -66,6 +66,24 @@ public class TrainingTests : GameTest
 		Assert.True(done);
 	}
 
+	// A coach-item partner grants what the target still needs to reach max level (level 20 at 1950
+	// xp, cap 2000: 50).
+	[Fact]
+	public void Coach_item_partner_grants_the_experience_to_max_level()
+	{
+		Fixtures.Cards(Db);
+		Db.ConfigPlayers.configPlayer[2].playerItemType = ConfigPlayerItemType.COACH_PLAYER;
+		Player target = Fixtures.Player(1, 101, 2, 20);
+		target.experience = 1950;
+		Fixtures.Own(user, target, Fixtures.Player(3, 103, 1, 1));
+		Add<EventProxy>();
+		Add<PlayerProxy>();
+		TrainingProxy training = Add<TrainingProxy>();
+		training.SetTrainingPlayer(1);
+		training.SetTrainingPartners(new List<int> { 3 });
+		Assert.Equal(50, training.GetTotalAcquirableExperience());
+	}
+
 	// A player at the rarity's cap (level 21, 2000 xp) reads as level 21 in the training preview.
 	[Fact]
 	public void Experience_at_the_cap_is_the_max_level()
