@@ -321,11 +321,14 @@ public static class JsonParser
 			}
 		}
 
-		// Every public property is read and written, so read-only or write-only properties will
-		// throw here.
+		// Every public property with a setter is read and written; properties without one, such as
+		// computed ones, are skipped, while write-only properties will throw here.
 		PropertyInfo[ ] ary = srcType.GetProperties( );
 		for( int i = 0, max = ary.Length; i < max; i++ ) {
 			PropertyInfo pi = ary[ i ];
+			if( !pi.CanWrite ) {
+				continue;
+			}
 			object val  = pi.GetValue( src, null );
 			object copy = DeepCopyObj( val );
 			pi.SetValue( dest, copy, null );
@@ -341,12 +344,15 @@ public static class JsonParser
 	// 初期化.
 	//------------------------------------------------------------------------
 	private static void InitializeObject( ref object obj, int step = 0 ) {
-		// Fills every property with a new instance or an empty string so nothing is null after
+		// Fills every settable property with a new instance or an empty string so none is null after
 		// Initialize; generic types such as lists are created empty without recursing into them.
 		Type objType = obj.GetType();
 		PropertyInfo[ ] ary = objType.GetProperties();
 		for( int i = 0, max = ary.Length; i < max; i++ ) {
 			PropertyInfo pi = ary[i];
+			if( !pi.CanWrite ) {
+				continue;
+			}
 			ConstructorInfo ci = pi.PropertyType.GetConstructor( Type.EmptyTypes );
 			if( ci != null ) {
 				object dest = ci.Invoke( null );
@@ -370,8 +376,8 @@ public static class JsonParser
 	// copy class member.
 	//------------------------------------------------------------------------
 	public static void CopyMember( object src, object dest ) {
-		// Copies only properties present on both objects with identical types; reference values
-		// are shared, not cloned.
+		// Copies only properties present on both objects with identical types and a setter on
+		// dest; reference values are shared, not cloned.
 		Type src_type  = src.GetType();
 		Type dest_type = dest.GetType();
 		PropertyInfo[] ary = src_type.GetProperties();
@@ -382,6 +388,9 @@ public static class JsonParser
 				continue;
 			}
 			if( src_pi.PropertyType != dest_pi.PropertyType ) {
+				continue;
+			}
+			if( !dest_pi.CanWrite ) {
 				continue;
 			}
 			object val = src_pi.GetValue( src, null );

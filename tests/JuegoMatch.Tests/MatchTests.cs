@@ -89,4 +89,19 @@ public class MatchTests : GameTest
 		effect.SetPause(false);
 		Assert.Equal(0.5f, trail.time);
 	}
+
+	// The copy the match start keeps (JsonParser.DeepCopy) takes the settable properties of a class that
+	// also has a computed one.
+	[Fact]
+	public void Deep_copy_of_a_class_with_a_computed_property()
+	{
+		Copied copy = JsonParser.DeepCopy(new Copied { level = 3 });
+		Assert.Equal(4, copy.nextLevel);
+	}
+
+	public class Copied
+	{
+		public int level { get; set; }
+		public int nextLevel { get { return level + 1; } }
+	}
 }
